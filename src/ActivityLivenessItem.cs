@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class ActivityLivenessItem : MonoBehaviour {
+    public UISlider mLivenessSlider;
+    public UISprite mLivenessBackground;
+    public UISprite mLivenessForeground;
+
+    Transform mLivenssTransform;
+
+    UIAtlas mIconAtlas;
+	// Use this for initialization
+	void Start () {
+        mLivenssTransform = mLivenessSlider.transform;
+        mLivenessSlider.value = (float)DisplayMap.mAllActivityLevelPoint / (float)DisplayMap.mMaxActivityLevelPoint;
+        mIconAtlas = Resources.Load("ActivityIcon/ActivityIcon Atlas", typeof(UIAtlas)) as UIAtlas;
+        mLivenessBackground.atlas = mIconAtlas;
+        mLivenessForeground.atlas = mIconAtlas;
+	}
+
+    void Update() {
+        mLivenssTransform.localEulerAngles = new Vector3(0,0,Input.acceleration.x*90);
+    }
+}

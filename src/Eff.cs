@@ -1,0 +1,22 @@
+public class Eff
+{
+	public int skill_type;
+
+	public int skill_type2;
+
+	public string skill_name = string.Empty;
+
+	public int paramX;
+
+	public int paramY;
+
+	public int resID;
+
+	public int turnDir;
+
+	public uint paramID;
+
+	public uint ownerID;
+
+	public bool local;
+}
