@@ -1,0 +1,193 @@
+// The start: does Unity's part for the game's scripts. It reads the settings, builds the scene's root objects
+// with their scripts, runs the frame loop and reads a player's typed commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+
+public static class Scene
+{
+    /// <summary>The scene's root objects and the scripts on them, by the names the game's files look up.</summary>
+    public static readonly string[][] Roots =
+    {
+        new[] { "Main Camera", "Camera" },
+        new[] { "UI Root", "UIMsgReceive" },
+        new[] { "AF_Recieve", "Recieve", "AfAssetLoader" },
+        new[] { "Login", "LoginController" },
+        new[] { "Game", "GameMsgReceive", "XmlDataParse", "HookController" },
+        new[] { "MainPanel" },
+        new[] { "Poor" },
+    };
+
+    /// <summary>The folder that holds settings.json, found from the working folder upwards.</summary>
+    public static string DataFolder()
+    {
+        for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "data", "settings.json"))) return Path.Combine(d.FullName, "data");
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "data", "settings.json"))) return Path.Combine(d.FullName, "data");
+        throw new FileNotFoundException("data/settings.json");
+    }
+
+    /// <summary>Reads the settings into Application.Settings; PlayerPrefs go to their file unless inMemory.</summary>
+    public static void LoadSettings(bool inMemory)
+    {
+        var data = DataFolder();
+        var top = Path.GetDirectoryName(data);
+        foreach (var p in JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "settings.json"))).RootElement.EnumerateObject())
+            Application.Settings[p.Name] = p.Value.ToString();
+        Application.Settings["dataFolder"] = data;
+        var run = Path.Combine(top, Application.Settings["persistentDataPath"]);
+        Directory.CreateDirectory(run);
+        Application.Settings["persistentDataPath"] = run;
+        if (!inMemory) PlayerPrefs.UseFile(Path.Combine(top, Application.Settings["playerPrefs"]));
+    }
+
+    static Type FindType(string name)
+    {
+        foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            var t = a.GetType(name);
+            if (t != null) return t;
+        }
+        return null;
+    }
+
+    /// <summary>Builds the root objects; each is filled while inactive, then activated so that Awake runs.</summary>
+    public static void Build()
+    {
+        Assembly.Load("Game");
+        foreach (var root in Roots)
+        {
+            var go = new GameObject(root[0]);
+            go.SetActive(false);
+            foreach (var name in root.Skip(1))
+            {
+                var type = FindType(name);
+                if (type != null) FillReferences(go.AddComponent(type));
+            }
+        }
+        foreach (var r in Roots) Activate(r[0]);
+    }
+
+    static void Activate(string name)
+    {
+        foreach (var go in AllRoots().Where(g => g.name == name)) go.SetActive(true);
+    }
+
+    static IEnumerable<GameObject> AllRoots()
+    {
+        var f = typeof(GameObject).GetField("roots", BindingFlags.NonPublic | BindingFlags.Static);
+        return ((List<GameObject>)f.GetValue(null)).ToArray();
+    }
+
+    /// <summary>A reference field that the scene would have set gets a blank object of its type, as a child named after the field.</summary>
+    public static void FillReferences(Component c)
+    {
+        for (var t = c.GetType(); t != null && t.Assembly.GetName().Name == "Game"; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null) continue;
+                var ft = f.FieldType;
+                if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name).gameObject);
+                else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f.Name));
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Child(c, f.Name).gameObject.AddComponent(ft));
+            }
+    }
+
+    static Transform Child(Component c, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(c.transform, false);
+        return go.transform;
+    }
+
+    /// <summary>The active objects under the path (or every root), with their scripts and what they show.</summary>
+    public static string Show(string path)
+    {
+        var sb = new StringBuilder();
+        var start = string.IsNullOrEmpty(path) ? AllRoots().Where(g => g.activeInHierarchy) : new[] { Find(path) }.Where(g => g != null);
+        foreach (var go in start) Print(go, 0, sb);
+        return sb.ToString();
+    }
+
+    static readonly string[] Shown = { "text", "spriteName", "value" };
+
+    static void Print(GameObject go, int depth, StringBuilder sb)
+    {
+        if (!go.activeInHierarchy) return;
+        sb.Append(new string(' ', depth * 2)).Append(go.name);
+        var comps = go.GetComponents<Component>().Where(x => !(x is Transform)).ToArray();
+        if (comps.Length > 0) sb.Append(" [").Append(string.Join(", ", comps.Select(x => x.GetType().Name))).Append(']');
+        foreach (var x in comps)
+            foreach (var m in Shown)
+            {
+                var v = Member(x, m);
+                if (v != null && !(v is float)) sb.Append(' ').Append(m).Append("=\"").Append(v).Append('"');
+            }
+        sb.AppendLine();
+        foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
+    }
+
+    static object Member(object o, string name)
+    {
+        var t = o.GetType();
+        if (t.Assembly != typeof(GameObject).Assembly) return null;
+        var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+        if (p != null) return p.GetValue(o);
+        return t.GetField(name, BindingFlags.Instance | BindingFlags.Public)?.GetValue(o);
+    }
+
+    static void SetMember(object o, string name, object value)
+    {
+        var p = o.GetType().GetProperty(name);
+        if (p != null) p.SetValue(o, value); else o.GetType().GetField(name).SetValue(o, value);
+    }
+
+    public static GameObject Find(string path)
+    {
+        var go = GameObject.Find(path.Contains("/") && !path.StartsWith("/") ? "/" + path : path);
+        return go;
+    }
+
+    /// <summary>Carries out one typed command; false on quit.</summary>
+    public static bool Command(string line, TextWriter output)
+    {
+        var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "show":
+                output.Write(Show(parts.Length > 1 ? parts[1] : null));
+                break;
+            case "wait":
+                float seconds = parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 1f;
+                int frames = Math.Max(1, (int)(seconds / Time.fixedDeltaTime));
+                for (int i = 0; i < frames; i++) { EngineLoop.Step(); System.Threading.Thread.Sleep((int)(Time.fixedDeltaTime * 1000)); }
+                break;
+            case "click":
+                var target = parts.Length > 1 ? Find(parts[1]) : null;
+                if (target == null) output.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
+                else target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                EngineLoop.Step();
+                break;
+            case "type":
+                var field = parts.Length > 1 ? Find(parts[1]) : null;
+                var input = field?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == "UIInput");
+                if (input == null) output.WriteLine("no input at " + (parts.Length > 1 ? parts[1] : ""));
+                else SetMember(input, "value", parts.Length > 2 ? parts[2] : "");
+                EngineLoop.Step();
+                break;
+            default:
+                output.WriteLine("commands: click PATH | type PATH TEXT | wait SECONDS | show [PATH] | quit");
+                break;
+        }
+        return true;
+    }
+}

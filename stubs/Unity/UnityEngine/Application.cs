@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Application and Screen: values from the host's settings, a fixed screen.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer, LinuxPlayer }
+
+    public static class Application
+    {
+        /// <summary>The settings file's values, as the host read them (not Unity API).</summary>
+        public static readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
+
+        static string Setting(string key, string fallback) { return Settings.TryGetValue(key, out var v) ? v : fallback; }
+
+        public static string persistentDataPath { get { return Setting("persistentDataPath", System.IO.Path.GetTempPath()); } }
+        public static RuntimePlatform platform { get { return System.Enum.Parse<RuntimePlatform>(Setting("platform", "Android")); } }
+        public static string productName { get { return Setting("productName", "Game"); } }
+        public static void Quit() { }
+    }
+
+    public static class Screen
+    {
+        public static int width = 1280;
+        public static int height = 720;
+    }
+
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    public sealed class SerializeField : System.Attribute { }
+
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    public sealed class HideInInspector : System.Attribute { }
+}
