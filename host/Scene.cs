@@ -14,7 +14,7 @@ public static class Scene
     /// <summary>The scene's root objects and the scripts on them, by the names the game's files look up.</summary>
     public static readonly string[][] Roots =
     {
-        new[] { "Main Camera", "Camera" },
+        new[] { "Main Camera", "UnityEngine.Camera", "CameraEffect" },
         new[] { "UI Root", "UIMsgReceive" },
         new[] { "AF_Recieve", "Recieve", "AfAssetLoader" },
         new[] { "Login", "LoginController" },
@@ -57,53 +57,41 @@ public static class Scene
         return null;
     }
 
-    /// <summary>Builds the root objects; each is filled while inactive, then activated so that Awake runs.</summary>
+    /// <summary>Builds the root objects; each is filled while inactive, then activated so that Awake runs.
+    /// A reference field whose type is a script on a root object points at it, as the scene's would.</summary>
     public static void Build()
     {
         Assembly.Load("Game");
+        EngineLoop.LoadScene(() =>
+        {
+        var scripts = new List<Component>();
         foreach (var root in Roots)
         {
             var go = new GameObject(root[0]);
-            go.SetActive(false);
             foreach (var name in root.Skip(1))
             {
                 var type = FindType(name);
-                if (type != null) FillReferences(go.AddComponent(type));
+                if (type != null) scripts.Add(go.AddComponent(type));
             }
         }
-        foreach (var r in Roots) Activate(r[0]);
-    }
-
-    static void Activate(string name)
-    {
-        foreach (var go in AllRoots().Where(g => g.name == name)) go.SetActive(true);
+        foreach (var c in scripts)
+        {
+            for (var t = c.GetType(); t != null && t.Assembly.GetName().Name == "Game"; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    var target = scripts.FirstOrDefault(x => x != c && f.FieldType.IsInstanceOfType(x));
+                    if (target != null && f.GetValue(c) == null) f.SetValue(c, target);
+                }
+            Resources.FillReferences(c);
+        }
+        });
     }
 
     static IEnumerable<GameObject> AllRoots()
     {
         var f = typeof(GameObject).GetField("roots", BindingFlags.NonPublic | BindingFlags.Static);
         return ((List<GameObject>)f.GetValue(null)).ToArray();
-    }
-
-    /// <summary>A reference field that the scene would have set gets a blank object of its type, as a child named after the field.</summary>
-    public static void FillReferences(Component c)
-    {
-        for (var t = c.GetType(); t != null && t.Assembly.GetName().Name == "Game"; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null) continue;
-                var ft = f.FieldType;
-                if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name).gameObject);
-                else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f.Name));
-                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Child(c, f.Name).gameObject.AddComponent(ft));
-            }
-    }
-
-    static Transform Child(Component c, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(c.transform, false);
-        return go.transform;
     }
 
     /// <summary>The active objects under the path (or every root), with their scripts and what they show.</summary>

@@ -73,7 +73,7 @@ public class AttactButton : MonoBehaviour {
             {
 				Vector3 EndVector2temp= (Vector3) Input.GetTouch(0).position;
 				
-				if(RotaryContrillers.JoyDir == RotaryContrillers.JOYDIR.JOY_DIR_TOP)
+				if(RotaryContrillers.JoyDir == RotaryContrillers.Dir.Left)
 				{
 					if (EndVector2temp.y > mStartVector2.y + 30)   
 					{

@@ -166,7 +166,7 @@ public class EightDiagrams : MonoBehaviour
     }
 
     /// <summary> 八卦图标出现。 </summary>
-    private void DiagramGiftShow(EightDiagramsCell.Location diagramtype, Texture2D gift, string name, Action playCompleted)
+    private void DiagramGiftShow(EightDiagramsCell.Location diagramtype, Texture2D gift, string name, System.Action playCompleted)
     {
         switch (diagramtype)
         {

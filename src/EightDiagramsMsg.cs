@@ -21,7 +21,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 	private int checktime;
 	private int giftType;
 	private int preCheckTime = 0;
-	private Action textureLoadCompleted;
+	private System.Action textureLoadCompleted;
 
 	void Update()
 	{
@@ -314,7 +314,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 		return data;
 	}
 
-	private void CheckContains(int[] idArrays, Action complete)
+	private void CheckContains(int[] idArrays, System.Action complete)
 	{
 		lock (Global.mInterClient.mItemDesp2){
 			for (int i = 0; i < idArrays.Length; i++) {
@@ -352,13 +352,13 @@ public class EightDiagramsMsg : MonoBehaviour {
 		}
 	}
 
-	private IEnumerator RefreshCheckContains(int[] idArrays, Action complete)
+	private IEnumerator RefreshCheckContains(int[] idArrays, System.Action complete)
 	{
 		yield return new WaitForSeconds(0.2f);
 		CheckContains (idArrays, complete);
 	}
 
-	private void StartLoadTexture(int[] idArrays, Action loadComplete){
+	private void StartLoadTexture(int[] idArrays, System.Action loadComplete){
 		if (idArrays == null || idArrays.Length <= 0){
 			return;
 		}
@@ -373,7 +373,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 		CheckContains (idArrays, loadComplete);
 	}
 
-	private void LoadTexture(Action complete){
+	private void LoadTexture(System.Action complete){
 		textureLoadCompleted = complete;
 		for (int i = 0; i < textureList.Count; i++) {
 			byte[] datadesp_big = Global.netload.LoadData (textureList [i].path, (int)LoadNetData.ID.ID_ICON);

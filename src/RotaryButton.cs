@@ -132,7 +132,7 @@ public class RotaryButton : MonoBehaviour
             }
             else
             {
-                if (RotaryContrillers.JoyDir == RotaryContrillers.JoyDircs.JOY_CENTER)
+                if (RotaryContrillers.JoyDir == RotaryContrillers.Dir.Left)
                 {
                     if (touchPosition_up.x < touch_x - restrictionX && touchPosition_up.y < touch_y - restrictionY && Input.touchCount < 2)
                     {

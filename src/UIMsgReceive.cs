@@ -543,8 +543,8 @@ public partial class UIMsgReceive : MonoBehaviour
     private int TesewanfaReady;
     private int BossReady;
 
-    private delegate void ClearJob();
-    private delegate void AddJob();
+    private delegate void ClearJob(TaskType taskType);
+    private delegate void AddJob(AssetInfo info);
     private ClearJob _clearJob;
     private AddJob _addJob;
 

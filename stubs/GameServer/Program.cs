@@ -1,10 +1,375 @@
 // Stand-in for the game server: answers the client's TCP frames and serves its HTTP files from data/, on 127.0.0.1.
+// Frames (as InterMsg.TLV.Tlv): int32 type, int32 length, UTF-8 JSON. State is loaded from data/server/*.json at start
+// and changed in memory only. Typed commands on standard input push one message each to the connected client.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
 
 public static class Program
 {
+    // request types (client -> server)
+    const int AUTH = 1, LIST_CHAR = 2, CREATE_CHAR = 3, DELETE_CHAR = 4, ENTER_GAME = 5, BAG_USE_ITEM = 6, USE_SKILL = 7,
+        NPC_TALK = 8, ICON_TALK = 9, PLAYER_TALK = 10, NPC_BUY = 11, VCOIN_SHOP_LIST = 12, PICK_UP = 13, GET_VIPINFO = 14,
+        REQ_TO_DRAW = 15, REQ_TO_BUY_VIP = 16, GEM_FUSION = 17, OPEN_MAIL = 18, COUNTDOWN_FINISH = 19, GET_ITEM_DESP = 20;
+    // answer and push types (server -> client)
+    const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
+        A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
+        A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+    const int VipPrice = 360, VipDays = 30;
+
+    static string Data, Www;
+    static JsonObject Account, Player, Map, Talk, Shop;
+    static JsonArray ItemDefs;
+    static JsonObject Me;          // the main character's ghost while in game
+    static JsonArray Items;        // its items
+    static Stream Client;          // the connected client (the last one)
+    static readonly object Lock = new object();
+
     public static void Main(string[] args)
     {
-        Console.WriteLine("game server stand-in");
+        Console.OutputEncoding = Encoding.UTF8;
+        Data = FindData();
+        Www = Path.Combine(Data, "www");
+        JsonNode settings = Load("settings.json");
+        int gamePort = int.Parse(settings["gamePort"].ToString()), httpPort = int.Parse(settings["httpPort"].ToString());
+        Account = Load("server/account.json").AsObject();
+        Player = Load("server/player.json").AsObject();
+        Map = Load("server/map.json").AsObject();
+        Talk = Load("server/talk.json").AsObject();
+        Shop = Load("server/shop.json").AsObject();
+        ItemDefs = Load("server/itemdefs.json").AsArray();
+
+        TcpListener tcp = new TcpListener(IPAddress.Loopback, gamePort);
+        tcp.Start();
+        new Thread(() => { while (true) { TcpClient c = tcp.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
+        HttpListener http = new HttpListener();
+        http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+        http.Start();
+        new Thread(() => { while (true) Http(http.GetContext()); }) { IsBackground = true }.Start();
+        Console.WriteLine("game server stand-in: game 127.0.0.1:" + gamePort + ", http 127.0.0.1:" + httpPort + ", data " + Data + " (type help)");
+
+        string line;
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            if (line.Trim().Length > 0)
+                try { Console.WriteLine(Command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))); }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+    }
+
+    static string FindData()
+    {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "data", "settings.json"))) return Path.Combine(d.FullName, "data");
+        throw new FileNotFoundException("data/settings.json");
+    }
+
+    static JsonNode Load(string file) { return JsonNode.Parse(File.ReadAllText(Path.Combine(Data, file))); }
+
+    // ---- HTTP: files under data/www by path, data files under /data/ ----
+
+    static void Http(HttpListenerContext ctx)
+    {
+        string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
+        List<string> values = new List<string>();
+        foreach (string q in new[] { ctx.Request.Url.Query.TrimStart('?'), new StreamReader(ctx.Request.InputStream).ReadToEnd() })
+            foreach (string kv in q.Split('&', StringSplitOptions.RemoveEmptyEntries))
+                values.Add(Uri.UnescapeDataString(kv.Substring(kv.IndexOf('=') + 1).Replace('+', ' ')));
+        string file = path.StartsWith("data/") ? Path.Combine(Path.GetDirectoryName(Data), path) : Path.Combine(Www, path);
+        // a form or query answer: the file <path>.<value> of the last field whose value names one
+        foreach (string v in values.AsEnumerable().Reverse())
+            if (v.Length > 0 && v.IndexOfAny(new[] { '/', '\\' }) < 0 && File.Exists(file + "." + v)) { file = file + "." + v; break; }
+        byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : null;
+        ctx.Response.StatusCode = body == null ? 404 : 200;
+        if (body != null) ctx.Response.OutputStream.Write(body, 0, body.Length);
+        ctx.Response.Close();
+        Console.WriteLine("http " + ctx.Request.HttpMethod + " /" + path + " -> " + (body == null ? "404" : Path.GetRelativePath(Data, file)));
+    }
+
+    // ---- TCP frames ----
+
+    static void Serve(TcpClient c)
+    {
+        Stream s = c.GetStream();
+        lock (Lock) Client = s;
+        Console.WriteLine("client connected");
+        BinaryReader r = new BinaryReader(s);
+        try
+        {
+            while (true)
+            {
+                int type = r.ReadInt32();
+                byte[] b = r.ReadBytes(r.ReadInt32());
+                JsonNode n = JsonNode.Parse(Encoding.UTF8.GetString(b));
+                Console.WriteLine("<- " + type + " " + n.ToJsonString());
+                lock (Lock) Request(s, type, n);
+            }
+        }
+        catch (Exception e) { Console.WriteLine("client gone (" + e.GetType().Name + ")"); }
+        lock (Lock) if (Client == s) Client = null;
+    }
+
+    static void Send(Stream s, int type, JsonNode body)
+    {
+        byte[] b = Encoding.UTF8.GetBytes(body.ToJsonString());
+        BinaryWriter w = new BinaryWriter(s);
+        w.Write(type);
+        w.Write(b.Length);
+        w.Write(b);
+        w.Flush();
+    }
+
+    static JsonObject Obj(params object[] kv)
+    {
+        JsonObject o = new JsonObject();
+        for (int i = 0; i < kv.Length; i += 2) o[(string)kv[i]] = kv[i + 1] is JsonNode n ? n.DeepClone() : JsonSerializer.SerializeToNode(kv[i + 1]);
+        return o;
+    }
+
+    static int Int(JsonNode n) { return n == null ? 0 : (int)n; }
+
+    static void Request(Stream s, int type, JsonNode n)
+    {
+        JsonArray chars = Account["characters"].AsArray();
+        switch (type)
+        {
+            case AUTH:
+                Send(s, A_AUTH, Obj("ok", (string)n["key"] == (string)Account["token"]));
+                break;
+            case LIST_CHAR:
+                Send(s, A_CHAR_LIST, Obj("chars", chars));
+                break;
+            case CREATE_CHAR:
+                if (!chars.Any(ch => (string)ch["mName"] == (string)n["name"]))
+                    chars.Add(Obj("mName", (string)n["name"], "mLevel", 1, "mJob", Int(n["job"]), "mGender", Int(n["gender"])));
+                Send(s, A_CHAR_LIST, Obj("chars", chars));
+                break;
+            case DELETE_CHAR:
+                JsonNode gone = chars.FirstOrDefault(ch => (string)ch["mName"] == (string)n["name"]);
+                if (gone != null) chars.Remove(gone);
+                Send(s, A_DELETE_CHAR, Obj("ok", gone != null));
+                break;
+            case ENTER_GAME:
+                EnterGame(s, (string)n["name"]);
+                break;
+            case BAG_USE_ITEM:
+                UseItem(s, Int(n["pos"]), Int(n["typeID"]), Math.Max(1, Int(n["num"])));
+                break;
+            case USE_SKILL:
+                Send(s, A_USE_SKILL, Obj("id", Int(Me["mID"]), "skill", Int(n["skill"]), "x", Int(n["x"]), "y", Int(n["y"]), "target", (uint)n["target"]));
+                break;
+            case NPC_TALK:
+                Reply(s, "npc" + n["npc"] + "/" + n["evt"]);
+                break;
+            case ICON_TALK:
+                Reply(s, n["window"] + "/" + n["evt"]);
+                break;
+            case PLAYER_TALK:
+                Reply(s, "player/" + n["msg"]);
+                break;
+            case GEM_FUSION:
+                Reply(s, "fusion");
+                break;
+            case OPEN_MAIL:
+                Reply(s, "mail");
+                break;
+            case COUNTDOWN_FINISH:
+                Reply(s, "countdown");
+                break;
+            case VCOIN_SHOP_LIST:
+                Send(s, A_SHOP, Shop.DeepClone());
+                break;
+            case NPC_BUY:
+                JsonNode good = Shop["goods"].AsArray().FirstOrDefault(g => Int(g["good_id"]) == Int(n["good"]));
+                int cost = good == null ? 0 : Int(good["price"]) * Int(n["num"]);
+                if (good == null || Int(Me["mVCoin"]) < cost) { Send(s, A_ALERT, Obj("text", "元宝不足")); break; }
+                Me["mVCoin"] = Int(Me["mVCoin"]) - cost;
+                AddItem(Int(good["type_id"]), Int(n["num"]));
+                Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]))));
+                Send(s, A_ITEMS, Obj("items", Items));
+                break;
+            case PICK_UP:
+                JsonArray ghosts = Map["ghosts"].AsArray();
+                JsonNode drop = ghosts.FirstOrDefault(g => (uint)g["mID"] == (uint)n["id"] && Int(g["mType"]) == 503);
+                if (drop == null) break;
+                ghosts.Remove(drop);
+                AddItem(Int(drop["mCloth"]), 1);
+                Send(s, A_BYE, Obj("id", (uint)n["id"]));
+                Send(s, A_ITEMS, Obj("items", Items));
+                break;
+            case GET_VIPINFO:
+                Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
+                break;
+            case REQ_TO_DRAW:
+                if (Int(Account["vipTime"]) > 0 && Int(Account["vipDrawn"]) == 0) Account["vipDrawn"] = 1;
+                Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
+                break;
+            case REQ_TO_BUY_VIP:
+                if (Int(Me["mVCoin"]) < VipPrice) { Send(s, A_ALERT, Obj("text", "元宝不足")); break; }
+                Me["mVCoin"] = Int(Me["mVCoin"]) - VipPrice;
+                Me["mVip"] = 1;
+                Account["vipTime"] = Int(Account["vipTime"]) + VipDays * 86400;
+                Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]), "mVip", 1)));
+                Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
+                break;
+            case GET_ITEM_DESP:
+                JsonNode def = ItemDefs.FirstOrDefault(d => Int(n["typeID"]) != 0 ? Int(d["mTypeID"]) == Int(n["typeID"]) : (string)d["mName"] == (string)n["name"]);
+                if (def != null) Send(s, A_ITEM_DEFS, Obj("defs", new JsonArray(def.DeepClone())));
+                break;
+        }
+    }
+
+    /// <summary>The chosen character enters: the main character (from player.json, named and levelled as in the
+    /// account, with the skills of its job), then the map with its ghosts.</summary>
+    static void EnterGame(Stream s, string name)
+    {
+        JsonNode ch = Account["characters"].AsArray().FirstOrDefault(c => (string)c["mName"] == name);
+        if (ch == null) { Send(s, A_ALERT, Obj("text", "角色不存在")); return; }
+        Me = Player["ghost"].DeepClone().AsObject();
+        Me["mName"] = name;
+        Me["mLevel"] = Int(ch["mLevel"]) & 0xFFFF;
+        Me["mRebornLevel"] = Int(ch["mLevel"]) >> 16;
+        Me["mJob"] = Int(ch["mJob"]);
+        Me["mGhostJob"] = Int(ch["mJob"]);
+        Me["mGender"] = Int(ch["mGender"]);
+        Me["mGhostGender"] = Int(ch["mGender"]);
+        Items = Player["items"].DeepClone().AsArray();
+        JsonObject main = Player.DeepClone().AsObject();
+        main["ghost"] = Me.DeepClone();
+        main["defs"] = ItemDefs.DeepClone();
+        main["skills"] = Player["skills"][Int(ch["mJob"]).ToString()].DeepClone();
+        Send(s, A_MAIN_CHAR, main);
+        JsonObject map = Map.DeepClone().AsObject();
+        map["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
+        Send(s, A_ENTER_MAP, map);
+    }
+
+    /// <summary>Uses the item at pos: a consumable (type id below 30000) loses num from its stack; anything else is
+    /// worn at position -(typeID / 10000), and what was worn there goes back to pos.</summary>
+    static void UseItem(Stream s, int pos, int typeID, int num)
+    {
+        JsonNode it = Items.FirstOrDefault(i => Int(i["mPosition"]) == pos && Int(i["mTypeID"]) == typeID);
+        if (it == null) { Send(s, A_ALERT, Obj("text", "物品不存在")); return; }
+        if (typeID / 10000 < 3)
+        {
+            int left = Math.Max(1, Int(it["mZipNum"])) - num;
+            if (left > 0) it["mZipNum"] = left; else Items.Remove(it);
+        }
+        else
+        {
+            int slot = -(typeID / 10000);
+            JsonNode worn = Items.FirstOrDefault(i => Int(i["mPosition"]) == slot);
+            if (worn != null) worn["mPosition"] = pos;
+            it["mPosition"] = slot;
+        }
+        Send(s, A_ITEMS, Obj("items", Items));
+    }
+
+    static void AddItem(int typeID, int num)
+    {
+        int pos = Enumerable.Range(0, 50).First(p => !Items.Any(i => Int(i["mPosition"]) == p));
+        Items.Add(Obj("mPosition", pos, "mTypeID", typeID, "mZipNum", num, "mDuration", 1));
+    }
+
+    /// <summary>Answers a talk request from talk.json (key → {windowid, talkid, window, msg}).</summary>
+    static void Reply(Stream s, string key)
+    {
+        if (Talk[key] == null) { Console.WriteLine("   (no entry \"" + key + "\" in talk.json: no answer)"); return; }
+        Send(s, A_TALK, Talk[key].DeepClone());
+    }
+
+    // ---- typed commands: each pushes one message to the connected client ----
+
+    const string Help = @"commands (ID may be 'me' for the main character):
+  ghost ID TYPE NAME X Y [HP]    a ghost appears (TYPE 500 npc, 501 player, 502 monster, 503 item: HP = item type id)
+  bye ID                         a ghost leaves the view
+  move ID X Y [DIR] [run]        a ghost walks (or runs) to X,Y
+  hp ID HP [MAX]                 a ghost's HP changes
+  level ID LEVEL                 a ghost levels up (level-up effect)
+  set ID FIELD VALUE             sets one InterGhost field, e.g. set me mVCoin 5000
+  buff ID STATUS DURA [PARAM]    a buff (InterStatusDef id) on a ghost for DURA seconds (0 = ends)
+  say NAME TEXT...               a chat line
+  talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
+  alert TEXT...                  a toast
+  quit";
+
+    static void Forget(uint id)
+    {
+        JsonArray ghosts = Map["ghosts"].AsArray();
+        foreach (JsonNode g in ghosts.Where(g => (uint)g["mID"] == id).ToList()) ghosts.Remove(g);
+    }
+
+    static string Command(string[] a)
+    {
+        string rest(int i) { return string.Join(" ", a.Skip(i)); }
+        uint id() { return a[1] == "me" ? (uint)Me["mID"] : uint.Parse(a[1]); }
+        int type; JsonObject body; string says;
+        switch (a[0])
+        {
+            case "help": return Help;
+            case "ghost":
+                int gtype = int.Parse(a[2]);
+                JsonObject g = Obj("mID", id(), "mType", gtype, "mName", a[3], "mX", int.Parse(a[4]), "mY", int.Parse(a[5]), "mLevel", 1);
+                if (gtype == 503) g["mCloth"] = a.Length > 6 ? int.Parse(a[6]) : 0;
+                else { g["mHp"] = a.Length > 6 ? int.Parse(a[6]) : 100; g["mMaxHp"] = Int(g["mHp"]); }
+                Forget(id());
+                Map["ghosts"].AsArray().Add(g.DeepClone());
+                type = A_GHOST; body = Obj("ghost", g); says = "ghost " + a[3] + " (" + id() + ") appears at " + a[4] + "," + a[5];
+                break;
+            case "bye":
+                Forget(id());
+                type = A_BYE; body = Obj("id", id()); says = "ghost " + id() + " leaves";
+                break;
+            case "move":
+                bool run = a.Contains("run");
+                type = A_MOVE; body = Obj("id", id(), "x", int.Parse(a[2]), "y", int.Parse(a[3]), "dir", a.Length > 4 && a[4] != "run" ? int.Parse(a[4]) : 0, "run", run);
+                says = "ghost " + id() + (run ? " runs" : " walks") + " to " + a[2] + "," + a[3];
+                break;
+            case "hp":
+                type = A_HP; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", 0);
+                if (a.Length > 3) body["max"] = int.Parse(a[3]);
+                says = "ghost " + id() + " hp " + a[2];
+                break;
+            case "level":
+                if (a[1] == "me") Me["mLevel"] = int.Parse(a[2]);
+                type = A_SET; body = Obj("id", id(), "set", Obj("mLevel", int.Parse(a[2]))); says = "ghost " + id() + " reaches level " + a[2];
+                break;
+            case "set":
+                JsonNode v;
+                try { v = JsonNode.Parse(rest(3)); } catch (JsonException) { v = JsonValue.Create(rest(3)); }
+                JsonObject set = new JsonObject();
+                set[a[2]] = v;
+                if (a[1] == "me") Me[a[2]] = v.DeepClone();
+                type = A_SET; body = Obj("id", id(), "set", set); says = "ghost " + id() + " " + a[2] + " = " + rest(3);
+                break;
+            case "buff":
+                type = A_BUFF; body = Obj("id", id(), "status", Obj("id", int.Parse(a[2]), "dura", int.Parse(a[3]), "param", a.Length > 4 ? int.Parse(a[4]) : 0));
+                says = "ghost " + id() + " buff " + a[2] + " for " + a[3] + " s";
+                break;
+            case "say":
+                type = A_CHAT; body = Obj("channel", 0, "name", a[1], "text", rest(2)); says = a[1] + " says: " + rest(2);
+                break;
+            case "talk":
+                type = A_TALK; body = Obj("windowid", int.Parse(a[1]), "talkid", int.Parse(a[2]), "window", a[3], "msg", rest(4));
+                says = "talk reply to window " + a[3] + " (" + a[1] + "/" + a[2] + "): " + rest(4);
+                break;
+            case "alert":
+                type = A_ALERT; body = Obj("text", rest(1)); says = "toast: " + rest(1);
+                break;
+            default:
+                return "unknown command; type help";
+        }
+        lock (Lock)
+        {
+            if (Client == null) return "no client connected";
+            Send(Client, type, body);
+        }
+        return "sent: " + says;
     }
 }

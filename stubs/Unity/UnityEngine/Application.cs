@@ -1,9 +1,11 @@
-// Stand-in for UnityEngine.Application and Screen: values from the host's settings, a fixed screen.
+// Stand-in for UnityEngine.Application, Screen and SystemInfo: values from the host's settings, a fixed screen, a LAN connection.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer, LinuxPlayer }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -15,6 +17,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Setting("persistentDataPath", System.IO.Path.GetTempPath()); } }
         public static RuntimePlatform platform { get { return System.Enum.Parse<RuntimePlatform>(Setting("platform", "Android")); } }
         public static string productName { get { return Setting("productName", "Game"); } }
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() { }
     }
 
@@ -22,6 +25,21 @@ namespace UnityEngine
     {
         public static int width = 1280;
         public static int height = 720;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class SystemInfo
+    {
+        static readonly string generated = System.Guid.NewGuid().ToString("N");
+
+        /// <summary>The settings' "deviceId", else an id made for this run.</summary>
+        public static string deviceUniqueIdentifier { get { return Application.Settings.TryGetValue("deviceId", out var v) ? v : generated; } }
     }
 
     [System.AttributeUsage(System.AttributeTargets.Field)]

@@ -94,7 +94,8 @@ namespace UnityEngine
             {
                 var inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
                 Exceptions.Add(inner);
-                Debug.LogError(inner.GetType().Name + ": " + inner.Message + "\n" + inner.StackTrace);
+                var at = (inner.StackTrace ?? "").Split('\n').FirstOrDefault(l => !l.Contains("UnityEngine.")) ?? "";
+                Debug.LogError(inner.GetType().Name + ": " + inner.Message + " " + at.Trim());
             }
         }
 
@@ -108,8 +109,20 @@ namespace UnityEngine
             if (c.gameObject.activeInHierarchy) Wake(s);
         }
 
+        static bool loading;
+
+        /// <summary>Loads a scene: the objects it makes wake only when all of them are there, as Unity's scene load does.</summary>
+        public static void LoadScene(System.Action build)
+        {
+            loading = true;
+            try { build(); } finally { loading = false; }
+            foreach (var s in scripts.ToArray())
+                if (!s.awoken && !s.destroyed && s.gameObject.activeInHierarchy) Wake(s);
+        }
+
         static void Wake(MonoBehaviour s)
         {
+            if (loading) return;
             if (!s.awoken) { s.awoken = true; Call(s, "Awake"); }
             if (s.enabled && !s.destroyed) Call(s, "OnEnable");
         }

@@ -123,7 +123,7 @@ namespace UnityEngine
                 }
                 return null;
             }
-            return AllActive().FirstOrDefault(g => g.name == name);
+            return roots.FirstOrDefault(g => g.name == name && g.activeInHierarchy) ?? AllActive().FirstOrDefault(g => g.name == name);
         }
 
         internal static IEnumerable<GameObject> AllActive()

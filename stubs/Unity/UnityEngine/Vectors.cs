@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's value types: vectors, quaternions, colours and Mathf, with the arithmetic their callers use.
+// Stand-in for UnityEngine's value types: vectors, quaternions, colours, rays, Mathf and Random, with the arithmetic their callers use.
 using System;
 
 namespace UnityEngine
@@ -166,5 +166,20 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
+    public struct Matrix4x4 { }
+
+    public static class Random
+    {
+        static readonly System.Random rng = new System.Random();
+        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }
 }

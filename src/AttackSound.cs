@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// 攻击音效
+public class AttackSound : MonoBehaviour
+{
+}

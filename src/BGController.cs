@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//背景
+public class BGController : MonoBehaviour
+{
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+//聊天管理: 飘字提示与更好装备提示
+public class ChatMessage : ChatEventHandler
+{
+    public static bool isChangItem = false;//装备提示面板打开中
+    public Dictionary<int, int> ItemList = new Dictionary<int, int>();//背包位置 → typeID, 待提示的更好装备
+    public List<TipsLabel> TipLabelArr = new List<TipsLabel>();
+    public float mTipSpace = 40;
+
+    //打开下一个更好装备的提示
+    public void ShowItemChangePanel()
+    {
+        if (isChangItem || ItemList.Count == 0) return;
+        ChangItemTips tips = Global.uiMsgReceive.mChangItemTips;
+        foreach (KeyValuePair<int, int> item in ItemList)
+        {
+            isChangItem = true;
+            tips.gameObject.SetActive(true);
+            tips.AddChangItemTip(new InterSource.Msgparam() { param = item.Key, msgDirection = item.Value });
+            break;
+        }
+    }
+
+    //飘字: 淡入, 停 3 秒, 淡出后自行移除
+    public void AddTips(string text)
+    {
+        GameObject go = new GameObject("TipsLabel");
+        go.transform.SetParent(transform, false);
+        go.transform.localPosition = new Vector3(0, mTipSpace * TipLabelArr.Count, 0);
+        TipsLabel tip = go.AddComponent<TipsLabel>();
+        tip.LabelBg = go.AddComponent<UISprite>();
+        GameObject label = new GameObject("Label");
+        label.transform.SetParent(go.transform, false);
+        tip.Label = label.AddComponent<UILabel>();
+        tip.Label.text = text;
+        tip._ChatMessage = this;
+        TipLabelArr.Add(tip);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//NPC 对话框
+public class DialogController : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+// 主角的动作和方向
+public class DisplayGameObjectMain : DisplayGameObject
+{
+}

@@ -1,0 +1,354 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+using InterMsg.TLV;
+using InterSource;
+using UnityEngine;
+
+namespace InterMsg
+{
+    /// <summary>The game's network client. TheInit connects to the game server and reads its frames (Tlv) on a
+    /// background thread; the requests write one frame each. Answers fill the model below and are handed on as
+    /// Msgparam: scene messages to GameMsgReceive.interTogame (queued there), UI messages to uiToui and talk
+    /// replies to MsgDispatch, both through NetPump on the main thread.</summary>
+    public class InterClient
+    {
+        // UI messages (uiToui) this client sends; 8192, 5120 and 3074 are the codes the login code already uses.
+        public const int UI_CONNECTED = 8193;     // connected: the login flow goes on with LoginController.Connect()
+        public const int UI_CONNECT_FAILED = 8192; // could not connect, or the connection dropped
+        public const int UI_BACK_TO_LOGIN = 5120;
+        public const int UI_AUTH_OK = 5126;       // authenticated: the login flow goes on with ListCharacter()
+        public const int UI_CHAR_LIST = 5127;     // mCharList is filled: show the character select panel
+        public const int UI_DELETE_CHAR = 5128;   // param bool: SelectCharacter.SuccessDelete or FailedDelete
+        public const int UI_ALERT = 3074;         // param string: a toast
+        public const int UI_TALK = 12544;         // param {windowid,talkid,window,msg}: a talk window's reply
+        public const int UI_CHAT = 12545;         // param {channel,name,text}: a chat line
+        public const int UI_SHOP = 12546;         // param {srcid,data:List<InterGoods>}: XiDianBuyPanel.SetData
+        public const int UI_VIP = 12547;          // param {time,draw}: VIP.setTime and setDrawStatus
+
+        public InterGhost mMainCharacter;
+        public InterMap mMap;
+        public List<InterChar> mCharList = new List<InterChar>();
+        public Dictionary<int, InterItemDef> mItemDesp2 = new Dictionary<int, InterItemDef>();
+        public Hashtable mSkillDesp = new Hashtable();
+        public Dictionary<int, InterMountDef> mMountDesp = new Dictionary<int, InterMountDef>();
+        public Dictionary<int, Dictionary<int, InterEquipWindow>> mTargetEquipWindow = new Dictionary<int, Dictionary<int, InterEquipWindow>>();
+        public Dictionary<string, object> mEnable_Window = new Dictionary<string, object>();
+        public Dictionary<int, object> mCountDownTime = new Dictionary<int, object>();
+        public InterVcoinShop mVcoinShopNpc = new InterVcoinShop();
+        public string mKingGuild = string.Empty;
+        public int mWarState;
+        public int mMoveStep;
+        public int mUpStoneFusionNum;
+        public int mFeatherFusionNum;
+        public int mGemStoneFusionNum;
+        public int mUpStoneMaxLevel;
+        public int mFeatherMaxLevel;
+        public int mGemStoneMaxLevel;
+        public int mGemStoneTypeMax;
+        public int mGemStoneDebrislType;
+        public int mFusionPriorityBindFlag;
+
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
+        TcpClient mTcp;
+        Stream mStream;
+        GameMsgReceive mGame;
+        bool mClosed;
+        bool mRegUser;
+
+        public void TheInit(string ip, int port)
+        {
+            if (Global.mUIReceive.GetComponent<NetPump>() == null) Global.mUIReceive.AddComponent<NetPump>();
+            if (Global.mGameReceive != null) mGame = Global.mGameReceive.GetComponent<GameMsgReceive>();
+            Thread t = new Thread(() => Run(ip, port));
+            t.IsBackground = true;
+            t.Start();
+        }
+
+        void Run(string ip, int port)
+        {
+            try
+            {
+                mTcp = new TcpClient();
+                mTcp.Connect(ip, port);
+                mStream = mTcp.GetStream();
+                ToUI(UI_CONNECTED, null);
+                BinaryReader r = new BinaryReader(mStream);
+                int type;
+                string body;
+                while (Tlv.Read(r, out type, out body))
+                {
+                    try { Answer(type, JsonNode.Parse(body)); }
+                    catch (Exception e) { Debug.Log("InterClient: answer " + type + ": " + e.Message); }
+                }
+            }
+            catch (Exception e)
+            {
+                if (!mClosed) Debug.Log("InterClient: " + e.Message);
+            }
+            if (!mClosed) ToUI(UI_CONNECT_FAILED, null);
+        }
+
+        public void DestroyTheEnd()
+        {
+            mClosed = true;
+            if (mTcp != null) mTcp.Close();
+        }
+
+        /// <summary>Called each frame by NetPump: once the scene has taken the chosen character (UI_REG sets
+        /// GameMsgReceive.enterflag), CMD_REG_USER lets it ask EnterGame for that character.</summary>
+        public void Tick()
+        {
+            if (mGame == null || !mGame.enterflag) mRegUser = false;
+            else if (!mRegUser)
+            {
+                mRegUser = true;
+                ToGame((int)_NET_UI_CMD.CMD_REG_USER, null);
+            }
+        }
+
+        void Send(int type, object body)
+        {
+            lock (this)
+            {
+                if (mStream != null && !mClosed) Tlv.Write(mStream, type, JsonSerializer.SerializeToUtf8Bytes(body, Json));
+            }
+        }
+
+        public void Authenticate(int id, string key, int version, int flag) { Send(Tlv.AUTH, new { id, key, version, flag }); }
+        public void ListCharacter(int area) { Send(Tlv.LIST_CHAR, new { area }); }
+        public void CreateCharacter(string name, int job, int gender) { Send(Tlv.CREATE_CHAR, new { name, job, gender }); }
+        public void DeleteCharacter(string name) { Send(Tlv.DELETE_CHAR, new { name }); }
+        public void EnterGame(string name) { Send(Tlv.ENTER_GAME, new { name }); }
+        public void BagUseItem(int pos, int typeID, int num) { Send(Tlv.BAG_USE_ITEM, new { pos, typeID, num }); }
+        public void UseSkill(int skill, int x, int y, uint target, int flag) { Send(Tlv.USE_SKILL, new { skill, x, y, target, flag }); }
+        public void NpcTalk(int npc, string evt) { Send(Tlv.NPC_TALK, new { npc, evt }); }
+        public void IconTalk(string window, string param, string evt) { Send(Tlv.ICON_TALK, new { window, param, evt }); }
+        public void PlayerTalk(int seed, string msg) { Send(Tlv.PLAYER_TALK, new { seed, msg }); }
+        public void NpcBuy(uint shop, int page, int pos, int good, int typeID, int num) { Send(Tlv.NPC_BUY, new { shop, page, pos, good, typeID, num }); }
+        public void VcoinShopList(int flag, int page) { Send(Tlv.VCOIN_SHOP_LIST, new { flag, page }); }
+        public void PickUp(uint id) { Send(Tlv.PICK_UP, new { id }); }
+        public void GetVipinfo(int vip) { Send(Tlv.GET_VIPINFO, new { vip }); }
+        public void ReqToDraw(int svip, int vip, int flag) { Send(Tlv.REQ_TO_DRAW, new { svip, vip, flag }); }
+        public void ReqToBuyVip(int type) { Send(Tlv.REQ_TO_BUY_VIP, new { type }); }
+        public void OpenMail() { Send(Tlv.OPEN_MAIL, new { }); }
+        public void CountDownFinish() { Send(Tlv.COUNTDOWN_FINISH, new { }); }
+        public void GetItemDesp(int typeID, string name) { Send(Tlv.GET_ITEM_DESP, new { typeID, name }); }
+
+        public void DoGemStoneFusion(int p0, int p1, int p2, int p3, int target, int luckPos, int autoBuy)
+        {
+            Send(Tlv.GEM_FUSION, new { pos = new int[] { p0, p1, p2, p3 }, target, luckPos, autoBuy });
+        }
+
+        // ---- answers (reading thread) ----
+
+        void Answer(int type, JsonNode n)
+        {
+            switch (type)
+            {
+                case Tlv.A_AUTH:
+                    if ((bool)n["ok"]) ToUI(UI_AUTH_OK, null);
+                    else { ToUI(UI_ALERT, "验证失败！"); ToUI(UI_BACK_TO_LOGIN, null); }
+                    break;
+                case Tlv.A_CHAR_LIST:
+                    mCharList = n["chars"].Deserialize<List<InterChar>>(Json);
+                    ToUI(UI_CHAR_LIST, null);
+                    break;
+                case Tlv.A_DELETE_CHAR:
+                    ToUI(UI_DELETE_CHAR, (bool)n["ok"]);
+                    break;
+                case Tlv.A_MAIN_CHAR:
+                    InterGhost me = n["ghost"].Deserialize<InterGhost>(Json);
+                    SetItems(me, n["items"]);
+                    foreach (InterSkill s in n["skills"].Deserialize<List<InterSkill>>(Json)) me.mSkills[s.mTypeID] = s;
+                    AddDefs(n["defs"]);
+                    lock (mMountDesp)
+                        foreach (InterMountDef d in n["mounts"].Deserialize<List<InterMountDef>>(Json)) mMountDesp[d.mType_id] = d;
+                    lock (mEnable_Window) mEnable_Window["windownid"] = n["windows"].Deserialize<List<int>>(Json);
+                    lock (mCountDownTime)
+                        foreach (JsonNode c in n["countdown"].AsArray())
+                        {
+                            Dictionary<object, object> t = new Dictionary<object, object>();
+                            t["id"] = (int)c["id"];
+                            t["delay"] = (int)c["delay"];
+                            t["NowTime"] = DateTime.Now.ToUniversalTime().Ticks / 10000000;
+                            mCountDownTime[(int)c["id"]] = t;
+                        }
+                    Patch(this, n["client"]);
+                    mMainCharacter = me;
+                    ToGame((int)_NET_UI_CMD.CMD_REG_USER_CLOSE, null);
+                    break;
+                case Tlv.A_ENTER_MAP:
+                    EnterMap(n);
+                    break;
+                case Tlv.A_ITEM_DEFS:
+                    AddDefs(n["defs"]);
+                    break;
+                case Tlv.A_ITEMS:
+                    SetItems(mMainCharacter, n["items"]);
+                    Post(() => AFEngine.MsgDispatch.Dispatch((int)WorldData.MSG.Item2BAG_update, null));
+                    break;
+                case Tlv.A_GHOST:
+                    AddGhost(n["ghost"].Deserialize<InterGhost>(Json));
+                    break;
+                case Tlv.A_BYE:
+                    lock (mMap.mGhosts) mMap.mGhosts.Remove(n["id"].ToString());
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_MAP_MEET_DEQUEUE, (uint)n["id"]);
+                    break;
+                case Tlv.A_MOVE:
+                    Move(n);
+                    break;
+                case Tlv.A_HP:
+                    InterGhost hg = Ghost(n);
+                    hg.mHp = (int)n["hp"];
+                    if (n["max"] != null) hg.mMaxHp = (int)n["max"];
+                    hg.mDead = hg.mHp > 0 ? 0 : 1;
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", hg.mID, "hp", hg.mHp, "hp_change", (int)n["change"]));
+                    break;
+                case Tlv.A_SET:
+                    InterGhost sg = Ghost(n);
+                    Patch(sg, n["set"]);
+                    if (n["set"]["mLevel"] == null) ToGame((int)_NET_UI_CMD.CMD_MOTION_PLAYER_CHANGE, sg.mID);
+                    else ToGame((int)_NET_UI_CMD.CMD_MOTION_PLAY_EFFECT, Dict("skill_name", "levelup",
+                        "skill_type", (int)SkillTypeConstant.LEVEL_UP_EFFECT, "paramID", sg.mID, "resID", 0,
+                        "ownerID", sg.mID, "paramX", sg.mX, "paramY", sg.mY));
+                    break;
+                case Tlv.A_BUFF:
+                    InterGhost bg = Ghost(n);
+                    InterStatus st = n["status"].Deserialize<InterStatus>(Json);
+                    lock (bg.mStatus) bg.mStatus[st.id] = st;
+                    Dictionary<string, object> buff = new Dictionary<string, object>();
+                    buff["ID"] = bg.mID;
+                    buff["status"] = st;
+                    ToGame((int)_NET_UI_CMD.CMD_PROCESS_PLAYER_BUFF_CHANGE, buff);
+                    break;
+                case Tlv.A_USE_SKILL:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_USE_SKILL_RES, Dict("srcid", (uint)n["id"], "skill_type", (int)n["skill"],
+                        "skill_name", n["skill"].ToString(), "paramX", (int)n["x"], "paramY", (int)n["y"],
+                        "paramID", (uint)n["target"], "resID", (int)n["skill"]));
+                    break;
+                case Tlv.A_CHAT:
+                    ToUI(UI_CHAT, Dict("channel", (int)n["channel"], "name", (string)n["name"], "text", (string)n["text"]));
+                    break;
+                case Tlv.A_TALK:
+                    Dictionary<object, object> talk = Dict("windowid", (int)n["windowid"], "talkid", (int)n["talkid"],
+                        "window", (string)n["window"], "msg", (string)n["msg"]);
+                    Post(() => AFEngine.MsgDispatch.Dispatch((int)InterMessage.Wn_talk, talk));
+                    ToUI(UI_TALK, talk);
+                    break;
+                case Tlv.A_ALERT:
+                    ToUI(UI_ALERT, (string)n["text"]);
+                    break;
+                case Tlv.A_VIP:
+                    ToUI(UI_VIP, Dict("time", (int)n["time"], "draw", (int)n["draw"]));
+                    break;
+                case Tlv.A_SHOP:
+                    InterVcoinShop shop = new InterVcoinShop();
+                    shop.mSrcID = (uint)n["srcid"];
+                    shop.mNpcGoodPage = (int)n["page"];
+                    shop.mGoods = n["goods"].Deserialize<List<InterGoods>>(Json);
+                    mVcoinShopNpc = shop;
+                    ToUI(UI_SHOP, Dict("srcid", shop.mSrcID, "data", shop.mGoods));
+                    break;
+            }
+        }
+
+        void EnterMap(JsonNode n)
+        {
+            InterMap map = new InterMap();
+            Patch(map, n["map"]);
+            map.mSafeAreas = n["safe"].Deserialize<List<InterMapSafeArea>>(Json);
+            Patch(mMainCharacter, n["me"]);
+            map.mGhosts[mMainCharacter.mID.ToString()] = mMainCharacter;
+            mMap = map;
+            ToGame((int)_NET_UI_CMD.CMD_ENTERMAP, map);
+            foreach (InterMapSafeArea a in map.mSafeAreas) ToGame((int)_NET_UI_CMD.CMD_MAP_SAFE_AREA, a);
+            foreach (InterMapConn c in n["conn"].Deserialize<List<InterMapConn>>(Json)) ToGame((int)_NET_UI_CMD.CMD_MAP_CONNECT, c);
+            foreach (InterGhost g in n["ghosts"].Deserialize<List<InterGhost>>(Json)) AddGhost(g);
+            Post(() => { if (InterSourceEvent.ENTERGAMEOK != null) InterSourceEvent.ENTERGAMEOK(map); });
+        }
+
+        void AddGhost(InterGhost g)
+        {
+            lock (mMap.mGhosts) mMap.mGhosts[g.mID.ToString()] = g;
+            ToGame((int)_NET_UI_CMD.CMD_MOTION_MAP_MEET_ADD_QUEUE, g);
+        }
+
+        void Move(JsonNode n)
+        {
+            InterGhost g = Ghost(n);
+            g.mX = (int)n["x"];
+            g.mY = (int)n["y"];
+            g.mDir = (int)n["dir"];
+            ToGame((bool)n["run"] ? (int)_NET_UI_CMD.CMD_MOTION_RUN_RES : (int)_NET_UI_CMD.CMD_MOTION_WALK_RES,
+                Dict("srcid", g.mID, "newx", g.mX, "newy", g.mY, "dir", g.mDir));
+        }
+
+        /// <summary>The ghost a push names by "id" (the main character when it has none).</summary>
+        InterGhost Ghost(JsonNode n)
+        {
+            if (n["id"] == null) return mMainCharacter;
+            lock (mMap.mGhosts) return mMap.mGhosts[n["id"].ToString()];
+        }
+
+        void SetItems(InterGhost g, JsonNode items)
+        {
+            lock (g.mItems)
+            {
+                g.mItems.Clear();
+                foreach (InterItem it in items.Deserialize<List<InterItem>>(Json)) g.mItems[it.mPosition] = it;
+            }
+        }
+
+        void AddDefs(JsonNode defs)
+        {
+            lock (mItemDesp2)
+                foreach (InterItemDef d in defs.Deserialize<List<InterItemDef>>(Json)) mItemDesp2[d.mTypeID] = d;
+        }
+
+        /// <summary>Sets the public fields of o that the JSON object names.</summary>
+        static void Patch(object o, JsonNode n)
+        {
+            if (n == null) return;
+            foreach (KeyValuePair<string, JsonNode> p in n.AsObject())
+            {
+                FieldInfo f = o.GetType().GetField(p.Key);
+                if (f != null) f.SetValue(o, p.Value.Deserialize(f.FieldType, Json));
+            }
+        }
+
+        static Dictionary<object, object> Dict(params object[] kv)
+        {
+            Dictionary<object, object> d = new Dictionary<object, object>();
+            for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+            return d;
+        }
+
+        void ToGame(int code, object param)
+        {
+            Msgparam m = new Msgparam();
+            m.msgType = code;
+            m.param = param;
+            mGame.interTogame(m);
+        }
+
+        static void ToUI(int code, object param)
+        {
+            Msgparam m = new Msgparam();
+            m.msgType = code;
+            m.param = param;
+            Post(() => Global.mUIReceive.SendMessage("uiToui", m));
+        }
+
+        static void Post(System.Action a)
+        {
+            NetPump.Post(a);
+        }
+    }
+}

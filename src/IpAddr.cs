@@ -1,0 +1,5 @@
+// 备用服务器地址 (host:port)
+public class IpAddr
+{
+	public string Ip;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+//升级与活动推送音效
+public class LevelUpHDTSSound : MonoBehaviour
+{
+    void Awake()
+    {
+        if (GetComponent<AudioSource>() == null) gameObject.AddComponent<AudioSource>();
+    }
+
+    //播放 Resources 的 Audio/<id>
+    public void PlaySound(int id)
+    {
+        AudioSource audio = GetComponent<AudioSource>();
+        audio.clip = Resources.Load("Audio/" + id, typeof(AudioClip)) as AudioClip;
+        audio.Play();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//加载面板
+public class LoadingPanel : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//坐骑面板
+public class Mount : MonoBehaviour
+{
+}

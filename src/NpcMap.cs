@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// NPC 小地图
+public class NpcMap : MonoBehaviour
+{
+}

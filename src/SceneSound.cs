@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//场景音效
+public class SceneSound : MonoBehaviour
+{
+}

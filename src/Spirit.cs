@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//精灵塔面板
+public class Spirit : MonoBehaviour
+{
+}

@@ -1,0 +1,41 @@
+using System.IO;
+using System.Text;
+
+namespace InterMsg.TLV
+{
+    /// <summary>The frames between InterClient and the game server: int32 type, int32 length (little-endian),
+    /// then that many bytes of UTF-8 JSON. Types below 100 are requests, from 100 on answers and pushes.</summary>
+    public class Tlv
+    {
+        public const int AUTH = 1, LIST_CHAR = 2, CREATE_CHAR = 3, DELETE_CHAR = 4, ENTER_GAME = 5, BAG_USE_ITEM = 6,
+            USE_SKILL = 7, NPC_TALK = 8, ICON_TALK = 9, PLAYER_TALK = 10, NPC_BUY = 11, VCOIN_SHOP_LIST = 12, PICK_UP = 13,
+            GET_VIPINFO = 14, REQ_TO_DRAW = 15, REQ_TO_BUY_VIP = 16, GEM_FUSION = 17, OPEN_MAIL = 18,
+            COUNTDOWN_FINISH = 19, GET_ITEM_DESP = 20;
+
+        public const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105,
+            A_ITEM_DEFS = 106, A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112,
+            A_BUFF = 113, A_CHAT = 114, A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+
+        public static void Write(Stream s, int type, byte[] body)
+        {
+            BinaryWriter w = new BinaryWriter(s);
+            w.Write(type);
+            w.Write(body.Length);
+            w.Write(body);
+            w.Flush();
+        }
+
+        /// <summary>Reads one frame; false at the end of the stream.</summary>
+        public static bool Read(BinaryReader r, out int type, out string body)
+        {
+            body = null;
+            try { type = r.ReadInt32(); }
+            catch (EndOfStreamException) { type = 0; return false; }
+            int len = r.ReadInt32();
+            byte[] b = r.ReadBytes(len);
+            if (b.Length < len) return false;
+            body = Encoding.UTF8.GetString(b);
+            return true;
+        }
+    }
+}

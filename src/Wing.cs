@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//翅膀面板
+public class Wing : MonoBehaviour
+{
+}

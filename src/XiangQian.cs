@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+//宝石镶嵌
+public class XiangQian : MonoBehaviour
+{
+    public class Target
+    {
+        public InterMsg.InterItemDef ItemDef;//要镶嵌的装备
+    }
+
+    public Target XQTarget = new Target();
+    public int[] InlayTask = new int[4];//各孔待镶嵌的宝石 typeID, 0 为空
+    public Shader mShader;
+    private List<KeyValuePair<UITexture, string>> mTextureTasks = new List<KeyValuePair<UITexture, string>>();
+
+    public void SelectGemToHole(int hole, int typeID)
+    {
+        InlayTask[hole] = typeID;
+    }
+
+    //图标还没下载好, 等下好再贴
+    public void AddTextureTask(UITexture texture, string url)
+    {
+        mTextureTasks.Add(new KeyValuePair<UITexture, string>(texture, url));
+    }
+
+    void Update()
+    {
+        for (int i = mTextureTasks.Count - 1; i >= 0; i--)
+        {
+            byte[] data = Global.netload.LoadData(mTextureTasks[i].Value, 288);
+            if (data == null) continue;
+            Material material = new Material(mShader);
+            material.mainTexture = Global.byte2texture(data);
+            mTextureTasks[i].Key.material = material;
+            mTextureTasks.RemoveAt(i);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//坐标
+public class coordinate : MonoBehaviour
+{
+}

@@ -1,0 +1,13 @@
+// 角色动作状态 (STATE_NULL = 没有进行中的动作)
+public enum ePlayerState
+{
+	STATE_NULL = 0,
+	STATE_STAND,
+	STATE_IDLE,
+	STATE_WALK,
+	STATE_RUN,
+	STATE_ATTACK,
+	STATE_MAGIC,
+	STATE_INJURY,
+	STATE_DIE
+}

@@ -1,0 +1,194 @@
+// Stand-in for UnityEngine.Resources, TextAsset and AssetBundle: art comes back as blank placeholders, prefabs get the
+// scripts data/prefabs.json lists for them, text from data/Resources, and a bundle is just its bytes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        static Dictionary<string, string[]> prefabs;
+        static GameObject holder;
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+
+        public static Object Load(string path, Type type)
+        {
+            var key = type.FullName + ":" + path;
+            if (!loaded.TryGetValue(key, out var o) || o == null) loaded[key] = o = Create(path, type);
+            return o;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+
+        static string Data(string name)
+        {
+            return Application.Settings.TryGetValue("dataFolder", out var d) ? Path.Combine(d, name) : name;
+        }
+
+        static Object Create(string path, Type type)
+        {
+            if (type == typeof(GameObject)) return Prefab(path);
+            if (typeof(Component).IsAssignableFrom(type)) return Blank(path).AddComponent(type);
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = path;
+            if (asset is TextAsset t)
+            {
+                var dir = Data(Path.Combine("Resources", Path.GetDirectoryName(path)));
+                var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+                if (file != null) t.bytes = File.ReadAllBytes(file);
+            }
+            return asset;
+        }
+
+        /// <summary>An object that is not in the scene: a child of an inactive holder, so its scripts do not run.</summary>
+        static GameObject Blank(string name)
+        {
+            if (holder == null) { holder = new GameObject("Resources"); holder.SetActive(false); }
+            var go = new GameObject(name);
+            go.transform.SetParent(holder.transform, false);
+            return go;
+        }
+
+        static GameObject Prefab(string path)
+        {
+            var go = Blank(path.Substring(path.LastIndexOf('/') + 1));
+            loaded[typeof(GameObject).FullName + ":" + path] = go;
+            if (Prefabs().TryGetValue(path, out var types))
+                foreach (var name in types) FillReferences(go.AddComponent(FindType(name)));
+            return go;
+        }
+
+        static Dictionary<string, string[]> Prefabs()
+        {
+            if (prefabs == null) prefabs = Json("prefabs.json");
+            return prefabs;
+        }
+
+        static Dictionary<string, string[]> Json(string name)
+        {
+            return File.Exists(Data(name))
+                ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Data(name)))
+                : new Dictionary<string, string[]>();
+        }
+
+        static Type FindType(string name)
+        {
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = a.GetType(name);
+                if (t != null) return t;
+            }
+            throw new TypeLoadException("prefabs.json names an unknown type: " + name);
+        }
+
+        /// <summary>What a scene or prefab would have set (not Unity API; the host calls it too). A null reference field of a
+        /// game script gets the prefab that data/prefabs.json lists as "Class.field"; else a script of its type above it in
+        /// the hierarchy; else a blank child named after the field, carrying what data/scene.json lists for "Class.field"
+        /// ("../Type" goes on a parent made for it). A blank game script's own fields are filled the same way.</summary>
+        public static void FillReferences(Component c) { FillReferences(c, 0); }
+
+        static Dictionary<string, string[]> scene;
+
+        static void FillReferences(Component c, int depth)
+        {
+            if (scene == null) scene = Json("scene.json");
+            foreach (var f in Cloner.SerializedFields(c.GetType()))
+            {
+                var ft = f.FieldType;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(c) != null) continue;
+                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                var key = f.DeclaringType.Name + "." + f.Name;
+                if (Prefabs().ContainsKey(key)) { Set(f, c, ((GameObject)Load(key)).transform); continue; }
+                var up = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Above(c.transform.parent, ft);
+                if (up != null) { f.SetValue(c, up); continue; }
+                var child = c.transform.Find(f.Name);
+                if (child != null) { Set(f, c, child); continue; }
+                var parent = c.transform;
+                scene.TryGetValue(key, out var extras);
+                extras = extras ?? new string[0];
+                if (extras.Any(e => e.StartsWith("../")))
+                {
+                    parent = new GameObject(f.Name + "Parent").transform;
+                    parent.SetParent(c.transform, false);
+                    foreach (var e in extras.Where(e => e.StartsWith("../"))) parent.gameObject.AddComponent(FindType(e.Substring(3)));
+                }
+                child = new GameObject(f.Name).transform;
+                child.SetParent(parent, false);
+                foreach (var e in extras.Where(e => !e.StartsWith("../"))) child.gameObject.AddComponent(FindType(e));
+                // a panel of the game's own that the scene holds stays closed until the code opens it
+                bool panel = ft.Assembly != typeof(Object).Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft);
+                if (panel) child.gameObject.SetActive(false);
+                var value = Set(f, c, child);
+                if (panel && depth < 3) FillReferences((Component)value, depth + 1);
+            }
+        }
+
+        static Component Above(Transform t, Type type)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var x = t.gameObject.GetComponent(type);
+                if (x != null) return x;
+            }
+            return null;
+        }
+
+        static object Set(System.Reflection.FieldInfo f, Component c, Transform t)
+        {
+            var ft = f.FieldType;
+            object v = ft == typeof(GameObject) ? t.gameObject : ft == typeof(Transform) ? t : t.GetComponent(ft) ?? t.gameObject.AddComponent(ft);
+            f.SetValue(c, v);
+            return v;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public byte[] bytes { get; internal set; } = new byte[0];
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+    }
+
+    public class AssetBundle : Object
+    {
+        byte[] data;
+        Object main;
+
+        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle { data = binary }; }
+
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+        {
+            return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary), isDone = true };
+        }
+
+        /// <summary>A texture if the bytes are a PNG or JPEG image, else a TextAsset holding them.</summary>
+        public Object mainAsset
+        {
+            get
+            {
+                if (ReferenceEquals(main, null))
+                {
+                    var tex = new Texture2D(0, 0);
+                    main = tex.LoadImage(data) ? tex : (Object)new TextAsset { bytes = data };
+                }
+                return main;
+            }
+        }
+
+        public Object[] LoadAllAssets() { return new[] { mainAsset }; }
+
+        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+}
