@@ -15,7 +15,7 @@ public static class Scene
     public static readonly string[][] Roots =
     {
         new[] { "Main Camera", "UnityEngine.Camera", "CameraEffect" },
-        new[] { "UI Root", "UIMsgReceive" },
+        new[] { "UIRoot", "UIMsgReceive" },
         new[] { "AF_Recieve", "Recieve", "AfAssetLoader" },
         new[] { "Login", "LoginController" },
         new[] { "Game", "GameMsgReceive", "XmlDataParse", "HookController" },

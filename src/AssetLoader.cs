@@ -115,6 +115,7 @@ public class AfAssetLoader : MonoBehaviour {
 					UnloadAssetBunlde(managerKey, assetBd);
 
 				}
+				_assetManager.Del(managerKey);
 				www = null;
 				yield return null;
 				break;

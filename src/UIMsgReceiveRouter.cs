@@ -7,6 +7,7 @@ public partial class UIMsgReceive
 {
     //有脚本的面板 (场景里设好)
     public SelectCharacter mSelectCharacter;
+    public SelectServer mSelectServer;//选服
     public TreasureDig mTreasureDig;//寻宝
     public TesewanfaPanel mTesewanfaPanel;//特色玩法与 Boss
     public EightDiagrams mEightDiagrams;//聚宝八卦
@@ -118,7 +119,23 @@ public partial class UIMsgReceive
                 Open(CREATECHAR);
                 break;
             case 5136://服务器列表
-                Open(SELECTSERV);
+                Open(SELECTSERV, ref mSelectServer);
+                break;
+            case InterMsg.InterClient.UI_CONNECTED://连上游戏服, 去验证
+                _LoginController.Connect();
+                break;
+            case InterMsg.InterClient.UI_AUTH_OK://验证通过, 取角色列表
+                _LoginController.ListCharacter();
+                break;
+            case InterMsg.InterClient.UI_CHAR_LIST://角色列表到了, 选角色
+                CloseAllLoginPanel();
+                ClosePanel(LOGINPANEL, false);
+                if (Global.mInterClient.mCharList.Count == 0) Open(CREATECHAR);
+                else Open(SELECTCHAR, ref mSelectCharacter);
+                break;
+            case InterMsg.InterClient.UI_DELETE_CHAR://删除角色的回答
+                if ((bool)msg.param) mSelectCharacter.SuccessDelete();
+                else mSelectCharacter.FailedDelete();
                 break;
             case 5632://切换账号
                 OffLineBackState = 1;

@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("engine")]
 public class HostTests
 {
     [Fact]

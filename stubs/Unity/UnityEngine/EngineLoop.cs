@@ -94,7 +94,7 @@ namespace UnityEngine
             {
                 var inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
                 Exceptions.Add(inner);
-                var at = (inner.StackTrace ?? "").Split('\n').FirstOrDefault(l => !l.Contains("UnityEngine.")) ?? "";
+                var at = (inner.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains(" in ") && !l.Contains("UnityEngine.")) ?? "";
                 Debug.LogError(inner.GetType().Name + ": " + inner.Message + " " + at.Trim());
             }
         }

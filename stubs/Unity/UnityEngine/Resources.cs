@@ -83,10 +83,10 @@ namespace UnityEngine
         {
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                var t = a.GetType(name);
+                var t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
                 if (t != null) return t;
             }
-            throw new TypeLoadException("prefabs.json names an unknown type: " + name);
+            throw new TypeLoadException("data/prefabs.json or scene.json names an unknown type: " + name);
         }
 
         /// <summary>What a scene or prefab would have set (not Unity API; the host calls it too). A null reference field of a
@@ -103,9 +103,11 @@ namespace UnityEngine
             foreach (var f in Cloner.SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
-                if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(c) != null) continue;
-                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
                 var key = f.DeclaringType.Name + "." + f.Name;
+                if (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { FillList(c, f, key); continue; }
+                if (f.GetValue(c) != null) continue;
+                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 if (Prefabs().ContainsKey(key)) { Set(f, c, ((GameObject)Load(key)).transform); continue; }
                 var up = ft == typeof(GameObject) || ft == typeof(Transform) ? null : Above(c.transform.parent, ft);
                 if (up != null) { f.SetValue(c, up); continue; }
@@ -118,16 +120,55 @@ namespace UnityEngine
                 {
                     parent = new GameObject(f.Name + "Parent").transform;
                     parent.SetParent(c.transform, false);
-                    foreach (var e in extras.Where(e => e.StartsWith("../"))) parent.gameObject.AddComponent(FindType(e.Substring(3)));
+                    foreach (var e in extras.Where(e => e.StartsWith("../"))) Add(parent.gameObject, e.Substring(3), c);
                 }
                 child = new GameObject(f.Name).transform;
                 child.SetParent(parent, false);
-                foreach (var e in extras.Where(e => !e.StartsWith("../"))) child.gameObject.AddComponent(FindType(e));
+                foreach (var e in extras.Where(e => !e.StartsWith("../"))) Add(child.gameObject, e, c);
                 // a panel of the game's own that the scene holds stays closed until the code opens it
                 bool panel = ft.Assembly != typeof(Object).Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft);
                 if (panel) child.gameObject.SetActive(false);
                 var value = Set(f, c, child);
                 if (panel && depth < 3) FillReferences((Component)value, depth + 1);
+            }
+        }
+
+        /// <summary>A serialized list or array is never null; data/scene.json's "[N]" gives it N elements, blank
+        /// children for objects and components.</summary>
+        static void FillList(Component c, System.Reflection.FieldInfo f, string key)
+        {
+            var ft = f.FieldType;
+            var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+            int n = 0;
+            if (scene.TryGetValue(key, out var spec) && spec.Length > 0 && spec[0].StartsWith("[")) n = int.Parse(spec[0].Trim('[', ']'));
+            var list = (System.Collections.IList)f.GetValue(c);
+            if (list != null && list.Count >= n) return;
+            if (ft.IsArray) list = Array.CreateInstance(et, n);
+            else if (list == null) list = (System.Collections.IList)Activator.CreateInstance(ft);
+            for (int i = ft.IsArray ? 0 : list.Count; i < n; i++)
+            {
+                object v = null;
+                if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract)
+                {
+                    var go = new GameObject(f.Name + i);
+                    go.transform.SetParent(c.transform, false);
+                    v = et == typeof(GameObject) ? go : et == typeof(Transform) ? go.transform : (object)go.AddComponent(et);
+                }
+                if (ft.IsArray) list[i] = v; else list.Add(v);
+            }
+            f.SetValue(c, list);
+        }
+
+        /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field.</summary>
+        static void Add(GameObject go, string spec, Component owner)
+        {
+            var parts = spec.Split(' ');
+            var added = go.AddComponent(FindType(parts[0]));
+            foreach (var p in parts.Skip(1))
+            {
+                var kv = p.Split('=');
+                var f = added.GetType().GetField(kv[0]);
+                f.SetValue(added, kv[1] == "^" ? (object)owner.gameObject : Convert.ChangeType(kv[1], f.FieldType));
             }
         }
 

@@ -40,7 +40,8 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !done; } }
         /// <summary>Null on success, else the HTTP status or the exception's message.</summary>
         public string error { get; private set; }
-        public byte[] bytes { get { return data; } }
+        /// <summary>A new copy on each read, as Unity's is.</summary>
+        public byte[] bytes { get { return (byte[])data.Clone(); } }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
 
         public AssetBundle assetBundle

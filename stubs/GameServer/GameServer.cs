@@ -12,7 +12,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
-public static class Program
+public static class GameServer
 {
     // request types (client -> server)
     const int AUTH = 1, LIST_CHAR = 2, CREATE_CHAR = 3, DELETE_CHAR = 4, ENTER_GAME = 5, BAG_USE_ITEM = 6, USE_SKILL = 7,
@@ -35,6 +35,18 @@ public static class Program
     public static void Main(string[] args)
     {
         Console.OutputEncoding = Encoding.UTF8;
+        Start();
+        string line;
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            if (line.Trim().Length > 0)
+                try { Console.WriteLine(Command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))); }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+    }
+
+    /// <summary>Loads the state from data/ and starts listening (the tests start it in their own process).</summary>
+    public static void Start()
+    {
+        if (Data != null) return;
         Data = FindData();
         Www = Path.Combine(Data, "www");
         JsonNode settings = Load("settings.json");
@@ -54,12 +66,6 @@ public static class Program
         http.Start();
         new Thread(() => { while (true) Http(http.GetContext()); }) { IsBackground = true }.Start();
         Console.WriteLine("game server stand-in: game 127.0.0.1:" + gamePort + ", http 127.0.0.1:" + httpPort + ", data " + Data + " (type help)");
-
-        string line;
-        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
-            if (line.Trim().Length > 0)
-                try { Console.WriteLine(Command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))); }
-                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
     }
 
     static string FindData()
@@ -86,6 +92,8 @@ public static class Program
         foreach (string v in values.AsEnumerable().Reverse())
             if (v.Length > 0 && v.IndexOfAny(new[] { '/', '\\' }) < 0 && File.Exists(file + "." + v)) { file = file + "." + v; break; }
         byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : null;
+        // the account server: a token only for the account it holds
+        if (path == "server/auth.php") body = Encoding.UTF8.GetBytes(values.Contains((string)Account["uid"]) ? (string)Account["token"] : "");
         ctx.Response.StatusCode = body == null ? 404 : 200;
         if (body != null) ctx.Response.OutputStream.Write(body, 0, body.Length);
         ctx.Response.Close();
@@ -305,7 +313,7 @@ public static class Program
         foreach (JsonNode g in ghosts.Where(g => (uint)g["mID"] == id).ToList()) ghosts.Remove(g);
     }
 
-    static string Command(string[] a)
+    public static string Command(string[] a)
     {
         string rest(int i) { return string.Join(" ", a.Skip(i)); }
         uint id() { return a[1] == "me" ? (uint)Me["mID"] : uint.Parse(a[1]); }
