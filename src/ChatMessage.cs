@@ -8,6 +8,11 @@ public class ChatMessage : ChatEventHandler
     public Dictionary<int, int> ItemList = new Dictionary<int, int>();//背包位置 → typeID, 待提示的更好装备
     public List<TipsLabel> TipLabelArr = new List<TipsLabel>();
     public float mTipSpace = 40;
+    public const int HORN = 6;//喇叭频道
+    public const string VIPMark = "[ff9900] [VIP][-]";//服务器在 VIP 玩家的话前加的标记
+    public GameObject mChatTextPrefab;//一行聊天 (ChatMessageChatText)
+    public Trumpet mTrumpet;//喇叭
+    public ShowPanel mShowPanel;//聊天里展示的物品
 
     //打开下一个更好装备的提示
     public void ShowItemChangePanel()
@@ -37,5 +42,27 @@ public class ChatMessage : ChatEventHandler
         tip.Label.text = text;
         tip._ChatMessage = this;
         TipLabelArr.Add(tip);
+    }
+
+    //一行聊天 {channel,name,text}: 喇叭频道走 Trumpet, 其余加一行 (表情, VIP, 链接)
+    public void AddChat(Dictionary<object, object> chat)
+    {
+        string name = (string)chat["name"], text = (string)chat["text"];
+        if ((int)chat["channel"] == HORN)
+        {
+            mTrumpet.Init(name, text.Replace(VIPMark, string.Empty), text.Contains(VIPMark));
+            return;
+        }
+        GameObject go = NGUITools.AddChild(gameObject, mChatTextPrefab);
+        go.name = "ChatText" + transform.childCount;
+        go.GetComponent<ChatText>().init(this, 24, 435, (int)chat["channel"], name + ":" + text, true);
+    }
+
+    //点了聊天里的链接: 展示链接的物品
+    public override void HadleLink(string url, ChatText chatText)
+    {
+        mShowPanel.gameObject.SetActive(true);
+        mShowPanel.label.text = url;
+        mShowPanel.SetEffect(url);
     }
 }

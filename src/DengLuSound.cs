@@ -1,12 +1,8 @@
 using UnityEngine;
 
 //登录音乐
+[RequireComponent(typeof(AudioSource))]
 public class DengLuSound : MonoBehaviour
 {
     public AudioClip _10300;
-
-    void Awake()
-    {
-        if (GetComponent<AudioSource>() == null) gameObject.AddComponent<AudioSource>();
-    }
 }

@@ -56,6 +56,8 @@ public partial class UIMsgReceive
                 Big(Open(INTENSIFY, ref mSmelter));
                 if (msg.param is int && (int)msg.param == 1) mSmelter.ZBQHPanel.SetActive(true);
                 break;
+            case 2816: Big(Open(SET)); break;//设置 (SET << 8, 如 1024 装备, 1280 技能)
+            case InterMsg.InterClient.UI_CHAT: _ChatMessage.AddChat((Dictionary<object, object>)msg.param); break;//聊天 {channel,name,text}
             case 3074://飘字
                 _ChatMessage.AddTips((string)msg.param);
                 break;
@@ -225,6 +227,7 @@ public partial class UIMsgReceive
             case INTENSIFY: return ref smelterPanel;
             case MALL: return ref mallPanel;
             case GUILD: return ref guildPanel;
+            case SET: return ref settingPanel;
             case CHAT: return ref chatPanel;
             case CHONGZHI: return ref mChongZhiPanel;
             case BONUSDEPOT: return ref bonusdepotPanel;
@@ -350,6 +353,25 @@ public partial class UIMsgReceive
         _GamePanelOut.gameObject.SetActive(false);
         UIPanelState = (int)global::UIPanelState.NORMAL;
         if (gc_clean) Clean();
+    }
+
+    //音乐设置 (MusicSettingPanel) 置起的开关: 全部音乐, 游戏音乐, 副本音乐
+    void Update()
+    {
+        if (AudioListenerUp) AudioListener.volume = 1;
+        if (AudioListenerDown) AudioListener.volume = 0;
+        if (GameMusicUp || GameMusicDown) Mute(GameMusic, GameMusicDown);
+        if (IncidentalMusicUp || IncidentalMusicDown) Mute(IncidentalMusic, IncidentalMusicDown);
+        AudioListenerUp = AudioListenerDown = GameMusicUp = GameMusicDown = IncidentalMusicUp = IncidentalMusicDown = false;
+    }
+
+    static void Mute(List<AudioSource> music, bool off)
+    {
+        foreach (AudioSource m in music)
+        {
+            m.volume = off ? 0 : 1;
+            m.enabled = !off;
+        }
     }
 
     public void SetDepth(GameObject obj, int depth)

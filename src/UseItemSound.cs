@@ -1,12 +1,9 @@
 using UnityEngine;
 
 //使用物品音效
+[RequireComponent(typeof(AudioSource))]
 public class UseItemSound : MonoBehaviour
 {
-    void Awake()
-    {
-        if (GetComponent<AudioSource>() == null) gameObject.AddComponent<AudioSource>();
-    }
 
     //播放 Resources 的 Audio/<id>
     public void PlaySound(int id)

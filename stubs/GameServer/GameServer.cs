@@ -303,6 +303,7 @@ public static class GameServer
   set ID FIELD VALUE             sets one InterGhost field, e.g. set me mVCoin 5000
   buff ID STATUS DURA [PARAM]    a buff (InterStatusDef id) on a ghost for DURA seconds (0 = ends)
   say NAME TEXT...               a chat line
+  horn NAME TEXT...              a horn (喇叭) line, chat channel 6
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
   quit";
@@ -362,6 +363,9 @@ public static class GameServer
                 break;
             case "say":
                 type = A_CHAT; body = Obj("channel", 0, "name", a[1], "text", rest(2)); says = a[1] + " says: " + rest(2);
+                break;
+            case "horn":
+                type = A_CHAT; body = Obj("channel", 6, "name", a[1], "text", rest(2)); says = a[1] + " horns: " + rest(2);
                 break;
             case "talk":
                 type = A_TALK; body = Obj("windowid", int.Parse(a[1]), "talkid", int.Parse(a[2]), "window", a[3], "msg", rest(4));

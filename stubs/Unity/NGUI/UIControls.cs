@@ -91,11 +91,27 @@ public class UIGrid : UIWidgetContainer
     }
 }
 
+/// <summary>Holds what was typed and shows it on its label (the label on its object when the scene sets none);
+/// a change is sent to eventReceiver's functionName with the input, as its onChange would call it.</summary>
 public class UIInput : MonoBehaviour
 {
     [SerializeField] string mValue = "";
+    public UILabel label;
+    public GameObject eventReceiver;
+    public string functionName;
 
-    public string value { get { return mValue; } set { mValue = value ?? ""; } }
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            if (mValue == (value ?? "")) return;
+            mValue = value ?? "";
+            if (label == null) label = GetComponent<UILabel>();
+            if (label != null) label.text = mValue;
+            if (eventReceiver != null) eventReceiver.SendMessage(functionName, this, SendMessageOptions.DontRequireReceiver);
+        }
+    }
 }
 
 public class UIToggle : UIWidgetContainer { }

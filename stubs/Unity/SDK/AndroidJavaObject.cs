@@ -9,7 +9,7 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         /// <summary>Calls a static SDK method: globalSetValue(key, value) stores, globalInit does nothing, AF_Init, AF_Login
-        /// and AF_Charge are answered through AF_Recieve; any other call does nothing.</summary>
+        /// and AF_Charge are answered through AF_Recieve, AF_EnterUserCenter shows (logs) the user centre; any other call does nothing.</summary>
         public void CallStatic(string methodName, params object[] args) { AFSDK.Call(methodName, args); }
 
         /// <summary>Calls a static SDK method with a result: globalGetValue(key) gives the stored value of key,
@@ -65,6 +65,7 @@ namespace UnityEngine
                 case "AF_Init": Answer("U3D_InitResult", "true"); return null;
                 case "AF_Login": Answer("U3D_LoginResult", Setting("account", "player1")); return null;
                 case "AF_Charge": Answer("U3D_PayResult", "false"); return null;
+                case "AF_EnterUserCenter": Debug.Log("SDK: user centre of account " + Setting("account", "player1")); return null;
             }
             return vals.TryGetValue(method, out v) ? v : null;
         }

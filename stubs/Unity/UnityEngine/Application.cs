@@ -45,6 +45,13 @@ namespace UnityEngine
     [System.AttributeUsage(System.AttributeTargets.Field)]
     public sealed class SerializeField : System.Attribute { }
 
+    [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : System.Attribute
+    {
+        public readonly System.Type type;
+        public RequireComponent(System.Type type) { this.type = type; }
+    }
+
     [System.AttributeUsage(System.AttributeTargets.Field)]
     public sealed class HideInInspector : System.Attribute { }
 }

@@ -50,12 +50,13 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>One frame: Start, Update, coroutines, LateUpdate, Invoke, then the destroys due.</summary>
+        /// <summary>One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, Invoke, then the destroys due.</summary>
         public static void Step()
         {
             Time.Advance();
             foreach (var s in Live())
                 if (!s.started) { s.started = true; var r = Call(s, "Start"); if (r is IEnumerator e) StartCoroutine(s, e); }
+            foreach (var s in Live()) Call(s, "FixedUpdate"); // one fixed step a frame: the frame is the fixed step
             foreach (var s in Live()) Call(s, "Update");
             foreach (var c in coroutines.ToArray()) Resume(c);
             foreach (var s in Live()) Call(s, "LateUpdate");
@@ -274,7 +275,7 @@ namespace UnityEngine
 
         internal static bool Send(GameObject go, string name, object value)
         {
-            if (!go.activeInHierarchy) return false;
+            // as Unity's SendMessage: also to scripts that are disabled or on inactive objects
             bool any = false;
             foreach (var s in go.GetComponents<MonoBehaviour>())
             {

@@ -92,14 +92,18 @@ namespace UnityEngine
         /// <summary>What a scene or prefab would have set (not Unity API; the host calls it too). A null reference field of a
         /// game script gets the prefab that data/prefabs.json lists as "Class.field"; else a script of its type above it in
         /// the hierarchy; else a blank child named after the field, carrying what data/scene.json lists for "Class.field"
-        /// ("../Type" goes on a parent made for it). A blank game script's own fields are filled the same way.</summary>
+        /// ("../Type" goes on a parent made for it; "=Class.field" is the object filled for that field). A blank game script's own fields are filled the same way.</summary>
         public static void FillReferences(Component c) { FillReferences(c, 0); }
 
         static Dictionary<string, string[]> scene;
+        static readonly Dictionary<string, object> byField = new Dictionary<string, object>();
+
+        static readonly HashSet<Component> filled = new HashSet<Component>();
 
         static void FillReferences(Component c, int depth)
         {
             if (scene == null) scene = Json("scene.json");
+            if (!filled.Add(c)) return;
             foreach (var f in Cloner.SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
@@ -116,6 +120,11 @@ namespace UnityEngine
                 var parent = c.transform;
                 scene.TryGetValue(key, out var extras);
                 extras = extras ?? new string[0];
+                if (extras.Length == 1 && extras[0].StartsWith("=") && byField.TryGetValue(extras[0].Substring(1), out var same))
+                {
+                    byField[key] = Set(f, c, same is GameObject g ? g.transform : ((Component)same).transform);
+                    continue;
+                }
                 if (extras.Any(e => e.StartsWith("../")))
                 {
                     parent = new GameObject(f.Name + "Parent").transform;
@@ -127,20 +136,38 @@ namespace UnityEngine
                 foreach (var e in extras.Where(e => !e.StartsWith("../"))) Add(child.gameObject, e, c);
                 // a panel of the game's own that the scene holds stays closed until the code opens it
                 bool panel = ft.Assembly != typeof(Object).Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft);
-                if (panel) child.gameObject.SetActive(false);
-                var value = Set(f, c, child);
+                if (panel && depth == 0 && !extras.Contains("active")) child.gameObject.SetActive(false);
+                var value = byField[key] = Set(f, c, child);
                 if (panel && depth < 3) FillReferences((Component)value, depth + 1);
             }
+            // objects of the scene that no field holds (buttons): "Class.Path" where Path is not a field
+            var type = c.GetType().Name + ".";
+            foreach (var e in scene.Where(e => e.Key.StartsWith(type) && c.GetType().GetField(e.Key.Substring(type.Length), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) == null))
+                foreach (var spec in e.Value) Add(Child(c.transform, e.Key.Substring(type.Length)).gameObject, spec, c);
+        }
+
+        /// <summary>The object at a path of names under t, made where it is missing.</summary>
+        static Transform Child(Transform t, string path)
+        {
+            foreach (var name in path.Split('/'))
+            {
+                var next = t.Find(name);
+                if (next == null) { next = new GameObject(name).transform; next.SetParent(t, false); }
+                t = next;
+            }
+            return t;
         }
 
         /// <summary>A serialized list or array is never null; data/scene.json's "[N]" gives it N elements, blank
-        /// children for objects and components.</summary>
+        /// children for objects and components (or its entries are the elements' paths under the script's object).</summary>
         static void FillList(Component c, System.Reflection.FieldInfo f, string key)
         {
             var ft = f.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
             int n = 0;
             if (scene.TryGetValue(key, out var spec) && spec.Length > 0 && spec[0].StartsWith("[")) n = int.Parse(spec[0].Trim('[', ']'));
+            bool paths = spec != null && (spec.Length == 0 || !spec[0].StartsWith("[")); // or the paths of its elements
+            if (paths) n = spec.Length;
             var list = (System.Collections.IList)f.GetValue(c);
             if (list != null && list.Count >= n) return;
             if (ft.IsArray) list = Array.CreateInstance(et, n);
@@ -150,8 +177,8 @@ namespace UnityEngine
                 object v = null;
                 if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract)
                 {
-                    var go = new GameObject(f.Name + i);
-                    go.transform.SetParent(c.transform, false);
+                    var go = paths ? Child(c.transform, spec[i]).gameObject : new GameObject(f.Name + i);
+                    if (!paths) go.transform.SetParent(c.transform, false);
                     v = et == typeof(GameObject) ? go : et == typeof(Transform) ? go.transform : (object)go.AddComponent(et);
                 }
                 if (ft.IsArray) list[i] = v; else list.Add(v);
@@ -159,9 +186,11 @@ namespace UnityEngine
             f.SetValue(c, list);
         }
 
-        /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field.</summary>
+        /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field.
+        /// "active" or "inactive" sets the object so.</summary>
         static void Add(GameObject go, string spec, Component owner)
         {
+            if (spec == "active" || spec == "inactive") { go.SetActive(spec == "active"); return; }
             var parts = spec.Split(' ');
             var added = go.AddComponent(FindType(parts[0]));
             foreach (var p in parts.Skip(1))
@@ -170,6 +199,8 @@ namespace UnityEngine
                 var f = added.GetType().GetField(kv[0]);
                 f.SetValue(added, kv[1] == "^" ? (object)owner.gameObject : Convert.ChangeType(kv[1], f.FieldType));
             }
+            // a script of the game's own on an object of the scene: a panel, closed until the code opens it, its fields filled
+            if (added is MonoBehaviour && added.GetType().Assembly != typeof(Object).Assembly) { go.SetActive(false); FillReferences(added); }
         }
 
         static Component Above(Transform t, Type type)
