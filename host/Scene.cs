@@ -162,7 +162,7 @@ public static class Scene
             case "click":
                 var target = parts.Length > 1 ? Find(parts[1]) : null;
                 if (target == null) output.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
-                else target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                else { UICamera.lastWorldPosition = target.transform.position; target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); } // the touch lands on the object
                 EngineLoop.Step();
                 break;
             case "type":

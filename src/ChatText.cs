@@ -158,6 +158,7 @@ public class ChatText : MonoBehaviour
         if (emos.Count > 0 || vipindex>0)
         {
             label.spacingY = 22;
+            CancelInvoke("fillEmo");
             Invoke("fillEmo", 0.1f);
         }
     }

@@ -121,7 +121,7 @@ public class ShowPanel : MonoBehaviour
                     index = 0;
                 }
 
-                EffectSP.spriteName = tmps[0] + index;
+                EffectSP.spriteName = tmps[0] + "_" + index;
             }
         }
     }

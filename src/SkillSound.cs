@@ -1,15 +1,9 @@
 using UnityEngine;
 
 // 技能音效: PlaySound(id) 播放 Audio/id
+[RequireComponent(typeof(AudioSource))]
 public class SkillSound : MonoBehaviour
 {
-	void Awake ()
-	{
-		if (GetComponent<AudioSource> () == null) {
-			gameObject.AddComponent<AudioSource> ();
-		}
-	}
-
 	public void PlaySound (int id)
 	{
 		AudioSource audio = GetComponent<AudioSource> ();

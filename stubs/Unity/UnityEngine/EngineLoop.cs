@@ -56,10 +56,11 @@ namespace UnityEngine
             Time.Advance();
             foreach (var s in Live())
                 if (!s.started) { s.started = true; var r = Call(s, "Start"); if (r is IEnumerator e) StartCoroutine(s, e); }
-            foreach (var s in Live()) Call(s, "FixedUpdate"); // one fixed step a frame: the frame is the fixed step
-            foreach (var s in Live()) Call(s, "Update");
+            // a script woken during Start gets its own Start first, on the next frame
+            foreach (var s in Live()) if (s.started) Call(s, "FixedUpdate"); // one fixed step a frame: the frame is the fixed step
+            foreach (var s in Live()) if (s.started) Call(s, "Update");
             foreach (var c in coroutines.ToArray()) Resume(c);
-            foreach (var s in Live()) Call(s, "LateUpdate");
+            foreach (var s in Live()) if (s.started) Call(s, "LateUpdate");
             foreach (var inv in invokes.ToArray())
             {
                 if (inv.time > Time.time || !invokes.Contains(inv)) continue;
@@ -282,7 +283,8 @@ namespace UnityEngine
                 var m = Find(s.GetType(), name, value);
                 if (m == null) continue;
                 any = true;
-                InvokeUnwrapped(m, s, m.GetParameters().Length == 0 ? new object[0] : new[] { value });
+                try { InvokeUnwrapped(m, s, m.GetParameters().Length == 0 ? new object[0] : new[] { value }); }
+                catch (Exception e) { EngineLoop.Exceptions.Add(e); Debug.LogError(e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim()); } // Unity logs it and goes on
             }
             return any;
         }

@@ -120,6 +120,7 @@ namespace UnityEngine
                 var parent = c.transform;
                 scene.TryGetValue(key, out var extras);
                 extras = extras ?? new string[0];
+                if (extras.Contains("none")) continue; // the scene leaves it empty
                 if (extras.Length == 1 && extras[0].StartsWith("=") && byField.TryGetValue(extras[0].Substring(1), out var same))
                 {
                     byField[key] = Set(f, c, same is GameObject g ? g.transform : ((Component)same).transform);
@@ -187,7 +188,7 @@ namespace UnityEngine
         }
 
         /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field.
-        /// "active" or "inactive" sets the object so.</summary>
+        /// "active" or "inactive" sets the object so ("none" on a field: the scene leaves it empty).</summary>
         static void Add(GameObject go, string spec, Component owner)
         {
             if (spec == "active" || spec == "inactive") { go.SetActive(spec == "active"); return; }
