@@ -47,16 +47,6 @@ public static class Scene
         if (!inMemory) PlayerPrefs.UseFile(Path.Combine(top, Application.Settings["playerPrefs"]));
     }
 
-    static Type FindType(string name)
-    {
-        foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-        {
-            var t = a.GetType(name);
-            if (t != null) return t;
-        }
-        return null;
-    }
-
     /// <summary>Builds the root objects; each is filled while inactive, then activated so that Awake runs.
     /// A reference field whose type is a script on a root object points at it, as the scene's would.</summary>
     public static void Build()
@@ -70,8 +60,7 @@ public static class Scene
             var go = new GameObject(root[0]);
             foreach (var name in root.Skip(1))
             {
-                var type = FindType(name);
-                if (type != null) scripts.Add(go.AddComponent(type));
+                scripts.Add(go.AddComponent(Resources.FindType(name)));
             }
         }
         foreach (var c in scripts)
@@ -103,43 +92,31 @@ public static class Scene
         return sb.ToString();
     }
 
-    static readonly string[] Shown = { "text", "spriteName", "value" };
-
     static void Print(GameObject go, int depth, StringBuilder sb)
     {
         if (!go.activeInHierarchy) return;
         sb.Append(new string(' ', depth * 2)).Append(go.name);
         var comps = go.GetComponents<Component>().Where(x => !(x is Transform)).ToArray();
         if (comps.Length > 0) sb.Append(" [").Append(string.Join(", ", comps.Select(x => x.GetType().Name))).Append(']');
-        foreach (var x in comps)
-            foreach (var m in Shown)
-            {
-                var v = Member(x, m);
-                if (v != null && !(v is float)) sb.Append(' ').Append(m).Append("=\"").Append(v).Append('"');
-            }
+        foreach (var x in comps) sb.Append(Shows(x));
         sb.AppendLine();
         foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
     }
 
-    static object Member(object o, string name)
+    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value.</summary>
+    static string Shows(Component x)
     {
-        var t = o.GetType();
-        if (t.Assembly != typeof(GameObject).Assembly) return null;
-        var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-        if (p != null) return p.GetValue(o);
-        return t.GetField(name, BindingFlags.Instance | BindingFlags.Public)?.GetValue(o);
-    }
-
-    static void SetMember(object o, string name, object value)
-    {
-        var p = o.GetType().GetProperty(name);
-        if (p != null) p.SetValue(o, value); else o.GetType().GetField(name).SetValue(o, value);
+        string name = null, v = null;
+        if (x is UILabel l) { name = "text"; v = l.text; }
+        else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
+        else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
+        else if (x is UIInput i) { name = "value"; v = i.value; }
+        return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 
     public static GameObject Find(string path)
     {
-        var go = GameObject.Find(path.Contains("/") && !path.StartsWith("/") ? "/" + path : path);
-        return go;
+        return GameObject.Find(path.Contains("/") && !path.StartsWith("/") ? "/" + path : path);
     }
 
     /// <summary>Carries out one typed command; false on quit.</summary>
@@ -167,9 +144,9 @@ public static class Scene
                 break;
             case "type":
                 var field = parts.Length > 1 ? Find(parts[1]) : null;
-                var input = field?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == "UIInput");
+                var input = field?.GetComponent<UIInput>();
                 if (input == null) output.WriteLine("no input at " + (parts.Length > 1 ? parts[1] : ""));
-                else SetMember(input, "value", parts.Length > 2 ? parts[2] : "");
+                else input.value = parts.Length > 2 ? parts[2] : "";
                 EngineLoop.Step();
                 break;
             default:

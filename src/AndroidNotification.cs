@@ -5,13 +5,8 @@ using UnityEngine;
 /// </summary>
 public class AndroidNotification
 {
-    private const string AF_SDK_CLASS = "com.brivania.library.AFSDK";
-
     public static T U3D_GetFromLibrary<T>(string method, params object[] args)
     {
-        using (AndroidJavaClass jc = new AndroidJavaClass(AF_SDK_CLASS))
-        {
-            return jc.CallStatic<T>(method, args);
-        }
+        return SDKApi.U3D_GetFromLibrary<T>(method, args);
     }
 }

@@ -17,7 +17,7 @@ public class Initializer
     public IpAddr[] GetAllIps()
     {
         IpAddr ip = new IpAddr();
-        ip.Ip = Application.Settings["serverIp"] + ":" + Application.Settings["httpPort"];
+        ip.Ip = config.serveripaddr;
         return new IpAddr[] { ip };
     }
 }

@@ -46,7 +46,7 @@ public class NetLoadData
 
 	private IEnumerator Download (string url, int msgType, System.Action<object, object> callback, object param)
 	{
-		string full = url.StartsWith ("http") ? url : "http://" + Application.Settings ["serverIp"] + ":" + Application.Settings ["httpPort"] + "/" + url;
+		string full = url.StartsWith ("http") ? url : "http://" + config.serveripaddr + "/" + url;
 		WWW www = new WWW (full);
 		yield return www;
 		mLoading.Remove (url);

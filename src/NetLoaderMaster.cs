@@ -15,7 +15,7 @@ public class NetLoaderMaster
 	public void TheInit (string path, string version, string ip)
 	{
 		mVersion = version;
-		mUrl = "http://" + Application.Settings ["serverIp"] + ":" + Application.Settings ["httpPort"] + "/" + path;
+		mUrl = "http://" + config.serveripaddr + "/" + path;
 		mMapconnVDD = new VDD (new WWW (mUrl + "data/vdd/mapconn.txt"));
 		mSafeareaVDD = new VDD (new WWW (mUrl + "data/vdd/safearea.txt"));
 	}

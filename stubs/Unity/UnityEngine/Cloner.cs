@@ -23,17 +23,14 @@ namespace UnityEngine
                     if (IsSerialized(f)) yield return f;
         }
 
-        internal static GameObject Clone(GameObject original, Transform parent)
+        internal static GameObject Clone(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
             var copy = CopyTree(original, map);
-            copy.transform.localPosition = original.transform.localPosition;
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 foreach (var f in SerializedFields(pair.Key.GetType()))
                     f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
-            if (parent != null) copy.transform.SetParent(parent, false);
-            bool wasActive = original.activeSelf;
-            copy.SetActive(wasActive);
+            copy.SetActive(original.activeSelf);
             return copy;
         }
 

@@ -85,11 +85,11 @@ namespace UnityEngine
         static object Call(MonoBehaviour s, string name)
         {
             object result = null;
-            Safe(() => result = Messages.Call(s, name, null, false, false));
+            Safe(() => result = Messages.Call(s, name, null, false));
             return result;
         }
 
-        static void Safe(System.Action action)
+        internal static void Safe(System.Action action)
         {
             try { action(); }
             catch (Exception e)
@@ -251,7 +251,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static object Call(MonoBehaviour s, string name, object value, bool required, bool wrap = true)
+        internal static object Call(MonoBehaviour s, string name, object value, bool required)
         {
             var m = Find(s.GetType(), name, value);
             if (m == null)
@@ -259,9 +259,7 @@ namespace UnityEngine
                 if (required) Debug.LogError("Coroutine '" + name + "' couldn't be started!");
                 return null;
             }
-            var args = m.GetParameters().Length == 0 ? new object[0] : new[] { value };
-            if (!wrap) return InvokeUnwrapped(m, s, args);
-            return InvokeUnwrapped(m, s, args);
+            return InvokeUnwrapped(m, s, m.GetParameters().Length == 0 ? new object[0] : new[] { value });
         }
 
         static object InvokeUnwrapped(MethodInfo m, object target, object[] args)
@@ -283,8 +281,7 @@ namespace UnityEngine
                 var m = Find(s.GetType(), name, value);
                 if (m == null) continue;
                 any = true;
-                try { InvokeUnwrapped(m, s, m.GetParameters().Length == 0 ? new object[0] : new[] { value }); }
-                catch (Exception e) { EngineLoop.Exceptions.Add(e); Debug.LogError(e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim()); } // Unity logs it and goes on
+                EngineLoop.Safe(() => InvokeUnwrapped(m, s, m.GetParameters().Length == 0 ? new object[0] : new[] { value })); // Unity logs it and goes on
             }
             return any;
         }

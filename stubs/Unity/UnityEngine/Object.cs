@@ -56,8 +56,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            if (original is GameObject go) return Cloner.Clone(go, null);
-            if (original is Component c) { var copy = Cloner.Clone(c.gameObject, null); return copy.GetComponent(c.GetType()); }
+            if (original is GameObject go) return Cloner.Clone(go);
+            if (original is Component c) { var copy = Cloner.Clone(c.gameObject); return copy.GetComponent(c.GetType()); }
             return (Object)original.MemberwiseClone();
         }
 

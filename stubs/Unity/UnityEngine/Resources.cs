@@ -79,14 +79,15 @@ namespace UnityEngine
                 : new Dictionary<string, string[]>();
         }
 
-        static Type FindType(string name)
+        /// <summary>A type by name, in any loaded assembly (not Unity API; the host uses it too).</summary>
+        public static Type FindType(string name)
         {
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 var t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
                 if (t != null) return t;
             }
-            throw new TypeLoadException("data/prefabs.json or scene.json names an unknown type: " + name);
+            throw new TypeLoadException("unknown type: " + name);
         }
 
         /// <summary>What a scene or prefab would have set (not Unity API; the host calls it too). A null reference field of a
