@@ -60,7 +60,7 @@ namespace InterMsg
         Stream mStream;
         GameMsgReceive mGame;
         bool mClosed;
-        bool mRegUser;
+        bool mRegUser, mRegClose;
 
         public void TheInit(string ip, int port)
         {
@@ -123,7 +123,6 @@ namespace InterMsg
 
         public void Authenticate(int id, string key, int version, int flag) { Send(Tlv.AUTH, new { id, key, version, flag }); }
         public void ListCharacter(int area) { Send(Tlv.LIST_CHAR, new { area }); }
-        public void CreateCharacter(string name, int job, int gender) { Send(Tlv.CREATE_CHAR, new { name, job, gender }); }
         public void DeleteCharacter(string name) { Send(Tlv.DELETE_CHAR, new { name }); }
         public void EnterGame(string name) { Send(Tlv.ENTER_GAME, new { name }); }
         public void BagUseItem(int pos, int typeID, int num) { Send(Tlv.BAG_USE_ITEM, new { pos, typeID, num }); }
@@ -182,7 +181,7 @@ namespace InterMsg
                         }
                     Patch(this, n["client"]);
                     mMainCharacter = me;
-                    ToGame((int)_NET_UI_CMD.CMD_REG_USER_CLOSE, null);
+                    mRegClose = true; // the HUD is built once the first map is entered
                     break;
                 case Tlv.A_ENTER_MAP:
                     EnterMap(n);
@@ -268,6 +267,8 @@ namespace InterMsg
             map.mGhosts[mMainCharacter.mID.ToString()] = mMainCharacter;
             mMap = map;
             ToGame((int)_NET_UI_CMD.CMD_ENTERMAP, map);
+            if (mRegClose) ToGame((int)_NET_UI_CMD.CMD_REG_USER_CLOSE, null);
+            mRegClose = false;
             foreach (InterMapSafeArea a in map.mSafeAreas) ToGame((int)_NET_UI_CMD.CMD_MAP_SAFE_AREA, a);
             foreach (InterMapConn c in n["conn"].Deserialize<List<InterMapConn>>(Json)) ToGame((int)_NET_UI_CMD.CMD_MAP_CONNECT, c);
             foreach (InterGhost g in n["ghosts"].Deserialize<List<InterGhost>>(Json)) AddGhost(g);

@@ -115,6 +115,7 @@ public partial class UIMsgReceive
                 _DisplayGround.isingame = true;
                 Open(LOADING);
                 Invoke("LoginLoadingOver", LoginLoadingTime);
+                _LoginController.GetBullentin(true);//加载画面时取公告
                 break;
             case 5124://创建角色
                 CloseAllLoginPanel();

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -5,7 +6,7 @@ public class LoginTests
 {
     static UIMsgReceive Ui { get { return Global.mUIReceive.GetComponent<UIMsgReceive>(); } }
 
-    static void SignInAndChooseTheServer()
+    internal static void SignInAndChooseTheServer()
     {
         Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
         Play.Do("click Login/QQButton", "wait 0.1");
@@ -36,6 +37,73 @@ public class LoginTests
         Assert.Equal("验证失败！", login.tipsText.text);
         Assert.False(Ui.mSelectCharacter.gameObject.activeInHierarchy);
     }
+
+    [Fact]
+    public void AnEmptyServerAddressOrOneThatDoesNotAnswerFailsTheConnection()
+    {
+        Play.Start(true);
+        Application.Settings["account"] = "player1";
+        Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
+        Play.Do("click Login/QQButton", "wait 0.1");
+        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server1") != null);
+        Play.Do("click UIRoot/mSelectServer/mGrid/server1");//维护中: no address
+        Assert.Equal("网络异常！", GameObject.Find("Login").GetComponent<LoginController>().tipsText.text);
+        Assert.NotNull(GameObject.Find("UIRoot/connectAgainTipsPanel"));
+
+        Play.Start(false);
+        Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
+        Play.Do("click Login/QQButton", "wait 0.1");
+        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server2") != null);
+        Play.Do("click UIRoot/mSelectServer/mGrid/server2");//已关服: nothing listens
+        Play.Until(() => GameObject.Find("UIRoot/connectAgainTipsPanel") != null);
+        Assert.False(Ui.mSelectCharacter.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheNoticeButtonShowsAboutAndFaqAndEnteringListsTheBulletinsInTheirTimeWindow()
+    {
+        Play.Start(true);
+        Application.Settings["account"] = "player1";
+        SignInAndChooseTheServer();
+        Play.Until(() => Ui.mSelectCharacter.gameObject.activeInHierarchy && Ui.mSelectCharacter.CharName.text != "");
+        var login = GameObject.Find("Login").GetComponent<LoginController>();
+        Play.Do("click UIRoot/mSelectCharacter/mGonggaoBox");
+        Play.Until(() => login.AboutandFAQDesp.text != "");
+        Assert.Equal("关于游戏", login.AboutandFAQTitle.text);
+        Play.Do("click Login/BullentinPanel/FAQTab");
+        Play.Until(() => login.AboutandFAQTitle.text == "常见问题");
+        Assert.StartsWith("问：", login.AboutandFAQDesp.text);
+
+        Play.Do("click Login/BullentinPanel/CloseButton", "click UIRoot/mSelectCharacter/mStartGameButton");
+        Play.Until(() => login.PrefTran.childCount > 0);
+        Assert.Equal(new[] { "4_双倍经验周末", "1_本地服务器开放" }, login.PrefTran.Cast<Transform>().Select(t => t.name));//the ended one is dropped
+        Play.Do("click Login/PrefTran/4_双倍经验周末");
+        Play.Until(() => login.DetailDesp.text != "");
+        Assert.Equal("双倍经验周末", login.DetailName.text);
+        Assert.Equal("周六周日打怪经验翻倍。\n祝大家游戏愉快！", login.DetailDesp.text);
+    }
+}
+
+public class RechargeTests
+{
+    [Fact]
+    public void AChargeGetsItsOrderFromTheServerAndThePaymentAnswersUnpaid()
+    {
+        var ui = InGame.Enter();
+        var sdk = GameObject.Find("AF_Recieve").GetComponent<Recieve>();
+        int coins = Global.mInterClient.mMainCharacter.mVCoin;
+        sdk.ChargeCoin(60, 6f);//as the recharge panel does
+        Assert.Equal("600", Recieve.GetSDKValue("Game_Charge_Money"));
+        Play.Until(() => Recieve.GetSDKValue("Game_Charge_Money") == "");//U3D_PayResult: unpaid
+        Play.Do("wait 0.5");
+        Assert.Equal(coins, Global.mInterClient.mMainCharacter.mVCoin);
+        Assert.Null(GameObject.Find("UIRoot/_ChatMessage/TipsLabel"));
+
+        Recieve.SetSDKValue("Client_Url", Recieve.GetSDKValue("Client_Url") + "/closed");
+        sdk.ChargeCoin(60, 6f);
+        Play.Until(() => GameObject.Find("UIRoot/_ChatMessage/TipsLabel") != null);
+        Assert.Equal("充值暂时不可用，请稍后再试。", GameObject.Find("UIRoot/_ChatMessage/TipsLabel/Label").GetComponent<UILabel>().text);
+    }
 }
 
 public class EnterGameTests
@@ -55,6 +123,34 @@ public class EnterGameTests
         Play.Until(() => ui._DisplayGround.gameObject.activeInHierarchy && ui.littleMap.gameObject.activeInHierarchy);
         Play.Until(() => Scene.Show("UIRoot/_DisplayGround").Contains("Label_Lift [UILabel] text=\"320/320\""));
         Assert.Contains("Level [UILabel] text=\"30\"", Scene.Show("UIRoot/_DisplayGround"));
+        Assert.Equal("500/8000", ui._DisplayGround.EXP.ExpPoint.text);
         Assert.Equal("逍遥", Global.mInterClient.mMainCharacter.mName.Replace("【1区】", ""));
+
+        Play.Server("set me mExperienceNext 0");//no next level: the exp label stays empty on the next entry
+        Play.Do("click UIRoot/_GamePanelController/SettingButton", "wait 0.1", "click UIRoot/settingPanel/ChangeRoleButton");
+        Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy);
+        Play.Do("click UIRoot/mSelectCharacter/mStartGameButton");
+        Play.Until(() => ui._DisplayGround.gameObject.activeInHierarchy && DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter.mExperienceNext == 0);
+        Play.Do("wait 0.1");
+        Assert.Equal("", ui._DisplayGround.EXP.ExpPoint.text);
+    }
+
+    [Fact]
+    public void DeletingTheOnlyCharacterTellsSoAndOpensCreateCharacterAsTheNextSignInDoes()
+    {
+        Play.Start(true);
+        Application.Settings["account"] = "player1";
+        LoginTests.SignInAndChooseTheServer();
+        var ui = Global.mUIReceive.GetComponent<UIMsgReceive>();
+        Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy && ui.mSelectCharacter.CharName.text != "");
+        Play.Do("click UIRoot/mSelectCharacter/mDeleteButton", "click UIRoot/mSelectCharacter/mDelTips/OkButton");
+        Play.Until(() => GameObject.Find("UIRoot/Panel33") != null);
+        Assert.Equal("角色已删除", GameObject.Find("UIRoot/_ChatMessage/TipsLabel/Label").GetComponent<UILabel>().text);
+        Assert.Empty(Global.mInterClient.mCharList);
+
+        Play.Start(false);//the server keeps the deletion
+        LoginTests.SignInAndChooseTheServer();
+        Play.Until(() => GameObject.Find("UIRoot/Panel33") != null);
+        Assert.False(ui.mSelectCharacter.gameObject.activeInHierarchy);
     }
 }

@@ -28,6 +28,7 @@ public static class GameServer
     static JsonObject Account, Player, Map, Talk, Shop;
     static JsonArray ItemDefs;
     static JsonObject Me;          // the main character's ghost while in game
+    static Dictionary<string, JsonObject> Ghosts;  // each character's ghost, by name
     static JsonArray Items;        // its items
     static Stream Client;          // the connected client (the last one)
     static readonly object Lock = new object();
@@ -43,10 +44,10 @@ public static class GameServer
                 catch (Exception e) { Console.WriteLine("error: " + e.Message); }
     }
 
-    /// <summary>Loads the state from data/ and starts listening (the tests start it in their own process).</summary>
+    /// <summary>Loads the state from data/ and starts listening (the tests start it in their own process, once a test).</summary>
     public static void Start()
     {
-        if (Data != null) return;
+        bool listening = Data != null;
         Data = FindData();
         Www = Path.Combine(Data, "www");
         JsonNode settings = Load("settings.json");
@@ -57,6 +58,8 @@ public static class GameServer
         Talk = Load("server/talk.json").AsObject();
         Shop = Load("server/shop.json").AsObject();
         ItemDefs = Load("server/itemdefs.json").AsArray();
+        Ghosts = new Dictionary<string, JsonObject>();
+        if (listening) return; // a new start of the tests' own server: its state only is loaded anew
 
         TcpListener tcp = new TcpListener(IPAddress.Loopback, gamePort);
         tcp.Start();
@@ -94,6 +97,8 @@ public static class GameServer
         byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : null;
         // the account server: a token only for the account it holds
         if (path == "server/auth.php") body = Encoding.UTF8.GetBytes(values.Contains((string)Account["uid"]) ? (string)Account["token"] : "");
+        // the payment server: an order id for a charge; the payment itself answers unpaid (the SDK stand-in)
+        if (path == "pay" && values.Contains("GET_CPID")) body = Encoding.UTF8.GetBytes("{\"cpid\":\"" + DateTime.Now.Ticks + "\"}");
         ctx.Response.StatusCode = body == null ? 404 : 200;
         if (body != null) ctx.Response.OutputStream.Write(body, 0, body.Length);
         ctx.Response.Close();
@@ -151,11 +156,6 @@ public static class GameServer
                 Send(s, A_AUTH, Obj("ok", (string)n["key"] == (string)Account["token"]));
                 break;
             case LIST_CHAR:
-                Send(s, A_CHAR_LIST, Obj("chars", chars));
-                break;
-            case CREATE_CHAR:
-                if (!chars.Any(ch => (string)ch["mName"] == (string)n["name"]))
-                    chars.Add(Obj("mName", (string)n["name"], "mLevel", 1, "mJob", Int(n["job"]), "mGender", Int(n["gender"])));
                 Send(s, A_CHAR_LIST, Obj("chars", chars));
                 break;
             case DELETE_CHAR:
@@ -239,7 +239,7 @@ public static class GameServer
     {
         JsonNode ch = Account["characters"].AsArray().FirstOrDefault(c => (string)c["mName"] == name);
         if (ch == null) { Send(s, A_ALERT, Obj("text", "角色不存在")); return; }
-        Me = Player["ghost"].DeepClone().AsObject();
+        if (!Ghosts.TryGetValue(name, out Me)) Ghosts[name] = Me = Player["ghost"].DeepClone().AsObject(); // kept while the server runs
         Me["mName"] = name;
         Me["mLevel"] = Int(ch["mLevel"]) & 0xFFFF;
         Me["mRebornLevel"] = Int(ch["mLevel"]) >> 16;

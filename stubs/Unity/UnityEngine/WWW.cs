@@ -24,6 +24,9 @@ namespace UnityEngine
             try
             {
                 var uri = new Uri(url);
+                // a host that the settings name in "hosts" is this machine's server stand-in
+                if (Application.Settings.TryGetValue("hosts", out var hosts) && Array.IndexOf(hosts.Split(' '), uri.Host) >= 0)
+                    uri = new UriBuilder(uri) { Host = Application.Settings["serverIp"], Port = int.Parse(Application.Settings["httpPort"]) }.Uri;
                 if (uri.IsFile) data = File.ReadAllBytes(uri.LocalPath);
                 else
                     using (var r = form == null ? await client.GetAsync(uri) : await client.PostAsync(uri, new FormUrlEncodedContent(form.fields)))
