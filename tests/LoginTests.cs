@@ -136,21 +136,30 @@ public class EnterGameTests
     }
 
     [Fact]
-    public void DeletingTheOnlyCharacterTellsSoAndOpensCreateCharacterAsTheNextSignInDoes()
+    public void ADeletedCharacterIsGoneFromTheNextSignInAndWithNoneLeftCreateCharacterOpens()
     {
         Play.Start(true);
         Application.Settings["account"] = "player1";
-        LoginTests.SignInAndChooseTheServer();
-        var ui = Global.mUIReceive.GetComponent<UIMsgReceive>();
-        Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy && ui.mSelectCharacter.CharName.text != "");
-        Play.Do("click UIRoot/mSelectCharacter/mDeleteButton", "click UIRoot/mSelectCharacter/mDelTips/OkButton");
-        Play.Until(() => GameObject.Find("UIRoot/Panel33") != null);
-        Assert.Equal("角色已删除", GameObject.Find("UIRoot/_ChatMessage/TipsLabel/Label").GetComponent<UILabel>().text);
-        Assert.Empty(Global.mInterClient.mCharList);
+        System.Func<SelectCharacter> select = () => Global.mUIReceive.GetComponent<UIMsgReceive>().mSelectCharacter;
+        foreach (var next in new[] { "紫霞[1转]", null })
+        {
+            LoginTests.SignInAndChooseTheServer();
+            Play.Until(() => select().gameObject.activeInHierarchy && select().CharName.text != "");
+            Play.Do("click UIRoot/mSelectCharacter/mDeleteButton", "click UIRoot/mSelectCharacter/mDelTips/OkButton");
+            Play.Until(() => GameObject.Find("UIRoot/Panel33") != null);//create character
+            Assert.Equal("角色已删除", GameObject.Find("UIRoot/_ChatMessage/TipsLabel/Label").GetComponent<UILabel>().text);
 
-        Play.Start(false);//the server keeps the deletion
+            Play.Start(false);//the server keeps the deletion
+            if (next == null) break;
+            LoginTests.SignInAndChooseTheServer();
+            Play.Until(() => select().gameObject.activeInHierarchy && select().CharName.text != "");
+            Assert.Equal(next, select().CharName.text);
+            Assert.Equal("Lv.45   法师", select().CharLevelJob.text);
+            Play.Start(false);
+        }
         LoginTests.SignInAndChooseTheServer();
         Play.Until(() => GameObject.Find("UIRoot/Panel33") != null);
-        Assert.False(ui.mSelectCharacter.gameObject.activeInHierarchy);
+        Assert.Empty(Global.mInterClient.mCharList);
+        Assert.False(select().gameObject.activeInHierarchy);
     }
 }
