@@ -248,6 +248,9 @@ namespace InterMsg
                 case Tlv.A_VIP:
                     ToUI(UI_VIP, Dict("time", (int)n["time"], "draw", (int)n["draw"]));
                     break;
+                case Tlv.A_TIP:
+                    ToUI((int)n["code"], (string)n["text"]);
+                    break;
                 case Tlv.A_SHOP:
                     InterVcoinShop shop = new InterVcoinShop();
                     shop.mSrcID = (uint)n["srcid"];

@@ -23,6 +23,8 @@ public partial class UIMsgReceive
     public Fuli mFuli;//福利大厅
     public Smelter mSmelter;//熔炉
     public PublicHelpPanel mPublicHelpPanel;
+    public HeCheng mHeCheng;//合成
+    public XiDian mXiDian;//洗点
 
     private GameObject mChongZhiPanel;//充值
     private GameObject mNoPanel;
@@ -200,6 +202,18 @@ public partial class UIMsgReceive
             case 16896: Big(Open(IMPERIALHEGEMONY)); break;//皇城争霸
             case 20485: Big(Open(CHOUJIANG)); break;//抽奖
             case 20487: Big(Open(RMBRANKING)); break;//充值排行
+            case 1793://合成 (熔炉旁)
+                Big(Open(0, ref mHeCheng));
+                Global.mInterClient.IconTalk("hecheng", string.Empty, "100");
+                break;
+            case 22272: Big(Open(MEDAL, ref mMedal)); break;//勋章 (MEDAL << 8)
+            case 258: Big(Open(0, ref mXiDian)); break;//洗点 (角色)
+            case 4870: Open(EQTIPS, ref mEquipTips).ShowEquipTips(msg.param); break;//装备提示
+            case 4872: Open(TSTIPS).GetComponent<TaskTips>().AddTaskTips(msg.param); break;//任务/Boss 提示
+            case InterMsg.InterClient.UI_SHOP://洗髓丹的商店
+                if (XiDianBuyPanel.Instance != null) XiDianBuyPanel.Instance.SetData(msg.param);
+                break;
+            case InterMsg.InterClient.UI_TALK: ItemTalk((Dictionary<object, object>)msg.param); break;
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
                 _DisplayGround.EXP.HP_MP_Update();
                 break;
@@ -277,6 +291,7 @@ public partial class UIMsgReceive
             case GUILDTIPS: return ref guildTipsPanel;
             case CHOUJIANG: return ref ChouJiangPanel;
             case RMBRANKING: return ref RMBRankingPanel;
+            case MEDAL: return ref medalPanel;
         }
         return ref mNoPanel;
     }
@@ -353,6 +368,32 @@ public partial class UIMsgReceive
         _GamePanelOut.gameObject.SetActive(false);
         UIPanelState = (int)global::UIPanelState.NORMAL;
         if (gc_clean) Clean();
+    }
+
+    //HUD 的合成, 勋章, 洗点按钮
+    void ItemButton_Click(GameObject button)
+    {
+        Msgparam msg = new Msgparam();
+        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "MedalButton" ? 22272 : 258;
+        uiToui(msg);
+    }
+
+    //对话回复 {windowid,talkid,window,msg}: 勋章 (0 列表, 1 升级材料, 2 升级成功), 合成 (0 结果, 1 幸运符)
+    void ItemTalk(Dictionary<object, object> talk)
+    {
+        string text = (string)talk["msg"];
+        int id = (int)talk["talkid"];
+        if ((string)talk["window"] == "xunzhang")
+        {
+            if (id == 0) mMedal.MedalDataHander(text);
+            else if (id == 1) mMedal.MedalLevelUpdataData(text);
+            else mMedal.LevelUpSucess(text);
+        }
+        else if ((string)talk["window"] == "hecheng")
+        {
+            if (id == 0) mHeCheng.HeChengResult(text);
+            else mHeCheng.AllLuckInit(text);
+        }
     }
 
     //音乐设置 (MusicSettingPanel) 置起的开关: 全部音乐, 游戏音乐, 副本音乐

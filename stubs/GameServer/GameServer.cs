@@ -22,6 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+    const int A_TIP = 130;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -306,6 +307,7 @@ public static class GameServer
   horn NAME TEXT...              a horn (喇叭) line, chat channel 6
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
+  tip equip|task TEXT...         an equip tip or a task/boss tip banner
   quit";
 
     static void Forget(uint id)
@@ -373,6 +375,9 @@ public static class GameServer
                 break;
             case "alert":
                 type = A_ALERT; body = Obj("text", rest(1)); says = "toast: " + rest(1);
+                break;
+            case "tip":
+                type = A_TIP; body = Obj("code", a[1] == "equip" ? 4870 : 4872, "text", rest(2)); says = a[1] + " tip: " + rest(2);
                 break;
             default:
                 return "unknown command; type help";

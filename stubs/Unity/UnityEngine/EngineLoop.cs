@@ -164,9 +164,9 @@ namespace UnityEngine
             Call(s, enabled ? "OnEnable" : "OnDisable");
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, bool byName = false)
         {
-            var c = new Coroutine { owner = owner, routine = routine, method = MethodOf(routine) };
+            var c = new Coroutine { owner = owner, routine = routine, method = byName ? MethodOf(routine) : null }; // StopCoroutine(name) stops only those started by name
             c.stack.Push(routine);
             coroutines.Add(c);
             Resume(c);

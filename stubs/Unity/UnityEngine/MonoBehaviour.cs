@@ -15,7 +15,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var routine = Messages.Call(this, methodName, value, true) as IEnumerator;
-            return routine == null ? null : StartCoroutine(routine);
+            return routine == null ? null : EngineLoop.StartCoroutine(this, routine, true);
         }
 
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }

@@ -176,7 +176,7 @@ namespace UnityEngine
             else if (list == null) list = (System.Collections.IList)Activator.CreateInstance(ft);
             for (int i = ft.IsArray ? 0 : list.Count; i < n; i++)
             {
-                object v = null;
+                object v = et.IsValueType ? Activator.CreateInstance(et) : null;
                 if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract)
                 {
                     var go = paths ? Child(c.transform, spec[i]).gameObject : new GameObject(f.Name + i);
