@@ -25,6 +25,13 @@ public class ItemTipPanel : MonoBehaviour
         gameObject.SetActive(true);
     }
 
+    //使用按钮: 背包里的物品
+    public void Use_Click()
+    {
+        if (mItem != null) ItemUser.UseItem(mItem);
+        CloseTip();
+    }
+
     public void CloseTip()
     {
         gameObject.SetActive(false);

@@ -25,6 +25,7 @@ public partial class UIMsgReceive
     public PublicHelpPanel mPublicHelpPanel;
     public HeCheng mHeCheng;//合成
     public XiDian mXiDian;//洗点
+    public XiangQian mXiangQian;//宝石镶嵌
 
     private GameObject mChongZhiPanel;//充值
     private GameObject mNoPanel;
@@ -206,6 +207,7 @@ public partial class UIMsgReceive
                 Big(Open(0, ref mHeCheng));
                 Global.mInterClient.IconTalk("hecheng", string.Empty, "100");
                 break;
+            case 1795: Big(Open(0, ref mXiangQian)); break;//宝石镶嵌 (熔炉旁)
             case 22272: Big(Open(MEDAL, ref mMedal)); break;//勋章 (MEDAL << 8)
             case 258: Big(Open(0, ref mXiDian)); break;//洗点 (角色)
             case 4870: Open(EQTIPS, ref mEquipTips).ShowEquipTips(msg.param); break;//装备提示
@@ -370,11 +372,11 @@ public partial class UIMsgReceive
         if (gc_clean) Clean();
     }
 
-    //HUD 的合成, 勋章, 洗点按钮
+    //HUD 的合成, 镶嵌, 勋章, 洗点按钮
     void ItemButton_Click(GameObject button)
     {
         Msgparam msg = new Msgparam();
-        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "MedalButton" ? 22272 : 258;
+        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MedalButton" ? 22272 : 258;
         uiToui(msg);
     }
 

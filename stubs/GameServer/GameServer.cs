@@ -308,6 +308,7 @@ public static class GameServer
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
   tip equip|task TEXT...         an equip tip or a task/boss tip banner
+  item TYPEID [NUM]              an item goes into the bag
   quit";
 
     static void Forget(uint id)
@@ -378,6 +379,10 @@ public static class GameServer
                 break;
             case "tip":
                 type = A_TIP; body = Obj("code", a[1] == "equip" ? 4870 : 4872, "text", rest(2)); says = a[1] + " tip: " + rest(2);
+                break;
+            case "item":
+                AddItem(int.Parse(a[1]), a.Length > 2 ? int.Parse(a[2]) : 1);
+                type = A_ITEMS; body = Obj("items", Items); says = "item " + a[1] + " into the bag";
                 break;
             default:
                 return "unknown command; type help";
