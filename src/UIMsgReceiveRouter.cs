@@ -26,6 +26,7 @@ public partial class UIMsgReceive
     public HeCheng mHeCheng;//合成
     public XiDian mXiDian;//洗点
     public XiangQian mXiangQian;//宝石镶嵌
+    public Mall mMall;//商城
 
     private GameObject mChongZhiPanel;//充值
     private GameObject mNoPanel;
@@ -208,12 +209,14 @@ public partial class UIMsgReceive
                 Global.mInterClient.IconTalk("hecheng", string.Empty, "100");
                 break;
             case 1795: Big(Open(0, ref mXiangQian)); break;//宝石镶嵌 (熔炉旁)
+            case 2304: Big(Open(MALL, ref mMall)); break;//商城 (MALL << 8)
             case 22272: Big(Open(MEDAL, ref mMedal)); break;//勋章 (MEDAL << 8)
             case 258: Big(Open(0, ref mXiDian)); break;//洗点 (角色)
             case 4870: Open(EQTIPS, ref mEquipTips).ShowEquipTips(msg.param); break;//装备提示
             case 4872: Open(TSTIPS).GetComponent<TaskTips>().AddTaskTips(msg.param); break;//任务/Boss 提示
             case InterMsg.InterClient.UI_SHOP://洗髓丹的商店
                 if (XiDianBuyPanel.Instance != null) XiDianBuyPanel.Instance.SetData(msg.param);
+                if (mMall != null && mMall.gameObject.activeInHierarchy) mMall.SetData(msg.param);
                 break;
             case InterMsg.InterClient.UI_TALK: ItemTalk((Dictionary<object, object>)msg.param); break;
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
@@ -372,11 +375,11 @@ public partial class UIMsgReceive
         if (gc_clean) Clean();
     }
 
-    //HUD 的合成, 镶嵌, 勋章, 洗点按钮
+    //HUD 的合成, 镶嵌, 商城, 勋章, 洗点按钮
     void ItemButton_Click(GameObject button)
     {
         Msgparam msg = new Msgparam();
-        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MedalButton" ? 22272 : 258;
+        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MallButton" ? 2304 : button.name == "MedalButton" ? 22272 : 258;
         uiToui(msg);
     }
 

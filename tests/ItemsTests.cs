@@ -166,6 +166,32 @@ public class ItemsTests
     }
 
     [Fact]
+    public void MallCellsShowNamePriceKindGlowAndLimitAndBuyOne()
+    {
+        var ui = InGame.Enter();
+        Play.Do("click UIRoot/MallButton");
+        const string M = "UIRoot/mMall/mGrid/";
+        Play.Until(() => InGame.Shown(M + "MallItem5"));
+        var pill = GameObject.Find(M + "MallItem3").GetComponent<MallItem>();
+        Assert.Equal("洗髓丹", pill.mNameLabel.text);
+        Assert.Equal("20", pill.mSpriceLabel.text);
+        Assert.Equal("yuanbao", pill.mPriceTypeSP.spriteName);
+        Assert.Equal("Purple", pill.mEffectSP.spriteName);
+        Assert.True(pill.mHotSellGo.activeSelf && !pill.mLock.activeSelf);
+        var medal = GameObject.Find(M + "MallItem4").GetComponent<MallItem>();
+        Assert.Equal("gongxiandu", medal.mPriceTypeSP.spriteName);
+        Assert.Equal("2", medal.mLimitNumLab.text);
+        var gem = GameObject.Find(M + "MallItem5").GetComponent<MallItem>();
+        Assert.Equal("jinbi", gem.mPriceTypeSP.spriteName);
+        Assert.True(gem.mLock.activeSelf);
+        Assert.False(gem.mBuyButton.activeSelf);//a guild good with nothing left to buy
+
+        Play.Do("wait 0.1", "click " + M + "MallItem3/mBuyButton");
+        Play.Until(() => ItemUtil.CountItemNumber(10050) == 4);
+        Assert.Equal(980, Global.mInterClient.mMainCharacter.mVCoin);
+    }
+
+    [Fact]
     public void UsingAnItemFromItsTipSendsTheUseAndAFullBagKeepsABoxShut()
     {
         var ui = InGame.Enter();
