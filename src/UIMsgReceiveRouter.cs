@@ -210,6 +210,7 @@ public partial class UIMsgReceive
                 break;
             case 1795: Big(Open(0, ref mXiangQian)); break;//宝石镶嵌 (熔炉旁)
             case 2304: Big(Open(MALL, ref mMall)); break;//商城 (MALL << 8)
+            case 15104: Big(Open(WING, ref WingPanelObj)); break;//翅膀 (WING << 8)
             case 22272: Big(Open(MEDAL, ref mMedal)); break;//勋章 (MEDAL << 8)
             case 258: Big(Open(0, ref mXiDian)); break;//洗点 (角色)
             case 4870: Open(EQTIPS, ref mEquipTips).ShowEquipTips(msg.param); break;//装备提示
@@ -297,6 +298,7 @@ public partial class UIMsgReceive
             case CHOUJIANG: return ref ChouJiangPanel;
             case RMBRANKING: return ref RMBRankingPanel;
             case MEDAL: return ref medalPanel;
+            case WING: return ref wingPanel;
         }
         return ref mNoPanel;
     }
@@ -375,11 +377,11 @@ public partial class UIMsgReceive
         if (gc_clean) Clean();
     }
 
-    //HUD 的合成, 镶嵌, 商城, 勋章, 洗点按钮
+    //HUD 的合成, 镶嵌, 商城, 翅膀, 勋章, 洗点按钮
     void ItemButton_Click(GameObject button)
     {
         Msgparam msg = new Msgparam();
-        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MallButton" ? 2304 : button.name == "MedalButton" ? 22272 : 258;
+        msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MallButton" ? 2304 : button.name == "WingButton" ? 15104 : button.name == "MedalButton" ? 22272 : 258;
         uiToui(msg);
     }
 

@@ -192,6 +192,24 @@ public class ItemsTests
     }
 
     [Fact]
+    public void WingCellsShowTheBagsWingsWithTheirGlowAndATapOpensTheTip()
+    {
+        var ui = InGame.Enter();
+        Play.Do("click UIRoot/WingButton");
+        const string W = "UIRoot/WingPanelObj/mGrid/";
+        var angel = GameObject.Find(W + "WingItem12").GetComponent<WingItem>();
+        var demon = GameObject.Find(W + "WingItem13").GetComponent<WingItem>();
+        Assert.Equal("天使之翼", angel.ItemLabel.text);
+        Assert.Equal("Orange", angel.mQuality.spriteName);
+        Assert.Equal("Red", demon.mQuality.spriteName);
+        Play.Do("wait 0.1");
+        Assert.True(demon.Loading.activeSelf);//no icon yet: the spinner
+        Play.Do("click " + W + "WingItem13");
+        Assert.Equal("恶魔之翼", ui.itemTipPanel.mNameLabel.text);
+        Assert.Equal(13, ui.itemTipPanel.mItem.mPosition);
+    }
+
+    [Fact]
     public void UsingAnItemFromItsTipSendsTheUseAndAFullBagKeepsABoxShut()
     {
         var ui = InGame.Enter();
