@@ -82,6 +82,7 @@ public class XiDian : MonoBehaviour
         if (!string.IsNullOrEmpty(costAndButtonParam))
         {
             HandleCostAndButton(costAndButtonParam);
+            CountCost();
         }
     }
 

@@ -76,6 +76,7 @@ public class ItemsTests
         Assert.Equal("60", x.buyPanel.labelAllPrice.text);
         Play.Do("click UIRoot/mXiDian/buyPanel/objContent/BuyButton");
         Play.Until(() => x.labelCostTip2.text == "[ffffff]6/5");
+        Assert.Equal("110", x.btnReplace.labelCost.text);//the lock still counts after the bag changed
 
         Play.Do("click UIRoot/mXiDian/btnCommon");
         Play.Until(() => x.newAttributeList[0].text == "112");
