@@ -215,7 +215,7 @@ public partial class UIMsgReceive
             case 258: Big(Open(0, ref mXiDian)); break;//洗点 (角色)
             case 4870: Open(EQTIPS, ref mEquipTips).ShowEquipTips(msg.param); break;//装备提示
             case 4872: Open(TSTIPS).GetComponent<TaskTips>().AddTaskTips(msg.param); break;//任务/Boss 提示
-            case InterMsg.InterClient.UI_SHOP://洗髓丹的商店
+            case InterMsg.InterClient.UI_SHOP://商店列表: 洗髓丹的购买面板, 商城
                 if (XiDianBuyPanel.Instance != null) XiDianBuyPanel.Instance.SetData(msg.param);
                 if (mMall != null && mMall.gameObject.activeInHierarchy) mMall.SetData(msg.param);
                 break;
