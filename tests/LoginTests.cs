@@ -6,12 +6,12 @@ public class LoginTests
 {
     static UIMsgReceive Ui { get { return Global.mUIReceive.GetComponent<UIMsgReceive>(); } }
 
-    internal static void SignInAndChooseTheServer()
+    internal static void SignInAndChooseTheServer(string server = "server0")
     {
         Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
         Play.Do("click Login/QQButton", "wait 0.1");
-        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server0") != null);
-        Play.Do("click UIRoot/mSelectServer/mGrid/server0");
+        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/" + server) != null);
+        Play.Do("click UIRoot/mSelectServer/mGrid/" + server);
     }
 
     [Fact]
@@ -43,18 +43,12 @@ public class LoginTests
     {
         Play.Start(true);
         Application.Settings["account"] = "player1";
-        Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
-        Play.Do("click Login/QQButton", "wait 0.1");
-        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server1") != null);
-        Play.Do("click UIRoot/mSelectServer/mGrid/server1");//维护中: no address
+        SignInAndChooseTheServer("server1");//维护中: no address
         Assert.Equal("网络异常！", GameObject.Find("Login").GetComponent<LoginController>().tipsText.text);
         Assert.NotNull(GameObject.Find("UIRoot/connectAgainTipsPanel"));
 
         Play.Start(false);
-        Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
-        Play.Do("click Login/QQButton", "wait 0.1");
-        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server2") != null);
-        Play.Do("click UIRoot/mSelectServer/mGrid/server2");//已关服: nothing listens
+        SignInAndChooseTheServer("server2");//已关服: nothing listens
         Play.Until(() => GameObject.Find("UIRoot/connectAgainTipsPanel") != null);
         Assert.False(Ui.mSelectCharacter.gameObject.activeInHierarchy);
     }
@@ -113,10 +107,7 @@ public class EnterGameTests
     {
         Play.Start(true);
         Application.Settings["account"] = "player1";
-        Play.Until(() => PlayerPrefs.GetString("the_best_ip") != "");
-        Play.Do("click Login/QQButton", "wait 0.1");
-        Play.Until(() => GameObject.Find("UIRoot/mSelectServer/mGrid/server0") != null);
-        Play.Do("click UIRoot/mSelectServer/mGrid/server0");
+        LoginTests.SignInAndChooseTheServer();
         var ui = Global.mUIReceive.GetComponent<UIMsgReceive>();
         Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy && ui.mSelectCharacter.CharName.text != "");
         Play.Do("click UIRoot/mSelectCharacter/mStartGameButton");
