@@ -31,6 +31,7 @@ namespace InterMsg
         public const int UI_CHAT = 12545;         // param {channel,name,text}: a chat line
         public const int UI_SHOP = 12546;         // param {srcid,data:List<InterGoods>}: XiDianBuyPanel.SetData
         public const int UI_VIP = 12547;          // param {time,draw}: VIP.setTime and setDrawStatus
+        public const int UI_WINDOWS = 12560;      // mEnable_Window changed: the top-right bar is set again
 
         public InterGhost mMainCharacter;
         public InterMap mMap;
@@ -247,6 +248,10 @@ namespace InterMsg
                     break;
                 case Tlv.A_VIP:
                     ToUI(UI_VIP, Dict("time", (int)n["time"], "draw", (int)n["draw"]));
+                    break;
+                case Tlv.A_WINDOWS:
+                    lock (mEnable_Window) mEnable_Window["windownid"] = n["windows"].Deserialize<List<int>>(Json);
+                    ToUI(UI_WINDOWS, null);
                     break;
                 case Tlv.A_SHOP:
                     InterVcoinShop shop = new InterVcoinShop();

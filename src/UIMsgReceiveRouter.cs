@@ -150,11 +150,31 @@ public partial class UIMsgReceive
                 LeaveGame();
                 _LoginController.EnterGame();
                 break;
-            case 5888://至尊会员 VIP
+            case 5888://至尊会员 VIP: 回复 (UI_VIP) 在面板 Start 之后 setTime / setDrawStatus
+                Big(Open(VIP, ref mVIP));
+                Global.mInterClient.GetVipinfo(Global.mInterClient.mMainCharacter.mVip);
+                break;
+            case InterMsg.InterClient.UI_VIP://VIP 剩余秒数与福利状态 {time, draw}; 到期时弹出续费
                 {
-                    VIP vip = Big(Open(VIP, ref mVIP));
-                    vip.setTime(VIPTIME);
-                    vip.setDrawStatus(VIPDRAWSTATUS);
+                    Dictionary<object, object> vip = (Dictionary<object, object>)msg.param;
+                    bool expired = VIPTIME > 0 && (int)vip["time"] <= 0;
+                    VIPTIME = (int)vip["time"];
+                    VIPDRAWSTATUS = (int)vip["draw"];
+                    if (mVIP != null && mVIP.gameObject.activeSelf)
+                    {
+                        mVIP.setTime(VIPTIME);
+                        mVIP.setDrawStatus(VIPDRAWSTATUS);
+                    }
+                    if (expired) Open(VIPALERT, ref mVIPAlert);
+                    littleMap.SetActivityParam();//右上角的至尊会员按钮看 VIPTIME
+                }
+                break;
+            case InterMsg.InterClient.UI_WINDOWS: littleMap.SetActivityParam(); break;//开放的活动变了
+            case InterMsg.InterClient.UI_TALK://talk 回复交给打开着的面板 {window, msg}
+                {
+                    Dictionary<object, object> talk = (Dictionary<object, object>)msg.param;
+                    if ((string)talk["window"] == "foundation" && mJiJin != null && mJiJin.gameObject.activeSelf) mJiJin.SetDate((string)talk["msg"]);
+                    if ((string)talk["window"] == "czhl" && mChaoZhiHaoLi != null && mChaoZhiHaoLi.gameObject.activeSelf) mChaoZhiHaoLi.Init((string)talk["msg"]);
                 }
                 break;
             case 5890: Big(Open(CHONGZHI)); break;//充值

@@ -22,6 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+    const int A_WINDOWS = 140;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -215,7 +216,14 @@ public static class GameServer
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
                 break;
             case REQ_TO_DRAW:
-                if (Int(Account["vipTime"]) > 0 && Int(Account["vipDrawn"]) == 0) Account["vipDrawn"] = 1;
+                if (Int(n["svip"]) == 1 && Int(Me["mVCoin"]) >= 2 * VipPrice)//SVIP: two months of VIP
+                {
+                    Me["mVCoin"] = Int(Me["mVCoin"]) - 2 * VipPrice;
+                    Me["mVip"] = 2;
+                    Account["vipTime"] = Int(Account["vipTime"]) + 2 * VipDays * 86400;
+                    Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]), "mVip", 2)));
+                }
+                else if (Int(Account["vipTime"]) > 0 && Int(Account["vipDrawn"]) == 0) Account["vipDrawn"] = 1;
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
                 break;
             case REQ_TO_BUY_VIP:
@@ -306,6 +314,8 @@ public static class GameServer
   horn NAME TEXT...              a horn (喇叭) line, chat channel 6
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
+  vip SECONDS [DRAW]             VIP time left and welfare state (0 can claim, 1 claimed, 2 offer SVIP)
+  windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
   quit";
 
     static void Forget(uint id)
@@ -373,6 +383,14 @@ public static class GameServer
                 break;
             case "alert":
                 type = A_ALERT; body = Obj("text", rest(1)); says = "toast: " + rest(1);
+                break;
+            case "vip":
+                Account["vipTime"] = int.Parse(a[1]);
+                Account["vipDrawn"] = a.Length > 2 ? int.Parse(a[2]) : Int(Account["vipDrawn"]);
+                type = A_VIP; body = Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])); says = "VIP " + a[1] + " s, welfare state " + Int(Account["vipDrawn"]);
+                break;
+            case "windows":
+                type = A_WINDOWS; body = Obj("windows", a.Skip(1).Select(int.Parse).ToArray()); says = "open activity windows: " + rest(1);
                 break;
             default:
                 return "unknown command; type help";

@@ -1,0 +1,105 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Player and money panels: VIP, VIP renewal, growth fund, value gift pack, inspect, guide.</summary>
+public class PlayerPanelTests
+{
+    static string Tips() { return string.Join("|", InGame.Ui._ChatMessage.GetComponentsInChildren<UILabel>().Select(l => l.text)); }
+    static int Coins() { return Global.mInterClient.mMainCharacter.mVCoin; }
+
+    [Fact]
+    public void VipPanelBuysVipClaimsTheWelfareAndSendsAPlayerShortOfCoinsToRecharge()
+    {
+        var ui = InGame.Enter();
+        Play.Server("windows 119");
+        Play.Until(() => InGame.Shown("UIRoot/littleMap/SpecialButton"));
+        Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.1");
+        var vip = ui.mVIP;
+        Assert.True(vip.gameObject.activeSelf);
+        Assert.Equal("buyvip", vip.mButtonFunction.functionName);
+        Play.Do("click UIRoot/mVIP/mButton");
+        Assert.Equal("仅需 [ff0000]36[-] 元即可享有尊贵VIP特权!", vip.NeedYB.text);
+        Play.Do("click UIRoot/mVIP/BuyPanel/OK");
+        Play.Until(() => UIMsgReceive.VIPTIME == 30 * 86400 && Coins() == 640);
+        Play.Do("wait 0.1");
+        Assert.Equal("lingqu", vip.mButton.spriteName);
+        Assert.Equal("剩余时间 : [00ff00]30[-] 天", vip.VIPTime.text);
+        Play.Do("click UIRoot/mVIP/mButton");
+        Play.Until(() => !InGame.Shown("UIRoot/mVIP/mButton"));
+
+        Play.Server("vip 7200 2");//SVIP offer: 720 coins, 640 left
+        Play.Until(() => vip.mButton.spriteName == "lijicz_a");
+        Play.Do("wait 1.1");
+        Assert.StartsWith("剩余时间 :\n    [00ff00]1[-]小时[00ff00]59[-]分", vip.VIPTime.text);
+        Play.Do("click UIRoot/mVIP/mButton", "click UIRoot/mVIP/BuyPanel/OK");
+        Assert.True(vip.TipPanel.activeSelf && !vip.BuyPanel.activeSelf);
+        Play.Do("click UIRoot/mVIP/TipPanel/OK");
+        Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !vip.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void VipRunningOutAsksToRenewAndRenewsWithEnoughCoins()
+    {
+        var ui = InGame.Enter();
+        Play.Server("vip 86400 0");
+        Play.Until(() => UIMsgReceive.VIPTIME == 86400);
+        Play.Server("vip 0");
+        Play.Until(() => InGame.Shown("UIRoot/mVIPAlert"));
+        Play.Do("click UIRoot/mVIPAlert/Renew");
+        Assert.Contains("亲,元宝不足啦!赶紧去充值吧!", Tips());
+        Assert.True(InGame.Shown("UIRoot/mVIPAlert"));
+        Play.Server("set me mVCoin 1500");
+        Play.Until(() => Coins() == 1500);
+        Play.Do("click UIRoot/mVIPAlert/Renew", "wait 0.1");
+        Assert.False(InGame.Shown("UIRoot/mVIPAlert"));
+        Play.Until(() => UIMsgReceive.VIPTIME == 30 * 86400 && Coins() == 1140);
+    }
+
+    [Fact]
+    public void GrowthFundShowsTheOfferBuysAndClaimsTheDailyRebate()
+    {
+        var ui = InGame.Enter();
+        ui._activityController.SendMessage("jijin", 137);
+        var fund = ui.mJiJin;
+        Play.Until(() => fund.mLab[1].text.StartsWith("您尚未购买基金"));
+        Assert.Contains("[fbc501]5500[-]", fund.mLab[0].text);
+        Assert.False(ui.JiaZai.activeSelf);
+        Assert.True(fund.mButton[0].activeSelf && !fund.mButton[1].activeSelf);
+        Play.Do("click UIRoot/mJiJin/GouMai");
+        Play.Until(() => fund.mButton[1].activeSelf);
+        Assert.Equal("剩余总计: [00ff00]5500[-] 绑元.\n今日可领取: [00ff00]1000[-] 绑元.\n距离基金到期还有: [00ff00]10[-] 天.", fund.mLab[2].text);
+        Assert.False(fund.mButton[0].activeSelf || fund.mButton[2].activeSelf || fund.YLQ.activeSelf);
+        Play.Do("click UIRoot/mJiJin/LingQu");
+        Play.Until(() => fund.YLQ.activeSelf);
+        Assert.True(!fund.mButton[1].activeSelf && fund.mButton[2].activeSelf && fund.LingQuBG.spriteName == "anniu_b");
+        Assert.False(fund.mButton[1].GetComponent<Collider>().enabled);
+    }
+
+    [Fact]
+    public void GiftPackShowsTheItemsAndClaimsOnlyClosingWithEnoughCoins()
+    {
+        var ui = InGame.Enter();
+        Play.Server("windows 135");
+        Play.Until(() => InGame.Shown("UIRoot/littleMap/SpecialButton"));
+        Play.Do("click UIRoot/littleMap/SpecialButton");
+        var pack = ui.mChaoZhiHaoLi;
+        Play.Until(() => pack.JiaZhi.text == "888");
+        var cells = pack.Item.GetComponentsInChildren<SevenDayItem>();
+        Assert.Equal(new[] { "0_1", "1_2" }, cells.Select(c => c.name));
+        Assert.Equal(new[] { -60f, 60f }, cells.Select(c => c.transform.localPosition.x));
+        Assert.Equal("+3", cells[0].UpGradeCount.text);
+        Assert.Equal("5", cells[1].Num.text);
+        Assert.Equal(30002, cells[0].Pos);
+        Play.Server("set me mVCoin 100");
+        Play.Until(() => Coins() == 100);
+        Play.Do("click UIRoot/mChaoZhiHaoLi/LQ");
+        Assert.True(pack.gameObject.activeSelf);
+        Play.Do("click UIRoot/mChaoZhiHaoLi/CZ");
+        Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !pack.gameObject.activeSelf);
+        Play.Server("set me mVCoin 300");
+        Play.Until(() => Coins() == 300);
+        Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.5", "click UIRoot/mChaoZhiHaoLi/LQ");
+        Assert.False(pack.gameObject.activeSelf);
+    }
+}
