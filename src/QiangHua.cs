@@ -19,6 +19,21 @@ public class QiangHua : MonoBehaviour
     public long NeededGold;
     public string mEvent;//强化请求 (随数据下发)
 
+    void OnEnable()
+    {
+        Global.mInterClient.IconTalk("UpgradeSystem", string.Empty, "100");
+    }
+
+    //强化数据 "装备位置_需要等级_需要金币_强化请求"
+    public void SetData(string msg)
+    {
+        string[] data = msg.Split('?')[0].Split('_');
+        It.Item = Global.mInterClient.mMainCharacter.mItems[int.Parse(data[0])];
+        NeededLevel = int.Parse(data[1]);
+        NeededGold = long.Parse(data[2]);
+        mEvent = data[3];
+    }
+
     public void ShowStoneClick(int show)
     {
         mStonePanel.SetActive(show == 1);

@@ -175,6 +175,8 @@ public partial class UIMsgReceive
                     Dictionary<object, object> talk = (Dictionary<object, object>)msg.param;
                     if ((string)talk["window"] == "foundation" && mJiJin != null && mJiJin.gameObject.activeSelf) mJiJin.SetDate((string)talk["msg"]);
                     if ((string)talk["window"] == "czhl" && mChaoZhiHaoLi != null && mChaoZhiHaoLi.gameObject.activeSelf) mChaoZhiHaoLi.Init((string)talk["msg"]);
+                    if ((string)talk["window"] == "guide") StartGuide((string)talk["msg"]);//服务器开始一段指引
+                    if ((string)talk["window"] == "UpgradeSystem" && mSmelter != null && mSmelter.ZBQHPanel.activeInHierarchy) mSmelter.ZBQHPanel.GetComponent<QiangHua>().SetData((string)talk["msg"]);
                 }
                 break;
             case 5890: Big(Open(CHONGZHI)); break;//充值
@@ -456,9 +458,9 @@ public partial class UIMsgReceive
     {
         GuildTips.GuildType guide;
         if (GuildTipsFlag || !System.Enum.TryParse(type, out guide)) return;
-        guildTipsPanel = new GameObject("GuildTips");
+        guildTipsPanel = (GameObject)Instantiate(Resources.Load("GameController/Prefab/GuildTips"));
         guildTipsPanel.transform.SetParent(transform, false);
-        GuildTips tips = guildTipsPanel.AddComponent<GuildTips>();
+        GuildTips tips = guildTipsPanel.GetComponent<GuildTips>();
         tips.mType = guide;
         tips._UIMsgReceive = this;
         tips._XmlDataParse = _xmlDataParse;

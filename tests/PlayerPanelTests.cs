@@ -102,4 +102,39 @@ public class PlayerPanelTests
         Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.5", "click UIRoot/mChaoZhiHaoLi/LQ");
         Assert.False(pack.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void GuidePointsAtAButtonWaitsForTheClickAndGoesOn()
+    {
+        var ui = InGame.Enter();
+        Play.Server("talk 0 0 guide OpenGuild");
+        Play.Until(() => ui.GuildTipsFlag);
+        Play.Do("wait 0.1");
+        var guide = ui.guildTipsPanel.GetComponent<GuildTips>();
+        Assert.Equal("点击头像", guide.TipsLabel.text);
+        Assert.Equal(ui._DisplayGround._LeftTopController.Portrait.transform.position.x, guide.Kuang.transform.position.x);
+        Play.Do("click UIRoot/" + ui.guildTipsPanel.name + "/Kuang", "wait 0.1");
+        Assert.Equal("点击公会", guide.TipsLabel.text);
+        Assert.True(ui.mShortcutBar.mBar.activeSelf);
+        Assert.Equal(ui.mShortcutBar.ItemButton[4].transform.position.x, guide.Kuang.transform.position.x);
+        Play.Do("click UIRoot/" + ui.guildTipsPanel.name + "/Kuang", "wait 0.1");
+        Assert.True(ui.guildTipsPanel == null && !ui.GuildTipsFlag && ui.guildPanel.activeSelf);
+    }
+
+    [Fact]
+    public void StrengthenGuideStopsWhenTheLevelIsTooLow()
+    {
+        var ui = InGame.Enter();
+        Play.Server("talk 0 0 guide QiangHuaGuild");
+        Play.Until(() => ui.GuildTipsFlag && ui.guildTipsPanel.GetComponent<GuildTips>().TipsLabel.text == "点击强化石");
+        var guide = ui.guildTipsPanel.GetComponent<GuildTips>();
+        string kuang = "click UIRoot/" + ui.guildTipsPanel.name + "/Kuang";
+        Play.Do(kuang, "wait 0.5");
+        Assert.Equal("选择强化石", guide.TipsLabel.text);
+        Play.Do(kuang, "wait 0.5");
+        Assert.Equal("点击强化", guide.TipsLabel.text);
+        Play.Do(kuang, "wait 0.1");
+        Assert.Contains("等级不足,无法强化!", Tips());
+        Assert.True(ui.guildTipsPanel == null && !ui.GuildTipsFlag);
+    }
 }
