@@ -538,4 +538,15 @@ public class DisplayObjectPlayer : DisplayPixesObject
 			s.spriteName = sprite;
 		}
 	}
+
+	// 点地图上的其他玩家: 主角以他为目标, 打开目标头像面板
+	void OnClick ()
+	{
+		if (mIsMain == 1 || mObjectType != (int)PlayerType.OBJ_TYPE_HUMAN || DisplayMap.mTarget == null)
+			return;
+		DisplayMap.mTarget.AttackTarget = this;
+		DisplayMap.mLastTarget = mName;
+		Global.uiMsgReceive.OplayerS.loadMsg (mID);
+		Global.uiMsgReceive.OplayerS.OpenOtherPlayer (true, true);
+	}
 }

@@ -32,6 +32,7 @@ namespace InterMsg
         public const int UI_SHOP = 12546;         // param {srcid,data:List<InterGoods>}: XiDianBuyPanel.SetData
         public const int UI_VIP = 12547;          // param {time,draw}: VIP.setTime and setDrawStatus
         public const int UI_WINDOWS = 12560;      // mEnable_Window changed: the top-right bar is set again
+        public const int UI_PLAYER_INFO = 12561;  // param uint: an inspected player is in mMap.mMiniGhosts and mTargetEquipWindow
 
         public InterGhost mMainCharacter;
         public InterMap mMap;
@@ -141,6 +142,7 @@ namespace InterMsg
         public void OpenMail() { Send(Tlv.OPEN_MAIL, new { }); }
         public void CountDownFinish() { Send(Tlv.COUNTDOWN_FINISH, new { }); }
         public void GetItemDesp(int typeID, string name) { Send(Tlv.GET_ITEM_DESP, new { typeID, name }); }
+        public void LookPlayer(string name) { Send(Tlv.LOOK_PLAYER, new { name }); }
 
         public void DoGemStoneFusion(int p0, int p1, int p2, int p3, int target, int luckPos, int autoBuy)
         {
@@ -252,6 +254,15 @@ namespace InterMsg
                 case Tlv.A_WINDOWS:
                     lock (mEnable_Window) mEnable_Window["windownid"] = n["windows"].Deserialize<List<int>>(Json);
                     ToUI(UI_WINDOWS, null);
+                    break;
+                case Tlv.A_PLAYER_INFO://查看他人: 角色 (含 mInfoMounts), 身上装备, 各位置强化等级
+                    InterGhost other = n["ghost"].Deserialize<InterGhost>(Json);
+                    foreach (InterItem it in n["items"].Deserialize<List<InterItem>>(Json)) other.mInfoItems[it.mPosition] = it;
+                    Dictionary<int, InterEquipWindow> windows = new Dictionary<int, InterEquipWindow>();
+                    foreach (InterEquipWindow w in n["equip"].Deserialize<List<InterEquipWindow>>(Json)) windows[w.mPosition] = w;
+                    lock (mMap.mMiniGhosts) mMap.mMiniGhosts[other.mID] = other;
+                    lock (mTargetEquipWindow) mTargetEquipWindow[(int)other.mID] = windows;
+                    ToUI(UI_PLAYER_INFO, other.mID);
                     break;
                 case Tlv.A_SHOP:
                     InterVcoinShop shop = new InterVcoinShop();

@@ -466,6 +466,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			{
 				this.interGhost = new InterMsg.InterGhost();
 			}
+			this.interGhost.mInfoItems.Clear();
             this.interGhost.mLevel = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mLevel;
             this.interGhost.mRebornLevel = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mRebornLevel;
             this.interGhost.mName = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mName;
@@ -491,6 +492,8 @@ public class OtherPlayerProperty : MonoBehaviour
 		bool hasClothing = false;
 		AttributeButton attributeButton = new AttributeButton();
 		this.ItemArr.Clear();
+		this.ItemItArr.Clear();
+		this.interEquipWindow = null;
 		foreach (AttributeButton current in this.EquipItem)
 		{
 			current._UiMsgReceive = this._UiMsgReceive;
@@ -1644,7 +1647,7 @@ public class OtherPlayerProperty : MonoBehaviour
 	private void RoleCWHPos()
 	{
 		this.Clothing.transform.localPosition = new UnityEngine.Vector3(-9f, -36f, -2f);
-		if (Global.mInterClient.mMainCharacter.mGender == 201)
+		if (this.interGhost.mGhostGender == 201)
 		{
 			this.Hat.transform.localPosition = new UnityEngine.Vector3(-9f, 34f, -3f);
 			this.Weapon.transform.localPosition = new UnityEngine.Vector3(-92f, 7f, -4f);

@@ -169,6 +169,16 @@ public partial class UIMsgReceive
                     littleMap.SetActivityParam();//右上角的至尊会员按钮看 VIPTIME
                 }
                 break;
+            case 3843://查看玩家 param: 名字
+                Global.mInterClient.LookPlayer((string)msg.param);
+                break;
+            case InterMsg.InterClient.UI_PLAYER_INFO://他人的资料到了: 打开查看面板的角色页
+                {
+                    OtherPlayerProperty look = Big(Open(PLATERPROPERTY, ref PlayerProperty));
+                    look.TargetID = (uint)msg.param;
+                    look.ShowRolePanel();
+                }
+                break;
             case InterMsg.InterClient.UI_WINDOWS: littleMap.SetActivityParam(); break;//开放的活动变了
             case InterMsg.InterClient.UI_TALK://talk 回复交给打开着的面板 {window, msg}
                 {
@@ -284,6 +294,7 @@ public partial class UIMsgReceive
             case EVERYDAY: return ref everydayPanel;
             case HDTSMSG: return ref hdtsPanel;
             case ACTIVITY: return ref ActivityPanel;
+            case PLATERPROPERTY: return ref PlayerPropertyPanel;
             case TESEWANFA: return ref tesewanfaPanel;
             case SHENQI: return ref shenqiPanel;
             case SHOUCHONG: return ref shouchongPanel;

@@ -36,6 +36,7 @@ public class PlayerPanelTests
         Assert.True(vip.TipPanel.activeSelf && !vip.BuyPanel.activeSelf);
         Play.Do("click UIRoot/mVIP/TipPanel/OK");
         Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !vip.gameObject.activeSelf);
+        Play.Server("vip 0 0");
     }
 
     [Fact]
@@ -54,6 +55,7 @@ public class PlayerPanelTests
         Play.Do("click UIRoot/mVIPAlert/Renew", "wait 0.1");
         Assert.False(InGame.Shown("UIRoot/mVIPAlert"));
         Play.Until(() => UIMsgReceive.VIPTIME == 30 * 86400 && Coins() == 1140);
+        Play.Server("vip 0 0");
     }
 
     [Fact]
@@ -136,5 +138,43 @@ public class PlayerPanelTests
         Play.Do(kuang, "wait 0.1");
         Assert.Contains("等级不足,无法强化!", Tips());
         Assert.True(ui.guildTipsPanel == null && !ui.GuildTipsFlag);
+    }
+
+    [Fact]
+    public void InspectingAPlayerShowsTheirEquipmentBadgesAndMountAndTheNextShowsOnlyTheirOwn()
+    {
+        var ui = InGame.Enter();
+        const string P = "UIRoot/PlayerProperty/";
+        Play.Until(() => Tap("路人甲"));
+        Play.Do("click UIRoot/OplayerS/LookButton");
+        var look = ui.PlayerProperty;
+        Play.Until(() => look.gameObject.activeSelf && look.Label_Name.text == "路人甲");
+        Assert.Equal(new[] { "45", "5200", "fashi", "+5", "+2", "+1" }, new[] { look.Label_Level.text, look.Label_Power.text, look.mJob.spriteName, look.Label_Weapon.text, look.Label_Clothing.text, look.Label_LeftEarring.text });
+        Assert.Equal(new[] { "yuanshenb", "huangguan", "maozi", "yuanbao3", "50103", "8" }, look.StatPanel.GetComponentsInChildren<AttributeStatItem>().Select(b => b.ItemBg.spriteName));
+        Assert.Equal(new Vector3(-92f, 7f, -4f), look.Weapon.transform.localPosition);//her weapon, not the viewer's
+        Play.Do("click " + P + "StatPanel/PropertyStatItem(Clone)", "click " + P + "mRolePanel/WeaponIcon");
+        Assert.Equal("[f29e0c]元神3级[-]", look.StatLabel.text);
+        Assert.Equal("青铜剑", look.itemTipPanel.mNameLabel.text);
+        Play.Do("click " + P + "MountButton");
+        Assert.Equal(new[] { "120", "6 - 12", "60" }, new[] { look.mNowLife.text, look.mNowDC.text, look.mNowPower.text });
+
+        Play.Server("ghost 40002 501 路人乙 50 85");
+        Play.Until(() => Tap("路人乙"));
+        Play.Do("click UIRoot/OplayerS/LookButton");
+        Play.Until(() => look.Label_Name.text == "路人乙");
+        Assert.Equal("+1", look.Label_Weapon.text);
+        Play.Do("click " + P + "mRolePanel/WeaponIcon");
+        Assert.Equal("木剑", look.itemTipPanel.mNameLabel.text);
+        Assert.False(InGame.Shown(P + "mRolePanel/ClothingIcon") || InGame.Shown(P + "mRolePanel/LeftEarring") || InGame.Shown(P + "MountButton"));
+        Assert.Empty(look.StatPanel.GetComponentsInChildren<AttributeStatItem>());
+        Play.Server("bye 40002");
+    }
+
+    /// <summary>The player's touch on another player on the map (what the host's click does to the object).</summary>
+    static bool Tap(string name)
+    {
+        var player = GameObject.Find("Game/otherPlayerParent").GetComponentsInChildren<DisplayObjectPlayer>().FirstOrDefault(p => p.mName == name);
+        if (player != null) player.SendMessage("OnClick");
+        return player != null;
     }
 }

@@ -22,7 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
-    const int A_WINDOWS = 140;
+    const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -233,6 +233,11 @@ public static class GameServer
                 Account["vipTime"] = Int(Account["vipTime"]) + VipDays * 86400;
                 Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]), "mVip", 1)));
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
+                break;
+            case LOOK_PLAYER://another player's role, equipment, strengthening and mount, by name
+                JsonNode other = Load("server/others.json")[(string)n["name"]];
+                if (other == null) Send(s, A_ALERT, Obj("text", "玩家不在线"));
+                else Send(s, A_PLAYER_INFO, other);
                 break;
             case GET_ITEM_DESP:
                 JsonNode def = ItemDefs.FirstOrDefault(d => Int(n["typeID"]) != 0 ? Int(d["mTypeID"]) == Int(n["typeID"]) : (string)d["mName"] == (string)n["name"]);

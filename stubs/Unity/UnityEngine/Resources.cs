@@ -93,7 +93,8 @@ namespace UnityEngine
         /// <summary>What a scene or prefab would have set (not Unity API; the host calls it too). A null reference field of a
         /// game script gets the prefab that data/prefabs.json lists as "Class.field"; else a script of its type above it in
         /// the hierarchy; else a blank child named after the field, carrying what data/scene.json lists for "Class.field"
-        /// ("../Type" goes on a parent made for it; "=Class.field" is the object filled for that field). A blank game script's own fields are filled the same way.</summary>
+        /// ("../Type" goes on a parent made for it; "=Class.field" is the object filled for that field; "^" is the script's own
+        /// object; "at=Path" puts it under that path of the script's object). A blank game script's own fields are filled the same way.</summary>
         public static void FillReferences(Component c) { FillReferences(c, 0); }
 
         static Dictionary<string, string[]> scene;
@@ -122,11 +123,13 @@ namespace UnityEngine
                 scene.TryGetValue(key, out var extras);
                 extras = extras ?? new string[0];
                 if (extras.Contains("none")) continue; // the scene leaves it empty
+                if (extras.Length == 1 && extras[0] == "^") { byField[key] = Set(f, c, c.transform); continue; } // the script's own object
                 if (extras.Length == 1 && extras[0].StartsWith("=") && byField.TryGetValue(extras[0].Substring(1), out var same))
                 {
                     byField[key] = Set(f, c, same is GameObject g ? g.transform : ((Component)same).transform);
                     continue;
                 }
+                foreach (var e in extras.Where(e => e.StartsWith("at="))) parent = Child(c.transform, e.Substring(3)); // under another object of the script
                 if (extras.Any(e => e.StartsWith("../")))
                 {
                     parent = new GameObject(f.Name + "Parent").transform;
@@ -135,7 +138,7 @@ namespace UnityEngine
                 }
                 child = new GameObject(f.Name).transform;
                 child.SetParent(parent, false);
-                foreach (var e in extras.Where(e => !e.StartsWith("../"))) Add(child.gameObject, e, c);
+                foreach (var e in extras.Where(e => !e.StartsWith("../") && !e.StartsWith("at="))) Add(child.gameObject, e, c);
                 // a panel of the game's own that the scene holds stays closed until the code opens it
                 bool panel = ft.Assembly != typeof(Object).Assembly && typeof(MonoBehaviour).IsAssignableFrom(ft);
                 if (panel && depth == 0 && !extras.Contains("active")) child.gameObject.SetActive(false);
