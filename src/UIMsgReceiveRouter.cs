@@ -155,11 +155,44 @@ public partial class UIMsgReceive
                 LeaveGame();
                 _LoginController.EnterGame();
                 break;
-            case 5888://至尊会员 VIP
+            case 5888://至尊会员 VIP: 回复 (UI_VIP) 在面板 Start 之后 setTime / setDrawStatus
+                Big(Open(VIP, ref mVIP));
+                Global.mInterClient.GetVipinfo(Global.mInterClient.mMainCharacter.mVip);
+                break;
+            case InterMsg.InterClient.UI_VIP://VIP 剩余秒数与福利状态 {time, draw}; 到期时弹出续费
                 {
-                    VIP vip = Big(Open(VIP, ref mVIP));
-                    vip.setTime(VIPTIME);
-                    vip.setDrawStatus(VIPDRAWSTATUS);
+                    Dictionary<object, object> vip = (Dictionary<object, object>)msg.param;
+                    bool expired = VIPTIME > 0 && (int)vip["time"] <= 0;
+                    VIPTIME = (int)vip["time"];
+                    VIPDRAWSTATUS = (int)vip["draw"];
+                    if (mVIP != null && mVIP.gameObject.activeSelf)
+                    {
+                        mVIP.setTime(VIPTIME);
+                        mVIP.setDrawStatus(VIPDRAWSTATUS);
+                    }
+                    if (expired) Open(VIPALERT, ref mVIPAlert);
+                    littleMap.SetActivityParam();//右上角的至尊会员按钮看 VIPTIME
+                }
+                break;
+            case 3843://查看玩家 param: 名字
+                Global.mInterClient.LookPlayer((string)msg.param);
+                break;
+            case InterMsg.InterClient.UI_PLAYER_INFO://他人的资料到了: 打开查看面板的角色页
+                {
+                    OtherPlayerProperty look = Big(Open(PLATERPROPERTY, ref PlayerProperty));
+                    look.TargetID = (uint)msg.param;
+                    look.ShowRolePanel();
+                }
+                break;
+            case InterMsg.InterClient.UI_WINDOWS: littleMap.SetActivityParam(); break;//开放的活动变了
+            case InterMsg.InterClient.UI_TALK://talk 回复交给打开着的面板 {window, msg}
+                {
+                    Dictionary<object, object> talk = (Dictionary<object, object>)msg.param;
+                    if ((string)talk["window"] == "foundation" && mJiJin != null && mJiJin.gameObject.activeSelf) mJiJin.SetDate((string)talk["msg"]);
+                    if ((string)talk["window"] == "czhl" && mChaoZhiHaoLi != null && mChaoZhiHaoLi.gameObject.activeSelf) mChaoZhiHaoLi.Init((string)talk["msg"]);
+                    if ((string)talk["window"] == "guide") StartGuide((string)talk["msg"]);//服务器开始一段指引
+                    if ((string)talk["window"] == "UpgradeSystem" && mSmelter != null && mSmelter.ZBQHPanel.activeInHierarchy) mSmelter.ZBQHPanel.GetComponent<QiangHua>().SetData((string)talk["msg"]);
+                    ItemTalk(talk);
                 }
                 break;
             case 5890: Big(Open(CHONGZHI)); break;//充值
@@ -220,7 +253,6 @@ public partial class UIMsgReceive
                 if (XiDianBuyPanel.Instance != null) XiDianBuyPanel.Instance.SetData(msg.param);
                 if (mMall != null && mMall.gameObject.activeInHierarchy) mMall.SetData(msg.param);
                 break;
-            case InterMsg.InterClient.UI_TALK: ItemTalk((Dictionary<object, object>)msg.param); break;
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
                 _DisplayGround.EXP.HP_MP_Update();
                 break;
@@ -283,6 +315,7 @@ public partial class UIMsgReceive
             case EVERYDAY: return ref everydayPanel;
             case HDTSMSG: return ref hdtsPanel;
             case ACTIVITY: return ref ActivityPanel;
+            case PLATERPROPERTY: return ref PlayerPropertyPanel;
             case TESEWANFA: return ref tesewanfaPanel;
             case SHENQI: return ref shenqiPanel;
             case SHOUCHONG: return ref shouchongPanel;
@@ -485,9 +518,9 @@ public partial class UIMsgReceive
     {
         GuildTips.GuildType guide;
         if (GuildTipsFlag || !System.Enum.TryParse(type, out guide)) return;
-        guildTipsPanel = new GameObject("GuildTips");
+        guildTipsPanel = (GameObject)Instantiate(Resources.Load("GameController/Prefab/GuildTips"));
         guildTipsPanel.transform.SetParent(transform, false);
-        GuildTips tips = guildTipsPanel.AddComponent<GuildTips>();
+        GuildTips tips = guildTipsPanel.GetComponent<GuildTips>();
         tips.mType = guide;
         tips._UIMsgReceive = this;
         tips._XmlDataParse = _xmlDataParse;

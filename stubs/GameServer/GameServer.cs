@@ -23,6 +23,7 @@ public static class GameServer
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
     const int A_TIP = 130;
+    const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -216,7 +217,14 @@ public static class GameServer
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
                 break;
             case REQ_TO_DRAW:
-                if (Int(Account["vipTime"]) > 0 && Int(Account["vipDrawn"]) == 0) Account["vipDrawn"] = 1;
+                if (Int(n["svip"]) == 1 && Int(Me["mVCoin"]) >= 2 * VipPrice)//SVIP: two months of VIP
+                {
+                    Me["mVCoin"] = Int(Me["mVCoin"]) - 2 * VipPrice;
+                    Me["mVip"] = 2;
+                    Account["vipTime"] = Int(Account["vipTime"]) + 2 * VipDays * 86400;
+                    Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]), "mVip", 2)));
+                }
+                else if (Int(Account["vipTime"]) > 0 && Int(Account["vipDrawn"]) == 0) Account["vipDrawn"] = 1;
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
                 break;
             case REQ_TO_BUY_VIP:
@@ -226,6 +234,11 @@ public static class GameServer
                 Account["vipTime"] = Int(Account["vipTime"]) + VipDays * 86400;
                 Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]), "mVip", 1)));
                 Send(s, A_VIP, Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])));
+                break;
+            case LOOK_PLAYER://another player's role, equipment, strengthening and mount, by name
+                JsonNode other = Load("server/others.json")[(string)n["name"]];
+                if (other == null) Send(s, A_ALERT, Obj("text", "玩家不在线"));
+                else Send(s, A_PLAYER_INFO, other);
                 break;
             case GET_ITEM_DESP:
                 JsonNode def = ItemDefs.FirstOrDefault(d => Int(n["typeID"]) != 0 ? Int(d["mTypeID"]) == Int(n["typeID"]) : (string)d["mName"] == (string)n["name"]);
@@ -309,6 +322,8 @@ public static class GameServer
   alert TEXT...                  a toast
   tip equip|task TEXT...         an equip tip or a task/boss tip banner
   item TYPEID [NUM]              an item goes into the bag
+  vip SECONDS [DRAW]             VIP time left and welfare state (0 can claim, 1 claimed, 2 offer SVIP)
+  windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
   quit";
 
     static void Forget(uint id)
@@ -383,6 +398,14 @@ public static class GameServer
             case "item":
                 AddItem(int.Parse(a[1]), a.Length > 2 ? int.Parse(a[2]) : 1);
                 type = A_ITEMS; body = Obj("items", Items); says = "item " + a[1] + " into the bag";
+                break;
+            case "vip":
+                Account["vipTime"] = int.Parse(a[1]);
+                Account["vipDrawn"] = a.Length > 2 ? int.Parse(a[2]) : Int(Account["vipDrawn"]);
+                type = A_VIP; body = Obj("time", Int(Account["vipTime"]), "draw", Int(Account["vipDrawn"])); says = "VIP " + a[1] + " s, welfare state " + Int(Account["vipDrawn"]);
+                break;
+            case "windows":
+                type = A_WINDOWS; body = Obj("windows", a.Skip(1).Select(int.Parse).ToArray()); says = "open activity windows: " + rest(1);
                 break;
             default:
                 return "unknown command; type help";
