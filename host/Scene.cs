@@ -142,6 +142,22 @@ public static class Scene
                 else { UICamera.lastWorldPosition = target.transform.position; target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); } // the touch lands on the object
                 EngineLoop.Step();
                 break;
+            case "press": // a finger down on the object, at screen X Y (the middle of the screen when left out)
+            case "release": // the finger moves to X Y (or onto the object at PATH2) for a frame, then lifts; no move is a tap
+                var touched = parts.Length > 1 ? Find(parts[1]) : null;
+                if (touched == null) { output.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : "")); break; }
+                var at = parts.Length > 2 ? parts[2].Split(' ') : new string[0];
+                var onto = at.Length == 1 ? Find(at[0]) : null;
+                var point = onto != null ? (Vector2)UICamera.mainCamera.WorldToScreenPoint(onto.transform.position)
+                    : at.Length == 2 ? new Vector2(float.Parse(at[0]), float.Parse(at[1])) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
+                bool tap = Input.touch == point;
+                Input.touch = UICamera.lastTouchPosition = point;
+                if (parts[0] == "release") EngineLoop.Step();
+                touched.SendMessage("OnPress", parts[0] == "press", SendMessageOptions.DontRequireReceiver);
+                if (parts[0] == "release" && tap) touched.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                if (parts[0] == "release") Input.touch = null;
+                EngineLoop.Step();
+                break;
             case "type":
                 var field = parts.Length > 1 ? Find(parts[1]) : null;
                 var input = field?.GetComponent<UIInput>();
@@ -150,7 +166,7 @@ public static class Scene
                 EngineLoop.Step();
                 break;
             default:
-                output.WriteLine("commands: click PATH | type PATH TEXT | wait SECONDS | show [PATH] | quit");
+                output.WriteLine("commands: click PATH | press PATH [X Y] | release PATH [X Y|PATH2] | type PATH TEXT | wait SECONDS | show [PATH] | quit");
                 break;
         }
         return true;

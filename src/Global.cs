@@ -40,7 +40,7 @@ public class Global
 	public static GameObject mUIReceive;
 	public static AudioSource UIOpen;
 	
-	public static string APP_Path;
+	public static string APP_Path = Application.persistentDataPath;
 	public static string AF_PATH;
 	public static string ASSERT_PATH;
 	public static string INTER_ASSET_PATH;//资源保存字符串
@@ -86,7 +86,7 @@ public class Global
         string  serveripaddr = config.serveripaddr;
         if (PlayerPrefs.HasKey("the_best_ip") && !string.IsNullOrEmpty(PlayerPrefs.GetString("the_best_ip")))
         {
-            serveripaddr = PlayerPrefs.GetString("the_best_ip");
+            serveripaddr = PlayerPrefs.GetString("the_best_ip") + ":" + PlayerPrefs.GetString("the_best_port");
         }
         return serveripaddr;
     }

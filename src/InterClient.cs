@@ -31,6 +31,8 @@ namespace InterMsg
         public const int UI_CHAT = 12545;         // param {channel,name,text}: a chat line
         public const int UI_SHOP = 12546;         // param {srcid,data:List<InterGoods>}: XiDianBuyPanel.SetData
         public const int UI_VIP = 12547;          // param {time,draw}: VIP.setTime and setDrawStatus
+        public const int UI_NEW_SKILL = 12570;    // param int: a skill learnt, ActivateTips.GetSkillActive
+        public const int UI_BADGE = 12571;        // param {id,num}: an activity's badge count, LittleMap.SetActivityParam
 
         public InterGhost mMainCharacter;
         public InterMap mMap;
@@ -232,6 +234,14 @@ namespace InterMsg
                     ToGame((int)_NET_UI_CMD.CMD_MOTION_USE_SKILL_RES, Dict("srcid", (uint)n["id"], "skill_type", (int)n["skill"],
                         "skill_name", n["skill"].ToString(), "paramX", (int)n["x"], "paramY", (int)n["y"],
                         "paramID", (uint)n["target"], "resID", (int)n["skill"]));
+                    break;
+                case Tlv.A_SKILL:
+                    InterSkill learnt = n.Deserialize<InterSkill>(Json);
+                    lock (mMainCharacter.mSkills) mMainCharacter.mSkills[learnt.mTypeID] = learnt;
+                    ToUI(UI_NEW_SKILL, learnt.mTypeID);
+                    break;
+                case Tlv.A_BADGE:
+                    ToUI(UI_BADGE, Dict("id", (int)n["id"], "num", (int)n["num"]));
                     break;
                 case Tlv.A_CHAT:
                     ToUI(UI_CHAT, Dict("channel", (int)n["channel"], "name", (string)n["name"], "text", (string)n["text"]));

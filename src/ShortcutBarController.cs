@@ -29,6 +29,14 @@ public class ShortcutBarController : MonoBehaviour
         NewFunctionTip.buffer.Add(name);
     }
 
+    //技能按钮: 打开技能面板
+    void Skill_Click()
+    {
+        InterSource.Msgparam msg = new InterSource.Msgparam();
+        msg.msgType = 1280;
+        Global.mUIReceive.SendMessage("uiToui", msg);
+    }
+
     public void ShowBar(bool open)
     {
         PanelStatus = open ? RotaryContrillers.Dir.Right : RotaryContrillers.Dir.Left;

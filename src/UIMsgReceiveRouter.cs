@@ -200,6 +200,29 @@ public partial class UIMsgReceive
             case 16896: Big(Open(IMPERIALHEGEMONY)); break;//皇城争霸
             case 20485: Big(Open(CHOUJIANG)); break;//抽奖
             case 20487: Big(Open(RMBRANKING)); break;//充值排行
+            case 1033://新技能提示的图标到了 param: url
+                if (mActivateTips != null) mActivateTips.Update_SkillIcon((string)msg.param);
+                break;
+            case 1282://技能面板的图标到了
+                if (SkillPanelObj != null) SkillPanelObj.Update_SkillIcon((string)msg.param);
+                break;
+            case 3330://技能转盘的图标到了
+                Rotary.UpdateButton_Icon();
+                break;
+            case 17409://功能预告的图片到了
+                FunPreNotice.UpdateLoadPic((string)msg.param);
+                break;
+            case InterMsg.InterClient.UI_NEW_SKILL://学会新技能: 提示
+                Open(AVATIPS, ref mActivateTips).GetSkillActive(msg.param);
+                break;
+            case InterMsg.InterClient.UI_BADGE://活动红点数 {id, num}: 刷新右上角
+                {
+                    Dictionary<object, object> badge = (Dictionary<object, object>)msg.param;
+                    _disposeFlag[(int)badge["id"]] = 1;
+                    _activityNum[(int)badge["id"]] = (int)badge["num"];
+                    littleMap.SetActivityParam();
+                }
+                break;
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
                 _DisplayGround.EXP.HP_MP_Update();
                 break;

@@ -22,6 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+    const int A_SKILL = 170, A_BADGE = 171;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -306,6 +307,9 @@ public static class GameServer
   horn NAME TEXT...              a horn (喇叭) line, chat channel 6
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
+  skill SKILLID [LEVEL]          the main character learns a skill (new-skill popup)
+  badge ACTIVITYID NUM           an activity's badge count (top-right bar)
+  map MAPID                      the main character enters map MAPID (the map of map.json under that id)
   quit";
 
     static void Forget(uint id)
@@ -373,6 +377,18 @@ public static class GameServer
                 break;
             case "alert":
                 type = A_ALERT; body = Obj("text", rest(1)); says = "toast: " + rest(1);
+                break;
+            case "skill":
+                type = A_SKILL; body = Obj("mTypeID", int.Parse(a[1]), "mLevel", a.Length > 2 ? int.Parse(a[2]) : 1); says = "skill " + a[1] + " learnt";
+                break;
+            case "badge":
+                type = A_BADGE; body = Obj("id", int.Parse(a[1]), "num", int.Parse(a[2])); says = "activity " + a[1] + " badge " + a[2];
+                break;
+            case "map":
+                body = Map.DeepClone().AsObject();
+                body["map"]["mMap_ID"] = a[1];
+                body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
+                type = A_ENTER_MAP; says = "enter map " + a[1];
                 break;
             default:
                 return "unknown command; type help";

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: there is no touch screen, mouse or keyboard here, so nothing is ever pressed.
+// Stand-in for UnityEngine.Input: no mouse or keyboard here; one touch, that the host's press and release commands set.
 using System;
 
 namespace UnityEngine
@@ -12,9 +12,15 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static int touchCount { get { return 0; } }
+        /// <summary>The finger on the screen, or null (not Unity API: the host sets it).</summary>
+        public static Vector2? touch;
+        public static int touchCount { get { return touch == null ? 0 : 1; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static Touch GetTouch(int index)
+        {
+            if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
+            return new Touch { position = touch.Value };
+        }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
     }

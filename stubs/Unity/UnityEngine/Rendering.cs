@@ -29,6 +29,13 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.rotation * new Vector3(0, 0, 1)); }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            var v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3(v.x / unit + Screen.width / 2f, v.y / unit + Screen.height / 2f, v.z);
+        }
     }
 
     public enum TextureFormat { RGB24 = 3 }

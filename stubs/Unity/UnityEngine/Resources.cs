@@ -94,7 +94,19 @@ namespace UnityEngine
         /// game script gets the prefab that data/prefabs.json lists as "Class.field"; else a script of its type above it in
         /// the hierarchy; else a blank child named after the field, carrying what data/scene.json lists for "Class.field"
         /// ("../Type" goes on a parent made for it; "=Class.field" is the object filled for that field). A blank game script's own fields are filled the same way.</summary>
-        public static void FillReferences(Component c) { FillReferences(c, 0); }
+        public static void FillReferences(Component c)
+        {
+            FillReferences(c, 0);
+            // "=Class.field" of a field filled later on: set once the whole script is filled
+            foreach (var (f, owner, key, from) in later.ToArray())
+                if (byField.TryGetValue(from, out var same))
+                {
+                    byField[key] = Set(f, owner, same is GameObject g ? g.transform : ((Component)same).transform);
+                    later.Remove((f, owner, key, from));
+                }
+        }
+
+        static readonly List<(System.Reflection.FieldInfo, Component, string, string)> later = new List<(System.Reflection.FieldInfo, Component, string, string)>();
 
         static Dictionary<string, string[]> scene;
         static readonly Dictionary<string, object> byField = new Dictionary<string, object>();
@@ -127,6 +139,7 @@ namespace UnityEngine
                     byField[key] = Set(f, c, same is GameObject g ? g.transform : ((Component)same).transform);
                     continue;
                 }
+                if (extras.Length == 1 && extras[0].StartsWith("=")) { later.Add((f, c, key, extras[0].Substring(1))); continue; }
                 if (extras.Any(e => e.StartsWith("../")))
                 {
                     parent = new GameObject(f.Name + "Parent").transform;
@@ -181,7 +194,8 @@ namespace UnityEngine
                 {
                     var go = paths ? Child(c.transform, spec[i]).gameObject : new GameObject(f.Name + i);
                     if (!paths) go.transform.SetParent(c.transform, false);
-                    v = et == typeof(GameObject) ? go : et == typeof(Transform) ? go.transform : (object)go.AddComponent(et);
+                    v = et == typeof(GameObject) ? go : et == typeof(Transform) ? go.transform : (object)(go.GetComponent(et) ?? go.AddComponent(et));
+                    if (v is MonoBehaviour m && et.Assembly != typeof(Object).Assembly) FillReferences(m, 1); // a script of the game's own: its fields too
                 }
                 if (ft.IsArray) list[i] = v; else list.Add(v);
             }
