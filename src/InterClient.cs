@@ -240,6 +240,9 @@ namespace InterMsg
                     lock (mMainCharacter.mSkills) mMainCharacter.mSkills[learnt.mTypeID] = learnt;
                     ToUI(UI_NEW_SKILL, learnt.mTypeID);
                     break;
+                case Tlv.A_KILLING:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_KILLING_RES, Dict("skill_type", (int)n["skill"], "skill_param", (int)n["param"]));
+                    break;
                 case Tlv.A_BADGE:
                     ToUI(UI_BADGE, Dict("id", (int)n["id"], "num", (int)n["num"]));
                     break;

@@ -22,7 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
-    const int A_SKILL = 170, A_BADGE = 171;
+    const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -172,6 +172,7 @@ public static class GameServer
                 break;
             case USE_SKILL:
                 Send(s, A_USE_SKILL, Obj("id", Int(Me["mID"]), "skill", Int(n["skill"]), "x", Int(n["x"]), "y", Int(n["y"]), "target", (uint)n["target"]));
+                Send(s, A_KILLING, Obj("skill", Int(n["skill"]), "param", 0));
                 break;
             case NPC_TALK:
                 Reply(s, "npc" + n["npc"] + "/" + n["evt"]);
