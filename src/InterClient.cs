@@ -33,6 +33,8 @@ namespace InterMsg
         public const int UI_VIP = 12547;          // param {time,draw}: VIP.setTime and setDrawStatus
         public const int UI_WINDOWS = 12560;      // mEnable_Window changed: the top-right bar is set again
         public const int UI_PLAYER_INFO = 12561;  // param uint: an inspected player is in mMap.mMiniGhosts and mTargetEquipWindow
+        public const int UI_NEW_SKILL = 12570;    // param int: a skill learnt, ActivateTips.GetSkillActive
+        public const int UI_BADGE = 12571;        // param {id,num}: an activity's badge count, LittleMap.SetActivityParam
 
         public InterGhost mMainCharacter;
         public InterMap mMap;
@@ -234,6 +236,17 @@ namespace InterMsg
                     ToGame((int)_NET_UI_CMD.CMD_MOTION_USE_SKILL_RES, Dict("srcid", (uint)n["id"], "skill_type", (int)n["skill"],
                         "skill_name", n["skill"].ToString(), "paramX", (int)n["x"], "paramY", (int)n["y"],
                         "paramID", (uint)n["target"], "resID", (int)n["skill"]));
+                    break;
+                case Tlv.A_SKILL:
+                    InterSkill learnt = n.Deserialize<InterSkill>(Json);
+                    lock (mMainCharacter.mSkills) mMainCharacter.mSkills[learnt.mTypeID] = learnt;
+                    ToUI(UI_NEW_SKILL, learnt.mTypeID);
+                    break;
+                case Tlv.A_KILLING:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_KILLING_RES, Dict("skill_type", (int)n["skill"], "skill_param", (int)n["param"]));
+                    break;
+                case Tlv.A_BADGE:
+                    ToUI(UI_BADGE, Dict("id", (int)n["id"], "num", (int)n["num"]));
                     break;
                 case Tlv.A_CHAT:
                     ToUI(UI_CHAT, Dict("channel", (int)n["channel"], "name", (string)n["name"], "text", (string)n["text"]));

@@ -17,6 +17,7 @@ namespace InterMsg.TLV
             A_BUFF = 113, A_CHAT = 114, A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
         public const int A_TIP = 130;//提示横幅 {code,text}: 装备提示 4870, 任务提示 4872
         public const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;//玩家与充值面板
+        public const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;//学会技能 {mTypeID,mLevel}; 活动红点 {id,num}; 技能结果 {skill,param}
 
         public static void Write(Stream s, int type, byte[] body)
         {

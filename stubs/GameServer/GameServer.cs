@@ -24,6 +24,7 @@ public static class GameServer
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
     const int A_TIP = 130;
     const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
+    const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -173,6 +174,7 @@ public static class GameServer
                 break;
             case USE_SKILL:
                 Send(s, A_USE_SKILL, Obj("id", Int(Me["mID"]), "skill", Int(n["skill"]), "x", Int(n["x"]), "y", Int(n["y"]), "target", (uint)n["target"]));
+                Send(s, A_KILLING, Obj("skill", Int(n["skill"]), "param", 0));
                 break;
             case NPC_TALK:
                 Reply(s, "npc" + n["npc"] + "/" + n["evt"]);
@@ -324,6 +326,9 @@ public static class GameServer
   item TYPEID [NUM]              an item goes into the bag
   vip SECONDS [DRAW]             VIP time left and welfare state (0 can claim, 1 claimed, 2 offer SVIP)
   windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
+  skill SKILLID [LEVEL]          the main character learns a skill (new-skill popup)
+  badge ACTIVITYID NUM           an activity's badge count (top-right bar)
+  map MAPID                      the main character enters map MAPID (the map of map.json under that id)
   quit";
 
     static void Forget(uint id)
@@ -406,6 +411,18 @@ public static class GameServer
                 break;
             case "windows":
                 type = A_WINDOWS; body = Obj("windows", a.Skip(1).Select(int.Parse).ToArray()); says = "open activity windows: " + rest(1);
+                break;
+            case "skill":
+                type = A_SKILL; body = Obj("mTypeID", int.Parse(a[1]), "mLevel", a.Length > 2 ? int.Parse(a[2]) : 1); says = "skill " + a[1] + " learnt";
+                break;
+            case "badge":
+                type = A_BADGE; body = Obj("id", int.Parse(a[1]), "num", int.Parse(a[2])); says = "activity " + a[1] + " badge " + a[2];
+                break;
+            case "map":
+                body = Map.DeepClone().AsObject();
+                body["map"]["mMap_ID"] = a[1];
+                body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
+                type = A_ENTER_MAP; says = "enter map " + a[1];
                 break;
             default:
                 return "unknown command; type help";
