@@ -42,7 +42,7 @@ public class Global
 	
 	public static string APP_Path;
 	public static string AF_PATH;
-	public static string ASSERT_PATH;
+	public static string ASSERT_PATH = config.ASSERT_PATH;
 	public static string INTER_ASSET_PATH;//资源保存字符串
 	public static TextureFormat TextureFormatMode;
 	

@@ -83,7 +83,20 @@ public partial class UIMsgReceive
                 Global.mInterClient.IconTalk("TreasureDig", string.Empty, "100");
                 break;
             case 4163: Big(Open(BONUSDEPOT, ref mBonusDepot)); break;//寻宝仓库
-            case 4165://活动大厅 param: ActivityController.ActivityType
+            case 4165://活动大厅 param: ActivityController.ActivityType; Init 一次一个新面板, 场景里的留作预制
+                if (mActivityPrefab == null)
+                {
+                    mActivityPrefab = (GameObject)Instantiate(_activityController.gameObject);
+                    mActivityPrefab.transform.SetParent(transform, false);
+                }
+                else
+                {
+                    ClosePanel(ACTIVITY, false);
+                    Destroy(_activityController.gameObject);
+                    _activityController = ((GameObject)Instantiate(mActivityPrefab)).GetComponent<ActivityController>();
+                    _activityController.name = "_activityController";
+                    _activityController.transform.SetParent(transform, false);
+                }
                 Big(Open(ACTIVITY, ref _activityController)).Init((ActivityController.ActivityType)msg.param);
                 break;
             case 4167://特色玩法 param 0, msgDirection 0 每日活动 | 1 我要变强
@@ -195,11 +208,15 @@ public partial class UIMsgReceive
                 Big(Open(RECHARGEACTIVITY, ref rechargeActivity));
                 break;
             case 16128: Open(PORTABLESHOP, ref mPortableShop); break;//随身商店 (在背包上)
-            case 16640: Big(Open(EIGHTDIAGRAMS, ref mEightDiagrams)); break;//聚宝八卦
+            case 16640://聚宝八卦
+                Big(Open(EIGHTDIAGRAMS, ref mEightDiagrams));
+                Global.mInterClient.IconTalk("bagua", string.Empty, "100");
+                break;
             case 16644: EightDiagramsNotification.ApplicationStart(); break;//八卦倒计时
             case 16896: Big(Open(IMPERIALHEGEMONY)); break;//皇城争霸
             case 20485: Big(Open(CHOUJIANG)); break;//抽奖
             case 20487: Big(Open(RMBRANKING)); break;//充值排行
+            case InterMsg.InterClient.UI_TALK: ActivityTalk((Dictionary<object, object>)msg.param); break;//活动的回复与推送
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
                 _DisplayGround.EXP.HP_MP_Update();
                 break;
@@ -213,6 +230,53 @@ public partial class UIMsgReceive
             case (int)UIMsgDef.UI_MSG_ME_RELIVE_SUCCESS:
                 IsDie = false;
                 ClosePanel(REVIVAL, false);
+                break;
+        }
+    }
+
+    private GameObject mActivityPrefab;//活动大厅
+
+    //活动的对话回复与推送 {windowid,talkid,window,msg}, 按 window 交给面板
+    void ActivityTalk(Dictionary<object, object> talk)
+    {
+        string text = (string)talk["msg"];
+        int id = (int)talk["talkid"];
+        switch ((string)talk["window"])
+        {
+            case "rchd"://活动红点 "窗口id_数量:…"
+                foreach (string w in text.Split(':'))
+                {
+                    int win = int.Parse(w.Split('_')[0]);
+                    _disposeFlag[win] = 1;
+                    _activityNum[win] = int.Parse(w.Split('_')[1]);
+                    if (ActivityPanel != null && ActivityPanel.activeSelf) _activityController.AddNewFlag(win);
+                }
+                littleMap.SetActivityParam();
+                break;
+            case "acttips": Open(ACTIPS, ref mActivityTips).AddAcitivityTips(text, true); break;//活动提示
+            case "hdts"://活动推送 "ID#地图#X#Y#内容#图片", talkid: 决斗对方的 seed
+                HDTSSeed = id;
+                Open(HDTSMSG, ref mHDTS)._Xml = _xmlDataParse;
+                mHDTS.SetDate(text, id);
+                break;
+            case "zyz"://阵营战积分
+                if (!zyzopenFlag)
+                {
+                    zyzPanel = (GameObject)Instantiate(Resources.Load("ZYZPanel"));
+                    zyzPanel.transform.SetParent(transform, false);
+                    zyzopenFlag = true;
+                }
+                zyzPanel.GetComponent<ZYZ>().setData(text);
+                break;
+            case "BossReliveTime": mTesewanfaPanel.LoadBossUpdateTime(text); break;
+            case "bagua":
+                EightDiagramsNotification.ParseMsg(text);
+                if (mEightDiagrams != null && mEightDiagrams.gameObject.activeInHierarchy) mEightDiagrams.GetComponent<EightDiagramsMsg>().SendMsg(text);
+                break;
+            case "TreasureDig"://talkid 1: 寻宝一次, 10: 十次, 其它: 花费
+                if (id == 1) mTreasureDig.GetOneData(text);
+                else if (id == 10) mTreasureDig.GetTenData(text);
+                else mTreasureDig.GetData(text);
                 break;
         }
     }

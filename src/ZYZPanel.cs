@@ -92,7 +92,7 @@ public class ZYZ : MonoBehaviour
 		mPoint.transform.localPosition = new Vector3(0, -26 - mCount*Height, 0);
 		
 		//设定自己阵营和敌对阵营的总积分
-		mCampLabels[2].text = msg.Split('_')[3];
+		mCampLabels[2].text = msg.Split('#')[0].Split('_')[3];
 		
 		//滚动移除原来的两个阵营的积分报表
 		ClearAllParam();

@@ -62,7 +62,10 @@ namespace UnityEngine
             var go = Blank(path.Substring(path.LastIndexOf('/') + 1));
             loaded[typeof(GameObject).FullName + ":" + path] = go;
             if (Prefabs().TryGetValue(path, out var types))
-                foreach (var name in types) FillReferences(go.AddComponent(FindType(name)));
+            {
+                foreach (var spec in types) Add(go, spec, null); // "Type field=value ...", as in scene.json
+                go.SetActive(true);
+            }
             return go;
         }
 
@@ -194,7 +197,7 @@ namespace UnityEngine
         {
             if (spec == "active" || spec == "inactive") { go.SetActive(spec == "active"); return; }
             var parts = spec.Split(' ');
-            var added = go.AddComponent(FindType(parts[0]));
+            var added = go.GetComponent(FindType(parts[0])) ?? go.AddComponent(FindType(parts[0])); // a list's element may have it
             foreach (var p in parts.Skip(1))
             {
                 var kv = p.Split('=');
