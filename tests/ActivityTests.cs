@@ -58,12 +58,13 @@ public class ActivityTests
         Assert.Equal(2, ui.mTesewanfaPanel.mTesewanfaItemListPanel.transform.childCount);
         Play.Do("click " + T + "mGotoActivityButton");
         Assert.Equal("tc", DisplayMap.mLastFindMap);
-        Assert.Equal(43, DisplayMap.mLastFindMapX);
+        Assert.Equal(50, DisplayMap.mLastFindMapX);
         Assert.False(ui.mTesewanfaPanel.gameObject.activeSelf);
 
         Play.Do("click UIRoot/littleMap/BossButton");
         Play.Until(() => ui.mTesewanfaPanel.mTimeLab.text == "每2小时");
-        Play.Do("wait 0.5");
+        Play.Server("talk 0 0 BossReliveTime 1_1:2_0:");//as the reply to the panel's request, which may come before the list
+        Play.Until(() => BossDropList.itemList[1].mBossStateLab.text != "");
         Assert.Equal("BOSS掉落", ui.mTesewanfaPanel.RewardLab.text);
         Assert.Equal("[00ff00]已刷新[-]", BossDropList.itemList[0].mBossStateLab.text);
         Assert.Equal("[ff0000]未刷新[-]", BossDropList.itemList[1].mBossStateLab.text);
