@@ -121,10 +121,11 @@ public class ActivityTests
         Play.Until(() => ui.mTreasureDig.mVcoin.text == "50");
         Play.Do("click " + D + "BonusPanel/TenButton");
         Assert.True(Toast("元宝不足，以后再来吧"));
-        var items = Global.mInterClient.mMainCharacter.mItems;//the depot as the server fills it: 91 of 100 slots
-        for (int i = 0; i < 91; i++) items[2000 + i] = new InterMsg.InterItem { mPosition = 2000 + i, mTypeID = 10001, mZipNum = 1 };
+        for (int i = 0; i < 9; i++) Global.mInterClient.IconTalk("TreasureDig", "", "digyuanbao10gem");//the rewards fill the depot
+        Global.mInterClient.IconTalk("TreasureDig", "", "dig1gem");
+        Play.Until(() => InGame.Shown(D + "OneTran/130001") && Global.mInterClient.mMainCharacter.mItems.ContainsKey(2090));//91 of 100 slots
         Play.Server("set me mVCoin 5000");
-        Play.Do("click UIRoot/littleMap/XunBaoButton", "wait 0.5", "click " + D + "BonusPanel/TenButton");
+        Play.Do("click " + D + "GetItemPanel/BackButton", "click UIRoot/littleMap/XunBaoButton", "wait 0.5", "click " + D + "BonusPanel/TenButton");
         Assert.True(Toast("宝藏仓库空间不足，请整理后再尝试"));
         Assert.False(ui.mTreasureDig.AnimPanel.gameObject.activeSelf);
         Play.Do("click " + D + "BonusPanel/OneButton");

@@ -177,6 +177,7 @@ public static class GameServer
                 break;
             case ICON_TALK:
                 Reply(s, n["window"] + "/" + n["evt"]);
+                if ((string)n["window"] == "TreasureDig") Dig(s, n["window"] + "/" + n["evt"]);
                 break;
             case PLAYER_TALK:
                 Reply(s, "player/" + n["msg"]);
@@ -290,6 +291,18 @@ public static class GameServer
     {
         if (Talk[key] == null) { Console.WriteLine("   (no entry \"" + key + "\" in talk.json: no answer)"); return; }
         Send(s, A_TALK, Talk[key].DeepClone());
+    }
+
+    /// <summary>A treasure dig's rewards (its talk reply, "typeIDxcount_...") go to the free treasure depot slots 2000-2099.</summary>
+    static void Dig(Stream s, string key)
+    {
+        if (!key.StartsWith("TreasureDig/dig") || Talk[key] == null) return;
+        foreach (string r in ((string)Talk[key]["msg"]).Split('?')[0].Split('_', StringSplitOptions.RemoveEmptyEntries))
+        {
+            int pos = Enumerable.Range(2000, 100).FirstOrDefault(p => !Items.Any(i => Int(i["mPosition"]) == p));
+            if (pos > 0) Items.Add(Obj("mPosition", pos, "mTypeID", int.Parse(r.Split('x')[0]), "mZipNum", int.Parse(r.Split('x')[1]), "mDuration", 1));
+        }
+        Send(s, A_ITEMS, Obj("items", Items));
     }
 
     // ---- typed commands: each pushes one message to the connected client ----
