@@ -11,6 +11,8 @@ public class BuffController : MonoBehaviour
 		public int dura;
 
 		public UISprite icon;
+
+		public UILabel tip;
 	}
 
 	public Dictionary<int, BuffItem> mBuffs = new Dictionary<int, BuffItem> ();
@@ -31,10 +33,12 @@ public class BuffController : MonoBehaviour
 			GameObject go = new GameObject ("buff" + id);
 			go.transform.parent = transform;
 			b.icon = go.AddComponent<UISprite> ();
+			b.tip = new GameObject ("Tip").AddComponent<UILabel> ();
+			b.tip.transform.parent = go.transform;
 			mBuffs.Add (id, b);
 		}
 		b.icon.spriteName = sprite;
-		b.desc = desc;
+		b.desc = b.tip.text = desc;
 		b.dura = dura;
 	}
 

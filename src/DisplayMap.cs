@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using InterMsg;
 using InterSource;
@@ -154,11 +155,22 @@ public class DisplayMap
 		}
 	}
 
+	// 安全区边框: 每 0.1 秒画下一帧, 直到离开地图
 	public static void SetSafeareaData (int size, int x, int y)
 	{
 		GameObject go = new GameObject ("SafeArea");
 		go.transform.parent = Game ().otherPlayerParent.transform;
-		go.AddComponent<DisplayObjectSafeArea> ().SetSafeareaData (size, x, y);
+		DisplayObjectSafeArea area = go.AddComponent<DisplayObjectSafeArea> ();
+		area.mUni2dMap = ((GameObject)Resources.Load ("GameController/Map/SafeAreaUnit")).GetComponent<MapUni2D> ();
+		Game ().StartCoroutine (Safearea (area, size, x, y));
+	}
+
+	static IEnumerator Safearea (DisplayObjectSafeArea area, int size, int x, int y)
+	{
+		while (area != null) {
+			area.SetSafeareaData (size, x, y);
+			yield return new WaitForSeconds (0.1f);
+		}
 	}
 
 	public static void SetGhostName (InterGhost ig, DisplayObjectPlayer player)

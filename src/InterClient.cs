@@ -248,6 +248,48 @@ namespace InterMsg
                 case Tlv.A_VIP:
                     ToUI(UI_VIP, Dict("time", (int)n["time"], "draw", (int)n["draw"]));
                     break;
+                case Tlv.A_HIT:
+                    InterGhost tg = Ghost(n);
+                    tg.mHp = (int)n["hp"];
+                    tg.mDead = tg.mHp > 0 ? 0 : 1;
+                    ToGame((int)_NET_UI_CMD.CMD_PROCESS_ATTACK_RES, Dict("srcid", tg.mID, "newhp", tg.mHp, "change", (int)n["change"], "flags", (int)n["flags"], "attacker", (int)n["by"]));
+                    break;
+                case Tlv.A_DIE:
+                    InterGhost dg = Ghost(n);
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_DIE_RES, Dict("srcid", dg.mID, "attacker", (int)n["by"], "change", dg.mHp));
+                    dg.mHp = 0;
+                    dg.mDead = 1;
+                    break;
+                case Tlv.A_RELIVE:
+                    InterGhost rg = Ghost(n);
+                    rg.mHp = rg.mMaxHp;
+                    rg.mDead = 0;
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_RELIVE_RES, Dict("srcid", rg.mID));
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", rg.mID, "hp", rg.mHp));
+                    break;
+                case Tlv.A_MODE:
+                    mMainCharacter.mAttackMode = (int)n["mode"];
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_ATTACK_MODE_RES, null);
+                    break;
+                case Tlv.A_EXIT:
+                    ToGame((int)_NET_UI_CMD.CMD_MAP_EXIT, null);
+                    break;
+                case Tlv.A_SAFE:
+                    InterMapSafeArea sa = n.Deserialize<InterMapSafeArea>(Json);
+                    mMap.mSafeAreas.Add(sa);
+                    ToGame((int)_NET_UI_CMD.CMD_MAP_SAFE_AREA, sa);
+                    break;
+                case Tlv.A_TITLE:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_TITLE, Dict("name", (string)n["name"]));
+                    break;
+                case Tlv.A_NPC:
+                    InterGhost ng = Ghost(n);
+                    ng.mNpcShowFlags = (int)n["flags"];
+                    ToGame((int)_NET_UI_CMD.CMD_MAP_NPC_STATUS, ng);
+                    break;
+                case Tlv.A_PATH:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_FIND_PATH, Dict("map", (string)n["map"], "x", (int)n["x"], "y", (int)n["y"], "target", (string)n["target"], "walk", (int)n["walk"]));
+                    break;
                 case Tlv.A_SHOP:
                     InterVcoinShop shop = new InterVcoinShop();
                     shop.mSrcID = (uint)n["srcid"];

@@ -15,6 +15,8 @@ namespace InterMsg.TLV
         public const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105,
             A_ITEM_DEFS = 106, A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112,
             A_BUFF = 113, A_CHAT = 114, A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+        public const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126,
+            A_NPC = 127, A_PATH = 128;
 
         public static void Write(Stream s, int type, byte[] body)
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// 动画帧数据: 每帧的偏移 (文本, 一行一帧 "px py"), 和图集 (没有渲染器, 为空)
+// 动画帧数据: 每帧的偏移 (文本, 一行一帧 "px py"), 和图集 (空白, 每帧一个名字)
 public class VDD
 {
 	public tk2dSpriteCollectionData mAF;
@@ -32,6 +32,13 @@ public class VDD
 					mPX.Add (int.Parse (p [0]));
 					mPY.Add (int.Parse (p [1]));
 				}
+			}
+			// 图集: 美术是空白的替身, 每帧一个名字 "0".."N-1"
+			GameObject go = new GameObject ("VDD");
+			go.SetActive (false);
+			mAF = go.AddComponent<tk2dSpriteCollectionData> ();
+			for (int i = 0; i < mPX.Count; i++) {
+				mAF.spriteNames.Add (i.ToString ());
 			}
 		}
 		mWWW = null;

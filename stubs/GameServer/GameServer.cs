@@ -22,6 +22,7 @@ public static class GameServer
     const int A_AUTH = 101, A_CHAR_LIST = 102, A_DELETE_CHAR = 103, A_MAIN_CHAR = 104, A_ENTER_MAP = 105, A_ITEM_DEFS = 106,
         A_ITEMS = 107, A_GHOST = 108, A_BYE = 109, A_MOVE = 110, A_HP = 111, A_SET = 112, A_BUFF = 113, A_CHAT = 114,
         A_TALK = 115, A_ALERT = 116, A_VIP = 117, A_SHOP = 118, A_USE_SKILL = 119;
+    const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126, A_NPC = 127, A_PATH = 128;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -306,6 +307,15 @@ public static class GameServer
   horn NAME TEXT...              a horn (喇叭) line, chat channel 6
   talk WINDOWID TALKID WINDOW MSG...   a talk window reply (as IconTalk answers)
   alert TEXT...                  a toast
+  hit ID HP CHANGE BY [FLAGS]    BY hits a ghost for CHANGE, HP left (FLAGS 1 = dodged)
+  die ID BY                      BY kills a ghost
+  relive ID                      a ghost revives
+  mode N                         the PK mode (0 peace, 1 all, 2 team, 3 guild, 4 good/evil, 5 camp)
+  map MAPID NAME [X Y]           leave the map, enter MAPID (map.json's map by its id, else an empty one)
+  safe SIZE X Y                  a safe area on the map
+  title NAME                     the 战神 title goes to the player NAME
+  npc ID FLAGS                   an NPC's quest flag (1 to accept, 10 to hand in)
+  path MAP X Y TARGET [WALK]     sends the main character to TARGET at MAP X,Y
   quit";
 
     static void Forget(uint id)
@@ -373,6 +383,40 @@ public static class GameServer
                 break;
             case "alert":
                 type = A_ALERT; body = Obj("text", rest(1)); says = "toast: " + rest(1);
+                break;
+            case "hit":
+                type = A_HIT; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[3]), "by", uint.Parse(a[4]), "flags", a.Length > 5 ? int.Parse(a[5]) : 0);
+                says = "ghost " + id() + " hit by " + a[4] + " for " + a[3] + ", hp " + a[2];
+                break;
+            case "die":
+                type = A_DIE; body = Obj("id", id(), "by", uint.Parse(a[2])); says = "ghost " + id() + " killed by " + a[2];
+                break;
+            case "relive":
+                type = A_RELIVE; body = Obj("id", id()); says = "ghost " + id() + " revives";
+                break;
+            case "mode":
+                Me["mAttackMode"] = int.Parse(a[1]);
+                type = A_MODE; body = Obj("mode", int.Parse(a[1])); says = "pk mode " + a[1];
+                break;
+            case "map":
+                lock (Lock) { if (Client == null) return "no client connected"; Send(Client, A_EXIT, Obj()); }
+                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a[2], "mMapFile", a[1]), "safe", new JsonArray(), "conn", new JsonArray(), "ghosts", new JsonArray());
+                if (a.Length > 4) { Me["mX"] = int.Parse(a[3]); Me["mY"] = int.Parse(a[4]); }
+                body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
+                type = A_ENTER_MAP; says = "left the map, entered " + a[1] + " " + body["map"]["mName"];
+                break;
+            case "safe":
+                type = A_SAFE; body = Obj("mSize", int.Parse(a[1]), "mX", int.Parse(a[2]), "mY", int.Parse(a[3])); says = "safe area " + a[1] + " at " + a[2] + "," + a[3];
+                break;
+            case "title":
+                type = A_TITLE; body = Obj("name", a[1]); says = "战神 title to " + a[1];
+                break;
+            case "npc":
+                type = A_NPC; body = Obj("id", id(), "flags", int.Parse(a[2])); says = "npc " + id() + " flag " + a[2];
+                break;
+            case "path":
+                type = A_PATH; body = Obj("map", a[1], "x", int.Parse(a[2]), "y", int.Parse(a[3]), "target", a[4], "walk", a.Length > 5 ? int.Parse(a[5]) : 0);
+                says = "sent to " + a[4] + " at " + a[1] + " " + a[2] + "," + a[3];
                 break;
             default:
                 return "unknown command; type help";
