@@ -80,7 +80,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void BuffsShowTheirIconAndTipAndGo()
+    public void BuffsAndRingsShowTheirIconAndTipAndTheParalysisMarkAnimates()
     {
         InGame.Enter();
         Play.Server("buff me 37 60 15");
@@ -90,6 +90,15 @@ public class GameSceneTests
         Assert.Equal("buff9", Game.Buff.mBuffs[6].icon.spriteName);
         Play.Server("buff me 6 0");
         Play.Until(() => Game.Buff.mBuffs.Count == 1);
+        Play.Server("set me mEquipEffect 5");//rings 50103 and 50105, and the paralysis mark
+        Play.Until(() => Game.Buff.mBuffs.ContainsKey(50105) && DisplayMap.mTarget.ParalysisStat != null);
+        Assert.Equal("死亡后立即满血蓝复活。", Game.Buff.mBuffs[50105].tip.text);
+        Assert.True(Game.Buff.mBuffs.ContainsKey(50103));
+        var mark = DisplayMap.mTarget.ParalysisStat.GetComponent<DisplayParalysis>().mParalysisEffect;
+        EngineLoop.Run(0.1f);
+        int frame = mark.spriteId;
+        EngineLoop.Run(0.08f);
+        Assert.Equal(frame % 9 + 1, mark.spriteId);
     }
 
     [Fact]
