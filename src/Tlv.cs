@@ -18,6 +18,8 @@ namespace InterMsg.TLV
         public const int A_TIP = 130;//提示横幅 {code,text}: 装备提示 4870, 任务提示 4872
         public const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;//玩家与充值面板
         public const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;//学会技能 {mTypeID,mLevel}; 活动红点 {id,num}; 技能结果 {skill,param}
+        public const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126,
+            A_NPC = 127, A_PATH = 128;
 
         public static void Write(Stream s, int type, byte[] body)
         {

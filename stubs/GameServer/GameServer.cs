@@ -25,6 +25,7 @@ public static class GameServer
     const int A_TIP = 130;
     const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
     const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;
+    const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126, A_NPC = 127, A_PATH = 128;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -341,7 +342,15 @@ public static class GameServer
   windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
   skill SKILLID [LEVEL]          the main character learns a skill (new-skill popup)
   badge ACTIVITYID NUM           an activity's badge count (top-right bar)
-  map MAPID                      the main character enters map MAPID (the map of map.json under that id)
+  hit ID HP CHANGE BY [FLAGS]    BY hits a ghost for CHANGE, HP left (FLAGS 1 = dodged)
+  die ID BY                      BY kills a ghost
+  relive ID                      a ghost revives
+  mode N                         the PK mode (0 peace, 1 all, 2 team, 3 guild, 4 good/evil, 5 camp)
+  map MAPID [NAME X Y]           leave the map, enter MAPID (map.json's map by its id, else an empty one)
+  safe SIZE X Y                  a safe area on the map
+  title NAME                     the 战神 title goes to the player NAME
+  npc ID FLAGS                   an NPC's quest flag (1 to accept, 10 to hand in)
+  path MAP X Y TARGET [WALK]     sends the main character to TARGET at MAP X,Y
   quit";
 
     static void Forget(uint id)
@@ -431,11 +440,39 @@ public static class GameServer
             case "badge":
                 type = A_BADGE; body = Obj("id", int.Parse(a[1]), "num", int.Parse(a[2])); says = "activity " + a[1] + " badge " + a[2];
                 break;
+            case "hit":
+                type = A_HIT; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[3]), "by", uint.Parse(a[4]), "flags", a.Length > 5 ? int.Parse(a[5]) : 0);
+                says = "ghost " + id() + " hit by " + a[4] + " for " + a[3] + ", hp " + a[2];
+                break;
+            case "die":
+                type = A_DIE; body = Obj("id", id(), "by", uint.Parse(a[2])); says = "ghost " + id() + " killed by " + a[2];
+                break;
+            case "relive":
+                type = A_RELIVE; body = Obj("id", id()); says = "ghost " + id() + " revives";
+                break;
+            case "mode":
+                Me["mAttackMode"] = int.Parse(a[1]);
+                type = A_MODE; body = Obj("mode", int.Parse(a[1])); says = "pk mode " + a[1];
+                break;
             case "map":
-                body = Map.DeepClone().AsObject();
-                body["map"]["mMap_ID"] = a[1];
+                lock (Lock) { if (Client == null) return "no client connected"; Send(Client, A_EXIT, Obj()); }
+                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a.Length > 2 ? a[2] : a[1], "mMapFile", a[1]), "safe", new JsonArray(), "conn", new JsonArray(), "ghosts", new JsonArray());
+                if (a.Length > 4) { Me["mX"] = int.Parse(a[3]); Me["mY"] = int.Parse(a[4]); }
                 body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
-                type = A_ENTER_MAP; says = "enter map " + a[1];
+                type = A_ENTER_MAP; says = "left the map, entered " + a[1] + " " + body["map"]["mName"];
+                break;
+            case "safe":
+                type = A_SAFE; body = Obj("mSize", int.Parse(a[1]), "mX", int.Parse(a[2]), "mY", int.Parse(a[3])); says = "safe area " + a[1] + " at " + a[2] + "," + a[3];
+                break;
+            case "title":
+                type = A_TITLE; body = Obj("name", a[1]); says = "战神 title to " + a[1];
+                break;
+            case "npc":
+                type = A_NPC; body = Obj("id", id(), "flags", int.Parse(a[2])); says = "npc " + id() + " flag " + a[2];
+                break;
+            case "path":
+                type = A_PATH; body = Obj("map", a[1], "x", int.Parse(a[2]), "y", int.Parse(a[3]), "target", a[4], "walk", a.Length > 5 ? int.Parse(a[5]) : 0);
+                says = "sent to " + a[4] + " at " + a[1] + " " + a[2] + "," + a[3];
                 break;
             default:
                 return "unknown command; type help";
