@@ -14,7 +14,7 @@ public class ActivityTests
     {
         var ui = InGame.Enter();
         const string H = "UIRoot/_activityController/";
-        Play.Do("click UIRoot/littleMap/FuLiButton", "wait 0.5");
+        Play.Do("click UIRoot/littleMap/TopGrid/FuLiButton", "wait 0.5");
         Assert.Equal("fuli", ui._activityController.mTitle.spriteName);
         Assert.True(InGame.Shown(H + "Items/1/Sign") && InGame.Shown(H + "Items/3") && InGame.Shown(H + "Items/4"));
         Assert.Equal("1", Label(H + "Items/1/activityNum"));
@@ -22,7 +22,7 @@ public class ActivityTests
         Play.Do("click " + H + "Items/1", "wait 0.1");
         Assert.True(ui.fuliPanel.activeSelf && !ui.ActivityPanel.activeSelf);
 
-        Play.Do("click UIRoot/littleMap/HuoDongButton", "wait 0.5");
+        Play.Do("click UIRoot/littleMap/TopGrid/HuoDongButton", "wait 0.5");
         Assert.Equal("huodong", ui._activityController.mTitle.spriteName);
         Assert.Equal("2", Label(H + "SpecialChild/100/activityNum"));
         Assert.True(InGame.Shown(H + "Items/108") && InGame.Shown(H + "SpecialObj/boss"));
@@ -51,7 +51,7 @@ public class ActivityTests
     {
         var ui = InGame.Enter();
         const string T = "UIRoot/mTesewanfaPanel/";
-        Play.Do("click UIRoot/littleMap/HuoDongButton", "wait 0.5", "click UIRoot/_activityController/SpecialObj/meirihuodong");
+        Play.Do("click UIRoot/littleMap/TopGrid/HuoDongButton", "wait 0.5", "click UIRoot/_activityController/SpecialObj/meirihuodong");
         Play.Until(() => ui.mTesewanfaPanel.mHdDescribeLab.text != "");
         Assert.Equal("活动期间打怪经验翻倍", ui.mTesewanfaPanel.mHdDescribeLab.text);
         Assert.Equal("12:00-13:00\n20:00-21:00", ui.mTesewanfaPanel.mTimeLab.text);
@@ -61,7 +61,7 @@ public class ActivityTests
         Assert.Equal(50, DisplayMap.mLastFindMapX);
         Assert.False(ui.mTesewanfaPanel.gameObject.activeSelf);
 
-        Play.Do("click UIRoot/littleMap/BossButton");
+        Play.Do("click UIRoot/littleMap/TopGrid/BossButton");
         Play.Until(() => ui.mTesewanfaPanel.mTimeLab.text == "每2小时");
         Play.Server("talk 0 0 BossReliveTime 1_1:2_0:");//as the reply to the panel's request, which may come before the list
         Play.Until(() => BossDropList.itemList[1].mBossStateLab.text != "");
@@ -80,7 +80,7 @@ public class ActivityTests
         var ui = InGame.Enter();
         const string E = "UIRoot/mEightDiagrams/";
         Play.Until(() => Global.eightDiagramsLeftMin == 261);//(21600 - 6000) / 60 + 1, one second after entering
-        Play.Do("click UIRoot/littleMap/HuoDongButton", "wait 0.5", "click UIRoot/_activityController/SpecialChild/101");
+        Play.Do("click UIRoot/littleMap/TopGrid/HuoDongButton", "wait 0.5", "click UIRoot/_activityController/SpecialChild/101");
         Play.Until(() => Label(E + "LeftTime/Min") == "35");//6000 s: 2 trigrams, 2700 - 600 s left
         Assert.True(InGame.Shown(E + "rightDiagram/mLight") && InGame.Shown(E + "downrightDiagram/mLight"));
         Assert.False(InGame.Shown(E + "upDiagram/mLight") || InGame.Shown(E + "downDiagram/mLight"));
@@ -97,7 +97,7 @@ public class ActivityTests
     {
         var ui = InGame.Enter();
         const string D = "UIRoot/mTreasureDig/";
-        Play.Do("click UIRoot/littleMap/XunBaoButton");
+        Play.Do("click UIRoot/littleMap/TopGrid/XunBaoButton");
         Play.Until(() => ui.mTreasureDig.NeedVcoin.text == "100");
         Assert.Equal("3", ui.mTreasureDig.mDig.text);
         Assert.Equal("chanzi", ui.mTreasureDig.OneDigType.spriteName);
@@ -117,7 +117,7 @@ public class ActivityTests
         var ui = InGame.Enter();
         const string D = "UIRoot/mTreasureDig/";
         Play.Server("set me mVCoin 50");
-        Play.Do("click UIRoot/littleMap/XunBaoButton");
+        Play.Do("click UIRoot/littleMap/TopGrid/XunBaoButton");
         Play.Until(() => ui.mTreasureDig.mVcoin.text == "50");
         Play.Do("click " + D + "BonusPanel/TenButton");
         Assert.True(Toast("元宝不足，以后再来吧"));
@@ -125,7 +125,7 @@ public class ActivityTests
         Global.mInterClient.IconTalk("TreasureDig", "", "dig1gem");
         Play.Until(() => InGame.Shown(D + "OneTran/130001") && Global.mInterClient.mMainCharacter.mItems.ContainsKey(2090));//91 of 100 slots
         Play.Server("set me mVCoin 5000");
-        Play.Do("click " + D + "GetItemPanel/BackButton", "click UIRoot/littleMap/XunBaoButton", "wait 0.5", "click " + D + "BonusPanel/TenButton");
+        Play.Do("click " + D + "GetItemPanel/BackButton", "click UIRoot/littleMap/TopGrid/XunBaoButton", "wait 0.5", "click " + D + "BonusPanel/TenButton");
         Assert.True(Toast("宝藏仓库空间不足，请整理后再尝试"));
         Assert.False(ui.mTreasureDig.AnimPanel.gameObject.activeSelf);
         Play.Do("click " + D + "BonusPanel/OneButton");

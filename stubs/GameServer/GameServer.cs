@@ -456,7 +456,7 @@ public static class GameServer
                 break;
             case "map":
                 lock (Lock) { if (Client == null) return "no client connected"; Send(Client, A_EXIT, Obj()); }
-                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a.Length > 2 ? a[2] : a[1], "mMapFile", a[1]), "safe", new JsonArray(), "conn", new JsonArray(), "ghosts", new JsonArray());
+                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a.Length > 2 ? a[2] : a[1], "mMapFile", a[1]), "safe", new JsonArray(), "conn", Map["conn"].DeepClone(), "ghosts", new JsonArray());
                 if (a.Length > 4) { Me["mX"] = int.Parse(a[3]); Me["mY"] = int.Parse(a[4]); }
                 body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
                 type = A_ENTER_MAP; says = "left the map, entered " + a[1] + " " + body["map"]["mName"];
