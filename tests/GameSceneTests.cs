@@ -112,6 +112,14 @@ public class GameSceneTests
         Assert.EndsWith(" Lv.31", DisplayMap.mTarget.mTextName.text);
         Assert.Equal(new[] { 3, 12 }, ui._ChatMessage.ItemList.Keys.ToArray());//青铜剑 and 天使之翼, not the ring
         Assert.Equal("青铜剑", ui.mChangItemTips.NAME.text);
+
+        Play.Server("level me 12");//the character keeps it: entered again at 12, level 14 opens the guild
+        Play.Do("click UIRoot/_GamePanelController/SettingButton", "wait 0.1", "click UIRoot/settingPanel/ChangeRoleButton");
+        Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy);
+        Play.Do("click UIRoot/mSelectCharacter/mStartGameButton");
+        Play.Until(() => DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter != null);
+        Play.Server("level me 14");
+        Play.Until(() => ui.mShortcutBar.NewFunctionTip.mNameLabel.text == "公会系统");
     }
 
     [Fact]

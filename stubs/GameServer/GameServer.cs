@@ -391,7 +391,12 @@ public static class GameServer
                 says = "ghost " + id() + " hp " + a[2];
                 break;
             case "level":
-                if (a[1] == "me") Me["mLevel"] = int.Parse(a[2]);
+                if (a[1] == "me") // the character keeps its level, its rebirths in the high 16 bits
+                {
+                    Me["mLevel"] = int.Parse(a[2]);
+                    JsonNode ch = Account["characters"].AsArray().First(c => (string)c["mName"] == (string)Me["mName"]);
+                    ch["mLevel"] = Int(ch["mLevel"]) & ~0xFFFF | int.Parse(a[2]);
+                }
                 type = A_SET; body = Obj("id", id(), "set", Obj("mLevel", int.Parse(a[2]))); says = "ghost " + id() + " reaches level " + a[2];
                 break;
             case "set":
