@@ -118,6 +118,7 @@ public class GameSceneTests
         Play.Until(() => ui.mSelectCharacter.gameObject.activeInHierarchy);
         Play.Do("click UIRoot/mSelectCharacter/mStartGameButton");
         Play.Until(() => DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter != null);
+        Play.Do("wait 1");//the HUD is built
         Play.Server("level me 14");
         Play.Until(() => ui.mShortcutBar.NewFunctionTip.mNameLabel.text == "公会系统");
     }

@@ -145,7 +145,7 @@ public class EnterGameTests
             LoginTests.SignInAndChooseTheServer();
             Play.Until(() => select().gameObject.activeInHierarchy && select().CharName.text != "");
             Assert.Equal(next, select().CharName.text);
-            Assert.Equal("Lv.45   法师", select().CharLevelJob.text);
+            Assert.Equal("Lv.45   道士", select().CharLevelJob.text);
             Play.Start(false);
         }
         LoginTests.SignInAndChooseTheServer();
