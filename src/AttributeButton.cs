@@ -31,23 +31,8 @@ public class AttributeButton : MonoBehaviour
 
     void Update()
     {
-        bool loading = StartLoading && BuiTexture.mainTexture == null && BuiTexture.material == null;
-        if (Loading.activeSelf != loading)
-            Loading.SetActive(loading);
-        if (loading)
-        {
-            LoadingTime += Time.deltaTime;
-            if (LoadingTime >= 0.01f)
-            {
-                LoadingTime = 0f;
-                Loading.transform.Rotate(new Vector3(0f, 0f, -8f));
-            }
-        }
-        bool effect = OpenEffect && ItemEffect.atlas != null && !string.IsNullOrEmpty(EffectColor);
-        if (effect)
-            ItemEffect.spriteName = EffectColor;
-        if (ItemEffect.gameObject.activeSelf != effect)
-            ItemEffect.gameObject.SetActive(effect);
+        SevenDayItem.Spin(Loading, StartLoading && BuiTexture.mainTexture == null && BuiTexture.material == null, ref LoadingTime);
+        SevenDayItem.Glow(ItemEffect, OpenEffect, EffectColor);
     }
 
     void OnClick()

@@ -40,25 +40,34 @@ public class SevenDayItem : MonoBehaviour
     void Update()
     {
         if (Loading != null)
+            Spin(Loading, StartLoading && ItemTex.material == null, ref LoadingTime);
+        Glow(ItemEffect, OpenEffect, EffectColor);
+    }
+
+    //图标未下好时转动的加载圈
+    public static void Spin(GameObject loading, bool on, ref float time)
+    {
+        if (loading.activeSelf != on)
+            loading.SetActive(on);
+        if (on)
         {
-            bool loading = StartLoading && ItemTex.material == null;
-            if (Loading.activeSelf != loading)
-                Loading.SetActive(loading);
-            if (loading)
+            time += Time.deltaTime;
+            if (time >= 0.01f)
             {
-                LoadingTime += Time.deltaTime;
-                if (LoadingTime >= 0.01f)
-                {
-                    LoadingTime = 0f;
-                    Loading.transform.Rotate(new Vector3(0f, 0f, -8f));
-                }
+                time = 0f;
+                loading.transform.Rotate(new Vector3(0f, 0f, -8f));
             }
         }
-        bool effect = OpenEffect && ItemEffect.atlas != null && !string.IsNullOrEmpty(EffectColor);
-        if (effect)
-            ItemEffect.spriteName = EffectColor;
-        if (ItemEffect.gameObject.activeSelf != effect)
-            ItemEffect.gameObject.SetActive(effect);
+    }
+
+    //品质特效: 开着且有颜色时显示
+    public static void Glow(UISprite effect, bool open, string color)
+    {
+        bool show = open && effect.atlas != null && !string.IsNullOrEmpty(color);
+        if (show)
+            effect.spriteName = color;
+        if (effect.gameObject.activeSelf != show)
+            effect.gameObject.SetActive(show);
     }
 
     void OnClick()
