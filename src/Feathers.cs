@@ -1,14 +1,7 @@
-using UnityEngine;
-
 /// <summary>
 /// 背包中的羽毛（合成用）。
 /// </summary>
-public class Feathers
+public class Feathers : GemChips
 {
-    public int TypeID;
-    public int Pos;
-    public int Num;
-    public bool Bind;
     public int Level;
-    public Texture2D mTex;
 }
