@@ -28,6 +28,7 @@ namespace UnityEngine
             scripts.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); Exceptions.Clear();
             Time.Reset();
             PlayerPrefs.DeleteAll();
+            Resources.Reset();
         }
 
         /// <summary>Runs frames for the given game time.</summary>

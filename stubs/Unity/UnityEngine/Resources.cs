@@ -112,6 +112,9 @@ namespace UnityEngine
 
         static readonly List<(System.Reflection.FieldInfo, Component, string, string)> later = new List<(System.Reflection.FieldInfo, Component, string, string)>();
 
+        /// <summary>A new scene: what was filled for the last one no longer stands.</summary>
+        internal static void Reset() { byField.Clear(); filled.Clear(); later.Clear(); }
+
         static Dictionary<string, string[]> scene;
         static readonly Dictionary<string, object> byField = new Dictionary<string, object>();
 
