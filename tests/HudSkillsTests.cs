@@ -31,7 +31,8 @@ public class HudSkillsTests
         var ui = Enter("0;0;0;0;-1", "103;1283;-1;103;0", "19073;1027;1;0;0", "800;1283;0;0;0", "", "", "", "", "", "", "", "", "100;1283;0;0;1");
         var wheel = ui.Rotary.ButtonTrans;
         Tap(W + "Button2");
-        Play.Until(() => ((InterMsg.InterItem)Global.mInterClient.mMainCharacter.mItems[1]).mZipNum == 2);
+        var items = Global.mInterClient.mMainCharacter.mItems;
+        Play.Until(() => { lock (items) return items.ContainsKey(1) && items[1].mZipNum == 2; });//the bag is refilled on the network thread
         Play.Do("press " + W + "Button1", "wait 1.2", "release " + W + "Button1 " + W + "Button0");
         Assert.Equal(new[] { 103, 0, 19073, 800 }, wheel.Take(4).Select(b => b.ButtonID));
         Assert.StartsWith("103;1283;", File.ReadAllText(Application.persistentDataPath + "/cache/【1区】逍遥.txt"));

@@ -129,7 +129,7 @@ public class ItemsTests
         Assert.Equal(new Color(192 / 255f, 0, 1), tips.NAME.color);
         Play.Until(() => tips.TIME.text == "[00ff00]2[-] 秒后自动装备");
         Play.Until(() => !tips.gameObject.activeSelf);
-        Play.Until(() => Global.mInterClient.mMainCharacter.mItems.ContainsKey(-3) && Global.mInterClient.mMainCharacter.mItems[-3].mTypeID == 30002);
+        Play.Until(() => { var items = Global.mInterClient.mMainCharacter.mItems; lock (items) return items.ContainsKey(-3) && items[-3].mTypeID == 30002; });
     }
 
     [Fact]
@@ -217,7 +217,7 @@ public class ItemsTests
         Play.Server("level me 31");
         Play.Until(() => InGame.Shown("UIRoot/mChangItemTips/ChangItemTips.ItemPrefab(Clone)"));
         Play.Do("click UIRoot/mChangItemTips/ChangItemTips.ItemPrefab(Clone)", "click UIRoot/itemTipPanel/UseButton");
-        Play.Until(() => Global.mInterClient.mMainCharacter.mItems.ContainsKey(-3) && Global.mInterClient.mMainCharacter.mItems[-3].mTypeID == 30002);
+        Play.Until(() => { var items = Global.mInterClient.mMainCharacter.mItems; lock (items) return items.ContainsKey(-3) && items[-3].mTypeID == 30002; });
 
         var items = Global.mInterClient.mMainCharacter.mItems;
         InterMsg.InterItem box = items[11];
