@@ -139,8 +139,9 @@ public static class Scene
             case "click":
                 var target = parts.Length > 1 ? Find(parts[1]) : null;
                 if (target == null) output.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
-                else { UICamera.lastWorldPosition = target.transform.position; target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); } // the touch lands on the object
+                else { UICamera.lastWorldPosition = target.transform.position; target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Input.lifted = true; } // the touch lands on the object
                 EngineLoop.Step();
+                Input.lifted = false;
                 break;
             case "press": // a finger down on the object, at screen X Y (the middle of the screen when left out)
             case "release": // the finger moves to X Y (or onto the object at PATH2) for a frame, then lifts; no move is a tap
@@ -151,12 +152,15 @@ public static class Scene
                 var point = onto != null ? (Vector2)UICamera.mainCamera.WorldToScreenPoint(onto.transform.position)
                     : at.Length == 2 ? new Vector2(float.Parse(at[0]), float.Parse(at[1])) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
                 bool tap = Input.touch == point;
+                Vector2 from = Input.touch ?? point;
                 Input.touch = UICamera.lastTouchPosition = point;
+                if (parts[0] == "release" && !tap) touched.SendMessage("OnDrag", point - from, SendMessageOptions.DontRequireReceiver); // NGUI sends the move
                 if (parts[0] == "release") EngineLoop.Step();
                 touched.SendMessage("OnPress", parts[0] == "press", SendMessageOptions.DontRequireReceiver);
                 if (parts[0] == "release" && tap) touched.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-                if (parts[0] == "release") Input.touch = null;
+                if (parts[0] == "release") { Input.touch = null; Input.lifted = true; }
                 EngineLoop.Step();
+                Input.lifted = false;
                 break;
             case "type":
                 var field = parts.Length > 1 ? Find(parts[1]) : null;

@@ -21,7 +21,9 @@ namespace UnityEngine
             if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
             return new Touch { position = touch.Value };
         }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        /// <summary>True for the frame in which the host's click or release lifts the finger (not Unity API).</summary>
+        public static bool lifted;
+        public static bool GetMouseButtonUp(int button) { return lifted; }
         public static bool GetKeyDown(KeyCode key) { return false; }
     }
 }
