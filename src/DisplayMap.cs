@@ -134,6 +134,10 @@ public class DisplayMap
 		p.SetHP (mc.mHp, mc.mMaxHp);
 		initflag = true;
 		ChangeMapLoading = false;
+		// 跨地图寻路: 到了下一张地图接着走
+		if (mIsCrossAuto) {
+			CrossAutoFindRoad (mLastFindMap, mLastFindMapX, mLastFindMapY, mLastFindTargetName, mWalk);
+		}
 	}
 
 	// 离开地图: 清掉物体层, 特效, 连接

@@ -542,6 +542,13 @@ public class DisplayObjectPlayer : DisplayPixesObject
 	// 点地图上的其他玩家: 主角以他为目标, 打开目标头像面板
 	void OnClick ()
 	{
+		// 点采集物: 主角以它为目标走过去, 到了就采集
+		if (mObjectType == (int)PlayerType.OBJ_TYPE_PLANT && DisplayMap.mTarget != null) {
+			DisplayMap.mLastFindTargetID = mParam;
+			DisplayMap.mLastFindTargetName = string.Empty;
+			DisplayMap.mTarget.Goto (mLogicPositionX, mLogicPositionY, 1);
+			return;
+		}
 		if (mIsMain == 1 || mObjectType != (int)PlayerType.OBJ_TYPE_HUMAN || DisplayMap.mTarget == null)
 			return;
 		DisplayMap.mTarget.AttackTarget = this;

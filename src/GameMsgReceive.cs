@@ -997,6 +997,7 @@ public class GameMsgReceive : MonoBehaviour
                 player.mPlayerTitlePos = new Vector3(player.mPlayerTitlePos.x, (float)ig.mNameHeight, player.mPlayerTitlePos.z);
             player._gameMsgReceive = this;
             player.mParam = ig.mID;
+            obj.name = ig.mID.ToString();//点地图上的物体时按 ID 找到它
             player.mEquipEffect = ig.mEquipEffect;
             player.mObjectType = ig.mType;
             player.gameObject.SetActive(true);

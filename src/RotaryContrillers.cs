@@ -269,6 +269,15 @@ public class RotaryContrillers : MonoBehaviour {
 			break;
 		}
 	}
+	//挂机按钮: 开始或停止自动打怪
+	void Hook_Click()
+	{
+		HookController hook = Global.mGameReceive.GetComponent<HookController>();
+		if(DisplayMap.mAutoFightState == AutoFightState.AUTO_NONE)
+			hook.BeginHook();
+		else
+			hook.StopHook();
+	}
 	
 	void RotaryPosHander(string str)
 	{

@@ -19,12 +19,14 @@ public class ToolsPlantLoader : MonoBehaviour
 	{
 		mShowLoading = true;
 		mTime = 0;
+		gameObject.SetActive (true);
 	}
 
 	public void StopLoading ()
 	{
 		mShowLoading = false;
 		DisplayMap.mIsCollecting = false;
+		gameObject.SetActive (false);
 	}
 
 	// 采集前下坐骑

@@ -780,6 +780,7 @@ public partial class UIMsgReceive : MonoBehaviour
         Global.buttonsound = _button;
         Global.interfacesound = _interface;
         Global.mTabClickSound = mTabClickSound;
+        DisplayMap.mPlantLoading = mPlantLoad;//采集进度条 (平时隐藏)
         itemTipPanel.InitItemTipPanel();
         SetDepth(Windows, GUILD, 0);
     }

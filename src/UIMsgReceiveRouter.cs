@@ -204,6 +204,7 @@ public partial class UIMsgReceive
                     if ((string)talk["window"] == "foundation" && mJiJin != null && mJiJin.gameObject.activeSelf) mJiJin.SetDate((string)talk["msg"]);
                     if ((string)talk["window"] == "czhl" && mChaoZhiHaoLi != null && mChaoZhiHaoLi.gameObject.activeSelf) mChaoZhiHaoLi.Init((string)talk["msg"]);
                     if ((string)talk["window"] == "guide") StartGuide((string)talk["msg"]);//服务器开始一段指引
+                    if ((string)talk["window"] == "npc") Open(DIALOGPANEL, ref _dialogController).ShowTalk((string)talk["msg"]);//NPC 的话与选项
                     if ((string)talk["window"] == "UpgradeSystem" && mSmelter != null && mSmelter.ZBQHPanel.activeInHierarchy) mSmelter.ZBQHPanel.GetComponent<QiangHua>().SetData((string)talk["msg"]);
                     ItemTalk(talk);
                     ActivityTalk(talk);//活动的回复与推送

@@ -72,7 +72,7 @@ public class GameSceneTests
 
         //auto-hook with hook9: a player's hit at half HP stops it, and it starts again a second later
         PlayerPrefs.SetInt("hook9", 1);
-        DisplayMap.mAutoFightState = 1;
+        Play.Do("click UIRoot/Rotary/mHookButton");
         Play.Server("hit me 150 170 40001");
         Play.Until(() => DisplayMap.mAutoFightState == 0);
         EngineLoop.Run(1.1f);

@@ -210,7 +210,7 @@ public static class GameServer
                 break;
             case PICK_UP:
                 JsonArray ghosts = Map["ghosts"].AsArray();
-                JsonNode drop = ghosts.FirstOrDefault(g => (uint)g["mID"] == (uint)n["id"] && Int(g["mType"]) == 503);
+                JsonNode drop = ghosts.FirstOrDefault(g => (uint)g["mID"] == (uint)n["id"] && (Int(g["mType"]) == 503 || Int(g["mType"]) == 507)); // a drop, or a plant gathered
                 if (drop == null) break;
                 ghosts.Remove(drop);
                 AddItem(Int(drop["mCloth"]), 1);
@@ -325,7 +325,7 @@ public static class GameServer
     // ---- typed commands: each pushes one message to the connected client ----
 
     const string Help = @"commands (ID may be 'me' for the main character):
-  ghost ID TYPE NAME X Y [HP]    a ghost appears (TYPE 500 npc, 501 player, 502 monster, 503 item: HP = item type id)
+  ghost ID TYPE NAME X Y [HP]    a ghost appears (TYPE 500 npc, 501 player, 502 monster, 503 item, 507 plant: HP = the item's type id)
   bye ID                         a ghost leaves the view
   move ID X Y [DIR] [run]        a ghost walks (or runs) to X,Y
   hp ID HP [MAX]                 a ghost's HP changes
@@ -346,7 +346,7 @@ public static class GameServer
   die ID BY                      BY kills a ghost
   relive ID                      a ghost revives
   mode N                         the PK mode (0 peace, 1 all, 2 team, 3 guild, 4 good/evil, 5 camp)
-  map MAPID [NAME X Y]           leave the map, enter MAPID (map.json's map by its id, else an empty one)
+  map MAPID [NAME X Y]           leave the map, enter MAPID (map.json's map, or one of its maps with their own exits, by id; else an empty one)
   safe SIZE X Y                  a safe area on the map
   title NAME                     the 战神 title goes to the player NAME
   npc ID FLAGS                   an NPC's quest flag (1 to accept, 10 to hand in)
@@ -370,7 +370,7 @@ public static class GameServer
             case "ghost":
                 int gtype = int.Parse(a[2]);
                 JsonObject g = Obj("mID", id(), "mType", gtype, "mName", a[3], "mX", int.Parse(a[4]), "mY", int.Parse(a[5]), "mLevel", 1);
-                if (gtype == 503) g["mCloth"] = a.Length > 6 ? int.Parse(a[6]) : 0;
+                if (gtype == 503 || gtype == 507) g["mCloth"] = a.Length > 6 ? int.Parse(a[6]) : 0;
                 else { g["mHp"] = a.Length > 6 ? int.Parse(a[6]) : 100; g["mMaxHp"] = Int(g["mHp"]); }
                 Forget(id());
                 Map["ghosts"].AsArray().Add(g.DeepClone());
@@ -461,7 +461,8 @@ public static class GameServer
                 break;
             case "map":
                 lock (Lock) { if (Client == null) return "no client connected"; Send(Client, A_EXIT, Obj()); }
-                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a.Length > 2 ? a[2] : a[1], "mMapFile", a[1]), "safe", new JsonArray(), "conn", Map["conn"].DeepClone(), "ghosts", new JsonArray());
+                JsonNode held = Map["maps"][a[1]]; // another map of map.json: its name and its own exits
+                body = a[1] == (string)Map["map"]["mMap_ID"] ? Map.DeepClone().AsObject() : Obj("map", Obj("mMap_ID", a[1], "mName", a.Length > 2 ? a[2] : held != null ? (string)held["mName"] : a[1], "mMapFile", a[1]), "safe", new JsonArray(), "conn", (held != null ? held["conn"] : Map["conn"]).DeepClone(), "ghosts", new JsonArray());
                 if (a.Length > 4) { Me["mX"] = int.Parse(a[3]); Me["mY"] = int.Parse(a[4]); }
                 body["me"] = Obj("mX", Int(Me["mX"]), "mY", Int(Me["mY"]));
                 type = A_ENTER_MAP; says = "left the map, entered " + a[1] + " " + body["map"]["mName"];

@@ -123,8 +123,6 @@ public class UIAnchor : MonoBehaviour
 
 public class TypewriterEffect : MonoBehaviour { }
 
-public class UIJoystick : MonoBehaviour { }
-
 /// <summary>Moves a scroll panel toward target, shifting its clip offset with it, then switches itself off.</summary>
 public class SpringPanel : MonoBehaviour
 {
