@@ -109,6 +109,7 @@ public static class Scene
         string name = null, v = null;
         if (x is UILabel l) { name = "text"; v = l.text; }
         else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
+        else if (x is tk2dSprite t && t.color != Color.white) { name = "color"; v = t.color.ToString(); } // a tint
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
         return v == null ? "" : " " + name + "=\"" + v + "\"";

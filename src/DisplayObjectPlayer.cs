@@ -118,6 +118,10 @@ public class DisplayObjectPlayer : DisplayPixesObject
 			Npc_flags = Part<NpcFlag> ("NpcFlag");
 			Npc_flags.gameObject.SetActive (false);
 		}
+		if (MoFaDunEffect == null) {
+			MoFaDunEffect = Part<Transform> ("MoFaDun").gameObject;
+			MoFaDunEffect.SetActive (false);
+		}
 		if (setStar == null) {
 			setStar = Part<Transform> ("Star").gameObject;
 			setStar.SetActive (false);
@@ -169,6 +173,13 @@ public class DisplayObjectPlayer : DisplayPixesObject
 
 	void Update ()
 	{
+		// 魔法盾和状态染色 (隐身半透明, 中毒绿, 麻痹石化灰) 随 buff 标志
+		if (MoFaDunEffect != null && MoFaDunEffect.activeSelf != mMofadun) {
+			MoFaDunEffect.SetActive (mMofadun);
+		}
+		Color tint = mGrayColor || mPetrifaction ? Color.gray : mGreenColor ? Color.green : Color.white;
+		tint.a = mAlphaColor ? 0.5f : 1f;
+		Clothing_sprite.color = Weapon_sprite.color = Wing_sprite.color = Mount_sprite.color = tint;
 		if (mState != STATE_IDLE && mState != STATE_DIE && Time.time >= mActionEnd) {
 			mState = STATE_IDLE;
 			mPlayer.Action = (int)ePlayerState.STATE_IDLE;
@@ -423,6 +434,12 @@ public class DisplayObjectPlayer : DisplayPixesObject
 	{
 		if (change == 0 && flags == (int)InjuryFlagDef.DAMAGE_SHANBI) {
 			AddRisingText ("Miss", RisingText.LabelType.CutHp, RisingText.CutType.Miss);
+		} else if (flags == (int)InjuryFlagDef.DAMAGE_BAOJI) {
+			AddRisingText ("-" + Math.Abs (change), RisingText.LabelType.CutHp, RisingText.CutType.Highest);
+		} else if (flags == (int)InjuryFlagDef.DAMAGE_DOUBLE) {
+			AddRisingText ("-" + Math.Abs (change), RisingText.LabelType.CutHp, RisingText.CutType.Double);
+		} else if (flags == (int)InjuryFlagDef.DAMAGE_EXP) {
+			AddRisingText ("经验+" + Math.Abs (change), RisingText.LabelType.AddExp, RisingText.CutType.Empty);
 		} else {
 			AddRisingText ("-" + Math.Abs (change), RisingText.LabelType.CutHp, RisingText.CutType.Empty);
 		}
@@ -440,6 +457,11 @@ public class DisplayObjectPlayer : DisplayPixesObject
 		rt.RisingTextType = type;
 		rt.RisingCutType = cut;
 		rt.RisingTextDir = RisingText.LabelDir.Top;
+		rt.HighestSprite = new GameObject ("HighestSprite");
+		rt.DoubleInjurySprite = new GameObject ("DoubleInjurySprite");
+		rt.HighestSprite.transform.parent = rt.DoubleInjurySprite.transform.parent = go.transform;
+		rt.HighestSprite.SetActive (false);
+		rt.DoubleInjurySprite.SetActive (false);
 	}
 
 	// 换装: 0 衣服, 1 武器, 2 翅膀, 3 坐骑

@@ -330,6 +330,50 @@ namespace InterMsg
                     mVcoinShopNpc = shop;
                     ToUI(UI_SHOP, Dict("srcid", shop.mSrcID, "data", shop.mGoods));
                     break;
+                case Tlv.A_IDLE:
+                    InterGhost idle = Ghost(n);
+                    idle.mX = (int)n["x"];
+                    idle.mY = (int)n["y"];
+                    idle.mDir = (int)n["dir"];
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_IDLE_RES, Dict("srcid", idle.mID, "newx", idle.mX, "newy", idle.mY, "dir", idle.mDir));
+                    break;
+                case Tlv.A_TURN:
+                    InterGhost turn = Ghost(n);
+                    turn.mDir = (int)n["dir"];
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_TURN_RES, Dict("srcid", turn.mID, "dir", turn.mDir));
+                    break;
+                case Tlv.A_USE_SKILL_EX:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_USE_SKILL_EX_RES, Dict("srcid", (uint)n["id"], "skill_type_id", (int)n["skill"],
+                        "skill_type_id2", (int)n["skill2"], "tagetID", (uint)n["target"], "turnDir", (int)n["dir"], "paramX", (int)n["x"], "paramY", (int)n["y"]));
+                    break;
+                case Tlv.A_PK_STATE:
+                    InterGhost pk = Ghost(n);
+                    pk.mNameColor = (int)n["color"];
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_PK_STATE_EFFECT, pk.mID);
+                    break;
+                case Tlv.A_MOTION_CHANGE://主角位置校正
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_CHANGE, Dict("newx", (int)n["x"], "newy", (int)n["y"], "dir", (int)n["dir"], "moveStep", (int)n["step"]));
+                    break;
+                case Tlv.A_BACK_POS:
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_BACK_MAIN_PLAYERPOSITION, n.Deserialize<Dictionary<string, int>>(Json));
+                    break;
+                case Tlv.A_GOTO_OK:
+                    InterGhost gone = Ghost(n);
+                    gone.mX = (int)n["x"];
+                    gone.mY = (int)n["y"];
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_GOTO_OK, Dict("srcid", gone.mID, "newx", gone.mX, "newy", gone.mY));
+                    break;
+                case Tlv.A_ITEM_TALK:
+                    ToGame((int)_NET_UI_CMD.CMD_MSG_ITEM_TALK, Dict("msg", (string)n["msg"], "item_id", (int)n["item"], "seed", (int)n["seed"]));
+                    break;
+                case Tlv.A_MOUNT:
+                    ToGame((int)_NET_UI_CMD.CMD_CMD_STATUS_MOUNT_RES, new Dictionary<string, int> { { "id", (int)n["id"] }, { "flags", (int)n["flags"] } });
+                    break;
+                case Tlv.A_NAME_CHANGE:
+                    InterGhost named = Ghost(n);
+                    named.mName = (string)n["name"];
+                    ToGame((int)_NET_UI_CMD.CMD_PROCESS_PLAYER_NAME_CHANGE, named.mID);
+                    break;
             }
         }
 

@@ -20,6 +20,8 @@ namespace InterMsg.TLV
         public const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;//学会技能 {mTypeID,mLevel}; 活动红点 {id,num}; 技能结果 {skill,param}
         public const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126,
             A_NPC = 127, A_PATH = 128;
+        public const int A_IDLE = 190, A_TURN = 191, A_USE_SKILL_EX = 192, A_PK_STATE = 193, A_MOTION_CHANGE = 194, A_BACK_POS = 195,
+            A_GOTO_OK = 196, A_ITEM_TALK = 197, A_MOUNT = 198, A_NAME_CHANGE = 199;//站立, 转向, 技能特效, PK状态, 位置校正, 拉回, 到达, 物品任务, 坐骑显示, 改名
 
         public static void Write(Stream s, int type, byte[] body)
         {

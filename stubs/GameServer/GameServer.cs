@@ -26,6 +26,8 @@ public static class GameServer
     const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
     const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;
     const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126, A_NPC = 127, A_PATH = 128;
+    const int A_IDLE = 190, A_TURN = 191, A_USE_SKILL_EX = 192, A_PK_STATE = 193, A_MOTION_CHANGE = 194, A_BACK_POS = 195,
+        A_GOTO_OK = 196, A_ITEM_TALK = 197, A_MOUNT = 198, A_NAME_CHANGE = 199;
     const int VipPrice = 360, VipDays = 30;
 
     static string Data, Www;
@@ -342,7 +344,7 @@ public static class GameServer
   windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
   skill SKILLID [LEVEL]          the main character learns a skill (new-skill popup)
   badge ACTIVITYID NUM           an activity's badge count (top-right bar)
-  hit ID HP CHANGE BY [FLAGS]    BY hits a ghost for CHANGE, HP left (FLAGS 1 = dodged)
+  hit ID HP CHANGE BY [FLAGS]    BY hits a ghost for CHANGE, HP left (FLAGS 1 dodged, 2 critical, 3 double, 4 experience)
   die ID BY                      BY kills a ghost
   relive ID                      a ghost revives
   mode N                         the PK mode (0 peace, 1 all, 2 team, 3 guild, 4 good/evil, 5 camp)
@@ -351,6 +353,16 @@ public static class GameServer
   title NAME                     the 战神 title goes to the player NAME
   npc ID FLAGS                   an NPC's quest flag (1 to accept, 10 to hand in)
   path MAP X Y TARGET [WALK]     sends the main character to TARGET at MAP X,Y
+  idle ID X Y [DIR]              a ghost stands at X,Y
+  turn ID DIR                    a ghost turns (0 up, clockwise to 7)
+  skillex ID SKILL TARGET X Y [SKILL2]   ID's skill effect on TARGET at X,Y (an attack on a player opens his panel)
+  pk ID RRGGBB                   a player's PK state: his name colour (hex)
+  change X Y DIR [STEP]          corrects the main character's position (STEP: its move step; near ones only if it matches)
+  back CX CY CDIR SX SY SDIR     pulls the main character back to SX,SY if it stands at CX,CY facing CDIR
+  gotook ID X Y                  a ghost arrives at X,Y
+  itemtalk ITEMID SEED TEXT...   an item's task text (toast)
+  mount ID FLAGS                 a ghost's mount shown (0) or hidden (1) from its next change
+  rename ID NAME                 a ghost's new name (GUILD||NAME shows NAME)
   quit";
 
     static void Forget(uint id)
@@ -386,7 +398,9 @@ public static class GameServer
                 says = "ghost " + id() + (run ? " runs" : " walks") + " to " + a[2] + "," + a[3];
                 break;
             case "hp":
-                type = A_HP; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", 0);
+                JsonNode was = a[1] == "me" ? Me : Map["ghosts"].AsArray().FirstOrDefault(x => (uint)x["mID"] == id());
+                type = A_HP; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[2]) - (was == null ? 0 : Int(was["mHp"])));
+                if (was != null) was["mHp"] = int.Parse(a[2]);
                 if (a.Length > 3) body["max"] = int.Parse(a[3]);
                 says = "ghost " + id() + " hp " + a[2];
                 break;
@@ -478,6 +492,40 @@ public static class GameServer
             case "path":
                 type = A_PATH; body = Obj("map", a[1], "x", int.Parse(a[2]), "y", int.Parse(a[3]), "target", a[4], "walk", a.Length > 5 ? int.Parse(a[5]) : 0);
                 says = "sent to " + a[4] + " at " + a[1] + " " + a[2] + "," + a[3];
+                break;
+            case "idle":
+                type = A_IDLE; body = Obj("id", id(), "x", int.Parse(a[2]), "y", int.Parse(a[3]), "dir", a.Length > 4 ? int.Parse(a[4]) : 0);
+                says = "ghost " + id() + " stands at " + a[2] + "," + a[3];
+                break;
+            case "turn":
+                type = A_TURN; body = Obj("id", id(), "dir", int.Parse(a[2])); says = "ghost " + id() + " turns to " + a[2];
+                break;
+            case "skillex":
+                type = A_USE_SKILL_EX; body = Obj("id", id(), "skill", int.Parse(a[2]), "target", uint.Parse(a[3]), "x", int.Parse(a[4]), "y", int.Parse(a[5]), "skill2", a.Length > 6 ? int.Parse(a[6]) : 0, "dir", 0);
+                says = "ghost " + id() + " skill " + a[2] + " on " + a[3];
+                break;
+            case "pk":
+                type = A_PK_STATE; body = Obj("id", id(), "color", Convert.ToInt32(a[2], 16)); says = "ghost " + id() + " name colour " + a[2];
+                break;
+            case "change":
+                type = A_MOTION_CHANGE; body = Obj("x", int.Parse(a[1]), "y", int.Parse(a[2]), "dir", int.Parse(a[3]), "step", a.Length > 4 ? int.Parse(a[4]) : 0);
+                says = "main character corrected to " + a[1] + "," + a[2];
+                break;
+            case "back":
+                type = A_BACK_POS; body = Obj("cpos_x", int.Parse(a[1]), "cpos_y", int.Parse(a[2]), "cdir", int.Parse(a[3]), "spos_x", int.Parse(a[4]), "spos_y", int.Parse(a[5]), "sdir", int.Parse(a[6]));
+                says = "main character back to " + a[4] + "," + a[5] + " if at " + a[1] + "," + a[2];
+                break;
+            case "gotook":
+                type = A_GOTO_OK; body = Obj("id", id(), "x", int.Parse(a[2]), "y", int.Parse(a[3])); says = "ghost " + id() + " arrives at " + a[2] + "," + a[3];
+                break;
+            case "itemtalk":
+                type = A_ITEM_TALK; body = Obj("item", int.Parse(a[1]), "seed", int.Parse(a[2]), "msg", rest(3)); says = "item " + a[1] + " task: " + rest(3);
+                break;
+            case "mount":
+                type = A_MOUNT; body = Obj("id", id(), "flags", int.Parse(a[2])); says = "ghost " + id() + " mount flag " + a[2];
+                break;
+            case "rename":
+                type = A_NAME_CHANGE; body = Obj("id", id(), "name", a[2]); says = "ghost " + id() + " renamed " + a[2];
                 break;
             default:
                 return "unknown command; type help";

@@ -15,6 +15,7 @@ public class tk2dSprite : MonoBehaviour
     public tk2dSpriteCollectionData Collection;
     public int spriteId;
     public string spriteName;
+    public Color color = Color.white;
 
     public void SetSprite(tk2dSpriteCollectionData collection, int id)
     {
