@@ -17,6 +17,7 @@ public static class Scene
         new[] { "Main Camera", "UnityEngine.Camera", "CameraEffect" },
         new[] { "UIRoot", "UIMsgReceive" },
         new[] { "AF_Recieve", "Recieve", "AfAssetLoader" },
+        new[] { "FunctionVersion", "FunctionVersion" },
         new[] { "Login", "LoginController" },
         new[] { "Game", "GameMsgReceive", "XmlDataParse", "HookController" },
         new[] { "MainPanel" },
@@ -103,7 +104,7 @@ public static class Scene
         foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
     }
 
-    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value.</summary>
+    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value, a renderer's texture size.</summary>
     static string Shows(Component x)
     {
         string name = null, v = null;
@@ -111,6 +112,7 @@ public static class Scene
         else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
+        else if (x is Renderer r && r.material.mainTexture != null) { name = "mainTexture"; v = r.material.mainTexture.width + "x" + r.material.mainTexture.height; }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 

@@ -132,6 +132,8 @@ public class DisplayMap
 			}
 		}
 		p.SetHP (mc.mHp, mc.mMaxHp);
+		// 地图块
+		Global.uiMsgReceive.LoadMapJobs (mapFile);
 		initflag = true;
 		ChangeMapLoading = false;
 	}

@@ -582,6 +582,7 @@ public class GameMsgReceive : MonoBehaviour
                     processMapDequeue(param.param);
                     break;
                 case (int)_NET_UI_CMD.CMD_MAP_EXIT:
+                    mUIMsgRec.ClearMapJobs();
                     mUIMsgRec.JiaZai.SetActive(false);
                     mUIMsgRec.itemTipPanel.CloseTip();
                     if (mUIMsgRec.fuliPanel != null)

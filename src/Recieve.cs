@@ -22,6 +22,16 @@ public class Recieve : MonoBehaviour
     private IEnumerator Start()
     {
         CallSDKFun("globalInit", "unity3d", 0);
+        //按显卡支持的压缩格式选贴图格式
+        switch (new GUIInfo().getSupportType())
+        {
+            case GUIInfo.Support.PVRTC: Global.TextureFormatMode = TextureFormat.PVRTC_RGBA4; break;
+            case GUIInfo.Support.ATC: Global.TextureFormatMode = TextureFormat.ATC_RGBA8; break;
+            case GUIInfo.Support.DXT: Global.TextureFormatMode = TextureFormat.DXT5; break;
+            case GUIInfo.Support.ASTC: Global.TextureFormatMode = TextureFormat.ASTC_RGBA_8x8; break;
+            case GUIInfo.Support.ETC2: Global.TextureFormatMode = TextureFormat.ETC2_RGBA8; break;
+            default: Global.TextureFormatMode = TextureFormat.RGBA4444; break;
+        }
         yield return StartCoroutine(DoSetupBestIP());
         CallSDKFun("AF_Init");
     }
@@ -123,6 +133,10 @@ public class Recieve : MonoBehaviour
         string ext = cti_url.Substring(index);
         string nsUrl = "http://" + ip + ":" + port + ext;
         SetSDKValue("Client_Url", nsUrl);
+        //资源服务器: 最佳服务器
+        Global.serverRes = "http://" + Global.GetBestIP() + "/";
+        InterSource.StaticData.MAINURL = Global.serverRes;
+        FunctionVersion.RequestNetVersion();
     }
 
     IEnumerator CheckUrlValid(string url)

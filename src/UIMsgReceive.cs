@@ -772,6 +772,47 @@ public partial class UIMsgReceive : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 地图块: 进入地图时每块排一个 MAP 任务, 载入后放到地图上
+    /// </summary>
+    private const int MapMax = 2;
+    private string mMapFile = string.Empty;
+    public void LoadMapJobs(string mapFile)
+    {
+        mMapFile = mapFile;
+        for (int i = 0; i < MapMax; i++)
+        {
+            for (int j = 0; j < MapMax; j++)
+            {
+                MapItemInfo mapInfo = new MapItemInfo(i, j, MapMax, mapFile);
+                mapInfo.mapManagerKey = mapFile + "_" + i + "_" + j;
+                AssetInfo info = new AssetInfo(InterSource.StaticData.MAINURL + "asset/map/" + mapFile + "/" + i + "_" + j + ".unity3d", new AssetInfo.loadAssetBundleComplete(MapLoaded), mapInfo);
+                info.tasktype = TaskType.MAP;
+                _addJob(info);
+            }
+        }
+    }
+
+    void MapLoaded(UnityEngine.Object prefab, object param)
+    {
+        MapItemInfo mapInfo = (MapItemInfo)param;
+        GameObject go = new GameObject(mapInfo.mapManagerKey);
+        go.transform.parent = Global.mGameReceive.GetComponent<GameMsgReceive>().otherPlayerParent.transform;
+        go.transform.localScale = Vector3.one;
+        go.transform.localPosition = new Vector3(mapInfo.i * GameMap.TileWidth, -mapInfo.j * GameMap.TileHeight, 0);
+        go.AddComponent<Renderer>();
+        MapCube cube = go.AddComponent<MapCube>();
+        cube.shader = Shader.Find("Unlit/Texture");
+        cube.SetTexture((Texture2D)prefab);
+    }
+
+    //离开地图: 清掉 MAP 任务, 卸载该地图的包
+    public void ClearMapJobs()
+    {
+        _clearJob(TaskType.MAP);
+        AssetManager.Instance().UnloadByTypeAndKeyword(TaskType.MAP, mMapFile);
+    }
+
     void Start()
     {
         InterSource.StaticData.MAINURL = Global.serverRes;

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Services with no caller in the code (B31-B33): called here as the code that is implied would.</summary>
+/// <summary>Services the game starts (B31-B33): map tiles, the texture format, feature versions and the resource server.</summary>
 public class ServicesTests
 {
     static string Url(string path) { return "http://" + config.serveripaddr + "/" + path; }
@@ -37,24 +37,29 @@ public class ServicesTests
 
     static Texture Shown(MapCube cube) { return cube.GetComponent<Renderer>().material.mainTexture; }
 
-    [Fact]
-    public void MapTileBundlesAreFetchedDecryptedAndHandedOn()
+    static Texture OnMap(string key)
     {
-        Play.Start(true);
-        byte[] saved0 = null, saved1 = null, saved2 = null;
-        MapCube a = Tile("tc_0_0"), b = Tile("tc_0_1"), c = Tile("tc_0_0 again");
-        Job("_addJob", MapJob("asset/map/tc/0_0.unity3d", "tc_0_0", a, x => saved0 = x));
-        Job("_addJob", MapJob("asset/map/tc/0_1.unity3d", "tc_0_1", b, x => saved1 = x));
-        Play.Until(() => saved0 != null && saved1 != null);
-        // the JPEG sizes sit past byte 1024, so the whole decryption rule is needed to read them
-        Assert.Equal(48, Shown(a).width);
-        Assert.Equal(32, Shown(a).height);
-        Assert.Equal(16, Shown(b).height);
-        Assert.Equal(File.ReadAllBytes(Path.Combine(Scene.DataFolder(), "www/asset/map/tc/0_0.unity3d")), saved0);
+        var go = GameObject.Find("Game/otherPlayerParent/" + key);
+        return go == null ? null : Shown(go.GetComponent<MapCube>());
+    }
 
-        Job("_addJob", MapJob("asset/map/tc/0_0.unity3d", "tc_0_0", c, x => saved2 = x));
-        Job("_clearJob", TaskType.MAP);
-        Assert.False(EngineLoop.RunUntil(() => saved2 != null, 1f));
+    [Fact]
+    public void EnteringAMapPutsItsDecryptedTilesOnItAndAMapWithoutBundlesGetsNone()
+    {
+        //a load that an earlier test's scene left halfway would hold its key
+        var manager = typeof(AfAssetLoader).Assembly.GetType("AssetManager");
+        manager.GetMethod("ClearAll").Invoke(manager.GetMethod("Instance").Invoke(null, null), null);
+        InGame.Enter();
+        Play.Until(() => OnMap("tc_1_1") != null);
+        // the JPEG sizes sit past byte 1024, so the whole decryption rule is needed to read them
+        Assert.Equal(48, OnMap("tc_0_0").width);
+        Assert.Equal(32, OnMap("tc_0_0").height);
+        Assert.Equal(16, OnMap("tc_0_1").height);
+
+        Play.Server("map bqwc 比奇王城 20 30");
+        Play.Until(() => DisplayMap.mTarget != null && DisplayMap.mTarget.mLogicPositionX == 20);
+        Assert.False(EngineLoop.RunUntil(() => OnMap("bqwc_0_0") != null || OnMap("bqwc_1_1") != null, 1f));
+        Assert.Null(OnMap("tc_0_0"));
     }
 
     [Fact]
@@ -75,23 +80,26 @@ public class ServicesTests
         Assert.Equal(48, Shown(a).width);
     }
 
-    [Fact]
-    public void TextureFormatComesFromTheSdkOnceThenFromPlayerPrefs()
+    //the game's start, with the GL extensions an earlier run kept (none: the SDK's)
+    static TextureFormat FormatAtStart(string gpuInfo)
     {
-        Play.Start(false);
-        PlayerPrefs.DeleteKey("GPUInfo");
-        Assert.Equal(GUIInfo.Support.ASTC, new GUIInfo().getSupportType());
-        Assert.Contains("astc_ldr", PlayerPrefs.GetString("GPUInfo"));
+        EngineLoop.Reset();
+        Scene.LoadSettings(true);
+        if (gpuInfo != null) PlayerPrefs.SetString("GPUInfo", gpuInfo);
+        Scene.Build();
+        EngineLoop.Step();
+        return Global.TextureFormatMode;
+    }
 
-        PlayerPrefs.SetString("GPUInfo", "GL_EXT_texture_compression_s3tc GL_AMD_compressed_ATC_texture");
-        Assert.Equal(GUIInfo.Support.ATC, new GUIInfo().getSupportType());
-        PlayerPrefs.SetString("GPUInfo", "GL_IMG_texture_compression_pvrtc GL_EXT_texture_compression_s3tc");
-        Assert.Equal(GUIInfo.Support.PVRTC, new GUIInfo().getSupportType());
-        PlayerPrefs.SetString("GPUInfo", "GL_OES_compressed_ETC1_RGB8_texture");
-        Assert.Equal(GUIInfo.Support.RGB16, new GUIInfo().getSupportType());
-        PlayerPrefs.SetString("GPUInfo", "");
-        Assert.Equal(GUIInfo.Support.RGB16, new GUIInfo().getSupportType());
-        PlayerPrefs.DeleteKey("GPUInfo");
+    [Fact]
+    public void TextureFormatIsChosenAtStartFromTheSdkOnceThenFromPlayerPrefs()
+    {
+        Assert.Equal(TextureFormat.ASTC_RGBA_8x8, FormatAtStart(null));
+        Assert.Contains("astc_ldr", PlayerPrefs.GetString("GPUInfo"));
+        Assert.Equal(TextureFormat.ATC_RGBA8, FormatAtStart("GL_EXT_texture_compression_s3tc GL_AMD_compressed_ATC_texture"));
+        Assert.Equal(TextureFormat.PVRTC_RGBA4, FormatAtStart("GL_IMG_texture_compression_pvrtc GL_EXT_texture_compression_s3tc"));
+        Assert.Equal(TextureFormat.RGBA4444, FormatAtStart("GL_OES_compressed_ETC1_RGB8_texture"));
+        Assert.Equal(TextureFormat.RGBA4444, FormatAtStart(""));
     }
 
     static bool VersionsLoaded()
@@ -104,14 +112,11 @@ public class ServicesTests
     public void NewFeatureFlagsCompareTheServersVersionsWithPlayerPrefs()
     {
         Play.Start(true);
-        // what UIMsgReceive.Start copies from Global.serverRes (nothing in the code sets that yet)
-        InterSource.StaticData.MAINURL = Url("");
-        PlayerPrefs.DeleteKey("Wing");
-        PlayerPrefs.DeleteKey("Medal");
+        Global.serverRes = null;
+        //the best server, once found, is the resource server, and the game asks it for the versions
+        Play.Until(() => Global.serverRes != null && VersionsLoaded());
+        Assert.Equal(Url(""), InterSource.StaticData.MAINURL);
         PlayerPrefs.SetInt("Mount", 3);
-        new GameObject("FunctionVersion").AddComponent<FunctionVersion>();
-        FunctionVersion.RequestNetVersion();
-        Play.Until(VersionsLoaded);
 
         Assert.True(FunctionVersion.HasNew("Wing"));    // server 2 > apk 1
         Assert.False(FunctionVersion.HasNew("Medal"));  // server 1 = apk 1
@@ -119,7 +124,5 @@ public class ServicesTests
         FunctionVersion.UpdateVersion("Wing");
         Assert.False(FunctionVersion.HasNew("Wing"));
         Assert.Equal(2, PlayerPrefs.GetInt("Wing"));
-        PlayerPrefs.DeleteKey("Wing");
-        PlayerPrefs.DeleteKey("Mount");
     }
 }

@@ -38,7 +38,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24 = 3 }
+    public enum TextureFormat { RGB24 = 3, RGBA4444, DXT5, PVRTC_RGBA4, ATC_RGBA8, ETC2_RGBA8, ASTC_RGBA_8x8 }
 
     public enum TextureWrapMode { Repeat, Clamp }
 
