@@ -103,7 +103,7 @@ public static class Scene
         foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
     }
 
-    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value.</summary>
+    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value, a camera's size.</summary>
     static string Shows(Component x)
     {
         string name = null, v = null;
@@ -111,6 +111,7 @@ public static class Scene
         else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
+        else if (x is Camera c) { name = "orthographicSize"; v = c.orthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 

@@ -259,7 +259,8 @@ namespace InterMsg
                     ToUI(UI_TALK, talk);
                     break;
                 case Tlv.A_ALERT:
-                    ToUI(UI_ALERT, (string)n["text"]);
+                    string alert = (string)n["text"];
+                    Post(() => Global.Alert(alert));
                     break;
                 case Tlv.A_VIP:
                     ToUI(UI_VIP, Dict("time", (int)n["time"], "draw", (int)n["draw"]));

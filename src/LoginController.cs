@@ -101,6 +101,7 @@ public class LoginController : MonoBehaviour
         m_Recieve = GameObject.Find("AF_Recieve").GetComponent<Recieve>();
 
         _uiMsgRec = Global.mUIReceive.GetComponent<UIMsgReceive>();
+        startChange = DisplayMap.ChangeCameraSize;//UI相机移到保存的大小
         BullentinBGCollider.size = new Vector3(_uiMsgRec.rightAnchor.transform.localPosition.x - _uiMsgRec.leftAnchor.transform.localPosition.x, _uiMsgRec.TopAnchor.transform.localPosition.y - _uiMsgRec.DownAnchor.transform.localPosition.y,0);
         Invoke("CheckIsNoNetwork",2);
         GGScrollBar.barSize = 0.1556f;
@@ -1516,6 +1517,7 @@ public class LoginController : MonoBehaviour
         _uiMsgRec._gameMsgReceive.Buff.transform.parent = _uiMsgRec.LeftPanel.transform.parent;
         _uiMsgRec._gameMsgReceive.Buff.transform.localPosition = new Vector3(122f, 69f, 0);
         LittleMap.SetActive(true);
+        m_Recieve.OnEnterGame();
     }
     public bool IsNetworkConnect()
     {

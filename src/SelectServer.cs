@@ -49,6 +49,8 @@ public class SelectServer : MonoBehaviour
         login.mServerID = server["id"].ToString();
         DisplayMap.mGameArea = server["area"].ToString();
         DisplayMap.mServerName = server["name"].ToString();
+        DisplayMap.mServerId = login.mServerID;
+        GameObject.Find("AF_Recieve").GetComponent<Recieve>().OnChoosedServer();
         Global.server = "http://" + config.serveripaddr + "/server/auth.php";
         Global.serverkey = server["key"].ToString();
         System.Collections.IDictionary entry = server;//服务器可带自己的地址, 否则是本机设置的游戏服

@@ -688,6 +688,17 @@ public partial class UIMsgReceive : MonoBehaviour
         else Camera.main.orthographicSize = PlayerPrefs.GetFloat("GameCameraSize");
         DisplayMap.GameCameraSize = Camera.main.orthographicSize;
         DisplayMap.UICameraSize = DisplayMap.ChangeCameraParam;
+        //--显示设置 (EffectSettingPanel 保存的)---
+        DisplayMap.mBlueEffectFlag = PlayerPrefs.GetInt("blue_effect_flag", 1) == 1;
+        DisplayMap.mPurpleEffectFlag = PlayerPrefs.GetInt("purple_effect_flag", 1) == 1;
+        DisplayMap.mGoldenEffectFlag = PlayerPrefs.GetInt("golden_effect_flag", 1) == 1;
+        DisplayMap.mOrangeEffectFlag = PlayerPrefs.GetInt("orange_effect_flag", 1) == 1;
+        DisplayMap.mRedEffectFlag = PlayerPrefs.GetInt("red_effect_flag", 1) == 1;
+        DisplayMap.mLevelFlag = PlayerPrefs.GetInt("level_flag") == 1;
+        DisplayMap.mHideWing = PlayerPrefs.GetInt("hideWing_flag") == 1;
+        DisplayMap.mUseNPCLast = PlayerPrefs.GetInt("oneNPC_flag") == 1;
+        DisplayMap.mUsePlayerLast = PlayerPrefs.GetInt("onePlayer_flag") == 1;
+        DisplayMap.mShowPlayerNum = PlayerPrefs.GetInt("show_player_num", 20);
         AfAssetLoader script = GameObject.Find("AF_Recieve").GetComponent<AfAssetLoader>();
         _clearJob = new ClearJob(script.ClearJob);
         _addJob = new AddJob(script.AddAssetJobs);

@@ -28,7 +28,7 @@ public partial class UIMsgReceive
     public XiangQian mXiangQian;//宝石镶嵌
     public Mall mMall;//商城
 
-    private GameObject mChongZhiPanel;//充值
+    public GameObject mChongZhiPanel;//充值: 元数输入框 mMoney, 确认按钮
     private GameObject mNoPanel;
     private GameObject mCurPanel;//当前的专属面板, PanelOut 关闭它
 
@@ -504,6 +504,15 @@ public partial class UIMsgReceive
         Msgparam msg = new Msgparam();
         msg.msgType = button.name == "HeChengButton" ? 1793 : button.name == "XiangQianButton" ? 1795 : button.name == "MallButton" ? 2304 : button.name == "WingButton" ? 15104 : button.name == "MedalButton" ? 22272 : 258;
         uiToui(msg);
+    }
+
+    //充值面板的确认: 输入的元数, 一元十个金钥匙 (同 VIP.DHL)
+    void ChongZhi_Click()
+    {
+        int money;
+        if (!int.TryParse(mChongZhiPanel.transform.Find("mMoney").GetComponent<UIInput>().value, out money) || money <= 0) return;
+        JiaZai.SetActive(true);//取到 cpid 后 ChargeCoin 关掉
+        GameObject.Find("AF_Recieve").GetComponent<Recieve>().ChargeCoin(money * 10, money);
     }
 
     //对话回复 {windowid,talkid,window,msg}: 勋章 (0 列表, 1 升级材料, 2 升级成功), 合成 (0 结果, 1 幸运符)

@@ -35,7 +35,7 @@ public class PlayerPanelTests
         Play.Do("click UIRoot/mVIP/mButton", "click UIRoot/mVIP/BuyPanel/OK");
         Assert.True(vip.TipPanel.activeSelf && !vip.BuyPanel.activeSelf);
         Play.Do("click UIRoot/mVIP/TipPanel/OK");
-        Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !vip.gameObject.activeSelf);
+        Assert.True(InGame.Shown("UIRoot/mChongZhiPanel/mMoney") && !vip.gameObject.activeSelf);
         Play.Server("vip 0 0");
     }
 
@@ -98,7 +98,7 @@ public class PlayerPanelTests
         Play.Do("click UIRoot/mChaoZhiHaoLi/LQ");
         Assert.True(pack.gameObject.activeSelf);
         Play.Do("click UIRoot/mChaoZhiHaoLi/CZ");
-        Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !pack.gameObject.activeSelf);
+        Assert.True(InGame.Shown("UIRoot/mChongZhiPanel/mMoney") && !pack.gameObject.activeSelf);
         Play.Server("set me mVCoin 300");
         Play.Until(() => Coins() == 300);
         Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.5", "click UIRoot/mChaoZhiHaoLi/LQ");

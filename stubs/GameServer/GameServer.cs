@@ -103,6 +103,7 @@ public static class GameServer
         if (path == "server/auth.php") body = Encoding.UTF8.GetBytes(values.Contains((string)Account["uid"]) ? (string)Account["token"] : "");
         // the payment server: an order id for a charge; the payment itself answers unpaid (the SDK stand-in)
         if (path == "pay" && values.Contains("GET_CPID")) body = Encoding.UTF8.GetBytes("{\"cpid\":\"" + DateTime.Now.Ticks + "\"}");
+        if (path == "pay") Console.WriteLine("pay: " + string.Join(", ", values));//operation, zoneId, paytouser, chrname, coinNum, extra
         ctx.Response.StatusCode = body == null ? 404 : 200;
         if (body != null) ctx.Response.OutputStream.Write(body, 0, body.Length);
         ctx.Response.Close();

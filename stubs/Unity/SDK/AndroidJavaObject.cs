@@ -9,7 +9,8 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         /// <summary>Calls a static SDK method: globalSetValue(key, value) stores, globalInit does nothing, AF_Init, AF_Login
-        /// and AF_Charge are answered through AF_Recieve, AF_EnterUserCenter shows (logs) the user centre; any other call does nothing.</summary>
+        /// and AF_Charge are answered through AF_Recieve, AF_EnterUserCenter shows (logs) the user centre, the charge and the game
+        /// events (AF_OnChoosedServer, AF_OnEnterGame) are logged; any other call does nothing.</summary>
         public void CallStatic(string methodName, params object[] args) { AFSDK.Call(methodName, args); }
 
         /// <summary>Calls a static SDK method with a result: globalGetValue(key) gives the stored value of key,
@@ -64,7 +65,11 @@ namespace UnityEngine
                 case "globalGetValue": return vals.TryGetValue((string)args[0], out v) ? v : null;
                 case "AF_Init": Answer("U3D_InitResult", "true"); return null;
                 case "AF_Login": Answer("U3D_LoginResult", Setting("account", "player1")); return null;
-                case "AF_Charge": Answer("U3D_PayResult", "false"); return null;
+                case "AF_Charge":
+                    Debug.Log("SDK: charge of " + vals["Game_Charge_CoinNum"] + " coins for " + vals["Game_Charge_Money"] + " fen, order " + vals["Game_Charge_Cpid"] + ": unpaid");
+                    Answer("U3D_PayResult", "false"); return null;
+                case "AF_OnChoosedServer": Debug.Log("SDK: server chosen: " + vals["Game_Server_Id"] + " " + vals["Game_Server_Name"]); return null;
+                case "AF_OnEnterGame": Debug.Log("SDK: game entered on server " + vals["Game_Server_Id"] + " by " + vals["Game_Role_Name"] + " level " + vals["Game_Role_Level"]); return null;
                 case "AF_EnterUserCenter": Debug.Log("SDK: user centre of account " + Setting("account", "player1")); return null;
             }
             return vals.TryGetValue(method, out v) ? v : null;
