@@ -50,6 +50,7 @@ public class StartupTests
     [Fact]
     public void TheSdkHearsTheChosenServerAndTheEnteredGame()
     {
+        Scene.LoadSettings(true);//the SDK stand-in takes its values from the settings at its first call
         Recieve.SetSDKValue("Game_Server_Id", "");
         Recieve.SetSDKValue("Game_Role_Level", "");
         InGame.Enter();
