@@ -81,21 +81,30 @@ public class LoginTests
 public class RechargeTests
 {
     [Fact]
-    public void AChargeGetsItsOrderFromTheServerAndThePaymentAnswersUnpaid()
+    public void TheRechargePanelGetsTheOrderFromTheServerAndThePaymentAnswersUnpaid()
     {
         var ui = InGame.Enter();
-        var sdk = GameObject.Find("AF_Recieve").GetComponent<Recieve>();
         int coins = Global.mInterClient.mMainCharacter.mVCoin;
-        sdk.ChargeCoin(60, 6f);//as the recharge panel does
+        ui.uiToui(new InterSource.Msgparam { msgType = 5890 });
+        Play.Do("type UIRoot/mChongZhiPanel/mMoney 八", "click UIRoot/mChongZhiPanel/OkButton");
+        Assert.False(ui.JiaZai.activeSelf);//not a number: no charge
+        Play.Do("type UIRoot/mChongZhiPanel/mMoney 6", "click UIRoot/mChongZhiPanel/OkButton");
+        Assert.Equal("60", Recieve.GetSDKValue("Game_Charge_CoinNum"));//ten coins a 元
         Assert.Equal("600", Recieve.GetSDKValue("Game_Charge_Money"));
         Play.Until(() => Recieve.GetSDKValue("Game_Charge_Money") == "");//U3D_PayResult: unpaid
         Play.Do("wait 0.5");
+        Assert.False(ui.JiaZai.activeSelf);
         Assert.Equal(coins, Global.mInterClient.mMainCharacter.mVCoin);
         Assert.Null(GameObject.Find("UIRoot/_ChatMessage/TipsLabel"));
 
-        Recieve.SetSDKValue("Client_Url", Recieve.GetSDKValue("Client_Url") + "/closed");
-        sdk.ChargeCoin(60, 6f);
-        Play.Until(() => GameObject.Find("UIRoot/_ChatMessage/TipsLabel") != null);
+        string url = Recieve.GetSDKValue("Client_Url");
+        Recieve.SetSDKValue("Client_Url", url + "/closed");
+        try
+        {
+            Play.Do("click UIRoot/mChongZhiPanel/OkButton");
+            Play.Until(() => GameObject.Find("UIRoot/_ChatMessage/TipsLabel") != null);
+        }
+        finally { Recieve.SetSDKValue("Client_Url", url); }
         Assert.Equal("充值暂时不可用，请稍后再试。", GameObject.Find("UIRoot/_ChatMessage/TipsLabel/Label").GetComponent<UILabel>().text);
     }
 }

@@ -43,12 +43,17 @@ public class ServicesTests
         return go == null ? null : Shown(go.GetComponent<MapCube>());
     }
 
+    //a load that an earlier test's scene left halfway would hold its key
+    static void ClearLoads()
+    {
+        var manager = typeof(AfAssetLoader).Assembly.GetType("AssetManager");
+        manager.GetMethod("ClearAll").Invoke(manager.GetMethod("Instance").Invoke(null, null), null);
+    }
+
     [Fact]
     public void EnteringAMapPutsItsDecryptedTilesOnItAndAMapWithoutBundlesGetsNone()
     {
-        //a load that an earlier test's scene left halfway would hold its key
-        var manager = typeof(AfAssetLoader).Assembly.GetType("AssetManager");
-        manager.GetMethod("ClearAll").Invoke(manager.GetMethod("Instance").Invoke(null, null), null);
+        ClearLoads();
         InGame.Enter();
         Play.Until(() => OnMap("tc_1_1") != null);
         // the JPEG sizes sit past byte 1024, so the whole decryption rule is needed to read them
@@ -65,6 +70,7 @@ public class ServicesTests
     [Fact]
     public void CarrierHtmlReplyIsAFailedLoadAndTheKeyLoadsAgain()
     {
+        ClearLoads();
         Play.Start(true);
         byte[] portal = null, tile = null;
         MapCube a = Tile("tc_1_0");

@@ -57,18 +57,4 @@ public class StartupTests
         Assert.Equal("1", Recieve.GetSDKValue("Game_Server_Id"));
         Assert.Equal("30", Recieve.GetSDKValue("Game_Role_Level"));
     }
-
-    [Fact]
-    public void TheRechargePanelChargesTenCoinsAYuanAndThePaymentAnswersUnpaid()
-    {
-        var ui = InGame.Enter();
-        ui.uiToui(new InterSource.Msgparam { msgType = 5890 });
-        Play.Do("type UIRoot/mChongZhiPanel/mMoney 八", "click UIRoot/mChongZhiPanel/OkButton");
-        Assert.False(ui.JiaZai.activeSelf);//not a number: no charge
-        Play.Do("type UIRoot/mChongZhiPanel/mMoney 8", "click UIRoot/mChongZhiPanel/OkButton");
-        Assert.Equal("80", Recieve.GetSDKValue("Game_Charge_CoinNum"));
-        Assert.Equal("800", Recieve.GetSDKValue("Game_Charge_Money"));
-        Play.Until(() => Recieve.GetSDKValue("Game_Charge_Money") == "");//the SDK answers unpaid
-        Assert.False(ui.JiaZai.activeSelf);
-    }
 }
