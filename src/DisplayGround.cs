@@ -9,6 +9,12 @@ public class DisplayGround : MonoBehaviour
     public long mExpNext;//经验条当前的升级经验
     public long ExpSave;//经验条当前的经验
 
+    //经验条: 经验变了才重画
+    void Update()
+    {
+        EXP.ExpUpdate();
+    }
+
     //PK 模式已变 (图标由调用者换好)
     public void ChangeAttackMode()
     {

@@ -320,6 +320,8 @@ public class GameMsgReceive : MonoBehaviour
                     mUIMsgRec.GetMountData();
                     mUIMsgRec.mShortcutBar.Init();
                     mUIMsgRec.littleMap.Init();
+                    new SkillDefLoader().BeginLoadSkillJson(this, null);//技能定义: 转盘释放技能前检查魔法值
+                    FunPreNotice.Initialze();
                     if (PlayerPrefs.HasKey("isLeftDir") && PlayerPrefs.GetInt("isLeftDir") != 0)
                     {
                         mUIMsgRec._GamePanelController.SendMessage("ChangJoystaic", false);
@@ -413,6 +415,7 @@ public class GameMsgReceive : MonoBehaviour
                     }
                     if (entermap.mMap_ID.Contains("hghy"))
                     {
+                        mUIMsgRec.littleMap.StartCheckMap = true;
                         DisplayMap.mAutoFightState = 2;
                         DisplayMap.mStartFindTarget = true;
                     }

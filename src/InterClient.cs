@@ -35,6 +35,10 @@ namespace InterMsg
         public const int UI_PLAYER_INFO = 12561;  // param uint: an inspected player is in mMap.mMiniGhosts and mTargetEquipWindow
         public const int UI_NEW_SKILL = 12570;    // param int: a skill learnt, ActivateTips.GetSkillActive
         public const int UI_BADGE = 12571;        // param {id,num}: an activity's badge count, LittleMap.SetActivityParam
+        public const int UI_OFFLINE_TIME = 12580; // param int: seconds of offline hook time left, LittleMap.OffDeadTime
+        public const int UI_SIHUO_TIME = 12581;   // param int: seconds left of the 私活, LittleMap.SetSiHuoButton
+        public const int UI_XSHD_TIME = 12582;    // param int: seconds left of the limited-time activity, LittleMap.SetXSHDTime
+        public const int UI_JIHUO = 12583;        // param int: 1 shows the activation-code entry in the 福利 hub, UIMsgReceive.ShowJiHuo
 
         public InterGhost mMainCharacter;
         public InterMap mMap;
@@ -249,6 +253,10 @@ namespace InterMsg
                 case Tlv.A_BADGE:
                     ToUI(UI_BADGE, Dict("id", (int)n["id"], "num", (int)n["num"]));
                     break;
+                case Tlv.A_OFFLINE: ToUI(UI_OFFLINE_TIME, (int)n["time"]); break;
+                case Tlv.A_SIHUO: ToUI(UI_SIHUO_TIME, (int)n["time"]); break;
+                case Tlv.A_XSHD: ToUI(UI_XSHD_TIME, (int)n["time"]); break;
+                case Tlv.A_JIHUO: ToUI(UI_JIHUO, (int)n["show"]); break;
                 case Tlv.A_CHAT:
                     ToUI(UI_CHAT, Dict("channel", (int)n["channel"], "name", (string)n["name"], "text", (string)n["text"]));
                     break;

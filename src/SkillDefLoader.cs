@@ -11,7 +11,7 @@ public class SkillDefLoader
     public delegate void LoadJsonDone();
     private LoadJsonDone loadJsonDone;
 
-    private Skill skillPanel;
+    private MonoBehaviour skillPanel;
 
     private string LocalSavePath;
 
@@ -19,7 +19,7 @@ public class SkillDefLoader
     private string JsonFileName = "magicdef.json";
 
 
-    public void BeginLoadSkillJson(Skill skillPanel, LoadJsonDone loadDone)
+    public void BeginLoadSkillJson(MonoBehaviour skillPanel, LoadJsonDone loadDone)
     {
         this.skillPanel = skillPanel;
         loadJsonDone = loadDone;

@@ -20,6 +20,7 @@ namespace InterMsg.TLV
         public const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;//学会技能 {mTypeID,mLevel}; 活动红点 {id,num}; 技能结果 {skill,param}
         public const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126,
             A_NPC = 127, A_PATH = 128;
+        public const int A_OFFLINE = 180, A_SIHUO = 181, A_XSHD = 182, A_JIHUO = 183;//倒计时 {time}: 离线挂机, 私活, 限时活动; 激活码兑换入口 {show}
 
         public static void Write(Stream s, int type, byte[] body)
         {

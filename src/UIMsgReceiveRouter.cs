@@ -293,6 +293,10 @@ public partial class UIMsgReceive
                     littleMap.SetActivityParam();
                 }
                 break;
+            case InterMsg.InterClient.UI_OFFLINE_TIME: LittleMap.OffDeadTime = (int)msg.param; break;//离线挂机倒计时
+            case InterMsg.InterClient.UI_SIHUO_TIME: littleMap.SetSiHuoButton((int)msg.param); break;//私活倒计时
+            case InterMsg.InterClient.UI_XSHD_TIME: littleMap.SetXSHDTime((int)msg.param); break;//限时活动倒计时
+            case InterMsg.InterClient.UI_JIHUO: ShowJiHuo = (int)msg.param; break;//福利里的激活码兑换
             case (int)UIMsgDef.UI_MSG_HP_MP_CHANGED:
                 _DisplayGround.EXP.HP_MP_Update();
                 break;

@@ -9,7 +9,7 @@ public class HudSkillsTests
     const string R = "UIRoot/Rotary/", W = R + "ButtonRotary_1/", S = "UIRoot/SkillPanelObj/", L = "UIRoot/littleMap/";
 
     /// <summary>Enters the game with the wheel's layout file holding these slots ("id;type;pos;icon;flag" each, 13 in all; none: the default layout).</summary>
-    static UIMsgReceive Enter(params string[] slots)
+    internal static UIMsgReceive Enter(params string[] slots)
     {
         Scene.LoadSettings(true);
         string file = Application.persistentDataPath + "/cache/【1区】逍遥.txt";
@@ -145,7 +145,7 @@ public class HudSkillsTests
         Assert.Equal("斩月刺杀", notice.tipBottom.text);
         Play.Server("level me 30");
         Play.Until(() => notice.tipTop.text == "42级获得");
-        Play.Do("click UIRoot/_DisplayGround/FunPreNotice/bg");
+        Play.Do("click UIRoot/_DisplayGround/FunPreNotice/whole/bg");
         Assert.True(Tip(ui, "42级可获得恶魔之翼翅膀"));
     }
 
@@ -162,6 +162,6 @@ public class HudSkillsTests
         Assert.True(Tip(ui, "技能冷却中"));
         Play.Do("release " + R + "AttackButton/Attack");
         Play.Do("wait 11", "press " + R + "AttackButton/Attack", "wait 1.2", "release " + R + "AttackButton/Attack " + W + "Button1");
-        Assert.Equal(new[] { 106, 0 }, new[] { ui.Rotary.ButtonTrans[0].ButtonID, ui.Rotary.ButtonTrans[12].ButtonID });
+        Assert.Equal(new[] { 100, 106, 0 }, new[] { ui.Rotary.ButtonTrans[0].ButtonID, ui.Rotary.ButtonTrans[1].ButtonID, ui.Rotary.ButtonTrans[12].ButtonID });
     }
 }

@@ -25,6 +25,7 @@ public static class GameServer
     const int A_TIP = 130;
     const int LOOK_PLAYER = 40, A_WINDOWS = 140, A_PLAYER_INFO = 141;
     const int A_SKILL = 170, A_BADGE = 171, A_KILLING = 172;
+    const int A_OFFLINE = 180, A_SIHUO = 181, A_XSHD = 182, A_JIHUO = 183;
     const int A_HIT = 120, A_DIE = 121, A_RELIVE = 122, A_MODE = 123, A_EXIT = 124, A_SAFE = 125, A_TITLE = 126, A_NPC = 127, A_PATH = 128;
     const int VipPrice = 360, VipDays = 30;
 
@@ -342,6 +343,10 @@ public static class GameServer
   windows ID...                  the activity windows that are open (top-right buttons: 119 VIP, 135 gift pack)
   skill SKILLID [LEVEL]          the main character learns a skill (new-skill popup)
   badge ACTIVITYID NUM           an activity's badge count (top-right bar)
+  offline SECONDS               offline hook time left (top-right countdown, 福利 hub)
+  sihuo SECONDS                  私活 time left (top-right countdown, 特惠 hub)
+  xshd SECONDS                   limited-time activity time left (top-right countdown)
+  jihuo 0|1                      the activation-code entry in the 福利 hub hidden or shown
   hit ID HP CHANGE BY [FLAGS]    BY hits a ghost for CHANGE, HP left (FLAGS 1 = dodged)
   die ID BY                      BY kills a ghost
   relive ID                      a ghost revives
@@ -444,6 +449,12 @@ public static class GameServer
                 break;
             case "badge":
                 type = A_BADGE; body = Obj("id", int.Parse(a[1]), "num", int.Parse(a[2])); says = "activity " + a[1] + " badge " + a[2];
+                break;
+            case "offline": case "sihuo": case "xshd":
+                type = a[0] == "offline" ? A_OFFLINE : a[0] == "sihuo" ? A_SIHUO : A_XSHD; body = Obj("time", int.Parse(a[1])); says = a[0] + " countdown " + a[1] + " s";
+                break;
+            case "jihuo":
+                type = A_JIHUO; body = Obj("show", int.Parse(a[1])); says = "activation-code entry " + (a[1] == "1" ? "shown" : "hidden");
                 break;
             case "hit":
                 type = A_HIT; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[3]), "by", uint.Parse(a[4]), "flags", a.Length > 5 ? int.Parse(a[5]) : 0);

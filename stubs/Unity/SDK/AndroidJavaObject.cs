@@ -13,7 +13,7 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { AFSDK.Call(methodName, args); }
 
         /// <summary>Calls a static SDK method with a result: globalGetValue(key) gives the stored value of key,
-        /// any other method the value stored under its own name (null when there is none).</summary>
+        /// A_GetBattery the setting sdk.A_GetBattery, any other method the value stored under its own name (null when there is none).</summary>
         public T CallStatic<T>(string methodName, params object[] args)
         {
             object v = AFSDK.Call(methodName, args);
@@ -65,6 +65,7 @@ namespace UnityEngine
                 case "AF_Init": Answer("U3D_InitResult", "true"); return null;
                 case "AF_Login": Answer("U3D_LoginResult", Setting("account", "player1")); return null;
                 case "AF_Charge": Answer("U3D_PayResult", "false"); return null;
+                case "A_GetBattery": return Setting("sdk.A_GetBattery", null); // the battery percentage, read each time as it changes
                 case "AF_EnterUserCenter": Debug.Log("SDK: user centre of account " + Setting("account", "player1")); return null;
             }
             return vals.TryGetValue(method, out v) ? v : null;

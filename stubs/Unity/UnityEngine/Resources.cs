@@ -211,7 +211,8 @@ namespace UnityEngine
             f.SetValue(c, list);
         }
 
-        /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field.
+        /// <summary>Adds "Type field=value ...", as the scene sets it; the value ^ is the object of the script that holds the field
+        /// (a Vector3 is "x,y,z").
         /// "active" or "inactive" sets the object so ("none" on a field: the scene leaves it empty).</summary>
         static void Add(GameObject go, string spec, Component owner)
         {
@@ -222,10 +223,17 @@ namespace UnityEngine
             {
                 var kv = p.Split('=');
                 var f = added.GetType().GetField(kv[0]);
-                f.SetValue(added, kv[1] == "^" ? (object)owner.gameObject : Convert.ChangeType(kv[1], f.FieldType));
+                f.SetValue(added, kv[1] == "^" ? (object)owner.gameObject : f.FieldType == typeof(Vector3) ? Vec(kv[1]) : Convert.ChangeType(kv[1], f.FieldType));
             }
             // a script of the game's own on an object of the scene: a panel, closed until the code opens it, its fields filled
             if (added is MonoBehaviour && added.GetType().Assembly != typeof(Object).Assembly) { go.SetActive(false); FillReferences(added); }
+        }
+
+        /// <summary>"x,y,z", as a Vector3 field is written in data/scene.json (e.g. "Transform localPosition=-88,353,0").</summary>
+        static object Vec(string v)
+        {
+            var n = v.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(n[0], n[1], n[2]);
         }
 
         static Component Above(Transform t, Type type)

@@ -1,5 +1,6 @@
 // Stand-in for the iTween library: MoveTo/ScaleTo/RotateTo move the value to its target over "time" (after "delay"),
 // linearly whatever the ease type, then send "oncomplete" to "oncompletetarget" (or the object) with "oncompleteparams".
+// A tween launched while an identical one is running on the object is dropped, as iTween does for calls made each frame.
 using System.Collections;
 using UnityEngine;
 
@@ -32,6 +33,7 @@ public class iTween : MonoBehaviour
 
     static void Launch(GameObject target, string kind, Hashtable args)
     {
+        foreach (var old in target.GetComponents<iTween>()) if (old.kind == kind && !old.done && Same(old.args, args)) return; // as called each frame: the running one goes on
         foreach (var old in target.GetComponents<iTween>()) if (old.kind == kind) old.Finish();
         var t = target.AddComponent<iTween>();
         t.kind = kind;
@@ -40,6 +42,13 @@ public class iTween : MonoBehaviour
         t.time = t.args.ContainsKey("time") ? System.Convert.ToSingle(t.args["time"]) : 1f;
         t.delay = t.args.ContainsKey("delay") ? System.Convert.ToSingle(t.args["delay"]) : 0f;
         t.local = t.args.ContainsKey("islocal") && (bool)t.args["islocal"];
+    }
+
+    static bool Same(Hashtable a, Hashtable b)
+    {
+        if (a.Count != b.Count) return false;
+        foreach (DictionaryEntry e in b) if (!a.ContainsKey(e.Key) || !Equals(a[e.Key], e.Value)) return false;
+        return true;
     }
 
     void Finish() { done = true; Destroy(this); }
