@@ -22,6 +22,7 @@ namespace InterMsg.TLV
             A_NPC = 127, A_PATH = 128;
         public const int A_IDLE = 190, A_TURN = 191, A_USE_SKILL_EX = 192, A_PK_STATE = 193, A_MOTION_CHANGE = 194, A_BACK_POS = 195,
             A_GOTO_OK = 196, A_ITEM_TALK = 197, A_MOUNT = 198, A_NAME_CHANGE = 199;//站立, 转向, 技能特效, PK状态, 位置校正, 拉回, 到达, 物品任务, 坐骑显示, 改名
+        public const int A_OFFLINE = 180, A_SIHUO = 181, A_XSHD = 182, A_JIHUO = 183;//倒计时 {time}: 离线挂机, 私活, 限时活动; 激活码兑换入口 {show}
 
         public static void Write(Stream s, int type, byte[] body)
         {

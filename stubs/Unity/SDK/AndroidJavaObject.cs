@@ -14,7 +14,7 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { AFSDK.Call(methodName, args); }
 
         /// <summary>Calls a static SDK method with a result: globalGetValue(key) gives the stored value of key,
-        /// any other method the value stored under its own name (null when there is none).</summary>
+        /// A_GetBattery the setting sdk.A_GetBattery, any other method the value stored under its own name (null when there is none).</summary>
         public T CallStatic<T>(string methodName, params object[] args)
         {
             object v = AFSDK.Call(methodName, args);
@@ -70,6 +70,7 @@ namespace UnityEngine
                     Answer("U3D_PayResult", "false"); return null;
                 case "AF_OnChoosedServer": Debug.Log("SDK: server chosen: " + vals["Game_Server_Id"] + " " + vals["Game_Server_Name"]); return null;
                 case "AF_OnEnterGame": Debug.Log("SDK: game entered on server " + vals["Game_Server_Id"] + " by " + vals["Game_Role_Name"] + " level " + vals["Game_Role_Level"]); return null;
+                case "A_GetBattery": return Setting("sdk.A_GetBattery", null); // the battery percentage, read each time as it changes
                 case "AF_EnterUserCenter": Debug.Log("SDK: user centre of account " + Setting("account", "player1")); return null;
             }
             return vals.TryGetValue(method, out v) ? v : null;
