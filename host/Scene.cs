@@ -111,6 +111,7 @@ public static class Scene
         else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
+        else if (x is UIPanel p && p.alpha < 1) { name = "alpha"; v = p.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 

@@ -18,7 +18,7 @@ public class ChatMessage : ChatEventHandler
     public void ShowItemChangePanel()
     {
         if (isChangItem || ItemList.Count == 0) return;
-        ChangItemTips tips = Global.uiMsgReceive.mChangItemTips;
+        ChangItemTips tips = Global.uiMsgReceive.Renew(UIMsgReceive.CITIPS, ref Global.uiMsgReceive.mChangItemTips);
         foreach (KeyValuePair<int, int> item in ItemList)
         {
             isChangItem = true;

@@ -51,7 +51,7 @@ public partial class UIMsgReceive
                 Big(Open(BONUSITEM));
                 break;
             case 1280://技能
-                Big(Open(SKILL, ref SkillPanelObj));
+                Big(Renew(SKILL, ref SkillPanelObj));
                 break;
             case 1536://公会
                 Big(Open(GUILD));
@@ -105,7 +105,7 @@ public partial class UIMsgReceive
                 break;
             case 4167://特色玩法 param 0, msgDirection 0 每日活动 | 1 我要变强
             case 4169://Boss param 1
-                Big(Open(TESEWANFA, ref mTesewanfaPanel)).OpenPanel((int)msg.param, msg.msgDirection);
+                Big(Renew(TESEWANFA, ref mTesewanfaPanel)).OpenPanel((int)msg.param, msg.msgDirection);
                 break;
             case 4177: Big(Open(THLB)); break;//特惠礼包
             case 4865: CloseTip(AVATIPS, mActivateTips, msg.param); break;
@@ -151,7 +151,7 @@ public partial class UIMsgReceive
                 CloseAllLoginPanel();
                 ClosePanel(LOGINPANEL, false);
                 if (Global.mInterClient.mCharList.Count == 0) Open(CREATECHAR);
-                else Open(SELECTCHAR, ref mSelectCharacter);
+                else Renew(SELECTCHAR, ref mSelectCharacter);
                 break;
             case InterMsg.InterClient.UI_DELETE_CHAR://删除角色的回答
                 if ((bool)msg.param) mSelectCharacter.SuccessDelete();
@@ -228,7 +228,7 @@ public partial class UIMsgReceive
             case 13584: Big(Open(SHENQI)); break;//神器神甲
             case 13587: Big(Open(SHOUCHONG)); break;//首充
             case 13589://超值豪礼
-                Big(Open(CHAOZHI, ref mChaoZhiHaoLi));
+                Big(Renew(CHAOZHI, ref mChaoZhiHaoLi));
                 Global.mInterClient.IconTalk("czhl", string.Empty, "100");
                 break;
             case 13590: ClosePanel(CHAOZHI, true); break;//超值豪礼已领取
@@ -256,7 +256,7 @@ public partial class UIMsgReceive
             case 20485: Big(Open(CHOUJIANG)); break;//抽奖
             case 20487: Big(Open(RMBRANKING)); break;//充值排行
             case 1793://合成 (熔炉旁)
-                Big(Open(0, ref mHeCheng));
+                Big(Renew(0, ref mHeCheng));
                 Global.mInterClient.IconTalk("hecheng", string.Empty, "100");
                 break;
             case 1795: Big(Open(0, ref mXiangQian)); break;//宝石镶嵌 (熔炉旁)
@@ -283,7 +283,7 @@ public partial class UIMsgReceive
                 FunPreNotice.UpdateLoadPic((string)msg.param);
                 break;
             case InterMsg.InterClient.UI_NEW_SKILL://学会新技能: 提示
-                Open(AVATIPS, ref mActivateTips).GetSkillActive(msg.param);
+                Renew(AVATIPS, ref mActivateTips).GetSkillActive(msg.param);
                 break;
             case InterMsg.InterClient.UI_BADGE://活动红点数 {id, num}: 刷新右上角
                 {
@@ -311,6 +311,28 @@ public partial class UIMsgReceive
     }
 
     private GameObject mActivityPrefab;//活动大厅
+    private Dictionary<System.Type, GameObject> mPrefabs = new Dictionary<System.Type, GameObject>();//Renew 的预制
+
+    //同 4165: Init 一次一个新面板, 场景里的留作预制; 以后每次打开毁掉旧的, 换一个新的
+    public T Renew<T>(int index, ref T script) where T : Component
+    {
+        GameObject prefab;
+        if (!mPrefabs.TryGetValue(typeof(T), out prefab))
+        {
+            mPrefabs[typeof(T)] = prefab = (GameObject)Instantiate(script.gameObject);
+            prefab.transform.SetParent(script.transform.parent, false);
+        }
+        else
+        {
+            T fresh = ((GameObject)Instantiate(prefab)).GetComponent<T>();
+            fresh.name = script.name;
+            fresh.transform.SetParent(prefab.transform.parent, false);
+            script.gameObject.SetActive(false);
+            Destroy(script.gameObject);
+            script = fresh;
+        }
+        return Open(index, ref script);
+    }
 
     //活动的对话回复与推送 {windowid,talkid,window,msg}, 按 window 交给面板
     void ActivityTalk(Dictionary<object, object> talk)
@@ -329,7 +351,7 @@ public partial class UIMsgReceive
                 }
                 littleMap.SetActivityParam();
                 break;
-            case "acttips": Open(ACTIPS, ref mActivityTips).AddAcitivityTips(text, true); break;//活动提示
+            case "acttips": Renew(ACTIPS, ref mActivityTips).AddAcitivityTips(text, true); break;//活动提示
             case "hdts"://活动推送 "ID#地图#X#Y#内容#图片", talkid: 决斗对方的 seed
                 HDTSSeed = id;
                 Open(HDTSMSG, ref mHDTS)._Xml = _xmlDataParse;

@@ -28,6 +28,7 @@ public class XiangQian : MonoBehaviour
         h.HoleIndex = int.Parse(s[0]);
         h.type = int.Parse(s[1]);
         h.gemID = InlayTask[h.HoleIndex];
+        if (mGemsPopup.gameObject.activeSelf) mGemsPopup.ClosePopup();//开着的先关掉, 清掉上一个孔的宝石
         mGemsPopup.Init(h, hole.transform.localPosition.x, hole.transform.localPosition.y, false, false);
     }
 
