@@ -9,7 +9,7 @@ public class HudSkillsTests
     const string R = "UIRoot/Rotary/", W = R + "ButtonRotary_1/", S = "UIRoot/SkillPanelObj/", L = "UIRoot/littleMap/";
 
     /// <summary>Enters the game with the wheel's layout file holding these slots ("id;type;pos;icon;flag" each, 13 in all; none: the default layout).</summary>
-    static UIMsgReceive Enter(params string[] slots)
+    internal static UIMsgReceive Enter(params string[] slots)
     {
         Scene.LoadSettings(true);
         string file = Application.persistentDataPath + "/cache/【1区】逍遥.txt";

@@ -102,7 +102,7 @@ public class PlayerPanelTests
         Play.Server("set me mVCoin 300");
         Play.Until(() => Coins() == 300);
         Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.5", "click UIRoot/mChaoZhiHaoLi/LQ");
-        Assert.False(pack.gameObject.activeSelf);
+        Assert.False(ui.mChaoZhiHaoLi.gameObject.activeSelf);//a new panel each opening
     }
 
     [Fact]
