@@ -103,7 +103,8 @@ public static class Scene
         foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
     }
 
-    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value.</summary>
+    /// <summary>What a widget shows: a label's text, a sprite's name, an input's value, an audio source's clip and state,
+    /// a bar's value, where a chat line or a floating tip stands.</summary>
     static string Shows(Component x)
     {
         string name = null, v = null;
@@ -111,6 +112,9 @@ public static class Scene
         else if (x is UISprite s) { name = "spriteName"; v = s.spriteName; }
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
+        else if (x is AudioSource a) return " clip=\"" + (a.clip != null ? a.clip.name : "") + "\" " + (!a.enabled || a.volume == 0 ? "muted" : a.isPlaying ? "playing" : "stopped");
+        else if (x is UIProgressBar p) { name = "value"; v = p.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+        else if (x is ChatText || x is TipsLabel) { name = "y"; v = x.transform.localPosition.y.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 

@@ -7,7 +7,6 @@ public class ChatMessage : ChatEventHandler
     public static bool isChangItem = false;//装备提示面板打开中
     public Dictionary<int, int> ItemList = new Dictionary<int, int>();//背包位置 → typeID, 待提示的更好装备
     public List<TipsLabel> TipLabelArr = new List<TipsLabel>();
-    public float mTipSpace = 40;
     public const int HORN = 6;//喇叭频道
     public const string VIPMark = "[ff9900] [VIP][-]";//服务器在 VIP 玩家的话前加的标记
     public GameObject mChatTextPrefab;//一行聊天 (ChatMessageChatText)
@@ -28,12 +27,16 @@ public class ChatMessage : ChatEventHandler
         }
     }
 
-    //飘字: 淡入, 停 3 秒, 淡出后自行移除
+    //飘字: 淡入, 停 3 秒, 淡出后自行移除; 来了新的, 旧的上移退出
     public void AddTips(string text)
     {
         GameObject go = new GameObject("TipsLabel");
         go.transform.SetParent(transform, false);
-        go.transform.localPosition = new Vector3(0, mTipSpace * TipLabelArr.Count, 0);
+        foreach (TipsLabel old in TipLabelArr)//旧的飘字上移退出
+        {
+            old.mStatus = TipsLabel.LabelStat.MoveOut;
+            old.Init();
+        }
         TipsLabel tip = go.AddComponent<TipsLabel>();
         tip.LabelBg = go.AddComponent<UISprite>();
         GameObject label = new GameObject("Label");
@@ -56,6 +59,23 @@ public class ChatMessage : ChatEventHandler
         GameObject go = NGUITools.AddChild(gameObject, mChatTextPrefab);
         go.name = "ChatText" + transform.childCount;
         go.GetComponent<ChatText>().init(this, 24, 435, (int)chat["channel"], name + ":" + text, true);
+        ChatText below = go.GetComponent<ChatText>();//新的一行在最下, 旧的依次叠在上面
+        for (int i = transform.childCount - 2; i >= 0; i--)
+        {
+            ChatText line = transform.GetChild(i).GetComponent<ChatText>();
+            if (line == null) continue;
+            line.AttachChatTextTop(below);
+            below = line;
+        }
+    }
+
+    void Update()
+    {
+        if (mShowPanel.isClosePanel)//展示的关闭按钮
+        {
+            mShowPanel.isClosePanel = false;
+            mShowPanel.gameObject.SetActive(false);
+        }
     }
 
     //点了聊天里的链接: 展示链接的物品

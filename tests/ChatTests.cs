@@ -90,6 +90,6 @@ public class ChatTests
         Play.Do("wait 0.3");
         Assert.Equal("Orange_2", show.EffectSP.spriteName);
         Play.Do("click " + C + "mShowPanel/Close");
-        Assert.True(show.isClosePanel);
+        Assert.False(show.gameObject.activeSelf);
     }
 }

@@ -78,8 +78,8 @@ public class SettingsTests
         Assert.Equal(1, PlayerPrefs.GetInt("isLeftDir"));
         Assert.True(InGame.Shown(W + "UISettingPanel/RightHand") && !InGame.Shown(W + "UISettingPanel/LeftHand"));
 
-        panel.GameSlider.sliderValue = 1f;
-        panel.UISlider.sliderValue = 1f;
+        Play.Do("press " + W + "UISettingPanel/GameSlider", "release " + W + "UISettingPanel/GameSlider 700 360");//a finger drags each slider past its right end
+        Play.Do("press " + W + "UISettingPanel/UISlider", "release " + W + "UISettingPanel/UISlider 700 360");
         Play.Do("wait 0.1");
         Assert.Equal(0.7f, Camera.main.orthographicSize, 3);
         Assert.Equal(1.3f, UICamera.mainCamera.orthographicSize, 3);

@@ -23,9 +23,21 @@ public class UIProgressBar : UIWidgetContainer
     }
 }
 
+/// <summary>A finger on the slider (a press, then a drag) puts its value where the touch falls along the foreground:
+/// 0 at its left edge, 1 at its right, a screen pixel being a pixel of the UI.</summary>
 public class UISlider : UIProgressBar
 {
     public float sliderValue { get { return value; } set { this.value = value; } }
+
+    void OnPress(bool pressed) { if (pressed) ScreenToValue(); }
+
+    void OnDrag(Vector2 delta) { ScreenToValue(); }
+
+    void ScreenToValue()
+    {
+        var at = UICamera.currentCamera.WorldToScreenPoint(foregroundWidget.transform.position);
+        value = (UICamera.lastTouchPosition.x - at.x) / foregroundWidget.width + foregroundWidget.PivotOffset().x;
+    }
 }
 
 public class UIScrollBar : UISlider

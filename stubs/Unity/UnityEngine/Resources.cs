@@ -63,7 +63,10 @@ namespace UnityEngine
             loaded[typeof(GameObject).FullName + ":" + path] = go;
             if (Prefabs().TryGetValue(path, out var types))
             {
+                var kept = new Dictionary<string, object>(byField); // what the prefab fills does not stand for the scene's objects
                 foreach (var spec in types) Add(go, spec, null); // "Type field=value ...", as in scene.json
+                byField.Clear();
+                foreach (var e in kept) byField[e.Key] = e.Value;
                 go.SetActive(true);
             }
             return go;
@@ -97,7 +100,7 @@ namespace UnityEngine
         /// game script gets the prefab that data/prefabs.json lists as "Class.field"; else a script of its type above it in
         /// the hierarchy; else a blank child named after the field, carrying what data/scene.json lists for "Class.field"
         /// ("../Type" goes on a parent made for it; "=Class.field" is the object filled for that field; "^" is the script's own
-        /// object; "at=Path" puts it under that path of the script's object). A blank game script's own fields are filled the same way.</summary>
+        /// object, what follows it going on that object; "at=Path" puts it under that path of the script's object). A blank game script's own fields are filled the same way.</summary>
         public static void FillReferences(Component c)
         {
             FillReferences(c, 0);
@@ -141,7 +144,7 @@ namespace UnityEngine
                 scene.TryGetValue(key, out var extras);
                 extras = extras ?? new string[0];
                 if (extras.Contains("none")) continue; // the scene leaves it empty
-                if (extras.Length == 1 && extras[0] == "^") { byField[key] = Set(f, c, c.transform); continue; } // the script's own object
+                if (extras.Length > 0 && extras[0] == "^") { byField[key] = Set(f, c, c.transform); foreach (var e in extras.Skip(1)) Add(c.gameObject, e, c); continue; } // the script's own object, with what follows
                 if (extras.Length == 1 && extras[0].StartsWith("=") && byField.TryGetValue(extras[0].Substring(1), out var same))
                 {
                     byField[key] = Set(f, c, same is GameObject g ? g.transform : ((Component)same).transform);
