@@ -104,7 +104,8 @@ public static class Scene
         foreach (Transform child in go.transform) Print(child.gameObject, depth + 1, sb);
     }
 
-    /// <summary>What a widget shows: a label's text, a sprite's name or tint, an input's value, a renderer's texture size, a camera's size, a faded panel's alpha.</summary>
+    /// <summary>What a widget shows: a label's text, a sprite's name or tint, an input's value, a renderer's texture size,
+    /// a camera's size, a faded panel's alpha, an audio source's clip and state, a bar's value, where a chat line or a floating tip stands.</summary>
     static string Shows(Component x)
     {
         string name = null, v = null;
@@ -116,6 +117,9 @@ public static class Scene
         else if (x is Renderer r && r.material.mainTexture != null) { name = "mainTexture"; v = r.material.mainTexture.width + "x" + r.material.mainTexture.height; }
         else if (x is Camera c) { name = "orthographicSize"; v = c.orthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         else if (x is UIPanel p && p.alpha < 1) { name = "alpha"; v = p.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+        else if (x is AudioSource a) return " clip=\"" + (a.clip != null ? a.clip.name : "") + "\" " + (!a.enabled || a.volume == 0 ? "muted" : a.isPlaying ? "playing" : "stopped");
+        else if (x is UIProgressBar b) { name = "value"; v = b.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+        else if (x is ChatText || x is TipsLabel) { name = "y"; v = x.transform.localPosition.y.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 
