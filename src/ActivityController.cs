@@ -34,6 +34,7 @@ public class ActivityController : MonoBehaviour {
 	public Transform SpecialChild;
 	public UIGrid SpecialGrid;
 	private int addId;
+	private int zxjlNum;
 	private int addPos;
 	private bool isRemove=false;
 	private UIAtlas mIconAtlas;
@@ -235,13 +236,18 @@ public class ActivityController : MonoBehaviour {
 
 	
 	void ZXJLMovies(int num){
+		zxjlNum = num;
 		if(countdown.isFinishCountDown){
 			if(ActivityItemArr.ContainsKey(112)){
 				ActivityItemArr[112].ActiveStat(true,num);
 			}			
 		}else{
-			Invoke("ZXJLMovies",1f);
+			Invoke("InvokeZXJLMovies",1f);
 		}
+	}
+	
+	void InvokeZXJLMovies(){
+		ZXJLMovies(zxjlNum);
 	}
 	
 	void CheckEmailNum(){
@@ -373,7 +379,7 @@ public class ActivityController : MonoBehaviour {
 	private void AddActivityIcon(int w){
 		addId = w;
 		if(isRemove){
-			Invoke("AddActivityIcon",0.1f);
+			Invoke("InvokeAddIcon",0.1f);
 			return;	
 		}
 		int index = 0;

@@ -2540,6 +2540,7 @@ public class HeCheng : MonoBehaviour {
 				ShowItemByType = 0;
 				break;
 		}
+		Invoke("ReGridItem", 0.25f);
 	}
 	
 	void ClearAllPos()

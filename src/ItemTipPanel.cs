@@ -8,6 +8,7 @@ public class ItemTipPanel : MonoBehaviour
     public InterMsg.InterItem mItem;
     public int mTypeID;
     public int mOwnerID = -1;//他人的物品时为其 ID
+    public GameObject UseButton;//使用: 只对自己背包里的物品
 
     public void InitItemTipPanel()
     {
@@ -22,6 +23,7 @@ public class ItemTipPanel : MonoBehaviour
         if (string.IsNullOrEmpty(name) && Global.mInterClient.mItemDesp2.ContainsKey(mTypeID))
             name = Global.mInterClient.mItemDesp2[mTypeID].mName;
         mNameLabel.text = name;
+        UseButton.SetActive(showButtons && ownerID == -1);
         gameObject.SetActive(true);
     }
 
@@ -29,6 +31,8 @@ public class ItemTipPanel : MonoBehaviour
     public void Use_Click()
     {
         if (mItem != null) ItemUser.UseItem(mItem);
+        ChangItemTips prompt = Global.uiMsgReceive.mChangItemTips;//用的正是更好装备提示倒计时要装的: 提示关掉, 不再自动装备
+        if (mItem != null && ChatMessage.isChangItem && prompt.position == mItem.mPosition && prompt.typeID == mItem.mTypeID) prompt.CloseChange();
         CloseTip();
     }
 

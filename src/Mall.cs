@@ -34,6 +34,13 @@ public class Mall : MonoBehaviour
         mGrid.Reposition();
     }
 
+    //格子的图标到了 (1040): 用这个图标的格子再装一次
+    public void Update_Icon(string url)
+    {
+        foreach (MallItem item in mGrid.GetComponentsInChildren<MallItem>())
+            if (item.mTextUrl == url) item.Init(item.Name, item.mSprice, item.mType, url, item.mIsHotSell, item.mGuildItem.activeSelf, item.mLimitNum, item.Ig);
+    }
+
     void Buy_Click(GameObject button)
     {
         InterGoods good = button.GetComponentInParent<MallItem>().Ig;

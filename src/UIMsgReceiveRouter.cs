@@ -273,6 +273,18 @@ public partial class UIMsgReceive
             case 1033://新技能提示的图标到了 param: url
                 if (mActivateTips != null) mActivateTips.Update_SkillIcon((string)msg.param);
                 break;
+            case 1040://商城格子的图标到了
+                if (mMall != null) mMall.Update_Icon((string)msg.param);
+                break;
+            case 1032://更好装备提示的图标到了
+                if (mChangItemTips != null) mChangItemTips.Update_RoleIcon((string)msg.param);
+                break;
+            case 6914://勋章的图标到了
+                if (mMedal != null) mMedal.Update_MedalIcon((string)msg.param);
+                break;
+            case 1042://合成的图标到了
+                if (mHeCheng != null) mHeCheng.Update_ItemIcon((string)msg.param);
+                break;
             case 1282://技能面板的图标到了
                 if (SkillPanelObj != null) SkillPanelObj.Update_SkillIcon((string)msg.param);
                 break;
@@ -331,6 +343,7 @@ public partial class UIMsgReceive
                 break;
             case "acttips": Open(ACTIPS, ref mActivityTips).AddAcitivityTips(text, true); break;//活动提示
             case "hdts"://活动推送 "ID#地图#X#Y#内容#图片", talkid: 决斗对方的 seed
+                if (!RecPKHDTS && text.Split('#')[0] == "100") break;//不再接收决斗邀请
                 HDTSSeed = id;
                 Open(HDTSMSG, ref mHDTS)._Xml = _xmlDataParse;
                 mHDTS.SetDate(text, id);

@@ -27,7 +27,15 @@ public class Wing : MonoBehaviour
         item.ItemTypeID = def.mTypeID;
         item.ItemLabel.text = item.ItemLabelName = def.mName;
         item.SetQuality(Global.uiMsgReceive.Res_ItemEffect, def.mQuality);
+        item.ItemIconID = ToolsID2String.tran(def.mIconID);
+        Global.netload.LoadData("data/i/" + item.ItemIconID + ".png", SetIcon, item, true);
         mGrid.Reposition();
+    }
+
+    //格子的图标到了
+    void SetIcon(object data, object item)
+    {
+        if (data != null) ((WingItem)item).ItemTexture.mainTexture = Global.byte2texture((byte[])data);
     }
 
     //格子的消息: 背包位置

@@ -203,8 +203,9 @@ public class ItemsTests
         Assert.Equal("天使之翼", angel.ItemLabel.text);
         Assert.Equal("Orange", angel.mQuality.spriteName);
         Assert.Equal("Red", demon.mQuality.spriteName);
+        Play.Until(() => demon.ItemTexture.mainTexture != null);//the icon, asked of the server, ends the spinner
         Play.Do("wait 0.1");
-        Assert.True(demon.Loading.activeSelf);//no icon yet: the spinner
+        Assert.False(demon.Loading.activeSelf);
         Play.Do("click " + W + "WingItem13");
         Assert.Equal("恶魔之翼", ui.itemTipPanel.mNameLabel.text);
         Assert.Equal(13, ui.itemTipPanel.mItem.mPosition);

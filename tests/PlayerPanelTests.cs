@@ -97,12 +97,14 @@ public class PlayerPanelTests
         Play.Until(() => Coins() == 100);
         Play.Do("click UIRoot/mChaoZhiHaoLi/LQ");
         Assert.True(pack.gameObject.activeSelf);
+        Play.Until(() => Tips().Contains("元宝不足"));//the server refuses too
         Play.Do("click UIRoot/mChaoZhiHaoLi/CZ");
         Assert.True(InGame.Shown("UIRoot/Panel" + UIMsgReceive.CHONGZHI) && !pack.gameObject.activeSelf);
         Play.Server("set me mVCoin 300");
         Play.Until(() => Coins() == 300);
         Play.Do("click UIRoot/littleMap/SpecialButton", "wait 0.5", "click UIRoot/mChaoZhiHaoLi/LQ");
         Assert.False(pack.gameObject.activeSelf);
+        Play.Until(() => Coins() == 0 && ItemUtil.CountItemNumber(10001) == 10);//300 taken; 5 金创药 given beside the bag's 5
     }
 
     [Fact]

@@ -183,6 +183,7 @@ public static class GameServer
             case ICON_TALK:
                 Reply(s, n["window"] + "/" + n["evt"]);
                 if ((string)n["window"] == "TreasureDig") Dig(s, n["window"] + "/" + n["evt"]);
+                if ((string)n["window"] == "czhl" && (string)n["evt"] != "100") ClaimPack(s, (string)n["evt"]);
                 break;
             case PLAYER_TALK:
                 Reply(s, "player/" + n["msg"]);
@@ -202,10 +203,12 @@ public static class GameServer
             case NPC_BUY:
                 JsonNode good = Shop["goods"].AsArray().FirstOrDefault(g => Int(g["good_id"]) == Int(n["good"]));
                 int cost = good == null ? 0 : Int(good["price"]) * Int(n["num"]);
-                if (good == null || Int(Me["mVCoin"]) < cost) { Send(s, A_ALERT, Obj("text", "元宝不足")); break; }
-                Me["mVCoin"] = Int(Me["mVCoin"]) - cost;
+                int priceType = good == null ? 1 : Int(good["price_type"]);//as the mall shows it: 0 金币, 3 绑定金币, else 元宝
+                string money = priceType == 0 ? "mGameMoney" : priceType == 3 ? "mGameMoneyBind" : "mVCoin";
+                if (good == null || Int(Me[money]) < cost) { Send(s, A_ALERT, Obj("text", money == "mVCoin" ? "元宝不足" : "金币不足")); break; }
+                Me[money] = Int(Me[money]) - cost;
                 AddItem(Int(good["type_id"]), Int(n["num"]));
-                Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]))));
+                Send(s, A_SET, Obj("set", Obj(money, Int(Me[money]))));
                 Send(s, A_ITEMS, Obj("items", Items));
                 break;
             case PICK_UP:
@@ -300,7 +303,23 @@ public static class GameServer
     static void AddItem(int typeID, int num)
     {
         int pos = Enumerable.Range(0, 50).First(p => !Items.Any(i => Int(i["mPosition"]) == p));
-        Items.Add(Obj("mPosition", pos, "mTypeID", typeID, "mZipNum", num, "mDuration", 1));
+        JsonNode def = ItemDefs.FirstOrDefault(d => Int(d["mTypeID"]) == typeID);
+        Items.Add(Obj("mPosition", pos, "mTypeID", typeID, "mSubType", def == null ? 0 : Int(def["SubType"]), "mZipNum", num, "mDuration", 1));
+    }
+
+    /// <summary>Claims the value gift pack whose claim event the offer (talk.json's czhl/100,
+    /// "id_price_worth_event_[idx_typeID_num_upgrade]...?") names: its price in 元宝 is taken, its items are given.</summary>
+    static void ClaimPack(Stream s, string evt)
+    {
+        string offer = ((string)Talk["czhl/100"]["msg"]).Split('?')[0];
+        string[] head = offer.Split("_[")[0].Split('_');
+        if (head[3] != evt) return;
+        if (Int(Me["mVCoin"]) < int.Parse(head[1])) { Send(s, A_ALERT, Obj("text", "元宝不足")); return; }
+        Me["mVCoin"] = Int(Me["mVCoin"]) - int.Parse(head[1]);
+        foreach (string it in offer.Split("_[").Skip(1)) AddItem(int.Parse(it.TrimEnd(']').Split('_')[1]), int.Parse(it.TrimEnd(']').Split('_')[2]));
+        Send(s, A_SET, Obj("set", Obj("mVCoin", Int(Me["mVCoin"]))));
+        Send(s, A_ITEMS, Obj("items", Items));
+        Console.WriteLine("   value gift pack " + evt + " claimed for " + head[1] + " 元宝");
     }
 
     /// <summary>Answers a talk request from talk.json (key → {windowid, talkid, window, msg}).</summary>

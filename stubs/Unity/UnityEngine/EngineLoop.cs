@@ -67,7 +67,7 @@ namespace UnityEngine
                 if (inv.time > Time.time || !invokes.Contains(inv)) continue;
                 if (inv.rate < 0) invokes.Remove(inv); else inv.time += Math.Max(inv.rate, Time.step);
                 if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                if (inv.owner.gameObject.activeInHierarchy) Safe(() => Messages.Call(inv.owner, inv.method, null, false));
+                if (inv.owner.gameObject.activeInHierarchy) Safe(() => Messages.Call(inv.owner, inv.method, null, false, true));
             }
             FlushDestroys();
         }
@@ -252,9 +252,14 @@ namespace UnityEngine
             return null;
         }
 
-        internal static object Call(MonoBehaviour s, string name, object value, bool required)
+        internal static object Call(MonoBehaviour s, string name, object value, bool required, bool invoked = false)
         {
             var m = Find(s.GetType(), name, value);
+            if (invoked && (m == null || m.GetParameters().Length > 0)) // Invoke calls a method without parameters only
+            {
+                Debug.LogError("Trying to Invoke method: " + s.GetType().Name + "." + name + " couldn't be called.");
+                return null;
+            }
             if (m == null)
             {
                 if (required) Debug.LogError("Coroutine '" + name + "' couldn't be started!");
