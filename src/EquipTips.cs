@@ -20,11 +20,11 @@ public class EquipTips : MonoBehaviour {
         Invoke("CloseShowEquipTips", 30);
     }
 
-    public void CloseShowEquipTips(bool gc_clean = true) 
+    public void CloseShowEquipTips() 
     {
         InterSource.Msgparam mp = new InterSource.Msgparam();
         mp.msgType = (int)EnumUItoUI.REMOVE_EQUIP_TIPS;
-        mp.param = gc_clean;
+        mp.param = true;
         Global.mUIReceive.SendMessage("uiToui", mp);
         mp = null;
     }

@@ -8,7 +8,7 @@ public class GameSceneTests
     //each test's scene is a new game: the map-entry event keeps no listener of an earlier one
     public GameSceneTests() { InterMsg.InterSourceEvent.ENTERGAMEOK = null; }
 
-    static DisplayObjectPlayer Obj(uint id) { return DisplayMap.mLayerMid.find_object(id) as DisplayObjectPlayer; }
+    internal static DisplayObjectPlayer Obj(uint id) { return DisplayMap.mLayerMid.find_object(id) as DisplayObjectPlayer; }
     static GameMsgReceive Game { get { return Global.mGameReceive.GetComponent<GameMsgReceive>(); } }
     static string[] Rising(DisplayObjectPlayer p) { return p.GetComponentsInChildren<RisingText>().Select(r => r.Label.text).ToArray(); }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Items, activities and panels as a player meets them: the synthesis confirmation and filter, item icons,
-/// tips of one's own and of others, the hubs' entries and counts, duel invitations, and the server's answers.</summary>
+/// tips of one's own, the hubs' entries and counts, duel invitations, and the server's answers.</summary>
 public class ItemsFlowTests
 {
     static bool Toast(string text) { return Scene.Show("UIRoot/_ChatMessage").Contains("text=\"" + text + "\""); }
@@ -14,6 +14,7 @@ public class ItemsFlowTests
     {
         var ui = InGame.Enter();
         Play.Server("item 18001");//a luck charm the server adds
+        Play.Until(() => ItemUtil.CountItemNumber(18001) > 0);
         Play.Do("click UIRoot/HeChengButton");
         const string H = "UIRoot/mHeCheng/";
         Play.Until(() => InGame.Shown(H + "Items/0_12002") && InGame.Shown(H + "Lucks/18001"));
@@ -47,23 +48,6 @@ public class ItemsFlowTests
         Play.Until(() => Global.mInterClient.mMainCharacter.mGameMoney == 5);
         Play.Do("click UIRoot/mMall/mGrid/MallItem0/mBuyButton");
         Play.Until(() => Toast("金币不足"));
-    }
-
-    [Fact]
-    public void AnInspectedPlayersWeaponOffersNoUseAndABadgesExplanationClosesOnTheNextTouch()
-    {
-        var ui = InGame.Enter();
-        const string P = "UIRoot/PlayerProperty/";
-        Play.Until(() => Tap("路人甲"));
-        Play.Do("click UIRoot/OplayerS/LookButton");
-        var look = ui.PlayerProperty;
-        Play.Until(() => look.gameObject.activeSelf && look.Label_Name.text == "路人甲");
-        Play.Do("click " + P + "StatPanel/PropertyStatItem(Clone)");
-        Assert.True(look.StatExPanel.activeSelf);
-        Play.Do("click " + P + "mRolePanel/WeaponIcon");
-        Assert.False(look.StatExPanel.activeSelf);
-        Assert.Equal("青铜剑", look.itemTipPanel.mNameLabel.text);
-        Assert.False(look.itemTipPanel.UseButton.activeSelf);
     }
 
     [Fact]
@@ -122,13 +106,5 @@ public class ItemsFlowTests
         Assert.False(ui.mHDTS.gameObject.activeSelf);
         Play.Server("talk 0 0 hdts 3#bqwc#17#104#沙城争霸开始了#local:wulin.jpg");//other pushes still show
         Play.Until(() => ui.mHDTS.gameObject.activeSelf);
-    }
-
-    /// <summary>The player's touch on another player on the map.</summary>
-    static bool Tap(string name)
-    {
-        var player = GameObject.Find("Game/otherPlayerParent").GetComponentsInChildren<DisplayObjectPlayer>().FirstOrDefault(p => p.mName == name);
-        if (player != null) player.SendMessage("OnClick");
-        return player != null;
     }
 }

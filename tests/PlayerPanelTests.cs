@@ -154,9 +154,13 @@ public class PlayerPanelTests
         Assert.Equal(new[] { "45", "5200", "fashi", "+5", "+2", "+1" }, new[] { look.Label_Level.text, look.Label_Power.text, look.mJob.spriteName, look.Label_Weapon.text, look.Label_Clothing.text, look.Label_LeftEarring.text });
         Assert.Equal(new[] { "yuanshenb", "huangguan", "maozi", "yuanbao3", "50103", "8" }, look.StatPanel.GetComponentsInChildren<AttributeStatItem>().Select(b => b.ItemBg.spriteName));
         Assert.Equal(new Vector3(-92f, 7f, -4f), look.Weapon.transform.localPosition);//her weapon, not the viewer's
-        Play.Do("click " + P + "StatPanel/PropertyStatItem(Clone)", "click " + P + "mRolePanel/WeaponIcon");
+        Play.Do("click " + P + "StatPanel/PropertyStatItem(Clone)");
+        Assert.True(look.StatExPanel.activeSelf);
+        Play.Do("click " + P + "mRolePanel/WeaponIcon");
+        Assert.False(look.StatExPanel.activeSelf);//the next touch closes the badge's explanation
         Assert.Equal("[f29e0c]元神3级[-]", look.StatLabel.text);
         Assert.Equal("青铜剑", look.itemTipPanel.mNameLabel.text);
+        Assert.False(look.itemTipPanel.UseButton.activeSelf);//her weapon can't be used from the viewer's bag
         Play.Do("click " + P + "MountButton");
         Assert.Equal(new[] { "120", "6 - 12", "60" }, new[] { look.mNowLife.text, look.mNowDC.text, look.mNowPower.text });
 

@@ -7,18 +7,17 @@ public class SceneEffectsTests
 {
     public SceneEffectsTests() { InterMsg.InterSourceEvent.ENTERGAMEOK = null; }
 
-    static DisplayObjectPlayer Obj(uint id) { return DisplayMap.mLayerMid.find_object(id) as DisplayObjectPlayer; }
     static DisplayObjectPlayer Me { get { return DisplayMap.mTarget; } }
 
     [Fact]
     public void TheServersOtherSceneMessagesReachTheirHandlers()
     {
         var ui = InGame.Enter();
-        Play.Until(() => Obj(40001) != null && Obj(30001) != null);
+        Play.Until(() => GameSceneTests.Obj(40001) != null && GameSceneTests.Obj(30001) != null);
         Play.Server("idle me 44 82 2");
         Play.Server("change 45 82 3 7");//near, of another move step: ignored
         Play.Server("turn 40001 5");
-        Play.Until(() => Obj(40001).mPlayer.Direction == 5);
+        Play.Until(() => GameSceneTests.Obj(40001).mPlayer.Direction == 5);
         Assert.Equal(44, Me.mLogicPositionX);
         Play.Server("change 50 90 3");
         Play.Server("back 50 90 3 45 85 4");//pulled back from where it stands
@@ -32,11 +31,11 @@ public class SceneEffectsTests
         Play.Server("itemtalk 10001 7 去找土城老兵");
         Play.Server("skillex me 412 40001 47 83");
         Play.Until(() => ui.OplayerS.gameObject.activeSelf && Game().mItemTalkID == 10001);
-        Assert.Equal(47, Obj(40001).mLogicPositionX);
-        Assert.Equal(Color.red, Obj(40001).mTextName.color);
-        Assert.Equal(Color.white, Obj(30001).mTextName.color);
-        Assert.Equal("剑圣 Lv.25", Obj(40001).mTextName.text);
-        Assert.False(Obj(40001).Mount_sprite.gameObject.activeSelf);
+        Assert.Equal(47, GameSceneTests.Obj(40001).mLogicPositionX);
+        Assert.Equal(Color.red, GameSceneTests.Obj(40001).mTextName.color);
+        Assert.Equal(Color.white, GameSceneTests.Obj(30001).mTextName.color);
+        Assert.Equal("剑圣 Lv.25", GameSceneTests.Obj(40001).mTextName.text);
+        Assert.False(GameSceneTests.Obj(40001).Mount_sprite.gameObject.activeSelf);
     }
 
     static XmlDataParse Game() { return Global.mGameReceive.GetComponent<XmlDataParse>(); }
@@ -45,14 +44,14 @@ public class SceneEffectsTests
     public void TheMagicShieldShowsWhileItLastsAndBuffsTintThePlayer()
     {
         InGame.Enter();
-        Play.Until(() => Obj(40001) != null);
+        Play.Until(() => GameSceneTests.Obj(40001) != null);
         Play.Server("buff me 25 60");
         Play.Server("buff me 21 60");
         Play.Server("buff 40001 2 60");
         Play.Server("buff 40001 9 60");
-        Play.Until(() => Me.MoFaDunEffect.activeSelf && Obj(40001).Clothing_sprite.color != Color.white);
+        Play.Until(() => Me.MoFaDunEffect.activeSelf && GameSceneTests.Obj(40001).Clothing_sprite.color != Color.white);
         Assert.Equal(Color.gray, Me.Clothing_sprite.color);
-        Assert.Equal(new Color(0, 1, 0, 0.5f), Obj(40001).Clothing_sprite.color);
+        Assert.Equal(new Color(0, 1, 0, 0.5f), GameSceneTests.Obj(40001).Clothing_sprite.color);
         Play.Server("buff me 25 0");
         Play.Server("buff me 21 0");
         Play.Until(() => !Me.MoFaDunEffect.activeSelf && Me.Clothing_sprite.color == Color.white);
@@ -62,13 +61,13 @@ public class SceneEffectsTests
     public void EachHitFlagRisesItsOwnTextAndAnHpGainShowsItsChange()
     {
         InGame.Enter();
-        Play.Until(() => Obj(30001) != null);
+        Play.Until(() => GameSceneTests.Obj(30001) != null);
         Play.Server("hit 30001 50 30 10001 2");
         Play.Server("hit 30001 20 30 10001 3");
         Play.Server("hit 30001 20 120 10001 4");
-        Play.Until(() => Obj(30001).GetComponentsInChildren<RisingText>().Length == 3);
+        Play.Until(() => GameSceneTests.Obj(30001).GetComponentsInChildren<RisingText>().Length == 3);
         EngineLoop.Step();
-        var texts = Obj(30001).GetComponentsInChildren<RisingText>();
+        var texts = GameSceneTests.Obj(30001).GetComponentsInChildren<RisingText>();
         Assert.True(texts[0].HighestSprite.activeSelf && texts[1].DoubleInjurySprite.activeSelf);
         Assert.Equal(RisingText.LabelType.AddExp, texts[2].RisingTextType);
         Assert.Equal("经验+120", texts[2].Label.text);
@@ -84,8 +83,8 @@ public class SceneEffectsTests
     {
         InGame.Enter();
         Play.Server("ghost 60003 501 战士甲 47 82");
-        Play.Until(() => Obj(60003) != null);
-        Assert.False(Obj(60003).isSetStar || Obj(60003).setStar.activeSelf || Obj(60003).MoFaDunEffect.activeSelf);
+        Play.Until(() => GameSceneTests.Obj(60003) != null);
+        Assert.False(GameSceneTests.Obj(60003).isSetStar || GameSceneTests.Obj(60003).setStar.activeSelf || GameSceneTests.Obj(60003).MoFaDunEffect.activeSelf);
         Play.Server("title 战士甲");
         Play.Until(() => GameMsgReceive.ZhanShenID == 60003);
         EngineLoop.Step();
