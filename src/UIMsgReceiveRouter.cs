@@ -88,20 +88,7 @@ public partial class UIMsgReceive
                 break;
             case 4163: Big(Open(BONUSDEPOT, ref mBonusDepot)); break;//寻宝仓库
             case 4165://活动大厅 param: ActivityController.ActivityType; Init 一次一个新面板, 场景里的留作预制
-                if (mActivityPrefab == null)
-                {
-                    mActivityPrefab = (GameObject)Instantiate(_activityController.gameObject);
-                    mActivityPrefab.transform.SetParent(transform, false);
-                }
-                else
-                {
-                    ClosePanel(ACTIVITY, false);
-                    Destroy(_activityController.gameObject);
-                    _activityController = ((GameObject)Instantiate(mActivityPrefab)).GetComponent<ActivityController>();
-                    _activityController.name = "_activityController";
-                    _activityController.transform.SetParent(transform, false);
-                }
-                Big(Open(ACTIVITY, ref _activityController)).Init((ActivityController.ActivityType)msg.param);
+                Big(Renew(ACTIVITY, ref _activityController)).Init((ActivityController.ActivityType)msg.param);
                 break;
             case 4167://特色玩法 param 0, msgDirection 0 每日活动 | 1 我要变强
             case 4169://Boss param 1
@@ -327,10 +314,9 @@ public partial class UIMsgReceive
         }
     }
 
-    private GameObject mActivityPrefab;//活动大厅
     private Dictionary<System.Type, GameObject> mPrefabs = new Dictionary<System.Type, GameObject>();//Renew 的预制
 
-    //同 4165: Init 一次一个新面板, 场景里的留作预制; 以后每次打开毁掉旧的, 换一个新的
+    //Init 一次一个新面板 (活动大厅 4165 等): 场景里的留作预制; 以后每次打开毁掉旧的, 换一个新的
     public T Renew<T>(int index, ref T script) where T : Component
     {
         GameObject prefab;
