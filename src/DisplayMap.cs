@@ -159,6 +159,10 @@ public class DisplayMap
 		if (!mMapconn.ContainsKey (desMap)) {
 			mMapconn.Add (desMap, new Vector2 (x, y));
 		}
+		// 跨地图寻路: 进入地图后才到的连接通往要去的地图, 接着走
+		if (mIsCrossAuto && desMap == mLastFindMap) {
+			CrossAutoFindRoad (mLastFindMap, mLastFindMapX, mLastFindMapY, mLastFindTargetName, mWalk);
+		}
 	}
 
 	// 安全区边框: 每 0.1 秒画下一帧, 直到离开地图

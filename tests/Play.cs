@@ -13,6 +13,7 @@ public static class Play
     {
         if (withServer) GameServer.Start();
         EngineLoop.Reset();
+        DisplayMap.mIsCrossAuto = false;//a new start: no route left from the last one
         Scene.LoadSettings(true);
         Scene.Build();
         EngineLoop.Step();

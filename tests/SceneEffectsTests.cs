@@ -76,6 +76,9 @@ public class SceneEffectsTests
         Play.Server("hp me 250");
         Play.Until(() => Me.GetComponentsInChildren<RisingText>().Any(r => r.Label.text == "+50"));
         Assert.Single(Me.GetComponentsInChildren<RisingText>());//a loss rises nothing
+        Play.Server("hit me 100 150 30001");
+        Play.Server("hp me 130");//the gain counts from the hp after the hit
+        Play.Until(() => Me.GetComponentsInChildren<RisingText>().Any(r => r.Label.text == "+30"));
     }
 
     [Fact]

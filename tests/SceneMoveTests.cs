@@ -45,6 +45,18 @@ public class SceneMoveTests
     }
 
     [Fact]
+    public void ARouteThroughAMapOnTheWayGoesOnToThatMapsExitOnceItsExitsArrive()
+    {
+        InGame.Enter();
+        Play.Server("path bqwc 17 104 比奇卫士");
+        Play.Until(() => DisplayMap.mIsCrossAuto);
+        Play.Server("map fb3 神秘宝藏 14 16");
+        Play.Until(() => DisplayMap.mTarget != null && Global.mInterClient.mMap.mMap_ID == "fb3" && DisplayMap.mTarget.mLogicPositionX == 10 && DisplayMap.mTarget.mLogicPositionY == 12);//fb3's exit towards bqwc
+        Play.Server("map bqwc 烈焰城 10 100");
+        Play.Until(() => !DisplayMap.mIsCrossAuto && DisplayMap.mTarget.mLogicPositionX == 17 && DisplayMap.mTarget.mLogicPositionY == 104);//arrived: the route ends
+    }
+
+    [Fact]
     public void TheFloorChosenAtTheNpcIsKept()
     {
         var ui = InGame.Enter();

@@ -400,6 +400,8 @@ public static class GameServer
     {
         string rest(int i) { return string.Join(" ", a.Skip(i)); }
         uint id() { return a[1] == "me" ? (uint)Me["mID"] : uint.Parse(a[1]); }
+        JsonNode record() { return a[1] == "me" ? Me : Map["ghosts"].AsArray().FirstOrDefault(x => (uint)x["mID"] == id()); } // the ghost's hp as the server holds it
+        void keep(int hp) { JsonNode r = record(); if (r != null) r["mHp"] = hp; }
         int type; JsonObject body; string says;
         switch (a[0])
         {
@@ -423,9 +425,9 @@ public static class GameServer
                 says = "ghost " + id() + (run ? " runs" : " walks") + " to " + a[2] + "," + a[3];
                 break;
             case "hp":
-                JsonNode was = a[1] == "me" ? Me : Map["ghosts"].AsArray().FirstOrDefault(x => (uint)x["mID"] == id());
+                JsonNode was = record();
                 type = A_HP; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[2]) - (was == null ? 0 : Int(was["mHp"])));
-                if (was != null) was["mHp"] = int.Parse(a[2]);
+                keep(int.Parse(a[2]));
                 if (a.Length > 3) body["max"] = int.Parse(a[3]);
                 says = "ghost " + id() + " hp " + a[2];
                 break;
@@ -492,12 +494,15 @@ public static class GameServer
                 break;
             case "hit":
                 type = A_HIT; body = Obj("id", id(), "hp", int.Parse(a[2]), "change", int.Parse(a[3]), "by", uint.Parse(a[4]), "flags", a.Length > 5 ? int.Parse(a[5]) : 0);
+                keep(int.Parse(a[2]));
                 says = "ghost " + id() + " hit by " + a[4] + " for " + a[3] + ", hp " + a[2];
                 break;
             case "die":
+                keep(0);
                 type = A_DIE; body = Obj("id", id(), "by", uint.Parse(a[2])); says = "ghost " + id() + " killed by " + a[2];
                 break;
             case "relive":
+                keep(Int(record()?["mMaxHp"]));
                 type = A_RELIVE; body = Obj("id", id()); says = "ghost " + id() + " revives";
                 break;
             case "mode":
