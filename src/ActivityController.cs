@@ -284,6 +284,7 @@ public class ActivityController : MonoBehaviour {
 					if (dealTime < 0) {
 						countdown.GetTime ((int)-dealTime, (int)t ["id"], this);
 					} else {
+						countdown.isFinishCountDown = true;
 						AddNewFlag(112);
 					}
 				}

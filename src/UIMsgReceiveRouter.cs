@@ -480,7 +480,7 @@ public partial class UIMsgReceive
     //专属面板: 同时只开一个, 带关闭外框
     GameObject Big(GameObject panel)
     {
-        if (mCurPanel != null && mCurPanel != panel) mCurPanel.SetActive(false);
+        if (mCurPanel != null && mCurPanel != panel) PanelOut(false);
         mCurPanel = panel;
         _GamePanelOut.gameObject.SetActive(true);
         UIPanelState = (int)global::UIPanelState.NORMAL;
@@ -517,6 +517,8 @@ public partial class UIMsgReceive
     //关闭当前专属面板
     public void PanelOut(bool gc_clean)
     {
+        itemTipPanel.CloseTip();//面板上的物品小贴士随面板关掉
+        if (mCurPanel != null) foreach (ItemTipPanel tip in mCurPanel.GetComponentsInChildren<ItemTipPanel>(true)) tip.CloseTip();
         if (mCurPanel != null) mCurPanel.SetActive(false);
         mCurPanel = null;
         _GamePanelOut.gameObject.SetActive(false);

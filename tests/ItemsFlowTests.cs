@@ -68,16 +68,18 @@ public class ItemsFlowTests
     public void OnlineRewardKeepsItsCountAfterTheCountdown()
     {
         var ui = InGame.Enter();
-        lock (Global.mInterClient.mCountDownTime)//the reward's countdown: 2 s left
-        {
-            var t = (System.Collections.Generic.Dictionary<object, object>)Global.mInterClient.mCountDownTime[112];
-            t["delay"] = (int)t["delay"] - 598;
-        }
+        var t = (System.Collections.Generic.Dictionary<object, object>)Global.mInterClient.mCountDownTime[112];
+        lock (Global.mInterClient.mCountDownTime) t["delay"] = (int)t["delay"] - 598;//the reward's countdown: 2 s left
         Play.Server("windows 112");
         Play.Server("badge 112 3");
         Play.Until(() => ui.mActivityNum.ContainsKey(112));
         Play.Do("click UIRoot/littleMap/TopGrid/FuLiButton");
         Play.Until(() => InGame.Shown("UIRoot/_activityController/Items/2/Sign"), 5);
+        Assert.Equal("3", Text("UIRoot/_activityController/Items/2/activityNum"));
+        Play.Do("click UIRoot/_GamePanelOut");
+        lock (Global.mInterClient.mCountDownTime) t["delay"] = (int)t["delay"] - 5;//its end has passed on the clock too
+        Play.Do("click UIRoot/littleMap/TopGrid/FuLiButton");//opened anew after the countdown
+        Play.Until(() => InGame.Shown("UIRoot/_activityController/Items/2/Sign"), 3);
         Assert.Equal("3", Text("UIRoot/_activityController/Items/2/activityNum"));
     }
 

@@ -209,6 +209,10 @@ public class ItemsTests
         Play.Do("click " + W + "WingItem13");
         Assert.Equal("恶魔之翼", ui.itemTipPanel.mNameLabel.text);
         Assert.Equal(13, ui.itemTipPanel.mItem.mPosition);
+        Play.Do("click UIRoot/itemTipPanel/CloseButton");
+        Assert.False(ui.itemTipPanel.gameObject.activeSelf);
+        Play.Do("click " + W + "WingItem12", "click UIRoot/littleMap/TopGrid/FuLiButton");//another panel: the tip goes with the wings
+        Assert.False(ui.itemTipPanel.gameObject.activeSelf);
     }
 
     [Fact]

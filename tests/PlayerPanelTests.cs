@@ -164,10 +164,13 @@ public class PlayerPanelTests
         Play.Do("click " + P + "MountButton");
         Assert.Equal(new[] { "120", "6 - 12", "60" }, new[] { look.mNowLife.text, look.mNowDC.text, look.mNowPower.text });
 
+        Play.Do("click " + P + "RoleButton", "click " + P + "mRolePanel/WeaponIcon", "click UIRoot/_GamePanelOut");
+
         Play.Server("ghost 40002 501 路人乙 50 85");
         Play.Until(() => Tap("路人乙"));
         Play.Do("click UIRoot/OplayerS/LookButton");
         Play.Until(() => look.Label_Name.text == "路人乙");
+        Assert.False(look.itemTipPanel.gameObject.activeSelf || look.mItemTip.gameObject.activeSelf);//her tip went with the closed panel
         Assert.Equal("+1", look.Label_Weapon.text);
         Play.Do("click " + P + "mRolePanel/WeaponIcon");
         Assert.Equal("木剑", look.itemTipPanel.mNameLabel.text);
