@@ -14,7 +14,7 @@ public class ActivateTips : MonoBehaviour {
 	void Update () {
 		if(isopen)
 		{
-			time +=Time.deltaTime/Time.timeScale;
+			time +=Time.unscaledDeltaTime;
 			if(time>2.5f)
 			{
 				isopen=false;

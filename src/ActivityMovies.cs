@@ -16,7 +16,7 @@ public class ActivityMovies : MonoBehaviour {
 	
 	void FixedUpdate () {
 		if(isMovies){
-			moviesTime+=Time.deltaTime/Time.timeScale;
+			moviesTime+=Time.unscaledDeltaTime;
 			if(moviesTime>0.08f){
 				moviesTime = 0;
 				sp.spriteName = "attack-12_" + count.ToString();
@@ -32,7 +32,7 @@ public class ActivityMovies : MonoBehaviour {
 				}
 			}
 		}else{
-			stopTime+=Time.deltaTime/Time.timeScale;
+			stopTime+=Time.unscaledDeltaTime;
 			if(stopTime>=3){
 				ringCount = 0;
 				stopTime = 0;

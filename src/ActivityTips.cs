@@ -18,7 +18,7 @@ public class ActivityTips : MonoBehaviour {
 	}
 	
 	void Update () {
-		time +=Time.deltaTime/Time.timeScale;
+		time +=Time.unscaledDeltaTime;
 		if(time>AliveTime)
 		{
 			panel.alpha-=1.0f/disappearTime*Time.deltaTime;

@@ -12,7 +12,7 @@ public class AttackButtonUv : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		mTime += Time.deltaTime/Time.timeScale;
+		mTime += Time.unscaledDeltaTime;
 		if(!mWaiting){	
 			if(mTime >= mSpeed)
 			{

@@ -20,7 +20,7 @@ public class AttactButton : MonoBehaviour {
     {
         if (DownMode)
         {
-            _time += Time.deltaTime / Time.timeScale;
+            _time += Time.unscaledDeltaTime;
             if (_time >= 1f)
             {
                 isDesIcon = true;
@@ -31,7 +31,7 @@ public class AttactButton : MonoBehaviour {
 		//冷却按钮
 	    if(_rotaryButton.mCDBegin)
 		{
-			_rotaryButton.mCurCDTime += Time.deltaTime/Time.timeScale;
+			_rotaryButton.mCurCDTime += Time.unscaledDeltaTime;
 			
 			_rotaryButton.mCDMask.sliderValue = (mCDTime - _rotaryButton.mCurCDTime)/mCDTime;
 			if(_rotaryButton.mCDMask.sliderValue <= 0f)

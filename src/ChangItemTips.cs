@@ -44,7 +44,7 @@ public class ChangItemTips : MonoBehaviour
 	
 	void FixedUpdate()
 	{
-		mTime+=Time.deltaTime/Time.timeScale;
+		mTime+=Time.unscaledDeltaTime;
 		if(mTime>=0.2f)
 		{
 			mTime = 0;
@@ -60,7 +60,7 @@ public class ChangItemTips : MonoBehaviour
 		
 		if(StartCountTime)
 		{
-			cTime+=Time.deltaTime/Time.timeScale;
+			cTime+=Time.unscaledDeltaTime;
 			if(TimeCount<6&&cTime>=1)
 			{
 				

@@ -50,7 +50,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 	{
 		if(SelectedEffect.atlas != null)
 		{
-			mTime += Time.deltaTime / Time.timeScale;
+			mTime += Time.unscaledDeltaTime;
 			if(mTime >= _UIMsgReceive.SelectedEffectTime)
 			{
 				mTime = 0;

@@ -26,8 +26,8 @@ public class CountDown : MonoBehaviour {
 	void Update () {
        
         if (delay > 0) {
-            counttime += Time.deltaTime / Time.timeScale;
-            dealtime += Time.deltaTime / Time.timeScale;
+            counttime += Time.unscaledDeltaTime;
+            dealtime += Time.unscaledDeltaTime;
             if (dealtime >= 0.5f) {
                 dealtime = 0;
                 if (delay >= (int)counttime) {

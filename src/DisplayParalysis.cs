@@ -32,7 +32,7 @@ public class DisplayParalysis : MonoBehaviour
 	
 	private void Update ()
 	{
-		float interval = Time.deltaTime / Time.timeScale;
+		float interval = Time.unscaledDeltaTime;
 		Sp_time += interval;
 		
 		while (mTick < Sp_time) {

@@ -99,7 +99,7 @@ public class EightDiagrams : MonoBehaviour
         if (alreadyDiagramsNum >= 8)
             return;
 
-        time -= Time.deltaTime/Time.timeScale;
+        time -= Time.unscaledDeltaTime;
         if (time < 0f)
         {
             leftTimeSec--;

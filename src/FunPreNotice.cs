@@ -376,7 +376,7 @@ public class FunPreNotice : MonoBehaviour {
         {
             return;
         }
-        mSp_time += Time.deltaTime / Time.timeScale;
+        mSp_time += Time.unscaledDeltaTime;
         while (mTick < mSp_time)
         {
             if (mReLoadMount)

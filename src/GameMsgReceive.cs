@@ -243,7 +243,7 @@ public class GameMsgReceive : MonoBehaviour
 
     void Update()
     {
-        MapMeetPingTime += Time.deltaTime / Time.timeScale;
+        MapMeetPingTime += Time.unscaledDeltaTime;
         if (MapMeetPingTime >= 3)
         {
             MapMeetPingTime = 0;

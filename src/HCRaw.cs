@@ -14,7 +14,7 @@ public class HCRaw : MonoBehaviour,IComparable<HCRaw>
         {
             if (StartLoading && ItemTex.mainTexture == null)
             {
-                   LoadingTime += Time.deltaTime / Time.timeScale;
+                   LoadingTime += Time.unscaledDeltaTime;
                     if (LoadingTime >= 0.01f)
                     {
 
@@ -43,7 +43,7 @@ public class HCRaw : MonoBehaviour,IComparable<HCRaw>
             {
                 ItemEffect.gameObject.SetActive(true);
             }
-            mItemEffectTime += Time.deltaTime / Time.timeScale;
+            mItemEffectTime += Time.unscaledDeltaTime;
             if (mItemEffectTime >= mSpeed)
             {
                 mItemEffectTime = 0f;

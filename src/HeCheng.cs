@@ -119,7 +119,7 @@ public class HeCheng : MonoBehaviour {
 
 	void FixedUpdate()
 	{
-		sTime += Time.deltaTime / Time.timeScale;
+		sTime += Time.unscaledDeltaTime;
 		if (sTime >= _UIMsgReceive.SelectedEffectTime) {
 			sTime = 0;
 			ShinePicState += 1;
@@ -144,7 +144,7 @@ public class HeCheng : MonoBehaviour {
 			}
 		}
 		
-		LoadingTime += Time.deltaTime / Time.timeScale;
+		LoadingTime += Time.unscaledDeltaTime;
 		if(LoadingTime>= 0.01f){
 			LoadingTime = 0;
 			LoadingRound.transform.Rotate(new Vector3(0,0,-8f));

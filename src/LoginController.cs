@@ -203,7 +203,7 @@ public class LoginController : MonoBehaviour
             _uiMsgRec.TopAnchor.gameObject.SetActive(true);
             _uiMsgRec.DownAnchor.gameObject.SetActive(true);
 
-            Change_time += Time.deltaTime / Time.timeScale;
+            Change_time += Time.unscaledDeltaTime;
             if (Change_time >= 0.02f)
             {
                 if (DisplayMap.ChangeCameraParam > UICamera.mainCamera.orthographicSize)
@@ -246,7 +246,7 @@ public class LoginController : MonoBehaviour
         {
             if (mConnectTime < 8f)
             {
-                mConnectTime += Time.deltaTime / Time.timeScale;
+                mConnectTime += Time.unscaledDeltaTime;
             }
             else
             {
@@ -270,7 +270,7 @@ public class LoginController : MonoBehaviour
        
         if (ShowDetail)
         {
-            BackLabelChangeTime += Time.deltaTime / Time.timeScale;
+            BackLabelChangeTime += Time.unscaledDeltaTime;
             if (BackLabelChangeTime >= ArrowCountTime)
             {
                 BackLabelChangeTime = 0;

@@ -61,7 +61,7 @@ public class MallItem : MonoBehaviour
     {
         if (this.mLoading.activeSelf)
         {
-            this.mLoadingTime += Time.deltaTime / Time.timeScale;
+            this.mLoadingTime += Time.unscaledDeltaTime;
             if (this.mLoadingTime >= 0.01f)
             {
                 this.mLoadingTime = 0f;

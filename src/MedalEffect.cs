@@ -40,7 +40,7 @@ public class MedalEffect : MonoBehaviour
 	
 	void Update()
 	{
-       mMedalTime += Time.deltaTime / Time.timeScale;
+       mMedalTime += Time.unscaledDeltaTime;
        if (mMedalTime > mUpdateTime)
        {
            mMedalTime = 0 ;

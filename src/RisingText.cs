@@ -222,7 +222,7 @@ public class RisingText : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(AlphaBegin){
-			AlphaTime += Time.deltaTime/Time.timeScale;
+			AlphaTime += Time.unscaledDeltaTime;
 			if(AlphaTime >= 0.05f){
 				AlphaTime = 0;
 				if(mPanel != null)

@@ -50,7 +50,7 @@ public class RotaryButton : MonoBehaviour
         {
             if (!ButtonSelecting)
             {
-                _time += Time.deltaTime / Time.timeScale;
+                _time += Time.unscaledDeltaTime;
                 if (_time >= 1.0f)
                 {
                     isDesIcon = true;
@@ -62,7 +62,7 @@ public class RotaryButton : MonoBehaviour
         //CD判断
         if (isRotateContriller && mCDBegin)
         {
-            mCurCDTime += Time.deltaTime / Time.timeScale;
+            mCurCDTime += Time.unscaledDeltaTime;
             mCDMask.sliderValue = (mCDTime - mCurCDTime) / mCDTime;
             if (mCDMask.sliderValue <= 0)
             {

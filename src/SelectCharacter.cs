@@ -103,7 +103,7 @@ public class SelectCharacter : MonoBehaviour {
 
     void FixedUpdate()
     {
-        mTime += Time.deltaTime / Time.timeScale;
+        mTime += Time.unscaledDeltaTime;
         if (mTime >= 0.15f)
         {
             mTime = 0;

@@ -104,7 +104,7 @@ public class ShowPanel : MonoBehaviour
         {
             if (mEffectTime < mEffectUpdateTime)
             {
-                mEffectTime += Time.deltaTime / Time.timeScale;
+                mEffectTime += Time.unscaledDeltaTime;
             }
             else
             {

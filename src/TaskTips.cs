@@ -13,7 +13,7 @@ public class TaskTips : MonoBehaviour {//任务提示
     {
         if (mUIPanel.alpha == 1)
         {
-            time += Time.deltaTime / Time.timeScale;
+            time += Time.unscaledDeltaTime;
 
             if (time > 2.5f)//显示时间
             {

@@ -32,7 +32,7 @@ public class TipsLabel : MonoBehaviour {
     {
         if (mStatus == LabelStat.Wait)
         {
-            WaitTime += Time.deltaTime / Time.timeScale;
+            WaitTime += Time.unscaledDeltaTime;
             if (WaitTime >= 3f)
             {
                     WaitTime = 0;
@@ -86,7 +86,7 @@ public class TipsLabel : MonoBehaviour {
         bool Fadeing = true;
         while (Fadeing)
         {
-            FadeTime += Time.deltaTime / Time.timeScale;
+            FadeTime += Time.unscaledDeltaTime;
             if (FadeTime >= FadeInSp)
             {
                 FadeTime = 0;
@@ -112,7 +112,7 @@ public class TipsLabel : MonoBehaviour {
         bool Fadeing = true;
         while (Fadeing)
         {
-            FadeTime += Time.deltaTime / Time.timeScale;
+            FadeTime += Time.unscaledDeltaTime;
             if (FadeTime >= 0.008f)
             {
                 FadeTime = 0;

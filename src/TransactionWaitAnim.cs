@@ -17,7 +17,7 @@ public class TransactionWaitAnim : MonoBehaviour
 
     void Update()
     {
-        O_Time += Time.deltaTime / Time.timeScale;
+        O_Time += Time.unscaledDeltaTime;
         Bg.alpha = 1 - ((O_Time / u_Time) * cutAlpha);
         if (Bg.alpha <= 0)
         {

@@ -39,7 +39,7 @@ public class WingItem : MonoBehaviour
         {
             if (ItemTexture.mainTexture == null)
             {
-                LoadingTime += Time.deltaTime / Time.timeScale;
+                LoadingTime += Time.unscaledDeltaTime;
                 if (LoadingTime >= 0.01f)
                 {
                     if (!Loading.activeSelf)

@@ -7,6 +7,7 @@ namespace UnityEngine
         static float _timeScale = 1f;
 
         public static float deltaTime { get { return step * _timeScale; } }
+        public static float unscaledDeltaTime { get { return step; } }
         public static float fixedDeltaTime = step;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
