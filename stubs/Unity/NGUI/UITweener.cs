@@ -1,4 +1,4 @@
-// Stand-in for NGUI's tweens: each frame moves its value from 'from' to 'to' over duration and applies it, then switches itself off.
+// Stand-in for NGUI's tweens: each frame moves its value from 'from' to 'to' over duration and applies it, then switches itself off; as in NGUI, it ignores the time scale.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -11,7 +11,7 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.deltaTime / duration) : 1f;
+        mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.unscaledDeltaTime / duration) : 1f;
         float f = mFactor;
         if (method == Method.EaseInOut) f -= (float)(System.Math.Sin(2 * System.Math.PI * f) / (2 * System.Math.PI));
         OnUpdate(f);
