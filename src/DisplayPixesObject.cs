@@ -148,7 +148,7 @@ public class DisplayPixesObject : MonoBehaviour
 				}
 			}
 			if (!DisplayMap.mLevelFlag) {
-				lock (Global.mInterClient.mMap.mGhosts) {
+				lock (Global.mInterClient.mMap.mGhosts) if (Global.mInterClient.mMap.mGhosts.ContainsKey(mParam.ToString())) {
 					switch (Global.mInterClient.mMap.mGhosts [mParam.ToString()].mRebornLevel) {
 					case 1:
 						mTextName.text = mTextName.text + "[00b1ff] Lv." + Global.mInterClient.mMap.mGhosts [mParam.ToString()].mLevel + "[-]";

@@ -6,7 +6,7 @@ public class MapUni2D : MonoBehaviour {
 	public void SetTexture(tk2dSpriteCollectionData atlasData,int id){
 		if (Safe != null) {
 			if(atlasData.IsValidSpriteId(id)){
-				Safe.SetSprite(atlasData, id.ToString()); 
+				Safe.SetSprite(atlasData, id); 
 			}
 			Safe.transform.localScale = new Vector3 (100.0f, 100.0f, 1.0f);
 		}

@@ -177,6 +177,11 @@ public class GameSceneTests
         Assert.Equal(frame.ToString(), tile.Safe.spriteName);
         EngineLoop.Run(0.1f);
         Assert.Equal((frame + 1) % 10, area.mCurID);
+
+        var art = new GameObject("art").AddComponent<tk2dSpriteCollectionData>();//a collection whose frames have their own names
+        art.spriteNames.AddRange(new[] { "safe_a", "safe_b" });
+        tile.SetTexture(art, 1);
+        Assert.Equal("safe_b", tile.Safe.spriteName);
     }
 
     [Fact]
@@ -193,5 +198,8 @@ public class GameSceneTests
         Play.Server("set 60003 mRebornLevel 5");
         Play.Until(() => Obj(60003).mTextName.text.Contains("飞"));
         Assert.Equal("战士甲 [f1cc00][飞2][-][ff0000] Lv.1[-]", Obj(60003).mTextName.text);
+        lock (Global.mInterClient.mMap.mGhosts) Global.mInterClient.mMap.mGhosts.Remove("60003");//no longer in the map's table
+        Obj(60003).SetName("战士甲", 0xffffff, false);
+        Assert.Equal("战士甲", Obj(60003).mTextName.text);
     }
 }
