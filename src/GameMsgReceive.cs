@@ -1762,9 +1762,11 @@ public class GameMsgReceive : MonoBehaviour
     public void processLaunchedMount(object param)
     {
         InterGhost ig;
+        if (Global.mInterClient.mMap == null)
+            return;
         lock (Global.mInterClient.mMap.mGhosts)
         {
-            if (Global.mInterClient.mMap == null || !Global.mInterClient.mMap.mGhosts.ContainsKey(((uint)param).ToString()))
+            if (!Global.mInterClient.mMap.mGhosts.ContainsKey(((uint)param).ToString()))
                 return;
             ig = Global.mInterClient.mMap.mGhosts[((uint)param).ToString()];
         }
@@ -3063,7 +3065,7 @@ public class GameMsgReceive : MonoBehaviour
             lock (Global.mInterClient.mMap.mGhosts)
             {
                 DisplayPixesObject player = DisplayMap.mLayerMid.find_object(aid);
-                InterGhost ig = (InterGhost)Global.mInterClient.mMap.mGhosts[aid.ToString()];
+                InterGhost ig = Global.mInterClient.mMap.mGhosts.ContainsKey(aid.ToString()) ? Global.mInterClient.mMap.mGhosts[aid.ToString()] : null;
                 if (player != null && ig != null && DisplayMap.mShowPlayerName)
                 {
                     int li = ig.mName.IndexOf("||");
@@ -3096,8 +3098,8 @@ public class GameMsgReceive : MonoBehaviour
         if (DisplayMap.mTarget != null)
         {
             DisplayMap.mTarget.StopMove();
+            DisplayMap.mTarget.AttackTarget = null;
         }
-        DisplayMap.mTarget.AttackTarget = null;
         DisplayMap.mStartFindTarget = false;
         DisplayMap.mIsDoingTask = true;
         Dictionary<object, object> dic = (Dictionary<object, object>)param;

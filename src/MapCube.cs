@@ -4,8 +4,11 @@ public class MapCube : MonoBehaviour {
 
 	public Shader shader;
 
+	private Material mat;
+
 	public void SetTexture(Texture2D texture){
-		Material mat = new Material (shader);
+		if (mat == null)
+			mat = new Material (shader);
 		mat.mainTexture = texture;
 		GetComponent<Renderer> ().material = mat;
 	}

@@ -811,7 +811,7 @@ public partial class UIMsgReceive : MonoBehaviour
         go.transform.parent = Global.mGameReceive.GetComponent<GameMsgReceive>().otherPlayerParent.transform;
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = new Vector3(mapInfo.i * GameMap.TileWidth, -mapInfo.j * GameMap.TileHeight, 0);
-        go.AddComponent<Renderer>();
+        go.AddComponent<MeshRenderer>();
         MapCube cube = go.AddComponent<MapCube>();
         cube.shader = Shader.Find("Unlit/Texture");
         cube.SetTexture((Texture2D)prefab);

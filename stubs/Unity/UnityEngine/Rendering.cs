@@ -103,6 +103,8 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
     }
 
+    public class MeshRenderer : Renderer { }
+
     public class Collider : Component
     {
         public bool enabled = true;
