@@ -113,6 +113,8 @@ public class GuildTips : MonoBehaviour {
         {
             if (!StaticArrow.activeSelf)
                 StaticArrow.SetActive(true);
+            if (!TipsFontBG.gameObject.activeSelf)
+                TipsFontBG.gameObject.SetActive(true);
             if (MovedArrow.transform.localPosition.y > 40)
             {
                 MovedArrow.transform.localPosition = Vector3.zero;

@@ -85,7 +85,9 @@ public class HookController : MonoBehaviour
 	{
 		int[] v = Values ();
 		for (int i = 0; i < Keys.Length; i++) {
-			int.TryParse (values [i], out v [i]);
+			int n;
+			if (int.TryParse (values [i], out n))
+				v [i] = n;
 			PlayerPrefs.SetInt ("hook_" + Keys [i], v [i]);
 		}
 		SetValues (v);

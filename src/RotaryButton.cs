@@ -129,6 +129,7 @@ public class RotaryButton : MonoBehaviour
                 _RotaryContrillers.checkTrans(srcPos, idBak, typeBak, posBak);
                 _RotaryContrillers.saveSet();
                 Maskbg.transform.localPosition = Vector3.zero;
+                isDesIcon = false;
             }
             else
             {

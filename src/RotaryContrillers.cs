@@ -513,7 +513,7 @@ public class RotaryContrillers : MonoBehaviour {
 			}
 			else
 			{
-				if(_id == 103||_id == 104)//直接使用
+				if((_id == 103||_id == 104) && i == ButtonTrans.Count - 1)//直接使用: 没放到任何按钮上
 				{
 					lock (Global.mInterClient.mMainCharacter.mSkills)
 					{
@@ -615,7 +615,8 @@ public class RotaryContrillers : MonoBehaviour {
 	
 	IEnumerator waitLoadSet()
 	{
-		yield return !(Global.mInterClient.mMainCharacter.mName == null);
+		while (string.IsNullOrEmpty(Global.mInterClient.mMainCharacter.mName))
+			yield return null;
 		ReadyEffect.SetActive(false);
 		loadSet();
 		yield return null;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +41,36 @@ public class HudSkillsTests
         Assert.Equal(3, ui.Rotary.RotaryStatus);
         Assert.Equal("deng_a", ui.Rotary.Title_3.spriteName);
         Assert.True(InGame.Shown(R + "ButtonRotary_2/Button4") && !InGame.Shown(W + "Button0"));
+    }
+
+    [Fact]
+    public void ADraggedButtonSwipesAgainAndAnActiveToggleSkillDraggedOffTheWheelIsUsedOnce()
+    {
+        var ui = Enter("0;0;0;0;-1", "103;1283;-1;103;0");
+        ((InterMsg.InterSkill)Global.mInterClient.mMainCharacter.mSkills[103]).mParam1 = 1;//开着
+        Play.Do("wait 0.5");//the server has had the use sent when the layout put it on
+        var log = new StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { Play.Do("press " + W + "Button1", "wait 1.2", "release " + W + "Button1 " + W + "Button3", "press " + W + "Button3", "wait 1.2", "release " + W + "Button3 100 100", "wait 0.5"); }
+        finally { System.Console.SetOut(console); }
+        Assert.Single(Regex.Matches(log.ToString(), "<- 7 \\{\"skill\":103"));
+        Play.Do("press " + W + "Button1 640 360", "release " + W + "Button1 900 600", "wait 0.5");
+        Assert.Equal(3, ui.Rotary.RotaryStatus);
+    }
+
+    [Fact]
+    public void TheWheelWaitsForTheCharactersNameBeforeLoadingItsLayout()
+    {
+        var ui = Enter("0;0;0;0;-1", "103;1283;-1;103;0");
+        var me = Global.mInterClient.mMainCharacter;
+        string name = me.mName;
+        me.mName = "";
+        ui.Rotary.Init();
+        Play.Do("wait 0.5");
+        me.mName = name;
+        Play.Do("wait 0.5");
+        Assert.Equal(new[] { 0, 103, 0, 0 }, ui.Rotary.ButtonTrans.Take(4).Select(b => b.ButtonID));
     }
 
     [Fact]

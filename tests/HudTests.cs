@@ -61,6 +61,9 @@ public class HudTests
         Play.Until(() => Global.mInterClient.mMap.mMap_ID == "hghy1");
         Play.Do("wait 5.5");
         Assert.Equal(GuildTips.GuildType.LeaveFB, ui.guildTipsPanel.GetComponent<GuildTips>().mType);
+        Play.Do("click UIRoot/GuildTips(Clone)/Kuang", "wait 0.1");//the next step shows its hint too
+        Assert.Equal("点击确定", ui.guildTipsPanel.GetComponent<GuildTips>().TipsLabel.text);
+        Assert.True(InGame.Shown("UIRoot/GuildTips(Clone)/TipsFontBG"));
     }
 
     [Fact]

@@ -28,6 +28,9 @@ public class SettingsChatTests
         Play.Do("click " + W + "HookTab", "type " + W + "HookPanel/mEscapeHPTimeLabel 3500", "click " + W + "HookPanel/SaveButton");
         Assert.Equal("3500", GameObject.Find(W + "HookPanel/mEscapeHPTimeLabel").GetComponent<UILabel>().text);
         Assert.Equal(3500, hook.mEscapeHPLowTime);
+        Play.Do("type " + W + "HookPanel/mEscapeHPTimeLabel abc", "click " + W + "HookPanel/SaveButton");//not a number: the setting stays
+        Assert.Equal(3500, hook.mEscapeHPLowTime);
+        Assert.Equal(3500, PlayerPrefs.GetInt("hook_EscapeHPLowTime"));
     }
 
     [Fact]
