@@ -53,6 +53,8 @@ public class AttactButton : MonoBehaviour {
 				return;
 			}
             DownMode = true;
+            if (Input.touchCount == 0)
+                return;
 			Vector3 kkkk=  ( Vector3 ) Input.GetTouch(0).position ;
             mStartVector2 = new Vector2(kkkk.x, kkkk.y);
         }

@@ -332,6 +332,8 @@ public class FunPreNotice : MonoBehaviour {
 
     void SetPicture(Texture main)
     {
+        if (mat2 != null)
+            Destroy(mat2);
         mat2 = new Material(mat);
         mat2.SetTexture("_MainTex", main);
         mat2.SetTexture("_Mask", mask);

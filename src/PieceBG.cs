@@ -30,7 +30,7 @@ public class PieceBG : MonoBehaviour {
 			LDSprite.transform.localPosition = new Vector3(BGT.localPosition.x,BGT.localPosition.y - height,0);
 			LTSprite.transform.localPosition = new Vector3(BGT.localPosition.x,BGT.localPosition.y,0);
 		
-			RSprite.transform.localPosition = new Vector3(BGT.localPosition.x + width,BGT.localPosition.y - height/2,1);
+			RSprite.transform.localPosition = new Vector3(BGT.localPosition.x + width,BGT.localPosition.y - height/2,0);
 			RDSprite.transform.localPosition = new Vector3(BGT.localPosition.x + width,BGT.localPosition.y - height,0);
 			RTSprite.transform.localPosition = new Vector3(BGT.localPosition.x + width,BGT.localPosition.y,0);
 		

@@ -101,7 +101,7 @@ public class RotaryButton : MonoBehaviour
                 return;
             }
             Downing = true;
-            Vector3 touchPosition = Input.GetTouch(0).position;
+            Vector3 touchPosition = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Vector3.zero;
             if (Input.touchCount <= 1)
             {
                 touch_x = touchPosition.x;
@@ -116,7 +116,7 @@ public class RotaryButton : MonoBehaviour
             if (!isRotateContriller || !Downing)
                 return;
             Downing = false;
-            Vector3 touchPosition_up = Input.GetTouch(0).position;
+            Vector3 touchPosition_up = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : new Vector3(touch_x, touch_y, 0);
             DownMode = false;
             if (isDesIcon)
             {

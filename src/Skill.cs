@@ -600,7 +600,7 @@ public class Skill : MonoBehaviour
         
         GrayBg.SetActive(true);
         GrayBg.transform.localPosition = new Vector3(-_UIMsgReceive.Windows_BG.transform.localPosition.x,
-                        _UIMsgReceive.Windows_BG.transform.localPosition.y, -160);
+                        -_UIMsgReceive.Windows_BG.transform.localPosition.y, -160);
     }
     public void enterSkillSelect()
     {
