@@ -437,6 +437,7 @@ public class HeCheng : MonoBehaviour {
 				if(SelectedItem == null)
 				{
 					Global.Alert("请先选择需要合成的道具!");
+					ShowLuckBox.enabled = true;
 					return;
 				}
 				if(IsManualUnLoadLuck || Luck != SelectedLuckItem)
@@ -2490,7 +2491,7 @@ public class HeCheng : MonoBehaviour {
 		AllLuckShowState = 0;
 		ShowLuckBox.enabled = true;
 		AllLucks.SetActive(false);
-		if(IsAutoBuyLuck)
+		if(IsAutoBuyLuck && SelectedItem == null)
 		{
 			IsAutoBuyLuck = false;
 			AutoBuyTip.SetActive(false);
@@ -2517,6 +2518,7 @@ public class HeCheng : MonoBehaviour {
 	public void ItemInstantiate()
 	{
 		ClearItems();
+		AllShowItems.Clear();
 		switch(ShowItemByType)
 		{
 			case 0 :
@@ -2540,6 +2542,7 @@ public class HeCheng : MonoBehaviour {
 				ShowItemByType = 0;
 				break;
 		}
+		NoneItemInstantiate();
 		Invoke("ReGridItem", 0.25f);
 	}
 	
@@ -2714,8 +2717,8 @@ public class HeCheng : MonoBehaviour {
 			RefreshShowFeather();
 			RefreshShowLevelOneGem();
 			RefreshShowGem();
+			NoneItemInstantiate();
 		}
-		NoneItemInstantiate();
 	}
 	
 	private void NoneItemInstantiate()

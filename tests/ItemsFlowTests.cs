@@ -27,9 +27,12 @@ public class ItemsFlowTests
         Assert.False(ui.mHeCheng.AutoBuyTip.activeSelf);
         Play.Do("click " + H + "AutoBuyButton", "click UIRoot/confirmWindow/OKButton");
         Assert.True(ui.mHeCheng.AutoBuyTip.activeSelf);
+        Play.Do("wait 0.5", "click " + H + "HeChengButton", "wait 0.5");//the fusion closes the charms' list
+        Assert.True(ui.mHeCheng.AutoBuyTip.activeSelf);//auto-buy goes on for the next fusions
 
         Play.Do("click " + H + "FilterButton", "wait 0.5");//the stones only
         Assert.True(InGame.Shown(H + "Items/0_12002") && !ui.mHeCheng.LoadingRound.activeSelf);
+        Assert.Equal(12, GameObject.Find(H + "Items").transform.Cast<Transform>().Count(t => t.name != "5_XuanZhong"));//empty slots fill the rest
     }
 
     [Fact]
