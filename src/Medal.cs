@@ -145,7 +145,7 @@ public class Medal : MonoBehaviour
 			}
 		}
         SetMedalNum();
-        if (Global.mInterClient.mMainCharacter.mItems.ContainsKey(-16) && mMedalItemList.ContainsKey(GetCurMedalType()+1))
+        if (Global.mInterClient.mMainCharacter.mItems.ContainsKey(-16) && mMedalItemList.ContainsKey(GetCurMedalType()))
         {
             SetNextMedalData(GetCurMedalType() - 80000 + 1);
         }
@@ -320,7 +320,7 @@ public class Medal : MonoBehaviour
         int hasNum = 0;
         lock (Global.mInterClient.mMainCharacter.mItems)
         {
-            for (int i = 0; i < 49; i++)
+            for (int i = 0; i < 50; i++)
             {
 
                 if (Global.mInterClient.mMainCharacter.mItems.ContainsKey(i))
@@ -571,7 +571,6 @@ public class Medal : MonoBehaviour
                         mat.mainTexture = iconTexture;
                         mCurMedalIcon.material = mat;
                         mCurMedalIcon1.material = mat;
-                        mCurMedalIcon2.material = mat;
                         mNextMedalIcon.material = mat;
                         mIconUpdateIconID = 0;
                     }

@@ -27,6 +27,7 @@ public class MedalItem : MonoBehaviour
     public void SetQuality(UIAtlas qualityAtlas, int quality)
     {
         mQuality.atlas = qualityAtlas;
+        mQuality.spriteName = string.Empty;
         switch (quality)
         {
             case 1:

@@ -15,6 +15,7 @@ public class MedalNeedItem : MonoBehaviour
     public void SetQuality(UIAtlas qualityAtlas, int quality)
     {
         mQuality.atlas = qualityAtlas;
+        mQuality.spriteName = string.Empty;
         switch (quality)
         {
             case 1:
