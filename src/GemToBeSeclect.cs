@@ -120,8 +120,7 @@ public class GemToBeSeclect : MonoBehaviour
                 byte[] data = Global.netload.LoadData(res, 288);
                 if (data != null)
                 {
-                    Texture2D newtex = new Texture2D(4, 4, Global.TextureFormatMode, false);
-                    newtex = Global.byte2texture(data);
+                    Texture2D newtex = Global.byte2texture(data);
                     if (newtex != null)
                     {
                         Material material = new Material(shader);
@@ -182,6 +181,15 @@ public class GemToBeSeclect : MonoBehaviour
         if (texture.material != null)
         {
             Loading.gameObject.SetActive(false);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (texture != null && texture.material != null)
+        {
+            Destroy(texture.material.mainTexture);
+            Destroy(texture.material);
         }
     }
 

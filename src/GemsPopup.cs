@@ -283,6 +283,10 @@ public class GemsPopup : MonoBehaviour
 			if (GemsTypeAndNum.ContainsKey(typeID))
 			{
 				GemsTypeAndNum[typeID] = GemsTypeAndNum[typeID] - 1;
+				if (GemsTypeAndNum[typeID] <= 0 && typeID != BSXQGem.gemID)
+				{
+					GemsTypeAndNum.Remove(typeID);
+				}
 			}
 		}
 	}

@@ -50,7 +50,7 @@ public class HCRaw : MonoBehaviour,IComparable<HCRaw>
 
                 ItemEffect.spriteName = EffectColor;
 
-                if (ItemEffect.color.a < 98 || ItemEffect.color.a > 102)
+                if (ItemEffect.color.a < 0.98f || ItemEffect.color.a > 1.02f)
                 {
                     ItemEffect.color = Color.white;
                 }

@@ -261,6 +261,7 @@ public class XiDian : MonoBehaviour
         {
             labelWashChangePower.text = "[E6C263]--[-]";
             spriteWashChanePowerArrow.gameObject.SetActive(false);
+            saveAddPower = 0;
         }
         if (addPower != 0)
         {

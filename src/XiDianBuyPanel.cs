@@ -74,10 +74,10 @@ public class XiDianBuyPanel : MonoBehaviour
 
     private void Init()
     {
-        labelPrice.text = "--";
-        labelAllPrice.text = "--";
         selectNumber = 1;
         Refresh();
+        labelPrice.text = "--";
+        labelAllPrice.text = "--";
     }
 
     private void LoadDespDone(InterItemDef itemDef, object param)
