@@ -36,6 +36,7 @@ public class MallItem : MonoBehaviour
     public float mLoadingTime;
     public float mRotation;
     public InterGoods Ig;
+    private Coroutine mUpdateData;
 
     private void Start()
     {
@@ -186,8 +187,11 @@ public class MallItem : MonoBehaviour
         {
             this.mIndex++;
             Global.mInterClient.GetItemDesp(0, name);
-            base.StopCoroutine("UpdateData");
-            base.StartCoroutine(this.UpdateData(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum));
+            if (this.mUpdateData != null)
+            {
+                base.StopCoroutine(this.mUpdateData);
+            }
+            this.mUpdateData = base.StartCoroutine(this.UpdateData(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum));
         }
         else
         {
@@ -266,7 +270,7 @@ public class MallItem : MonoBehaviour
     private IEnumerator UpdateData(string name, int sprice, int sprice_type, string url, bool is_hotsell, bool is_guild, int guild_limitnum = 0)
     {
         yield return new WaitForSeconds(0.2f);
-        this.Init(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum, null);
+        this.Init(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum, this.Ig);
     }
 
     public void deleteTexture()

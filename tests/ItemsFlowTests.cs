@@ -51,6 +51,20 @@ public class ItemsFlowTests
     }
 
     [Fact]
+    public void AMallCellThatWaitsForItsItemsDescriptionKeepsItsGoods()
+    {
+        var ui = InGame.Enter();
+        Play.Do("click UIRoot/MallButton");
+        var potion = (MallItem)null;
+        Play.Until(() => (potion = GameObject.Find("UIRoot/mMall/mGrid/MallItem0")?.GetComponent<MallItem>()) != null && !potion.mLoading.activeSelf);
+        lock (Global.mInterClient.mItemDesp2) Global.mInterClient.mItemDesp2.Remove(10001);//金创药 not known yet
+        ui.mMall.Update_Icon(potion.mTextUrl);//its icon arrives: the cell asks for the description and tries again
+        Play.Until(() => Global.mInterClient.mItemDesp2.ContainsKey(10001));
+        Play.Do("wait 0.5", "click UIRoot/mMall/mGrid/MallItem0/mBuyButton");
+        Play.Until(() => Global.mInterClient.mMainCharacter.mGameMoney == 19990);
+    }
+
+    [Fact]
     public void UsingTheBetterItemFromItsTipEndsThePromptsCountdown()
     {
         var ui = InGame.Enter();
