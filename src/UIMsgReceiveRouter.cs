@@ -446,6 +446,7 @@ public partial class UIMsgReceive
             case RMBRANKING: return ref RMBRankingPanel;
             case MEDAL: return ref medalPanel;
             case WING: return ref wingPanel;
+            case THLB: return ref thlbPanel;
         }
         return ref mNoPanel;
     }

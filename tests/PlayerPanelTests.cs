@@ -108,6 +108,16 @@ public class PlayerPanelTests
     }
 
     [Fact]
+    public void TheSpecialOfferPackOpensItsOwnPanelAfterSynthesis()
+    {
+        var ui = InGame.Enter();
+        Play.Do("click UIRoot/HeChengButton", "click UIRoot/_GamePanelOut");
+        ui._activityController.SendMessage("tehuilibao");
+        Assert.False(ui.mHeCheng.gameObject.activeSelf);
+        Assert.True(InGame.Shown("UIRoot/Panel92"));
+    }
+
+    [Fact]
     public void GuidePointsAtAButtonWaitsForTheClickAndGoesOn()
     {
         var ui = InGame.Enter();
