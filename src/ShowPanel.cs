@@ -154,7 +154,7 @@ public class ShowPanel : MonoBehaviour
             Global.mInterClient.GetItemDesp(0, item_name);
 
             StopCoroutine("UpdateData");
-            StartCoroutine(UpdateData(item_name));
+            StartCoroutine("UpdateData", item_name);
             return;
         }
 
@@ -242,7 +242,7 @@ public class ShowPanel : MonoBehaviour
             Global.mInterClient.GetItemDesp(0, item_name);
 
             StopCoroutine("UpdateData");
-            StartCoroutine(UpdateData(item_name));
+            StartCoroutine("UpdateData", item_name);
         }
         if (find)
         {
@@ -303,6 +303,7 @@ public class ShowPanel : MonoBehaviour
                         break;
                 }
             }
+            mShowEffect = showEffect;
         }
     }
 
