@@ -123,7 +123,7 @@ public class ChangItemTips : MonoBehaviour
 				Item.Pos = typeID;
 				Items=Item;
 				//加载物品图片
-				Texture2D mark = new Texture2D(4, 4, Global.TextureFormatMode, false);
+				Texture2D mark = null;
 				NAME.text = Global.mInterClient.mItemDesp2[typeID].mName;
 				ZHANDOULI.text = "+" + Global.mInterClient.mItemDesp2[typeID].mComatEffectiveness;
 				string itemId = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeID].mIconID);
@@ -190,6 +190,7 @@ public class ChangItemTips : MonoBehaviour
 						if(ItemMat.ContainsKey(itemId))
 						{
 							Item.ItemTex.material =ItemMat[itemId];
+							Destroy(mark);
 						}
 						else
 						{
@@ -218,7 +219,7 @@ public class ChangItemTips : MonoBehaviour
 	public void Update_RoleIcon(string url)
 	{
 		byte[] mArray;
-		Texture2D mark = new Texture2D(4, 4, Global.TextureFormatMode, false);
+		Texture2D mark = null;
 		string itemId;
 		lock (Global.mInterClient.mItemDesp2) {
 			InterMsg.InterItemDef Itemdefs=Global.mInterClient.mItemDesp2[Items.Pos];
@@ -235,6 +236,7 @@ public class ChangItemTips : MonoBehaviour
 						if(ItemMat.ContainsKey(itemId))
 						{
 							Items.ItemTex.material =ItemMat[itemId];
+							Destroy(mark);
 						}
 						else
 						{
@@ -271,7 +273,7 @@ public class ChangItemTips : MonoBehaviour
 				item.Pos = typeid;
 				Items=item;
 				//加载物品图片
-				Texture2D mark = new Texture2D(4, 4, Global.TextureFormatMode, false);
+				Texture2D mark = null;
 				NAME.text = Global.mInterClient.mItemDesp2[typeid].mName;
 				ZHANDOULI.text = "+" + Global.mInterClient.mItemDesp2[typeid].mComatEffectiveness;
 				string itemId = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeid].mIconID);
@@ -338,6 +340,7 @@ public class ChangItemTips : MonoBehaviour
 						if(ItemMat.ContainsKey(itemId))
 						{
 							item.ItemTex.material =ItemMat[itemId];
+							Destroy(mark);
 						}
 						else
 						{

@@ -109,7 +109,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 					HasItem = true;
 					Sev.Pos = temp;
 					Items.Add(Sev);
-					Texture2D mItemTex = new Texture2D(4,4,Global.TextureFormatMode,false);
+					Texture2D mItemTex = null;
 					byte[] mCount;
 					string mIcoID = ToolsID2String.tran(Global.mInterClient.mItemDesp2[temp].mIconID);
 					Sev.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
@@ -167,6 +167,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 							if(ItemMat.ContainsKey(mIcoID))
 							{
 								Sev.ItemTex.material = ItemMat[mIcoID];
+								Destroy(mItemTex);
 							}
 							else
 							{
@@ -197,7 +198,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 	{
 		byte[] mCount;
 		string mIcoID;
-		Texture2D mItemTex = new Texture2D(4,4,Global.TextureFormatMode,false);
+		Texture2D mItemTex = null;
 		for(int i = 0 ; i < Items.Count; i++)
 		{
 			lock(Global.mInterClient.mItemDesp2)
@@ -216,6 +217,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 							if(ItemMat.ContainsKey(mIcoID))
 							{
 								Items[i].ItemTex.material = ItemMat[mIcoID];
+								Destroy(mItemTex);
 							}
 							else
 							{
@@ -252,7 +254,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 				HasItem = true;
 				Sev.Pos = mTypeID;
 				Items.Add(Sev);
-				Texture2D mItemTex = new Texture2D(4,4,Global.TextureFormatMode,false);
+				Texture2D mItemTex = null;
 				byte[] mCount;
 				string mIcoID = ToolsID2String.tran(Global.mInterClient.mItemDesp2[mTypeID].mIconID);
 				Sev.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
@@ -310,6 +312,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 						if(ItemMat.ContainsKey(mIcoID))
 						{
 							Sev.ItemTex.material = ItemMat[mIcoID];
+							Destroy(mItemTex);
 						}
 						else
 						{
