@@ -534,6 +534,10 @@ public class OtherPlayerProperty : MonoBehaviour
                 this.Label_Rebornlevel.text = "[" + mRebornLevel + "转]";
 			}
 		}
+		else
+		{
+			this.Label_Rebornlevel.text = string.Empty;
+		}
         this.Label_Name.text = this.interGhost.mName;
         this.Label_Power.text = this.interGhost.mAllce.ToString();
         this.Label_GuildName.text = string.Empty;
