@@ -1,6 +1,6 @@
 namespace InterMsg
 {
-    /// <summary>A mount type: base bonuses (those of InterMount), art, star grade. Type ids read TPPPxxx: T = title kind, PP = phase.</summary>
+    /// <summary>A mount type: base bonuses (those of InterMount), art, star grade. Type ids read TPPxxxxx: T = title kind (id / 10000000), PP = phase.</summary>
     public class InterMountDef : InterMount
     {
         public int mType_id;
