@@ -43,7 +43,7 @@ public class TaskTips : MonoBehaviour {//任务提示
             desp = desp.Replace("</br>", "");
             desp = desp.Replace("<font color='#", "[");
             desp = desp.Replace("'>", "]");
-            desp = desp.Replace("</font>", "");
+            desp = desp.Replace("</font>", "[-]");
         }
         return desp;
     }

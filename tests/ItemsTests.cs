@@ -140,7 +140,7 @@ public class ItemsTests
         Play.Server("tip task 击杀<font color='#ff0000'>赤月恶魔</font><br>奖励经验");
         Play.Until(() => ui.mTaskTips.activeSelf && ui.mEquipTips.gameObject.activeSelf);
         Assert.Equal("您的[ff0000]屠龙刀[-]耐久不足", ui.mEquipTips.EquipTipLabel.text);
-        Assert.Equal("击杀[ff0000]赤月恶魔\n奖励经验", ui.mTaskTips.GetComponent<TaskTips>().TaskLabel.text);
+        Assert.Equal("击杀[ff0000]赤月恶魔[-]\n奖励经验", ui.mTaskTips.GetComponent<TaskTips>().TaskLabel.text);
         Play.Do("wait 2.6");
         Assert.False(ui.mTaskTips.activeSelf);
         Assert.True(ui.mEquipTips.gameObject.activeSelf);//30 s
