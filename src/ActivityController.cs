@@ -33,7 +33,7 @@ public class ActivityController : MonoBehaviour {
 	public GameObject SpecialObj;
 	public Transform SpecialChild;
 	public UIGrid SpecialGrid;
-	private int addId;
+	private Queue<int> addId = new Queue<int>();
 	private int zxjlNum;
 	private int addPos;
 	private bool isRemove=false;
@@ -365,8 +365,10 @@ public class ActivityController : MonoBehaviour {
 		isRemove = true;
 		for(int i=0;i<windowid.Count;i++){
 			if(windowid[i] == winId){
-				activityIcon[i].SetActive(false);
-				activityIcon.RemoveAt(i);
+				if(ItemButton.ContainsKey(winId)){
+					ItemButton[winId].SetActive(false);
+					activityIcon.Remove(ItemButton[winId]);
+				}
 				windowid.RemoveAt(i);
 				RefreshIcon();
 			}
@@ -374,12 +376,12 @@ public class ActivityController : MonoBehaviour {
 	}
 	
 	void InvokeAddIcon(){
-		AddActivityIcon(addId);
+		AddActivityIcon(addId.Dequeue());
 	}
 	
 	private void AddActivityIcon(int w){
-		addId = w;
 		if(isRemove){
+			addId.Enqueue(w);
 			Invoke("InvokeAddIcon",0.1f);
 			return;	
 		}

@@ -24,7 +24,14 @@ public class ActivityTips : MonoBehaviour {
 			panel.alpha-=1.0f/disappearTime*Time.deltaTime;
 			if(time>AliveTime+disappearTime)
 			{
-				CloseActivity();
+				if(messages.Count>0)
+				{
+					ShowAcitivityTips(messages.Dequeue());
+				}
+				else
+				{
+					CloseActivity();
+				}
 			}
 		}
 	}
@@ -53,6 +60,7 @@ public class ActivityTips : MonoBehaviour {
 			label.alignment=NGUIText.Alignment.Center;
 		}
 		time=0;
+		panel.alpha=1;
 	}
 	
 	//关闭界面

@@ -65,6 +65,8 @@ public class EightDiagramsMsg : MonoBehaviour {
 				giftType = 0;
 				StartLoadTexture(parsedIDs, () => ShowDiagramsGift() );
 
+			}else{
+				isProcessing = false;
 			}			
 		}
 		else if (msg.Contains("gouyulibao")) {
@@ -73,6 +75,8 @@ public class EightDiagramsMsg : MonoBehaviour {
 			if(parsedIDs != null && parsedIDs.Length > 0){
 				giftType = 1;
 				StartLoadTexture(parsedIDs, () => ShowGouyuGift() );
+			}else{
+				isProcessing = false;
 			}
 
 		}
@@ -171,8 +175,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 			}
 		}
 		if(iconIDs.Length > 0 && receiveIconTempcount != iconIDs.Length && preCheckTime < 5){
-			RefreshPreLoadIcon(iconIDs);
-			preCheckTime = 0;
+			StartCoroutine(RefreshPreLoadIcon(iconIDs));
 		}
 	}
 
@@ -370,6 +373,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 			textureList.Add(gift);
 		}
 		checktime = 0;
+		loadNum = 0;
 		CheckContains (idArrays, loadComplete);
 	}
 

@@ -181,8 +181,6 @@ public class TesewanfaPanel : MonoBehaviour
 	/// </summary>
 	public void Click_EliteBoss()
 	{
-		BossDropList.itemList.Clear();
-		Itemindedx = 0;
 		if (mState == 2)
 			return;
 		mBgList[0].spriteName = "biapqian_b";
@@ -260,6 +258,8 @@ public class TesewanfaPanel : MonoBehaviour
 			{
 				mState = state;
 				mTesewanfaItemList.Clear();
+				BossDropList.itemList.Clear();
+				Itemindedx = 0;
 				if (mUIDragPanel != null)
 				{
 					mUIDragPanel.restrictWithinPanel = false;

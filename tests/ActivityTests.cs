@@ -33,6 +33,18 @@ public class ActivityTests
     }
 
     [Fact]
+    public void RemovingAHubIconHidesThatIconEvenWhenItWasPutInFront()
+    {
+        var ui = InGame.Enter();
+        const string H = "UIRoot/_activityController/";
+        Play.Server("windows 126 119");//119 (slot 105) goes in front of 126 (slot 108)
+        Play.Do("wait 0.5", "click UIRoot/littleMap/TopGrid/HuoDongButton", "wait 0.5");
+        ui._activityController.SendMessage("RemoveActivity", 119);
+        Assert.False(InGame.Shown(H + "Items/105"));
+        Assert.True(InGame.Shown(H + "Items/108"));
+    }
+
+    [Fact]
     public void ActivityTipShowsItsColouredTextAndFadesAway()
     {
         var ui = InGame.Enter();
@@ -44,6 +56,14 @@ public class ActivityTests
         Play.Until(() => ui.mActivityTips.panel.alpha < 1);
         Assert.True(ui.mActivityTips.gameObject.activeSelf);
         Play.Until(() => !ui.mActivityTips.gameObject.activeSelf, 1);
+
+        Play.Server("talk 0 0 acttips 第一条");
+        Play.Until(() => ui.mActivityTips.label.text == "[f9ee1c]第一条[-]");
+        Play.Do("wait 0.1");
+        ui.mActivityTips.AddAcitivityTips("第二条");//queued behind the tip shown
+        Play.Until(() => ui.mActivityTips.label.text == "[f9ee1c]第二条[-]", 6);
+        Assert.Equal(1f, ui.mActivityTips.panel.alpha);
+        Play.Until(() => !ui.mActivityTips.gameObject.activeSelf, 6);
     }
 
     [Fact]
@@ -75,6 +95,26 @@ public class ActivityTests
     }
 
     [Fact]
+    public void BossTimesReachTheListShownAfterATabChangeOrAClickOnTheActiveTab()
+    {
+        var ui = InGame.Enter();
+        const string T = "UIRoot/mTesewanfaPanel/";
+        TesewanfaItem First() { return ui.mTesewanfaPanel.mTesewanfaItemListPanel.GetComponentInChildren<TesewanfaItem>(); }
+        Play.Do("click UIRoot/littleMap/TopGrid/BossButton");
+        Play.Until(() => ui.mTesewanfaPanel.mTimeLab.text == "每2小时");
+        Play.Do("click " + T + "SJBoss/Tab");
+        Play.Until(() => ui.mTesewanfaPanel.mTimeLab.text == "每天20:00 随机出现");
+        Play.Server("talk 0 0 BossReliveTime 3_1:");
+        Play.Until(() => First().mBossStateLab.text == "[00ff00]已刷新[-]");//the world boss, not the elite ones gone before it
+
+        Play.Do("click " + T + "JYBoss/Tab");
+        Play.Until(() => First().mHdNameSP.spriteName == "zumajiaozhu");
+        Play.Do("wait 0.5", "click " + T + "JYBoss/Tab", "wait 0.5");
+        Play.Server("talk 0 0 BossReliveTime 1_0:2_1:");
+        Play.Until(() => First().mBossStateLab.text == "[ff0000]未刷新[-]");
+    }
+
+    [Fact]
     public void EightDiagramsLightsATrigramPer2700SecondsCountsDownAndPlaysTheGifts()
     {
         var ui = InGame.Enter();
@@ -90,6 +130,10 @@ public class ActivityTests
         Play.Until(() => Label(E + "DiagramCenter/mGiftName") == "金创药");
         Play.Until(() => Label(E + "DiagramCenter/mGiftName") == "强化石");
         Assert.False(InGame.Shown(E + "rightDiagram/mLight"));
+
+        Play.Server("talk 0 0 bagua <bagualibao></bagualibao>");
+        Play.Server("talk 0 0 bagua <bagua><gouyu>5</gouyu><lastgx>1</lastgx><time>6000</time></bagua>");
+        Play.Until(() => Label(E + "DiagramCenter/mEnergyPoint") == "5");
     }
 
     [Fact]
