@@ -220,7 +220,7 @@ public class HDTS : MonoBehaviour
 		Title.MakePixelPerfect();
 		gameObject.SetActive(true);
 		StopCoroutine("SetTexture");
-		StartCoroutine(SetTexture());
+		StartCoroutine("SetTexture");
 		PlayAnimation();
 	}
 	

@@ -253,12 +253,7 @@ public class RewardItem : MonoBehaviour
         {
             return;
         }
-        Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
-        if (tex == null)
-        {
-            return;
-        }
-        tex = Global.byte2texture(buf);
+        Texture2D tex = Global.byte2texture(buf);
         if (tex != null && Img != null)
         {
             Img.mainTexture = tex;

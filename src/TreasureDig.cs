@@ -206,6 +206,7 @@ public class TreasureDig : MonoBehaviour
 		AgainButton.gameObject.SetActive(false);
 		ItemMat.Clear();
 		Items.Clear();
+		StopCoroutine("UpdataInterDef");
 		GetItem = true;
 		CancelInvoke("ShowAgainButton");
 		switch(type)
@@ -539,6 +540,7 @@ public class TreasureDig : MonoBehaviour
 		BonusPanel.SetActive(true);
 		ItemMat.Clear();
 		Items.Clear();
+		StopCoroutine("UpdataInterDef");
 		//清空奖品管理数组里面的信息
 		for(int i=0;i<TweenObjs.Count;i++)
 		{
