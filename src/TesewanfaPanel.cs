@@ -195,7 +195,6 @@ public class TesewanfaPanel : MonoBehaviour
 		{
 			sp.MakePixelPerfect();
 		}
-		Global.mInterClient.IconTalk("BossReliveTime", string.Empty, "100");
 		GetData(2);
 		if (BossDropList.BoosdropReward.Count > 0)
 		{
@@ -418,6 +417,8 @@ public class TesewanfaPanel : MonoBehaviour
 
 				if (state == 2 || state == 3)
 					StartCoroutine(doParseBossDropRewardUrl(0, state));
+				if (state == 2)
+					Global.mInterClient.IconTalk("BossReliveTime", string.Empty, "100");
 			}
 			if (getData != null && getData.assetBundle != null)
 			{

@@ -83,7 +83,7 @@ public class ActivityTests
 
         Play.Do("click UIRoot/littleMap/TopGrid/BossButton");
         Play.Until(() => ui.mTesewanfaPanel.mTimeLab.text == "每2小时");
-        Play.Server("talk 0 0 BossReliveTime 1_1:2_0:");//as the reply to the panel's request, which may come before the list
+        Play.Server("talk 0 0 BossReliveTime 1_1:2_0:");//the same as the reply to the panel's request
         Play.Until(() => BossDropList.itemList[1].mBossStateLab.text != "");
         Assert.Equal("BOSS掉落", ui.mTesewanfaPanel.RewardLab.text);
         Assert.Equal("[00ff00]已刷新[-]", BossDropList.itemList[0].mBossStateLab.text);
