@@ -181,8 +181,6 @@ public class TesewanfaPanel : MonoBehaviour
 	/// </summary>
 	public void Click_EliteBoss()
 	{
-		BossDropList.itemList.Clear();
-		Itemindedx = 0;
 		if (mState == 2)
 			return;
 		mBgList[0].spriteName = "biapqian_b";
@@ -197,7 +195,6 @@ public class TesewanfaPanel : MonoBehaviour
 		{
 			sp.MakePixelPerfect();
 		}
-		Global.mInterClient.IconTalk("BossReliveTime", string.Empty, "100");
 		GetData(2);
 		if (BossDropList.BoosdropReward.Count > 0)
 		{
@@ -260,6 +257,8 @@ public class TesewanfaPanel : MonoBehaviour
 			{
 				mState = state;
 				mTesewanfaItemList.Clear();
+				BossDropList.itemList.Clear();
+				Itemindedx = 0;
 				if (mUIDragPanel != null)
 				{
 					mUIDragPanel.restrictWithinPanel = false;
@@ -418,6 +417,8 @@ public class TesewanfaPanel : MonoBehaviour
 
 				if (state == 2 || state == 3)
 					StartCoroutine(doParseBossDropRewardUrl(0, state));
+				if (state == 2)
+					Global.mInterClient.IconTalk("BossReliveTime", string.Empty, "100");
 			}
 			if (getData != null && getData.assetBundle != null)
 			{
