@@ -322,7 +322,7 @@ public class LoginController : MonoBehaviour
                         bool check = false;
                         AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = check;
                         StopCoroutine("SetFAQDragable");
-                        StartCoroutine(SetFAQDragable(1));
+                        StartCoroutine("SetFAQDragable", 1);
                     }
                 }
             }
@@ -349,7 +349,7 @@ public class LoginController : MonoBehaviour
                         bool check = false;
                         AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = check;
                         StopCoroutine("SetFAQDragable");
-                        StartCoroutine(SetFAQDragable(0));
+                        StartCoroutine("SetFAQDragable", 0);
                     }
                 }
             }
@@ -896,6 +896,9 @@ public class LoginController : MonoBehaviour
                 if (getData.error != null)
                 {
                     Debug.Log("getData.error = " + getData.error);
+                    _uiMsgRec.SetDepth(_uiMsgRec.JiaZai, 5, 0);
+                    _uiMsgRec.JiaZai.SetActive(false);
+                    Global.Alert("网络异常！");
                 }
                 else
                 {
@@ -1089,6 +1092,9 @@ public class LoginController : MonoBehaviour
             if (getData.error != null)
             {
                 Debug.Log("getData.error = " + getData.error);
+                _uiMsgRec.SetDepth(_uiMsgRec.JiaZai, 5, 0);
+                _uiMsgRec.JiaZai.SetActive(false);
+                Global.Alert("网络异常！");
             }
             else
             {
@@ -1414,7 +1420,10 @@ public class LoginController : MonoBehaviour
                         foreach (string dir in folderList)
                         {
                             url = Global.APP_Path + "/" + dir;
-                            DeleteFolder(url);
+                            if (System.IO.Path.GetFullPath(url).StartsWith(System.IO.Path.GetFullPath(Global.APP_Path + "/")))//只删数据目录里的
+                            {
+                                DeleteFolder(url);
+                            }
                         }
                     }
                 }

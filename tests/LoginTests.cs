@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -75,6 +77,41 @@ public class LoginTests
         Play.Until(() => login.DetailDesp.text != "");
         Assert.Equal("双倍经验周末", login.DetailName.text);
         Assert.Equal("周六周日打怪经验翻倍。\n祝大家游戏愉快！", login.DetailDesp.text);
+    }
+
+    //the saved best address and the listed one for the notice server
+    static void NoticeServer(LoginController login, string address)
+    {
+        PlayerPrefs.SetString("best_ip", address);
+        ((IpAddr[])typeof(LoginController).GetField("mAllIPList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login))[0].Ip = address;
+    }
+
+    [Fact]
+    public void AFaqOrNoticeThatCannotBeFetchedTakesTheLoadingAwayAndSaysSo()
+    {
+        Play.Start(true);
+        Application.Settings["account"] = "player1";
+        SignInAndChooseTheServer();
+        Play.Until(() => Ui.mSelectCharacter.gameObject.activeInHierarchy && Ui.mSelectCharacter.CharName.text != "");
+        var login = GameObject.Find("Login").GetComponent<LoginController>();
+        Play.Do("click UIRoot/mSelectCharacter/mGonggaoBox");
+        Play.Until(() => login.AboutandFAQDesp.text != "");
+        NoticeServer(login, "127.0.0.1:1");//nothing listens
+        if (Directory.Exists(Global.APP_Path + "/cache/data/notice")) Directory.Delete(Global.APP_Path + "/cache/data/notice", true);
+        Play.Do("click Login/BullentinPanel/FAQTab");
+        Assert.True(Ui.JiaZai.activeSelf);
+        Play.Until(() => !Ui.JiaZai.activeSelf);
+        Assert.Equal(new[] { "网络异常！" }, Ui._ChatMessage.TipLabelArr.Select(t => t.Label.text));
+
+        NoticeServer(login, config.serveripaddr);
+        Play.Do("click Login/BullentinPanel/CloseButton", "click UIRoot/mSelectCharacter/mStartGameButton");
+        Play.Until(() => login.PrefTran.childCount > 0);
+        NoticeServer(login, "127.0.0.1:1");
+        Play.Do("click Login/PrefTran/4_双倍经验周末");
+        Assert.True(Ui.JiaZai.activeSelf);
+        Play.Until(() => !Ui.JiaZai.activeSelf);
+        Assert.Equal("网络异常！", Ui._ChatMessage.TipLabelArr.Last().Label.text);
+        Assert.Equal("", login.DetailDesp.text);
     }
 }
 
