@@ -88,6 +88,7 @@ public class AfAssetLoader : MonoBehaviour {
 				if(www.error!=null)
 				{
 					Debug.Log(www.error + "\n" + info.path);
+					afAssetBundle.isLoadDone = true;
 					_assetManager.Del(managerKey);
 					continue;
 				}
@@ -115,6 +116,7 @@ public class AfAssetLoader : MonoBehaviour {
 					UnloadAssetBunlde(managerKey, assetBd);
 
 				}
+				afAssetBundle.isLoadDone = true;//载入失败时等同一个key的任务也要放行
 				_assetManager.Del(managerKey);
 				www = null;
 				yield return null;
@@ -216,6 +218,8 @@ public class AssetInfo {
 	{
 		AssetInfo assetinfo = new AssetInfo(info.path, info.loadAndSave, info.param);
 		assetinfo.cbfunc = info.cbfunc;
+		assetinfo.needDecode = info.needDecode;
+		assetinfo.tasktype = info.tasktype;
 		return assetinfo;
 	}
 	

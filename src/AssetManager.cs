@@ -63,6 +63,13 @@ class AssetManager
 
     public void ClearAll()
     {
+        foreach ( var item in _assetBundleDictionary.Values )
+        {
+            if ( item.assetBundle != null )
+            {
+                item.assetBundle.Unload( false );
+            }
+        }
         _assetBundleDictionary.Clear();
     }
 
