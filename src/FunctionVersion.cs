@@ -29,7 +29,9 @@ public class FunctionVersion : MonoBehaviour {
 	}
 
 	public static int getCachedVersion(string functionName){
-		return PlayerPrefs.GetInt(functionName,ApkVerions[functionName]);
+		int apkVersion;
+		ApkVerions.TryGetValue(functionName, out apkVersion);//包里没有的功能按版本0
+		return PlayerPrefs.GetInt(functionName,apkVersion);
 	}
 
 	public static int getNewVersion(string functionName){
@@ -53,7 +55,11 @@ public class FunctionVersion : MonoBehaviour {
 	private IEnumerator LoadNewVersionXml(string url){
 		WWW getVersion = new WWW(url);
 		yield return getVersion;
-		NewVerions = loadVersionXml(getVersion.text);
+		try{
+			NewVerions = getVersion.error == null ? loadVersionXml(getVersion.text) : ApkVerions;
+		}catch(System.Exception){
+			NewVerions = ApkVerions;//取不到服务器的版本：按包里的版本，没有新功能
+		}
 	}
 	private Dictionary<string,int> loadVersionXml(string xml){
 		Dictionary<string,int> array = new Dictionary<string,int>(50);

@@ -100,14 +100,18 @@ public class Recieve : MonoBehaviour
         {
             yield return www;
 
-            if (string.IsNullOrEmpty(www.error))
+            XElement info = null;
+            try
             {
-                var xmlFile = XDocument.Parse(www.text);
-                XElement info = xmlFile.Element("info");
+                if (string.IsNullOrEmpty(www.error)) info = XDocument.Parse(www.text).Element("info");
+            }
+            catch (Exception) { }
+            if (info != null)
+            {
                 foreach (var ip in info.Elements("ip"))
                 {
                     string _ip = ip.Value;
-                    string _port = ip.Attribute("port").Value;
+                    string _port = (string)ip.Attribute("port");
 
                     string url = "http://" + _ip + ":" + _port + "/check.html";
                     var paramCoroutine = this.StartCoroutine<bool>(CheckUrlValid(url));
@@ -123,6 +127,12 @@ public class Recieve : MonoBehaviour
                     }
                 }
             }
+        }
+        if (string.IsNullOrEmpty(PlayerPrefs.GetString("the_best_ip")))
+        {
+            //列表取不到或没有服务器应答：用默认地址
+            string[] host = config.serveripaddr.Split(':');
+            SetupClientURL(host[0], host.Length > 1 ? host[1] : "80");
         }
     }
 
@@ -359,6 +369,7 @@ public class Recieve : MonoBehaviour
         {
             Global.Alert("充值暂时不可用，请稍后再试。");
         }
+        www.Dispose();
     }
 
     private void U3D_PayResult(string param)

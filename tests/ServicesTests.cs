@@ -86,6 +86,32 @@ public class ServicesTests
         Assert.Equal(48, Shown(a).width);
     }
 
+    static bool Loading(string key)
+    {
+        var manager = typeof(AfAssetLoader).Assembly.GetType("AssetManager");
+        return (bool)manager.GetMethod("Has").Invoke(manager.GetMethod("Instance").Invoke(null, null), new object[] { key });
+    }
+
+    [Fact]
+    public void AJobWaitingOnAKeyWhoseLoadFailsLoadsItItself()
+    {
+        ClearLoads();
+        Play.Start(true);
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();//takes the connection and answers nothing until it stops
+        byte[] tile = null;
+        MapCube a = Tile("tc_1_0");
+        var stuck = MapJob("x", "tc_1_0", a, x => { });
+        stuck.path = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/x";
+        Job("_addJob", stuck);
+        Play.Until(() => Loading("tc_1_0"));
+        new GameObject("loader2").AddComponent<AfAssetLoader>().AddAssetJobs(MapJob("asset/map/tc/0_0.unity3d", "tc_1_0", a, x => tile = x));
+        Play.Do("wait 0.2");
+        silent.Stop();
+        Play.Until(() => tile != null);
+        Assert.Equal(48, Shown(a).width);
+    }
+
     //the game's start, with the GL extensions an earlier run kept (none: the SDK's)
     static TextureFormat FormatAtStart(string gpuInfo)
     {
@@ -130,5 +156,29 @@ public class ServicesTests
         FunctionVersion.UpdateVersion("Wing");
         Assert.False(FunctionVersion.HasNew("Wing"));
         Assert.Equal(2, PlayerPrefs.GetInt("Wing"));
+    }
+
+    [Fact]
+    public void WithoutTheServerListTheDefaultServerGivesTheResourcesAndWithoutItsVersionsNothingIsNew()
+    {
+        var versions = typeof(FunctionVersion).GetField("NewVerions", BindingFlags.NonPublic | BindingFlags.Static);
+        Scene.LoadSettings(true);//what config reads
+        string list = config.cdn_address_xml;
+        config.cdn_address_xml = Url("closed/serverlist.xml");
+        try
+        {
+            versions.SetValue(null, null);
+            Global.serverRes = null;
+            Play.Start(true);
+            Play.Until(() => Global.serverRes != null && VersionsLoaded());
+        }
+        finally { config.cdn_address_xml = list; }
+        Assert.Equal(Url(""), InterSource.StaticData.MAINURL);
+
+        versions.SetValue(null, null);//as at the game's first start
+        InterSource.StaticData.MAINURL = Url("closed/");
+        FunctionVersion.RequestNetVersion();
+        Play.Do("wait 0.5");
+        Assert.False(FunctionVersion.HasNew("Wing"));
     }
 }
