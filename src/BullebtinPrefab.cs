@@ -35,6 +35,7 @@ public class BullebtinPrefab : MonoBehaviour
         {
             mTexture.mainTexture = Global.byte2texture(www.bytes);
         }
+        www.Dispose();
     }
 
     void OnClick()

@@ -103,12 +103,15 @@ public class Global
         if (Global.IsIPV6 && url.StartsWith("http://") && IsContainsIP(url))
         {
             int index = url.IndexOf('/', 7);
+            if (index < 0) index = url.Length;//没有路径
             string ips = url.Substring(index);
             string ipports = url.Substring(7, index - 7);
             Debug.Log(ipports);
             string ip = ipports.Contains(":") ? ipports.Substring(0, ipports.IndexOf(":")) : ipports; 
             int port = ipports.Contains(":") ? Convert.ToInt32(ipports.Substring(ipports.IndexOf(":") + 1)) : 80; 
-            string ipaddress = string.Format("http://[{0}]:{1}{2}", DNS64MapToIPv6(System.Net.IPAddress.Parse(ip)),port, ips);
+            System.Net.IPAddress addr;
+            if (!System.Net.IPAddress.TryParse(ip, out addr)) return url;//主机是域名，ip只在路径里
+            string ipaddress = string.Format("http://[{0}]:{1}{2}", DNS64MapToIPv6(addr),port, ips);
             return ipaddress;
         }
         return url;

@@ -179,7 +179,7 @@ namespace InterMsg
                     lock (mMountDesp)
                         foreach (InterMountDef d in n["mounts"].Deserialize<List<InterMountDef>>(Json)) mMountDesp[d.mType_id] = d;
                     lock (mEnable_Window) mEnable_Window["windownid"] = n["windows"].Deserialize<List<int>>(Json);
-                    mEnable_Window["num"] = n["windows"].AsArray().Count; // ActivityController reads the count first
+                    lock (mEnable_Window) mEnable_Window["num"] = n["windows"].AsArray().Count; // ActivityController reads the count first
                     lock (mCountDownTime)
                         foreach (JsonNode c in n["countdown"].AsArray())
                         {

@@ -27,6 +27,7 @@ public class SelectServer : MonoBehaviour
         }
         foreach (Transform child in mGrid.transform)
         {
+            child.gameObject.SetActive(false);//Destroy到帧末才生效：先隐藏，网格不再排它
             GameObject.Destroy(child.gameObject);
         }
         mServers = JsonMapper.ToObject(www.text);

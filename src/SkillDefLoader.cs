@@ -156,6 +156,7 @@ public class SkillDefLoader
         if (verData.error != null)
         {
             Debug.Log(verData.error + "\nURL = " + url);
+            SetSkillJson(GetLocalJson());//取不到版本：用本地缓存
         }
         else
         {
@@ -233,6 +234,7 @@ public class SkillDefLoader
         if (jsonData.error != null)
         {
             Debug.Log(jsonData.error + "\nURL = " + url);
+            SetSkillJson(GetLocalJson());//下载失败：用本地缓存
         }
         else
         {

@@ -37,9 +37,10 @@ namespace InterMsg.TLV
         public static bool Read(BinaryReader r, out int type, out string body)
         {
             body = null;
-            try { type = r.ReadInt32(); }
+            int len;
+            try { type = r.ReadInt32(); len = r.ReadInt32(); }
             catch (EndOfStreamException) { type = 0; return false; }
-            int len = r.ReadInt32();
+            if (len < 0) return false;
             byte[] b = r.ReadBytes(len);
             if (b.Length < len) return false;
             body = Encoding.UTF8.GetString(b);
