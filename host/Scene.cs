@@ -159,7 +159,7 @@ public static class Scene
                 var at = parts.Length > 2 ? parts[2].Split(' ') : new string[0];
                 var onto = at.Length == 1 ? Find(at[0]) : null;
                 var point = onto != null ? (Vector2)UICamera.mainCamera.WorldToScreenPoint(onto.transform.position)
-                    : at.Length == 2 ? new Vector2(float.Parse(at[0]), float.Parse(at[1])) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
+                    : at.Length == 2 ? new Vector2(float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture)) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
                 bool tap = Input.touch == point;
                 Vector2 from = Input.touch ?? point;
                 Input.touch = UICamera.lastTouchPosition = point;
