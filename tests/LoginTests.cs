@@ -112,6 +112,7 @@ public class LoginTests
         Play.Until(() => !Ui.JiaZai.activeSelf);
         Assert.Equal("网络异常！", Ui._ChatMessage.TipLabelArr.Last().Label.text);
         Assert.Equal("", login.DetailDesp.text);
+        Play.Until(() => Ui._DisplayGround.gameObject.activeInHierarchy);//the entry ends before the next test
     }
 }
 
