@@ -55,8 +55,8 @@ public class LoginTests
         Assert.False(Ui.mSelectCharacter.gameObject.activeInHierarchy);
     }
 
-    [Fact]
-    public void TheNoticeButtonShowsAboutAndFaqAndEnteringListsTheBulletinsInTheirTimeWindow()
+    //signs in and opens the notices from character select
+    static LoginController OpenTheNotices()
     {
         Play.Start(true);
         Application.Settings["account"] = "player1";
@@ -65,6 +65,13 @@ public class LoginTests
         var login = GameObject.Find("Login").GetComponent<LoginController>();
         Play.Do("click UIRoot/mSelectCharacter/mGonggaoBox");
         Play.Until(() => login.AboutandFAQDesp.text != "");
+        return login;
+    }
+
+    [Fact]
+    public void TheNoticeButtonShowsAboutAndFaqAndEnteringListsTheBulletinsInTheirTimeWindow()
+    {
+        var login = OpenTheNotices();
         Assert.Equal("关于游戏", login.AboutandFAQTitle.text);
         Play.Do("click Login/BullentinPanel/FAQTab");
         Play.Until(() => login.AboutandFAQTitle.text == "常见问题");
@@ -89,13 +96,7 @@ public class LoginTests
     [Fact]
     public void AFaqOrNoticeThatCannotBeFetchedTakesTheLoadingAwayAndSaysSo()
     {
-        Play.Start(true);
-        Application.Settings["account"] = "player1";
-        SignInAndChooseTheServer();
-        Play.Until(() => Ui.mSelectCharacter.gameObject.activeInHierarchy && Ui.mSelectCharacter.CharName.text != "");
-        var login = GameObject.Find("Login").GetComponent<LoginController>();
-        Play.Do("click UIRoot/mSelectCharacter/mGonggaoBox");
-        Play.Until(() => login.AboutandFAQDesp.text != "");
+        var login = OpenTheNotices();
         NoticeServer(login, "127.0.0.1:1");//nothing listens
         if (Directory.Exists(Global.APP_Path + "/cache/data/notice")) Directory.Delete(Global.APP_Path + "/cache/data/notice", true);
         Play.Do("click Login/BullentinPanel/FAQTab");
