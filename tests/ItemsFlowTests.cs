@@ -35,13 +35,20 @@ public class ItemsFlowTests
         Assert.Equal(12, GameObject.Find(H + "Items").transform.Cast<Transform>().Count(t => t.name != "5_XuanZhong"));//empty slots fill the rest
     }
 
+    //opens the mall and waits for its first cell (金创药) and that cell's icon
+    static MallItem OpenTheMall()
+    {
+        Play.Do("click UIRoot/MallButton");
+        var potion = (MallItem)null;
+        Play.Until(() => (potion = GameObject.Find("UIRoot/mMall/mGrid/MallItem0")?.GetComponent<MallItem>()) != null && !potion.mLoading.activeSelf);
+        return potion;
+    }
+
     [Fact]
     public void MallCellsGetTheirIconAndGoodsPricedInGoldTakeGold()
     {
         var ui = InGame.Enter();
-        Play.Do("click UIRoot/MallButton");
-        var potion = (MallItem)null;
-        Play.Until(() => (potion = GameObject.Find("UIRoot/mMall/mGrid/MallItem0")?.GetComponent<MallItem>()) != null && !potion.mLoading.activeSelf);
+        var potion = OpenTheMall();
         Assert.NotNull(potion.tex.mainTexture);
         Assert.Equal("jinbi", potion.mPriceTypeSP.spriteName);
         Play.Do("wait 0.1", "click UIRoot/mMall/mGrid/MallItem0/mBuyButton");
@@ -57,9 +64,7 @@ public class ItemsFlowTests
     public void AMallCellThatWaitsForItsItemsDescriptionKeepsItsGoods()
     {
         var ui = InGame.Enter();
-        Play.Do("click UIRoot/MallButton");
-        var potion = (MallItem)null;
-        Play.Until(() => (potion = GameObject.Find("UIRoot/mMall/mGrid/MallItem0")?.GetComponent<MallItem>()) != null && !potion.mLoading.activeSelf);
+        var potion = OpenTheMall();
         lock (Global.mInterClient.mItemDesp2) Global.mInterClient.mItemDesp2.Remove(10001);//金创药 not known yet
         ui.mMall.Update_Icon(potion.mTextUrl);//its icon arrives: the cell asks for the description and tries again
         Play.Until(() => Global.mInterClient.mItemDesp2.ContainsKey(10001));
