@@ -2,6 +2,7 @@
 // with their scripts, runs the frame loop and reads a player's typed commands.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -115,11 +116,11 @@ public static class Scene
         else if (x is tk2dSprite k) { name = "spriteName"; v = k.spriteName; }
         else if (x is UIInput i) { name = "value"; v = i.value; }
         else if (x is Renderer r && r.material.mainTexture != null) { name = "mainTexture"; v = r.material.mainTexture.width + "x" + r.material.mainTexture.height; }
-        else if (x is Camera c) { name = "orthographicSize"; v = c.orthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-        else if (x is UIPanel p && p.alpha < 1) { name = "alpha"; v = p.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+        else if (x is Camera c) { name = "orthographicSize"; v = c.orthographicSize.ToString(CultureInfo.InvariantCulture); }
+        else if (x is UIPanel p && p.alpha < 1) { name = "alpha"; v = p.alpha.ToString("0.##", CultureInfo.InvariantCulture); }
         else if (x is AudioSource a) return " clip=\"" + (a.clip != null ? a.clip.name : "") + "\" " + (!a.enabled || a.volume == 0 ? "muted" : a.isPlaying ? "playing" : "stopped");
-        else if (x is UIProgressBar b) { name = "value"; v = b.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
-        else if (x is ChatText || x is TipsLabel) { name = "y"; v = x.transform.localPosition.y.ToString(System.Globalization.CultureInfo.InvariantCulture); }
+        else if (x is UIProgressBar b) { name = "value"; v = b.value.ToString("0.##", CultureInfo.InvariantCulture); }
+        else if (x is ChatText || x is TipsLabel) { name = "y"; v = x.transform.localPosition.y.ToString(CultureInfo.InvariantCulture); }
         return v == null ? "" : " " + name + "=\"" + v + "\"";
     }
 
@@ -141,7 +142,7 @@ public static class Scene
                 output.Write(Show(parts.Length > 1 ? parts[1] : null));
                 break;
             case "wait":
-                float seconds = parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 1f;
+                float seconds = parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f;
                 int frames = Math.Max(1, (int)(seconds / Time.fixedDeltaTime));
                 for (int i = 0; i < frames; i++) { EngineLoop.Step(); System.Threading.Thread.Sleep((int)(Time.fixedDeltaTime * 1000)); }
                 break;
@@ -159,7 +160,7 @@ public static class Scene
                 var at = parts.Length > 2 ? parts[2].Split(' ') : new string[0];
                 var onto = at.Length == 1 ? Find(at[0]) : null;
                 var point = onto != null ? (Vector2)UICamera.mainCamera.WorldToScreenPoint(onto.transform.position)
-                    : at.Length == 2 ? new Vector2(float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture)) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
+                    : at.Length == 2 ? new Vector2(float.Parse(at[0], CultureInfo.InvariantCulture), float.Parse(at[1], CultureInfo.InvariantCulture)) : Input.touch ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
                 bool tap = Input.touch == point;
                 Vector2 from = Input.touch ?? point;
                 Input.touch = UICamera.lastTouchPosition = point;
