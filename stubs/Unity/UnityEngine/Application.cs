@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Application, Screen and SystemInfo: values from the host's settings, a fixed screen, a LAN connection.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,7 +16,7 @@ namespace UnityEngine
         static string Setting(string key, string fallback) { return Settings.TryGetValue(key, out var v) ? v : fallback; }
 
         public static string persistentDataPath { get { return Setting("persistentDataPath", System.IO.Path.GetTempPath()); } }
-        public static RuntimePlatform platform { get { return System.Enum.Parse<RuntimePlatform>(Setting("platform", "Android")); } }
+        public static RuntimePlatform platform { get { return Enum.Parse<RuntimePlatform>(Setting("platform", "Android")); } }
         public static string productName { get { return Setting("productName", "Game"); } }
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void Quit() { }
@@ -36,22 +37,22 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        static readonly string generated = System.Guid.NewGuid().ToString("N");
+        static readonly string generated = Guid.NewGuid().ToString("N");
 
         /// <summary>The settings' "deviceId", else an id made for this run.</summary>
         public static string deviceUniqueIdentifier { get { return Application.Settings.TryGetValue("deviceId", out var v) ? v : generated; } }
     }
 
-    [System.AttributeUsage(System.AttributeTargets.Field)]
-    public sealed class SerializeField : System.Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
 
-    [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : System.Attribute
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
     {
-        public readonly System.Type type;
-        public RequireComponent(System.Type type) { this.type = type; }
+        public readonly Type type;
+        public RequireComponent(Type type) { this.type = type; }
     }
 
-    [System.AttributeUsage(System.AttributeTargets.Field)]
-    public sealed class HideInInspector : System.Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
 }

@@ -90,7 +90,7 @@ namespace UnityEngine
             return result;
         }
 
-        internal static void Safe(System.Action action)
+        internal static void Safe(Action action)
         {
             try { action(); }
             catch (Exception e)
@@ -115,7 +115,7 @@ namespace UnityEngine
         static bool loading;
 
         /// <summary>Loads a scene: the objects it makes wake only when all of them are there, as Unity's scene load does.</summary>
-        public static void LoadScene(System.Action build)
+        public static void LoadScene(Action build)
         {
             loading = true;
             try { build(); } finally { loading = false; }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.MonoBehaviour: scripts with Invoke and coroutines, run by EngineLoop.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -62,6 +63,6 @@ namespace UnityEngine
         internal string method;
         internal bool done;
         internal Func<bool> waiting;
-        internal System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
+        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
     }
 }

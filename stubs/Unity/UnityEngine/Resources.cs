@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AssetBundle: art comes back as blank placeholders, prefabs get the
 // scripts data/prefabs.json lists for them, text from data/Resources, and a bundle is just its bytes.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -113,7 +115,7 @@ namespace UnityEngine
                 }
         }
 
-        static readonly List<(System.Reflection.FieldInfo, Component, string, string)> later = new List<(System.Reflection.FieldInfo, Component, string, string)>();
+        static readonly List<(FieldInfo, Component, string, string)> later = new List<(FieldInfo, Component, string, string)>();
 
         /// <summary>A new scene: what was filled for the last one no longer stands.</summary>
         internal static void Reset() { byField.Clear(); filled.Clear(); later.Clear(); }
@@ -169,7 +171,7 @@ namespace UnityEngine
             }
             // objects of the scene that no field holds (buttons): "Class.Path" where Path is not a field
             var type = c.GetType().Name + ".";
-            foreach (var e in scene.Where(e => e.Key.StartsWith(type) && c.GetType().GetField(e.Key.Substring(type.Length), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) == null))
+            foreach (var e in scene.Where(e => e.Key.StartsWith(type) && c.GetType().GetField(e.Key.Substring(type.Length), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null))
                 foreach (var spec in e.Value) Add(Child(c.transform, e.Key.Substring(type.Length)).gameObject, spec, c);
         }
 
@@ -187,7 +189,7 @@ namespace UnityEngine
 
         /// <summary>A serialized list or array is never null; data/scene.json's "[N]" gives it N elements, blank
         /// children for objects and components (or its entries are the elements' paths under the script's object).</summary>
-        static void FillList(Component c, System.Reflection.FieldInfo f, string key)
+        static void FillList(Component c, FieldInfo f, string key)
         {
             var ft = f.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
@@ -195,10 +197,10 @@ namespace UnityEngine
             if (scene.TryGetValue(key, out var spec) && spec.Length > 0 && spec[0].StartsWith("[")) n = int.Parse(spec[0].Trim('[', ']'));
             bool paths = spec != null && (spec.Length == 0 || !spec[0].StartsWith("[")); // or the paths of its elements
             if (paths) n = spec.Length;
-            var list = (System.Collections.IList)f.GetValue(c);
+            var list = (IList)f.GetValue(c);
             if (list != null && list.Count >= n) return;
             if (ft.IsArray) list = Array.CreateInstance(et, n);
-            else if (list == null) list = (System.Collections.IList)Activator.CreateInstance(ft);
+            else if (list == null) list = (IList)Activator.CreateInstance(ft);
             for (int i = ft.IsArray ? 0 : list.Count; i < n; i++)
             {
                 object v = et.IsValueType ? Activator.CreateInstance(et) : null;
@@ -249,7 +251,7 @@ namespace UnityEngine
             return null;
         }
 
-        static object Set(System.Reflection.FieldInfo f, Component c, Transform t)
+        static object Set(FieldInfo f, Component c, Transform t)
         {
             var ft = f.FieldType;
             object v = ft == typeof(GameObject) ? t.gameObject : ft == typeof(Transform) ? t : t.GetComponent(ft) ?? t.gameObject.AddComponent(ft);
