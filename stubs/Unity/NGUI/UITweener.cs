@@ -1,4 +1,5 @@
 // Stand-in for NGUI's tweens: each frame moves its value from 'from' to 'to' over duration and applies it, then switches itself off; as in NGUI, it ignores the time scale.
+using System;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -13,7 +14,7 @@ public abstract class UITweener : MonoBehaviour
     {
         mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.unscaledDeltaTime / duration) : 1f;
         float f = mFactor;
-        if (method == Method.EaseInOut) f -= (float)(System.Math.Sin(2 * System.Math.PI * f) / (2 * System.Math.PI));
+        if (method == Method.EaseInOut) f -= (float)(Math.Sin(2 * Math.PI * f) / (2 * Math.PI));
         OnUpdate(f);
         if (mFactor >= 1f) enabled = false;
     }

@@ -1,6 +1,7 @@
 // Stand-in for the iTween library: MoveTo/ScaleTo/RotateTo move the value to its target over "time" (after "delay"),
 // linearly whatever the ease type, then send "oncomplete" to "oncompletetarget" (or the object) with "oncompleteparams".
 // A tween launched while an identical one is running on the object is dropped, as iTween does for calls made each frame.
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -37,10 +38,10 @@ public class iTween : MonoBehaviour
         foreach (var old in target.GetComponents<iTween>()) if (old.kind == kind) old.Finish();
         var t = target.AddComponent<iTween>();
         t.kind = kind;
-        t.args = new Hashtable(args, System.StringComparer.OrdinalIgnoreCase);
+        t.args = new Hashtable(args, StringComparer.OrdinalIgnoreCase);
         t.to = (Vector3)t.args[kind];
-        t.time = t.args.ContainsKey("time") ? System.Convert.ToSingle(t.args["time"]) : 1f;
-        t.delay = t.args.ContainsKey("delay") ? System.Convert.ToSingle(t.args["delay"]) : 0f;
+        t.time = t.args.ContainsKey("time") ? Convert.ToSingle(t.args["time"]) : 1f;
+        t.delay = t.args.ContainsKey("delay") ? Convert.ToSingle(t.args["delay"]) : 0f;
         t.local = t.args.ContainsKey("islocal") && (bool)t.args["islocal"];
     }
 
