@@ -12,7 +12,7 @@ public class ActivityController : MonoBehaviour {
 	public List<GameObject> activityIcon;
 	private List<int> windowid = new List<int>();
 	private List<int> windowFlag = new List<int>();
-	private List<int> exitWinFlag = new List<int>();
+	private List<int> existWinFlag = new List<int>();
 	private bool isShowDownMovie = false;
 	public bool isOtherPeople = false;
 	public bool isCloseMap;
@@ -102,15 +102,15 @@ public class ActivityController : MonoBehaviour {
 			mTitle.spriteName = "huodong";
 
 			SpecialObj.SetActive(true);
-			foreach(ActivityItem a in ActivityItemList){
-				if(a.ActivityID==146 || 
-					a.ActivityID==151 || 
-					a.ActivityID==140 || 
-					a.ActivityID==152){
-					a.transform.parent = SpecialChild;
-					UIDragScrollView DS = a.GetComponent<UIDragScrollView>();
-					if(DS!=null && DS.enabled){
-						DS.enabled = false;
+			foreach(ActivityItem item in ActivityItemList){
+				if(item.ActivityID==146 || 
+					item.ActivityID==151 || 
+					item.ActivityID==140 || 
+					item.ActivityID==152){
+					item.transform.parent = SpecialChild;
+					UIDragScrollView dragScroll = item.GetComponent<UIDragScrollView>();
+					if(dragScroll!=null && dragScroll.enabled){
+						dragScroll.enabled = false;
 					}
 				}
 				
@@ -119,7 +119,7 @@ public class ActivityController : MonoBehaviour {
 			break;
 		case ActivityType.TeHui:
 			if(_UiMsgReceive.littleMap.mSiHuoTime>0){
-				SiHuoTime_S.gameObject.name = 2.ToString();
+				SiHuoTime_S.gameObject.name = "2";
 				SiHuoTime_S.ActiveStat(true,1);
 				SiHuoTime_S.gameObject.SetActive(true);
 				StartCoroutine(CheckSiHuoTime());
@@ -130,7 +130,7 @@ public class ActivityController : MonoBehaviour {
 		case ActivityType.RiChang:
 			mActivityList.Add(148,1);
 			WYBQ_S.gameObject.SetActive(true);
-			WYBQ_S.gameObject.name = 2.ToString();
+			WYBQ_S.gameObject.name = "2";
 			mTitle.spriteName = "libao";
 			break;
 
@@ -156,8 +156,8 @@ public class ActivityController : MonoBehaviour {
 	void ShowMovies(){
 		for (int i = 0; i<windowFlag.Count; i++) {
 			for(int n = 0;n<windowid.Count;n++){
-				if(windowid[n] == windowFlag[i] && !IsWinIdExit(windowFlag[i],exitWinFlag)){
-					exitWinFlag.Add(windowid[n]);
+				if(windowid[n] == windowFlag[i] && !IsWinIdExist(windowFlag[i],existWinFlag)){
+					existWinFlag.Add(windowid[n]);
 					int num;
 					switch(windowid[n]){
 					case 119:
@@ -223,9 +223,9 @@ public class ActivityController : MonoBehaviour {
 	}
 	
 	public void deleteMovies(){
-		for (int i = 0; i<exitWinFlag.Count; i++) {
-			if (exitWinFlag[i] == 112) {
-				exitWinFlag.RemoveAt(i);
+		for (int i = 0; i<existWinFlag.Count; i++) {
+			if (existWinFlag[i] == 112) {
+				existWinFlag.RemoveAt(i);
 				_UiMsgReceive.ActivityNumHangder(112);
 			}		
 		}
@@ -275,14 +275,14 @@ public class ActivityController : MonoBehaviour {
 	 
 	
 	public void CountDown(){
-		long dateTicks = System.DateTime.Now.ToUniversalTime().Ticks / 10000000;
+		long dateTicks = DateTime.Now.ToUniversalTime().Ticks / 10000000;
 		lock (Global.mInterClient.mCountDownTime) {
-			foreach (object ob in Global.mInterClient.mCountDownTime.Values) {
-				Dictionary<object, object> t = ob as Dictionary<object, object>;
-				if (t != null && (int)t ["id"] == 112) {
-					long dealTime = dateTicks - ((long)t ["NowTime"] + (int)t ["delay"]);
+			foreach (object entry in Global.mInterClient.mCountDownTime.Values) {
+				Dictionary<object, object> timer = entry as Dictionary<object, object>;
+				if (timer != null && (int)timer ["id"] == 112) {
+					long dealTime = dateTicks - ((long)timer ["NowTime"] + (int)timer ["delay"]);
 					if (dealTime < 0) {
-						countdown.GetTime ((int)-dealTime, (int)t ["id"], this);
+						countdown.GetTime ((int)-dealTime, (int)timer ["id"], this);
 					} else {
 						countdown.isFinishCountDown = true;
 						AddNewFlag(112);
@@ -340,7 +340,7 @@ public class ActivityController : MonoBehaviour {
 			case 208:
 			case 301:
 						
-			if(!IsWinIdExit(winid,windowid) && mActivityList.ContainsKey(winid)){
+			if(!IsWinIdExist(winid,windowid) && mActivityList.ContainsKey(winid)){
 				AddActivityIcon(winid);
 			}
 			break;
@@ -350,7 +350,7 @@ public class ActivityController : MonoBehaviour {
 	}
 	
 	
-	private bool IsWinIdExit(int winId,List<int> winIdList){
+	private bool IsWinIdExist(int winId,List<int> winIdList){
 		if (winIdList.Count > 0) {
 			for (int i = 0; i<winIdList.Count; i++) {
 				if (winIdList[i] == winId) {
@@ -458,9 +458,7 @@ public class ActivityController : MonoBehaviour {
 		}
 		if (ItemButton.ContainsKey (w)) {
 			ItemButton[w].SetActive(true);
-			ActivityItem item = ActivityItemArr[w];
-			int i = mActivityList[w];
-			item.SetName(i.ToString());
+			ActivityItemArr[w].SetName(mActivityList[w].ToString());
 			activityIcon.Add(ItemButton[w]);
 		}
 
@@ -474,7 +472,7 @@ public class ActivityController : MonoBehaviour {
 	        ItemButton.Clear();
 	        windowid.Clear();
 	        windowFlag.Clear();
-	        exitWinFlag.Clear();
+	        existWinFlag.Clear();
 	        mActivityList.Clear();
 			WYBQ_S.gameObject.SetActive(false);
 			JHMDH_S.gameObject.SetActive(false);
@@ -502,14 +500,13 @@ public enum ActivityType{
 	}
 	
 	private void DisbelMovies() {
-		int uf, up;
 	}
 
 	void Clear(){
 		activityIcon.Clear();
 		windowid.Clear();
 		windowFlag.Clear();
-		exitWinFlag.Clear();
+		existWinFlag.Clear();
 	}
 	
 	private void ClickSound(){
