@@ -5,12 +5,12 @@ public class ActivityLivenessItem : MonoBehaviour {
     public UISprite mLivenessBackground;
     public UISprite mLivenessForeground;
 
-    Transform mLivenssTransform;
+    Transform mLivenessTransform;
 
     UIAtlas mIconAtlas;
 	// Use this for initialization
 	void Start () {
-        mLivenssTransform = mLivenessSlider.transform;
+        mLivenessTransform = mLivenessSlider.transform;
         mLivenessSlider.value = (float)DisplayMap.mAllActivityLevelPoint / (float)DisplayMap.mMaxActivityLevelPoint;
         mIconAtlas = Resources.Load("ActivityIcon/ActivityIcon Atlas", typeof(UIAtlas)) as UIAtlas;
         mLivenessBackground.atlas = mIconAtlas;
@@ -18,6 +18,6 @@ public class ActivityLivenessItem : MonoBehaviour {
 	}
 
     void Update() {
-        mLivenssTransform.localEulerAngles = new Vector3(0,0,Input.acceleration.x*90);
+        mLivenessTransform.localEulerAngles = new Vector3(0,0,Input.acceleration.x*90);
     }
 }
