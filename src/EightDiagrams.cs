@@ -83,7 +83,7 @@ public class EightDiagrams : MonoBehaviour
     {
         if (loadingTip.activeSelf)
         {
-            loadingTipTime += UnityEngine.Time.deltaTime;
+            loadingTipTime += Time.deltaTime;
             if (loadingTipTime >= 0.01f)
             {
                 loadingTipTime = 0;
@@ -232,65 +232,65 @@ public class EightDiagrams : MonoBehaviour
     /// <summary> 设置八卦状态。 </summary>
     private void SetDiagramState(EightDiagramsCell.Location diagramtype, int state)
     {
-        var tempValue = state == 1 ? true : false;
+        bool couldGet = state == 1;
         switch (diagramtype)
         {
             case EightDiagramsCell.Location.Top:
-                upDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                upDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.Bottom:
-                downDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                downDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.Left:
-                leftDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                leftDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.Right:
-                rightDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                rightDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.TopLeft:
-                upleftDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                upleftDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.TopRight:
-                uprightDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                uprightDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.BottomLeft:
-                downleftDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                downleftDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
             case EightDiagramsCell.Location.BottomRight:
-                downrightDiagram.GetComponent<EightDiagramsCell>().SetState(tempValue);
+                downrightDiagram.GetComponent<EightDiagramsCell>().SetState(couldGet);
                 break;
 
         }
     }
 
     /// <summary> 可以领取的图标显示。 </summary>
-    private void DiaCouldGetGift(EightDiagramsCell.Location diagramtype, int iconIDs)
+    private void DiaCouldGetGift(EightDiagramsCell.Location diagramtype, int typeID)
     {
         switch (diagramtype)
         {
             case EightDiagramsCell.Location.Top:
-                upDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                upDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.Bottom:
-                downDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                downDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.Left:
-                leftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                leftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.Right:
-                rightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                rightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.TopLeft:
-                upleftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                upleftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.TopRight:
-                uprightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                uprightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.BottomLeft:
-                downleftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                downleftDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
             case EightDiagramsCell.Location.BottomRight:
-                downrightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(iconIDs);
+                downrightDiagram.GetComponent<EightDiagramsCell>().SetCouldHaveGift(typeID);
                 break;
         }
     }
@@ -393,13 +393,13 @@ public class EightDiagrams : MonoBehaviour
     }
 
     /// <summary> 设置可以领取的奖励列表。 </summary>
-    public void SetCouldGetGift(int[] iconIDs)
+    public void SetCouldGetGift(int[] typeIDs)
     {
         int loc = 0;
-        for (int i = 0; i < iconIDs.Length; ++i)
+        for (int i = 0; i < typeIDs.Length; ++i)
         {
             loc = (lastState.lastDiagramLoc + i + 1) % 8;
-            DiaCouldGetGift((EightDiagramsCell.Location)loc, iconIDs[i]);
+            DiaCouldGetGift((EightDiagramsCell.Location)loc, typeIDs[i]);
         }
     }
 
@@ -487,9 +487,8 @@ public class EightDiagrams : MonoBehaviour
             return;
         }
         int curLoc = (startLoc + indexShowing) % 8;
-        Texture2D tempTex = giftList[indexShowing].icon;
 
-        DiagramGiftShow((EightDiagramsCell.Location)curLoc, tempTex, giftList[indexShowing].name, DiagramGiftsShow);
+        DiagramGiftShow((EightDiagramsCell.Location)curLoc, giftList[indexShowing].icon, giftList[indexShowing].name, DiagramGiftsShow);
     }
 
     /// <summary> 对所有可领取的进行渐隐操作。 </summary>
