@@ -101,10 +101,10 @@ public class EightDiagramsMsg : MonoBehaviour {
 			XElement root = xdoc.Element("yudubagualibao");
 			IEnumerable<XElement> ids = root.Elements("id");
 			
-			int tempData = 0;
-			foreach (XElement var in ids) {
-				int.TryParse(var.Value, out tempData);
-				parsedArray.Add (tempData);
+			int id = 0;
+			foreach (XElement idElement in ids) {
+				int.TryParse(idElement.Value, out id);
+				parsedArray.Add (id);
 			}
 			parsedArray.ToArray();
 			
@@ -135,10 +135,10 @@ public class EightDiagramsMsg : MonoBehaviour {
 			XElement root = xdoc.Element("yudugouyulibao");
 			IEnumerable<XElement> ids = root.Elements("id");
 			
-			int tempData = 0;
-			foreach (XElement var in ids) {
-				int.TryParse(var.Value, out tempData);
-				parsedArray.Add (tempData);
+			int id = 0;
+			foreach (XElement idElement in ids) {
+				int.TryParse(idElement.Value, out id);
+				parsedArray.Add (id);
 			}
 			parsedArray.ToArray();
 			
@@ -158,30 +158,30 @@ public class EightDiagramsMsg : MonoBehaviour {
 		}
 	}
 
-	private void PreLoadIcon(int[] iconIDs){
-		int receiveIconTempcount = 0;
+	private void PreLoadIcon(int[] typeIDs){
+		int knownCount = 0;
 		lock (Global.mInterClient.mItemDesp2) {
-			for (int i = 0; i < iconIDs.Length; i++) {
-				if (!Global.mInterClient.mItemDesp2.ContainsKey (iconIDs [i])) {
-					Global.mInterClient.GetItemDesp (iconIDs [i], string.Empty);
+			for (int i = 0; i < typeIDs.Length; i++) {
+				if (!Global.mInterClient.mItemDesp2.ContainsKey (typeIDs [i])) {
+					Global.mInterClient.GetItemDesp (typeIDs [i], string.Empty);
 					preCheckTime ++;
 				} else {
-					receiveIconTempcount++;
-					int iconTemp = Global.mInterClient.mItemDesp2 [iconIDs [i]].mIconID;
+					knownCount++;
+					int iconTemp = Global.mInterClient.mItemDesp2 [typeIDs [i]].mIconID;
 					string iconName = ToolsID2String.tran (iconTemp);
 					string path = "data/i/" + iconName + ".png";//icon地址
 					Global.netload.LoadData (path, (int)LoadNetData.ID.ID_ICON2);						
 				}
 			}
 		}
-		if(iconIDs.Length > 0 && receiveIconTempcount != iconIDs.Length && preCheckTime < 5){
-			StartCoroutine(RefreshPreLoadIcon(iconIDs));
+		if(typeIDs.Length > 0 && knownCount != typeIDs.Length && preCheckTime < 5){
+			StartCoroutine(RefreshPreLoadIcon(typeIDs));
 		}
 	}
 
-	private IEnumerator RefreshPreLoadIcon(int[] iconIDs){
+	private IEnumerator RefreshPreLoadIcon(int[] typeIDs){
 		yield return new WaitForSeconds(0.2f);
-		PreLoadIcon (iconIDs);
+		PreLoadIcon (typeIDs);
 	}
 
 
@@ -198,10 +198,10 @@ public class EightDiagramsMsg : MonoBehaviour {
 			XElement root = xdoc.Element("bagualibao");
 			IEnumerable<XElement> ids = root.Elements("id");
 
-			int tempData = 0;
-			foreach (XElement var in ids) {
-				int.TryParse(var.Value, out tempData);
-				parsedArray.Add (tempData);
+			int id = 0;
+			foreach (XElement idElement in ids) {
+				int.TryParse(idElement.Value, out id);
+				parsedArray.Add (id);
 			}
 			parsedArray.ToArray();
 
@@ -232,10 +232,10 @@ public class EightDiagramsMsg : MonoBehaviour {
 			XElement root = xdoc.Element("gouyulibao");
 			IEnumerable<XElement> ids = root.Elements("id");
 			
-			int tempData = 0;
-			foreach (XElement var in ids) {
-				int.TryParse(var.Value, out tempData);
-				parsedArray.Add (tempData);
+			int id = 0;
+			foreach (XElement idElement in ids) {
+				int.TryParse(idElement.Value, out id);
+				parsedArray.Add (id);
 			}
 			parsedArray.ToArray();
 
@@ -380,9 +380,9 @@ public class EightDiagramsMsg : MonoBehaviour {
 	private void LoadTexture(System.Action complete){
 		textureLoadCompleted = complete;
 		for (int i = 0; i < textureList.Count; i++) {
-			byte[] datadesp_big = Global.netload.LoadData (textureList [i].path, (int)LoadNetData.ID.ID_ICON);
-			if (datadesp_big != null) {
-				Texture2D image = Global.byte2texture (datadesp_big);
+			byte[] iconData = Global.netload.LoadData (textureList [i].path, (int)LoadNetData.ID.ID_ICON);
+			if (iconData != null) {
+				Texture2D image = Global.byte2texture (iconData);
 				textureList [i].icon = image;
 				textureList [i].geticon = true;
 			} else {
@@ -401,9 +401,9 @@ public class EightDiagramsMsg : MonoBehaviour {
 		}
 		for (int i = 0; i < textureList.Count; i++) {
 			if (textureList[i].path == path){
-				byte[] datadesp_big = Global.netload.LoadData (path, (int)LoadNetData.ID.ID_ICON2);
-				if (datadesp_big != null) {
-					Texture2D image = Global.byte2texture (datadesp_big);
+				byte[] iconData = Global.netload.LoadData (path, (int)LoadNetData.ID.ID_ICON2);
+				if (iconData != null) {
+					Texture2D image = Global.byte2texture (iconData);
 					textureList[i].icon = image;
 					textureList[i].geticon = true;
 				}
