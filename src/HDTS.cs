@@ -184,21 +184,21 @@ public class HDTS : MonoBehaviour
 		iTween.Stop(gameObject);
 		Close_This();
 		if(Error || (mSeed != -1 && !mUIMsg.RecPKHDTS)) return;
-		InterSource.Msgparam parma = new InterSource.Msgparam();
-		parma.msgType = 6;
-		parma.param = mParam;
-		Global.mUIReceive.SendMessage("uiToui",parma);
+		Msgparam msg = new Msgparam();
+		msg.msgType = 6;
+		msg.param = mParam;
+		Global.mUIReceive.SendMessage("uiToui",msg);
 		
 	}	
 	
 	public void PKCheckName()
 	{
 		Global.OpenCloseSound();
-		Msgparam pa = new Msgparam();
-		pa.msgType = 3843;
-		pa.msgDirection = 1;
-		pa.param = PKName;
-		Global.mUIReceive.SendMessage("uiToui", pa);
+		Msgparam msg = new Msgparam();
+		msg.msgType = 3843;
+		msg.msgDirection = 1;
+		msg.param = PKName;
+		Global.mUIReceive.SendMessage("uiToui", msg);
 	}
 	
 	public void NoRecMore()
@@ -233,16 +233,16 @@ public class HDTS : MonoBehaviour
 	
 	void Close_This()
 	{
-		InterSource.Msgparam mTemp = new InterSource.Msgparam();
-		mTemp.msgType = 4884;
-		Global.mUIReceive.SendMessage("uiToui",mTemp);		
+		Msgparam msg = new Msgparam();
+		msg.msgType = 4884;
+		Global.mUIReceive.SendMessage("uiToui",msg);		
 	}
 	
-	private string Match_Name(string s,string s1,string s2)
+	private string Match_Name(string text,string open,string close)
 	{
-		int startIndex= s.IndexOf(s1,0)+s1.Length;
-		int endIndex = s.IndexOf(s2,startIndex);
-		return s.Substring(startIndex,endIndex-startIndex);
+		int startIndex= text.IndexOf(open,0)+open.Length;
+		int endIndex = text.IndexOf(close,startIndex);
+		return text.Substring(startIndex,endIndex-startIndex);
 	}
 	
 	IEnumerator SetTexture()
