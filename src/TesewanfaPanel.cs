@@ -36,7 +36,7 @@ public class TesewanfaPanel : MonoBehaviour
 	public List<GameObject> BossDrop;
 	public GameObject BossDropParent;
 	public UIGrid BossDropGrid;
-	int Itemindedx;
+	int itemCount;
 	public int mFromID;
 
 	void Start()
@@ -45,7 +45,7 @@ public class TesewanfaPanel : MonoBehaviour
 		GameObject game = GameObject.Find("Game");
 		_Xml = game.GetComponent<XmlDataParse>();
 		BossDropList.AllClear();
-		Itemindedx = 0;
+		itemCount = 0;
 	}
 
 	public void OpenPanel(int teseorboss, int tesetype = -1)
@@ -258,7 +258,7 @@ public class TesewanfaPanel : MonoBehaviour
 				mState = state;
 				mTesewanfaItemList.Clear();
 				BossDropList.itemList.Clear();
-				Itemindedx = 0;
+				itemCount = 0;
 				if (mUIDragPanel != null)
 				{
 					mUIDragPanel.restrictWithinPanel = false;
@@ -376,8 +376,8 @@ public class TesewanfaPanel : MonoBehaviour
 							item.transform.localScale = Vector3.one;
 							item._UIMsgReceive = _uiMsgRec;
 
-							Itemindedx++;
-							item.SetItemData(nameid, timestate, time, level, desp, linktext, reward, state, bossicon, Itemindedx, timezone);
+							itemCount++;
+							item.SetItemData(nameid, timestate, time, level, desp, linktext, reward, state, bossicon, itemCount, timezone);
 							BossDropList.itemList.Add(item);
 							item.gameObject.SetActive(true);
 
@@ -451,8 +451,8 @@ public class TesewanfaPanel : MonoBehaviour
 			BossdropReward = new string[0];
 		for (int i = 0; i < BossdropReward.Length; i++)
 		{
-			string[] word2 = BossdropReward[i].Split(':');
-			SetBossDropReward(word2[1], word2[0]);
+			string[] nameAndIcon = BossdropReward[i].Split(':');
+			SetBossDropReward(nameAndIcon[1], nameAndIcon[0]);
 		}
 		BossDropGrid.Reposition();
 	}
@@ -482,14 +482,14 @@ public class TesewanfaPanel : MonoBehaviour
 
 	public void LoadBossUpdateTime(string param)
 	{
-		string[] word2 = param.Split(':');
-		int[] nbossid = new int[Itemindedx];
-		int[] nState = new int[Itemindedx];
-		for (int i = 0; i < Itemindedx; i++)
+		string[] entries = param.Split(':');
+		int[] nbossid = new int[itemCount];
+		int[] nState = new int[itemCount];
+		for (int i = 0; i < itemCount; i++)
 		{
-			if (word2.Length > Itemindedx)
+			if (entries.Length > itemCount)
 			{
-				string[] word = word2[i].Split('_');
+				string[] word = entries[i].Split('_');
 				int bossid = 0;
 				int state = 0;
 				int.TryParse(word[0], out bossid);
@@ -507,11 +507,11 @@ public class TesewanfaPanel : MonoBehaviour
 
 	public void SetBossUpdateTime(string param, int index)
 	{
-		string[] word2 = param.Split('_');
+		string[] word = param.Split('_');
 		int bossid = 0;
 		int state = 0;
-		int.TryParse(word2[0], out bossid);
-		int.TryParse(word2[1], out state);
+		int.TryParse(word[0], out bossid);
+		int.TryParse(word[1], out state);
 
 		if (BossDropList.itemList.Count > index - 1)
 		{
@@ -523,11 +523,11 @@ public class TesewanfaPanel : MonoBehaviour
 		}
 	}
 
-	private void SetBossUpdateTime(int[] state, int[] time)
+	private void SetBossUpdateTime(int[] bossIds, int[] states)
 	{
 		for (int i = 0; i < BossDropList.itemList.Count; i++)
 		{
-			BossDropList.itemList[i].SetBossTime(state[i], time[i]);
+			BossDropList.itemList[i].SetBossTime(bossIds[i], states[i]);
 		}
 	}
 
@@ -588,13 +588,13 @@ public class TesewanfaPanel : MonoBehaviour
 				if (item.mHdNameSP.spriteName == "shuangbeijingyan" || item.mHdNameSP.spriteName == "shuangbeikaohuo" || item.mHdNameSP.spriteName == "hundunzhanchang")
 				{
 					string[] times = item.mTime.Split(',');
-					string Textimes = item.mTime;
+					string timesText = item.mTime;
 
 					if (times.Length == 3)
 					{
-						Textimes = times[0] + "、" + times[1] + "," + times[2];
+						timesText = times[0] + "、" + times[1] + "," + times[2];
 					}
-					mTimeLab.text = Textimes.Replace(",", "\n");
+					mTimeLab.text = timesText.Replace(",", "\n");
 				}
 				else
 					mTimeLab.text = item.mTime;
