@@ -308,7 +308,7 @@ public class TreasureDig : MonoBehaviour
 				Items.Add(tmpItem);
 				Texture2D MyT2 = new Texture2D(4, 4, Global.TextureFormatMode, false);
 				byte[] texData;
-				string mdesp = ToolsID2String.tran(Global.mInterClient.mItemDesp2[id].mIconID);
+				string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[id].mIconID);
 				//物品标准
 				tmpItem.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 				tmpItem.OpenEffect = true;
@@ -367,7 +367,7 @@ public class TreasureDig : MonoBehaviour
 				}
 				//icon
 				string uri;
-				uri = "data/i/" + mdesp + ".png";
+				uri = "data/i/" + iconName + ".png";
 				
 				texData = Global.netload.LoadData(uri,1045);
 				if(texData != null)
@@ -375,15 +375,15 @@ public class TreasureDig : MonoBehaviour
 					MyT2 = Global.byte2texture(texData);
 					if(MyT2 != null)
 					{
-						if(ItemMat.ContainsKey(mdesp))
+						if(ItemMat.ContainsKey(iconName))
 						{
-							tmpItem.ItemTex.material = ItemMat[mdesp];
+							tmpItem.ItemTex.material = ItemMat[iconName];
 						}else
 						{
 							Material tmpMat = new Material(Item_Shader);
 							tmpMat.mainTexture = MyT2;
 							tmpItem.ItemTex.material = tmpMat;
-							ItemMat[mdesp] = tmpMat;
+							ItemMat[iconName] = tmpMat;
 						}
 						MyT2 = null;
 					}
@@ -395,10 +395,10 @@ public class TreasureDig : MonoBehaviour
 				//取物品互动信息
 				Global.mInterClient.GetItemDesp(id,"");
 				//间隔更新
-				Dictionary<string,object> position = new Dictionary<string,object>();
-				position.Add("typeid",id);
-				position.Add("mItem",tmpItem);
-				StartCoroutine("UpdataInterDef",position);
+				Dictionary<string,object> args = new Dictionary<string,object>();
+				args.Add("typeid",id);
+				args.Add("mItem",tmpItem);
+				StartCoroutine("UpdataInterDef",args);
 			}
 		}	
 	}
@@ -571,8 +571,8 @@ public class TreasureDig : MonoBehaviour
 	}
 	void Item_Click(GameObject obj)
 	{
-		SevenDayItem go = obj.GetComponent<SevenDayItem>();
-		_UIMsgReceive.itemTipPanel.Init(null, go.Pos, "", true, true, -1);
+		SevenDayItem item = obj.GetComponent<SevenDayItem>();
+		_UIMsgReceive.itemTipPanel.Init(null, item.Pos, "", true, true, -1);
 		_UIMsgReceive.itemTipPanel.mTargetTip = SelectedEffect.gameObject;
 		
 		//将物品选中效果转接到选中物品上
@@ -662,11 +662,11 @@ public class TreasureDig : MonoBehaviour
 		RefreshItemDef(param);
 	 }
 	//物品定义表
-	void RefreshItemDef(System.Object tmp) 
+	void RefreshItemDef(System.Object param) 
 	{
-		Dictionary<string,object> position = (Dictionary<string,object>)tmp;
-		int typeid = (int)position["typeid"];
-		SevenDayItem go = (SevenDayItem)position["mItem"];
+		Dictionary<string,object> args = (Dictionary<string,object>)param;
+		int typeid = (int)args["typeid"];
+		SevenDayItem go = (SevenDayItem)args["mItem"];
 		bool isFound = false;
 		lock(Global.mInterClient.mItemDesp2) 
 		{	
@@ -677,7 +677,7 @@ public class TreasureDig : MonoBehaviour
 				Items.Add(go);
 				Texture2D MyT2 = new Texture2D(4, 4, Global.TextureFormatMode, false);
 				byte[] texData;
-				string mdesp = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeid].mIconID);
+				string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeid].mIconID);
 				//物品标准
 				go.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 				go.OpenEffect = true;
@@ -736,22 +736,22 @@ public class TreasureDig : MonoBehaviour
 				}
 				//icon
 				string uri;
-				uri = "data/i/" + mdesp + ".png";
+				uri = "data/i/" + iconName + ".png";
 				texData = Global.netload.LoadData(uri,1045);
 				if(texData != null)
 				{
 					MyT2 = Global.byte2texture(texData);
 					if(MyT2 != null)
 					{
-						if(ItemMat.ContainsKey(mdesp))
+						if(ItemMat.ContainsKey(iconName))
 						{
-							go.ItemTex.material = ItemMat[mdesp];
+							go.ItemTex.material = ItemMat[iconName];
 						}else
 						{
 							Material tmpMat = new Material(Item_Shader);
 							tmpMat.mainTexture = MyT2;
 							go.ItemTex.material = tmpMat;
-							ItemMat[mdesp] = tmpMat;
+							ItemMat[iconName] = tmpMat;
 						}
 						MyT2 = null;
 					}
@@ -761,27 +761,27 @@ public class TreasureDig : MonoBehaviour
 			if (!isFound) 
 			{
 				//间隔更新
-				Dictionary<string,object> newtmp = new Dictionary<string,object>();
-				newtmp.Add("typeid",typeid);
-				newtmp.Add("mItem",go);
-				StartCoroutine("UpdataInterDef",newtmp);
+				Dictionary<string,object> newArgs = new Dictionary<string,object>();
+				newArgs.Add("typeid",typeid);
+				newArgs.Add("mItem",go);
+				StartCoroutine("UpdataInterDef",newArgs);
 			}
 		}	
 	}
 	//检测背包
 	int CheckNullPos()
 	{
-		int tmp = 0;
+		int usedCount = 0;
 		lock(Global.mInterClient.mMainCharacter.mItems)
 		{
 			for(int i = 2000;i < 2100;i ++)
 			{
 				if(Global.mInterClient.mMainCharacter.mItems.ContainsKey(i))
 				{
-					tmp ++;
+					usedCount ++;
 				}
 			}
 		}
-		return 100 - tmp;
+		return 100 - usedCount;
 	}
 }
