@@ -84,12 +84,12 @@ public class ZYZ : MonoBehaviour
 		//2.拆分后的字符串数组[0]是参与人总数，从[1]开始为各参与者的积分报表数据
 		//3.数组的偶数部分是神族(1)的人的积分，奇数部分是魔族(2)的人的积分
 		//4.子阵营强势的是：神是1　魔是2
-		int mCount = 0;
-		int.TryParse(msg.Split('_')[0], out mCount);
+		int playerCount = 0;
+		int.TryParse(msg.Split('_')[0], out playerCount);
 		mCampNum.text = oCampNum.text = msg.Split('_')[0];
 		
 		//根据总人数设定指针的位置(滚动条的初始位置)
-		mPoint.transform.localPosition = new Vector3(0, -26 - mCount*Height, 0);
+		mPoint.transform.localPosition = new Vector3(0, -26 - playerCount*Height, 0);
 		
 		//设定自己阵营和敌对阵营的总积分
 		mCampLabels[2].text = msg.Split('#')[0].Split('_')[3];
@@ -98,7 +98,7 @@ public class ZYZ : MonoBehaviour
 		ClearAllParam();
 		//2-1.为每一个参与者生成一个ParamReport实例，用以阵营和名次的分类([name_point])
 		List<mParam> Params = new List<mParam>();
-		for ( int i = 0; i < mCount *2; i++ )
+		for ( int i = 0; i < playerCount *2; i++ )
 		{
 			mParam param = new mParam();
 			if ( i % 2 == 0 )
@@ -131,7 +131,7 @@ public class ZYZ : MonoBehaviour
 		//2-2.遍历排好序之后的参与者列表，实例化ParamItem,进行排名显示
 		
 		bool dragScroll;
-		if ( mCount > 5 )
+		if ( playerCount > 5 )
 		{
 			dragScroll = true;
 		}else
@@ -301,11 +301,11 @@ public class ZYZParam : MonoBehaviour
 		if ( m == null || m.Value == string.Empty)
 			return name;
 		
-		string serverMark = name.Replace( m.Value, string.Empty );
-		if ( serverMark.Length > 3 ) 
+		string shortName = name.Replace( m.Value, string.Empty );
+		if ( shortName.Length > 3 ) 
 		{
-			serverMark = serverMark.Substring( 0, 3 ) + "...";
+			shortName = shortName.Substring( 0, 3 ) + "...";
 		}
-		return m.Value + serverMark;
+		return m.Value + shortName;
 	}
 }
