@@ -306,7 +306,7 @@ public class TreasureDig : MonoBehaviour
 				isFound = true;
 				tmpItem.Pos = id;
 				Items.Add(tmpItem);
-				Texture2D MyT2 = new Texture2D(4, 4, Global.TextureFormatMode, false);
+				Texture2D texture = new Texture2D(4, 4, Global.TextureFormatMode, false);
 				byte[] texData;
 				string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[id].mIconID);
 				//物品标准
@@ -372,8 +372,8 @@ public class TreasureDig : MonoBehaviour
 				texData = Global.netload.LoadData(uri,1045);
 				if(texData != null)
 				{
-					MyT2 = Global.byte2texture(texData);
-					if(MyT2 != null)
+					texture = Global.byte2texture(texData);
+					if(texture != null)
 					{
 						if(ItemMat.ContainsKey(iconName))
 						{
@@ -381,11 +381,11 @@ public class TreasureDig : MonoBehaviour
 						}else
 						{
 							Material tmpMat = new Material(Item_Shader);
-							tmpMat.mainTexture = MyT2;
+							tmpMat.mainTexture = texture;
 							tmpItem.ItemTex.material = tmpMat;
 							ItemMat[iconName] = tmpMat;
 						}
-						MyT2 = null;
+						texture = null;
 					}
 					texData = null;
 				}
@@ -621,7 +621,7 @@ public class TreasureDig : MonoBehaviour
 		
 		byte[] texData;
 		string mIconFull = "";
-		Texture2D MyT2 = new Texture2D(4,4,Global.TextureFormatMode,false);
+		Texture2D texture = new Texture2D(4,4,Global.TextureFormatMode,false);
 		lock(Global.mInterClient.mItemDesp2)
 		{	
 			for (int i = Items.Count - 1; i >= 0; i--)
@@ -635,8 +635,8 @@ public class TreasureDig : MonoBehaviour
 					texData = Global.netload.LoadData(uri,1045);
 					if(texData != null)
 					{
-						MyT2 = Global.byte2texture(texData);
-						if(MyT2 != null)
+						texture = Global.byte2texture(texData);
+						if(texture != null)
 						{
 							if(ItemMat.ContainsKey(mIconFull))
 							{
@@ -644,11 +644,11 @@ public class TreasureDig : MonoBehaviour
 							}else
 							{
 								Material tmpMat = new Material(Item_Shader);
-								tmpMat.mainTexture = MyT2;
+								tmpMat.mainTexture = texture;
 								Items[i].ItemTex.material = tmpMat;
 								ItemMat[mIconFull] = tmpMat;
 							}
-							MyT2 = null;
+							texture = null;
 						}
 						texData = null;
 					}
@@ -675,7 +675,7 @@ public class TreasureDig : MonoBehaviour
 				isFound = true;
 				go.Pos = typeid;
 				Items.Add(go);
-				Texture2D MyT2 = new Texture2D(4, 4, Global.TextureFormatMode, false);
+				Texture2D texture = new Texture2D(4, 4, Global.TextureFormatMode, false);
 				byte[] texData;
 				string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeid].mIconID);
 				//物品标准
@@ -740,8 +740,8 @@ public class TreasureDig : MonoBehaviour
 				texData = Global.netload.LoadData(uri,1045);
 				if(texData != null)
 				{
-					MyT2 = Global.byte2texture(texData);
-					if(MyT2 != null)
+					texture = Global.byte2texture(texData);
+					if(texture != null)
 					{
 						if(ItemMat.ContainsKey(iconName))
 						{
@@ -749,11 +749,11 @@ public class TreasureDig : MonoBehaviour
 						}else
 						{
 							Material tmpMat = new Material(Item_Shader);
-							tmpMat.mainTexture = MyT2;
+							tmpMat.mainTexture = texture;
 							go.ItemTex.material = tmpMat;
 							ItemMat[iconName] = tmpMat;
 						}
-						MyT2 = null;
+						texture = null;
 					}
 					texData = null;
 				}
