@@ -475,8 +475,8 @@ public class TesewanfaPanel : MonoBehaviour
 		{
 			int iconID;
 			int.TryParse(reward_url, out iconID);
-			string TempIcon = "data/i/" + ToolsID2String.tran(iconID) + ".png";
-			item.AutoSetData(TempIcon, name, "0");
+			string iconPath = "data/i/" + ToolsID2String.tran(iconID) + ".png";
+			item.AutoSetData(iconPath, name, "0");
 		}
 	}
 
@@ -710,17 +710,17 @@ public class TesewanfaPanel : MonoBehaviour
 
 				if (rewards.Length > 1)
 				{
-					int IconsID = 0; 
-					int.TryParse(rewards[1], out IconsID);
-					string TempIcon = "data/i/" + ToolsID2String.tran(IconsID) + ".png";
-					item.AutoSetData(TempIcon, rewards[0], string.Empty);
+					int iconID = 0; 
+					int.TryParse(rewards[1], out iconID);
+					string iconPath = "data/i/" + ToolsID2String.tran(iconID) + ".png";
+					item.AutoSetData(iconPath, rewards[0], string.Empty);
 				}
 				else
 				{
-					int IconsID = 0;
-					int.TryParse(words[i], out IconsID);
-					string TempIcon = "data/i/" + ToolsID2String.tran(IconsID) + ".png";
-					item.AutoSetData(TempIcon, string.Empty, string.Empty);
+					int iconID = 0;
+					int.TryParse(words[i], out iconID);
+					string iconPath = "data/i/" + ToolsID2String.tran(iconID) + ".png";
+					item.AutoSetData(iconPath, string.Empty, string.Empty);
 				}
 			}
 		}
