@@ -339,10 +339,10 @@ public class EightDiagrams : MonoBehaviour
             timesec = 0;
             UpdateUI();
         }
-        int tempMinute = timesec / 60;
-        int tempSecond = timesec % 60;
-        leftMin.text = tempMinute.ToString();
-        leftSec.text = tempSecond.ToString();
+        int minutes = timesec / 60;
+        int seconds = timesec % 60;
+        leftMin.text = minutes.ToString();
+        leftSec.text = seconds.ToString();
     }
 
     /// <summary> 单次活动达到上限。 </summary>
@@ -357,11 +357,11 @@ public class EightDiagrams : MonoBehaviour
         diagramCenter.SetEnergyPoint(state.gouyuEnergyPoint);
 
         //计算时间
-        int tempAddColumn = state.leftTimeSec / period;
-        int tempAheadTime = state.leftTimeSec % period;
-        leftTimeSec = period - tempAheadTime;
+        int litCount = state.leftTimeSec / period;
+        int periodElapsed = state.leftTimeSec % period;
+        leftTimeSec = period - periodElapsed;
 
-        int len = tempAddColumn;
+        int len = litCount;
         if (len > 8)
         {//超过已有
             len = 8;
@@ -387,8 +387,8 @@ public class EightDiagrams : MonoBehaviour
             SetLeftTime(leftTimeSec);
         }
         lastState = state;
-        int tempIndex = (state.lastDiagramLoc + len + 1) % 8;
-        diagramName.GetComponent<UISprite>().spriteName = GetDiaStr(tempIndex);
+        int nextLoc = (state.lastDiagramLoc + len + 1) % 8;
+        diagramName.GetComponent<UISprite>().spriteName = GetDiaStr(nextLoc);
         loadingTip.SetActive(false);
     }
 
