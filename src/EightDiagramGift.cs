@@ -16,5 +16,5 @@ public class EightDiagramGift
     //图标在后台加载
     public bool bgLoad;
     //图标加载失败，放弃
-    public bool abandone;
+    public bool abandoned;
 }

@@ -408,7 +408,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 					textureList[i].geticon = true;
 				}
 				else{
-					textureList [i].abandone = true;
+					textureList [i].abandoned = true;
 				}
 			}
 		}
@@ -439,7 +439,7 @@ public class EightDiagramsMsg : MonoBehaviour {
 		for (int i = 0; i < list.Count; i++) {
 			if (!list[i].isContains)
 				continue;
-			if (list[i].abandone)
+			if (list[i].abandoned)
 				continue;
 			if (!list[i].geticon){
 				done = false;
