@@ -379,46 +379,46 @@ public class ActivityController : MonoBehaviour {
 		AddActivityIcon(addId.Dequeue());
 	}
 	
-	private void AddActivityIcon(int w){
+	private void AddActivityIcon(int winId){
 		if(isRemove){
-			addId.Enqueue(w);
+			addId.Enqueue(winId);
 			Invoke("InvokeAddIcon",0.1f);
 			return;	
 		}
 		int index = 0;
 		if(windowid.Count>0){
-			switch (w) {
+			switch (winId) {
 			case 120:
-				windowid.Insert(0,w);
+				windowid.Insert(0,winId);
 				index = 0;
 				break;
 			case 119:
 				if(windowid[0]==120){
-					windowid.Insert(1,w);
+					windowid.Insert(1,winId);
 					index = 1;
 				}else{
-					windowid.Insert(0,w);
+					windowid.Insert(0,winId);
 					index = 0;
 				}
 				break;
 			case 127:
 				if(windowid.Count>=2){
 					if(windowid[0]==120 && windowid[1]==119){
-						windowid.Insert(2,w);
+						windowid.Insert(2,winId);
 						index = 2;
 					}else if(windowid[0]==120 || windowid[0]==119){
-						windowid.Insert(1,w);
+						windowid.Insert(1,winId);
 						index = 1;
 					}else{
-						windowid.Insert(0,w);
+						windowid.Insert(0,winId);
 						index = 0;
 					}
 				}else{
 					if(windowid[0]==120 || windowid[0]==119){
-						windowid.Insert(1,w);
+						windowid.Insert(1,winId);
 						index = 1;
 					}else{
-						windowid.Insert(0,w);
+						windowid.Insert(0,winId);
 						index = 0;
 					}
 				}
@@ -447,19 +447,19 @@ public class ActivityController : MonoBehaviour {
 			case 201:
 			case 208:
 			case 301:
-				windowid.Add(w);
+				windowid.Add(winId);
 				index = windowid.Count-1;
 				break;
 				
 			}
 		}else{
-			windowid.Add(w);
+			windowid.Add(winId);
 			index = 0;
 		}
-		if (ItemButton.ContainsKey (w)) {
-			ItemButton[w].SetActive(true);
-			ActivityItemArr[w].SetName(mActivityList[w].ToString());
-			activityIcon.Add(ItemButton[w]);
+		if (ItemButton.ContainsKey (winId)) {
+			ItemButton[winId].SetActive(true);
+			ActivityItemArr[winId].SetName(mActivityList[winId].ToString());
+			activityIcon.Add(ItemButton[winId]);
 		}
 
 		RefreshIcon();
