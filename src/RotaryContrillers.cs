@@ -281,22 +281,22 @@ public class RotaryContrillers : MonoBehaviour {
 	
 	void RotaryPosHander(string str)
 	{
-		float _tmp = 0;
+		float angle = 0;
 		if(str == "Up")
 		{
 			switch(RotaryStatus)
 			{
 			case 1:
-				_tmp = RotaryPosCount(ButtonRotary_1.localEulerAngles.z,90);
-				ButtonRotary_2.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_1.localEulerAngles.z,90);
+				ButtonRotary_2.localEulerAngles = new Vector3(0,0,angle);
 				break;
 			case 2:
-				_tmp = RotaryPosCount(ButtonRotary_3.localEulerAngles.z,90);
-				ButtonRotary_1.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_3.localEulerAngles.z,90);
+				ButtonRotary_1.localEulerAngles = new Vector3(0,0,angle);
 				break;
 			case 3:
-				_tmp = RotaryPosCount(ButtonRotary_2.localEulerAngles.z,90);
-				ButtonRotary_3.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_2.localEulerAngles.z,90);
+				ButtonRotary_3.localEulerAngles = new Vector3(0,0,angle);
 				break;	
 			}
 		}
@@ -305,16 +305,16 @@ public class RotaryContrillers : MonoBehaviour {
 			switch(RotaryStatus)
 			{
 			case 1:
-				_tmp = RotaryPosCount(ButtonRotary_1.localEulerAngles.z,-90);
-				ButtonRotary_3.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_1.localEulerAngles.z,-90);
+				ButtonRotary_3.localEulerAngles = new Vector3(0,0,angle);
 				break;
 			case 2:
-				_tmp = RotaryPosCount(ButtonRotary_3.localEulerAngles.z,-90);
-				ButtonRotary_2.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_3.localEulerAngles.z,-90);
+				ButtonRotary_2.localEulerAngles = new Vector3(0,0,angle);
 				break;
 			case 3:
-				_tmp = RotaryPosCount(ButtonRotary_2.localEulerAngles.z,-90);
-				ButtonRotary_1.localEulerAngles = new Vector3(0,0,_tmp);
+				angle = RotaryPosCount(ButtonRotary_2.localEulerAngles.z,-90);
+				ButtonRotary_1.localEulerAngles = new Vector3(0,0,angle);
 				break;	
 			}
 		}
@@ -474,8 +474,8 @@ public class RotaryContrillers : MonoBehaviour {
 			x *= x;
 			float y = Mathf.Abs(ButtonTrans[i].transform.position.y - position.y);
 			y *= y;
-			float _tmp = Mathf.Sqrt(x + y);
-			if(_tmp < 0.1f)
+			float distance = Mathf.Sqrt(x + y);
+			if(distance < 0.1f)
 			{
 				if (Global.mInterClient.mItemDesp2.ContainsKey(_id))
 				{
@@ -492,21 +492,21 @@ public class RotaryContrillers : MonoBehaviour {
 				}
 				{
 					int number=0;
-					int ButtonPosMin = 10000;
+					int FlagMin = 10000;
 					for(int j =0;j<ButtonTrans.Count;j++)
 					{
 						if(ButtonTrans[j].ButtonID == _id)
 						{
-							if(ButtonTrans[j].ButtonFlag < ButtonPosMin)
+							if(ButtonTrans[j].ButtonFlag < FlagMin)
 							{
-								ButtonPosMin = ButtonTrans[j].ButtonFlag;
+								FlagMin = ButtonTrans[j].ButtonFlag;
 							}
 							number++;
 						}
 					} 
 					if(number > 2)
 					{
-						helper_removeButton(_id, i, ButtonPosMin);	
+						helper_removeButton(_id, i, FlagMin);	
 					}
 				}
 				break;
@@ -653,7 +653,7 @@ public class RotaryContrillers : MonoBehaviour {
 	{
 		WWW www = new WWW("file://" + GetConfigPath());
 		yield return www;
-		int _tmpa =0,_tmpb =0,_tmpc =0,_tmpd =0,_tmpe =0;
+		int id =0,type =0,pos =0,icon =0,flag =0;
 		if(www.error  != null)
 		{
 			Debug.Log("Error----> "+www.error);
@@ -661,21 +661,21 @@ public class RotaryContrillers : MonoBehaviour {
 			yield break;
 		}
 		{
-			string strXml = "";
+			string text = "";
 		
-			strXml = System.Text.Encoding.UTF8.GetString(www.bytes, 0, www.bytes.Length);
-			string[] s = strXml.Split(new char[1]{';'} ,System.StringSplitOptions.RemoveEmptyEntries);
+			text = System.Text.Encoding.UTF8.GetString(www.bytes, 0, www.bytes.Length);
+			string[] fields = text.Split(new char[1]{';'} ,System.StringSplitOptions.RemoveEmptyEntries);
 			
-			int _i = 0;
+			int offset = 0;
 			for(int i=0;i < ButtonTrans.Count;i++)
 			{
-				int.TryParse(s[_i],out _tmpa);
-				int.TryParse(s[_i+1],out _tmpb);
-				int.TryParse(s[_i+2],out _tmpc);
-				int.TryParse(s[_i+3],out _tmpd);
-				int.TryParse(s[_i+4],out _tmpe);
-				ButtonTrans[i].SetButton(_tmpa,_tmpb,_tmpc,_tmpd,_tmpe, false);
-				_i+=5;
+				int.TryParse(fields[offset],out id);
+				int.TryParse(fields[offset+1],out type);
+				int.TryParse(fields[offset+2],out pos);
+				int.TryParse(fields[offset+3],out icon);
+				int.TryParse(fields[offset+4],out flag);
+				ButtonTrans[i].SetButton(id,type,pos,icon,flag, false);
+				offset+=5;
 			}
 		}
 	}
@@ -733,7 +733,7 @@ public class RotaryContrillers : MonoBehaviour {
 	
 	
 	
-	public void ShowButtonSelect(int TargetID,int Flag,int Postiton = -1)
+	public void ShowButtonSelect(int TargetID,int Flag,int position = -1)
 	{
 		for(int i = ButtonTrans.Count - ReadyEffectArr.Count,j = 0;j < i;j++)
 		{
@@ -778,11 +778,11 @@ public class RotaryContrillers : MonoBehaviour {
 		{
 			RotaryPanel_UIPanel.startingRenderQueue = mUIMsgReceive.EquipPanelObj.mGrayPanel.startingRenderQueue + 10;
 		}
-		if(Postiton != -1)
+		if(position != -1)
 		{
-			if(Global.mInterClient.mMainCharacter.mItems.ContainsKey(Postiton))
+			if(Global.mInterClient.mMainCharacter.mItems.ContainsKey(position))
 			{
-				mReadyTargetItem = (InterMsg.InterItem)Global.mInterClient.mMainCharacter.mItems[Postiton];
+				mReadyTargetItem = (InterMsg.InterItem)Global.mInterClient.mMainCharacter.mItems[position];
 			}
 		}
 		ReadyTargetID = TargetID;
@@ -812,7 +812,7 @@ public class RotaryContrillers : MonoBehaviour {
 			byte[] Icon_byte = Global.netload.LoadData(url, 3330);
 			if(Icon_byte != null)
 			{
-				Texture2D _tex = (Texture2D)Global.byte2texture(Icon_byte);
+				Texture2D _tex = Global.byte2texture(Icon_byte);
 				if(_tex != null)
 				{
 					material.SetTexture("_MainTex",_tex);
