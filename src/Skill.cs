@@ -234,11 +234,11 @@ public class Skill : MonoBehaviour
                     tSkillInfo.mIsActive = true;
                     tSkillInfo.mCurCD = SkillParam.data[i, 2];
 
-                    tSkillInfo.mMaxExp = get_skill_max_Exp((int)tSkillInfo.mSkillID, tSkillInfo.mSkillLevel);
+                    tSkillInfo.mMaxExp = get_skill_max_Exp(tSkillInfo.mSkillID, tSkillInfo.mSkillLevel);
 
                     if (mInterSkill.mLevel > 1)
                     {
-                        tSkillInfo.mCurLevel = get_skill_need_level((int)tSkillInfo.mSkillID, tSkillInfo.mSkillLevel);
+                        tSkillInfo.mCurLevel = get_skill_need_level(tSkillInfo.mSkillID, tSkillInfo.mSkillLevel);
                     }
                 }
                 else
@@ -618,23 +618,23 @@ public class Skill : MonoBehaviour
     }
     public void removeRotaryButton(int id)
     {
-        int RotaryCoun = 0;
-        int FlagMonster = 10000;
+        int RotaryCount = 0;
+        int FlagMin = 10000;
         for (int k = 0; k < _UIMsgReceive.Rotary.ButtonTrans.Count; k++)
         {
             if (_UIMsgReceive.Rotary.ButtonTrans[k].ButtonID == id)
             {
-                if (_UIMsgReceive.Rotary.ButtonTrans[k].ButtonFlag < FlagMonster)
+                if (_UIMsgReceive.Rotary.ButtonTrans[k].ButtonFlag < FlagMin)
                 {
-                    FlagMonster = _UIMsgReceive.Rotary.ButtonTrans[k].ButtonFlag;
+                    FlagMin = _UIMsgReceive.Rotary.ButtonTrans[k].ButtonFlag;
                 }
-                RotaryCoun++;
+                RotaryCount++;
             }
         }
 
-        if (RotaryCoun > 2)
+        if (RotaryCount > 2)
         {
-            _UIMsgReceive.Rotary.helper_removeButton(id, -1, FlagMonster);
+            _UIMsgReceive.Rotary.helper_removeButton(id, -1, FlagMin);
         }
 
         for (int i = 0; i < this.ItemArr.Count; i++)
@@ -649,9 +649,9 @@ public class Skill : MonoBehaviour
                         if (Global.mInterClient.mMainCharacter.mSkills.ContainsKey(id))
                         {
                             //启动“ 非战斗策略 ”
-                            InterSkill task =
+                            InterSkill skill =
                                 (InterSkill)Global.mInterClient.mMainCharacter.mSkills[id];
-                            if (task != null && task.mParam1 == 0)
+                            if (skill != null && skill.mParam1 == 0)
                             {
                                 Global.mInterClient.UseSkill(id, 0, 0, Global.mInterClient.mMainCharacter.mID, 0);
                             }
