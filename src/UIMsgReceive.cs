@@ -287,10 +287,10 @@ public partial class UIMsgReceive : MonoBehaviour
     public ConfirmWindow confirmWindow;
     //新功能提示
     public NewFunctionTipsSpecial mNewFunctionTipsSpecial;
-    private System.Collections.Generic.List<GameObject> mTSTIPSList = new System.Collections.Generic.List<GameObject>();
-    private System.Collections.Generic.List<Vector3> mTSTIPSPositionList = new System.Collections.Generic.List<Vector3>();
+    private List<GameObject> mTSTIPSList = new List<GameObject>();
+    private List<Vector3> mTSTIPSPositionList = new List<Vector3>();
     //飘字-实际TIP数量
-    public System.Collections.Generic.List<int> TipsNum = new System.Collections.Generic.List<int>();
+    public List<int> TipsNum = new List<int>();
 
     //交互切换状态
     public int UIPanelState = 0;
@@ -680,7 +680,7 @@ public partial class UIMsgReceive : MonoBehaviour
         if (PlayerPrefs.GetFloat("GameCameraSize") > 0.7f ||
             PlayerPrefs.GetFloat("GameCameraSize") < 0.2f)
         {
-            Camera.main.orthographicSize = 0.5f / (float)(Screen.height / 7f / 80f);
+            Camera.main.orthographicSize = 0.5f / (Screen.height / 7f / 80f);
             Camera.main.orthographicSize = Camera.main.orthographicSize > 0.7f ? 0.7f : Camera.main.orthographicSize;
             Camera.main.orthographicSize = Camera.main.orthographicSize < 0.2f ? 0.2f : Camera.main.orthographicSize;
             PlayerPrefs.SetFloat("GameCameraSize", Camera.main.orthographicSize);
@@ -699,9 +699,9 @@ public partial class UIMsgReceive : MonoBehaviour
         DisplayMap.mUseNPCLast = PlayerPrefs.GetInt("oneNPC_flag") == 1;
         DisplayMap.mUsePlayerLast = PlayerPrefs.GetInt("onePlayer_flag") == 1;
         DisplayMap.mShowPlayerNum = PlayerPrefs.GetInt("show_player_num", 20);
-        AfAssetLoader script = GameObject.Find("AF_Recieve").GetComponent<AfAssetLoader>();
-        _clearJob = new ClearJob(script.ClearJob);
-        _addJob = new AddJob(script.AddAssetJobs);
+        AfAssetLoader assetLoader = GameObject.Find("AF_Recieve").GetComponent<AfAssetLoader>();
+        _clearJob = new ClearJob(assetLoader.ClearJob);
+        _addJob = new AddJob(assetLoader.AddAssetJobs);
         JiaZai.SetActive(false);
 
         
@@ -716,7 +716,7 @@ public partial class UIMsgReceive : MonoBehaviour
         //加载本地email信息
         if (Global.mInterClient != null && Global.mInterClient.mMainCharacter != null)
         {
-            string path = InterSource.StaticData.SavePath + "/cache/data/email/" + ((InterGhost)Global.mInterClient.mMainCharacter).mName + ".txt";
+            string path = InterSource.StaticData.SavePath + "/cache/data/email/" + Global.mInterClient.mMainCharacter.mName + ".txt";
             if (File.Exists(path))
             {
                 string values = Encoding.UTF8.GetString(Global.ReadBytes(path));
@@ -852,9 +852,9 @@ public partial class UIMsgReceive : MonoBehaviour
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(content.Replace("\uFEFF<?xml version=\"1.0\" encoding=\"UTF-8\"?>", string.Empty));
             XmlNodeList nodeList = (Global.SelectNodeFromXmlDocument(xmlDoc, "Root")).ChildNodes;
-            foreach (XmlNode node1 in nodeList)
+            foreach (XmlNode node in nodeList)
             {
-                switch (node1.Name)
+                switch (node.Name)
                 {
                 }
             }
