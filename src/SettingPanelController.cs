@@ -44,7 +44,7 @@ public class SettingPanelController : MonoBehaviour {
     {
         _hookPanel = HookPanel.GetComponent<HookPanel>();
         UISettingPanel.SetActive(true);
-        mState = 1;
+        mState = SettingState.UI;
         HookPanel.SetActive(false);
         EffectSettingPanel.SetActive(false);
         MusicSettingPanel.SetActive(false);
