@@ -102,10 +102,10 @@ public class Trumpet : MonoBehaviour {
         }
         if (animCur > sleep)
         {
-            Vector3 ttt = chatText.transform.localPosition;
-            if (chatText.label.width + ttt.x > (innerPanel.baseClipRegion.z * 0.5f + innerPanel.baseClipRegion.x))
+            Vector3 textPos = chatText.transform.localPosition;
+            if (chatText.label.width + textPos.x > (innerPanel.baseClipRegion.z * 0.5f + innerPanel.baseClipRegion.x))
             {
-                chatText.transform.localPosition = new Vector3(ttt.x - speed * Time.fixedDeltaTime, ttt.y, ttt.z);
+                chatText.transform.localPosition = new Vector3(textPos.x - speed * Time.fixedDeltaTime, textPos.y, textPos.z);
             }
         }
 	}
