@@ -24,8 +24,7 @@ public class TaskTips : MonoBehaviour {//任务提示
 
     public void AddTaskTips(object msg) 
     {
-        string Mes = (string)msg;
-        TaskLabel.text = TipStringHander(Mes);
+        TaskLabel.text = TipStringHander((string)msg);
 
         TweenAlpha tween = UITweener.Begin<TweenAlpha>(gameObject, 0.25f);
         tween.from = 0;
