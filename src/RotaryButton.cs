@@ -721,10 +721,10 @@ public class RotaryButton : MonoBehaviour
             case 1283:
                 path = "data/s/skill" + _id + ImageFormat;
 
-                byte[] iconhHandle = Global.netload.LoadData(path, 3330);
-                if (iconhHandle != null)
+                byte[] iconData = Global.netload.LoadData(path, 3330);
+                if (iconData != null)
                 {
-                    tex = Global.byte2texture(iconhHandle);
+                    tex = Global.byte2texture(iconData);
                 }
                 else
                 {
@@ -752,11 +752,11 @@ public class RotaryButton : MonoBehaviour
                 break;
             case 1027:
                 path = "data/i/" + ToolsID2String.tran(IconID) + ".png";
-                iconhHandle = Global.netload.LoadData(path, 3330);
+                iconData = Global.netload.LoadData(path, 3330);
 
-                if (iconhHandle != null)
+                if (iconData != null)
                 {
-                    tex = Global.byte2texture(iconhHandle);
+                    tex = Global.byte2texture(iconData);
                 }
                 else
                     return;
