@@ -345,12 +345,12 @@ public partial class UIMsgReceive
         switch ((string)talk["window"])
         {
             case "rchd"://活动红点 "窗口id_数量:…"
-                foreach (string w in text.Split(':'))
+                foreach (string entry in text.Split(':'))
                 {
-                    int win = int.Parse(w.Split('_')[0]);
-                    _disposeFlag[win] = 1;
-                    _activityNum[win] = int.Parse(w.Split('_')[1]);
-                    if (ActivityPanel != null && ActivityPanel.activeSelf) _activityController.AddNewFlag(win);
+                    int window = int.Parse(entry.Split('_')[0]);
+                    _disposeFlag[window] = 1;
+                    _activityNum[window] = int.Parse(entry.Split('_')[1]);
+                    if (ActivityPanel != null && ActivityPanel.activeSelf) _activityController.AddNewFlag(window);
                 }
                 littleMap.SetActivityParam();
                 break;
@@ -574,10 +574,10 @@ public partial class UIMsgReceive
 
     static void Mute(List<AudioSource> music, bool off)
     {
-        foreach (AudioSource m in music)
+        foreach (AudioSource source in music)
         {
-            m.volume = off ? 0 : 1;
-            m.enabled = !off;
+            source.volume = off ? 0 : 1;
+            source.enabled = !off;
         }
     }
 
