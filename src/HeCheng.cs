@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class HeCheng : MonoBehaviour {
 	public int ShowItemByType = 0;
@@ -21,14 +22,14 @@ public class HeCheng : MonoBehaviour {
 	public GameObject UnloadLuck;
 	public GameObject AutoBuyTip;
 	public GameObject LoadingRound;
-	public System.Collections.Generic.List<GameObject> TeXiao_Bao = new System.Collections.Generic.List<GameObject>();
-	public System.Collections.Generic.List<GameObject> TeXiao_He = new System.Collections.Generic.List<GameObject>();
-	public System.Collections.Generic.List<UITexture> ItemTex = new System.Collections.Generic.List<UITexture>();
-	public System.Collections.Generic.List<UISprite> LuckKuang = new System.Collections.Generic.List<UISprite>();
-	public System.Collections.Generic.List<AudioSource> Sound = new System.Collections.Generic.List<AudioSource>();
-	public System.Collections.Generic.List<int> SendPostion;
-	public System.Collections.Generic.List<int> FusionData = new System.Collections.Generic.List<int>();
-	public System.Collections.Generic.List<UISprite> mItemSprite = new System.Collections.Generic.List<UISprite>();
+	public List<GameObject> TeXiao_Bao = new List<GameObject>();
+	public List<GameObject> TeXiao_He = new List<GameObject>();
+	public List<UITexture> ItemTex = new List<UITexture>();
+	public List<UISprite> LuckKuang = new List<UISprite>();
+	public List<AudioSource> Sound = new List<AudioSource>();
+	public List<int> SendPostion;
+	public List<int> FusionData = new List<int>();
+	public List<UISprite> mItemSprite = new List<UISprite>();
 	public HCRaw SelectedLuckItem = new HCRaw();
 	public HCRaw SelectedItem = new HCRaw();
 	public bool isSmallLuck = true;
@@ -48,19 +49,19 @@ public class HeCheng : MonoBehaviour {
 	private int AddPercent = 0;
 	private int AddIndex = 0;
 	private int AllLuckShowState = 0;
-	private System.Collections.Generic.Dictionary<int,Texture> AllItemTex = new System.Collections.Generic.Dictionary<int, Texture>();
-	private System.Collections.Generic.Dictionary<int,int> LuckNum = new System.Collections.Generic.Dictionary<int, int>();
-	private System.Collections.Generic.Dictionary<int,int> StoneNum = new System.Collections.Generic.Dictionary<int, int>();
-	private System.Collections.Generic.Dictionary<int,int> FeatherNum = new System.Collections.Generic.Dictionary<int, int>();
-	private System.Collections.Generic.Dictionary<int,int> GemNum = new System.Collections.Generic.Dictionary<int, int>();
-	private System.Collections.Generic.Dictionary<int,int> GemChipNum = new System.Collections.Generic.Dictionary<int, int>();
-	private System.Collections.Generic.Dictionary<int,LuckyItems> AllmLuckInBag = new System.Collections.Generic.Dictionary<int, LuckyItems>();
-	private System.Collections.Generic.Dictionary<int,Stones> AllmStoneInBag = new System.Collections.Generic.Dictionary<int, Stones>();
-	private System.Collections.Generic.Dictionary<int,Feathers> AllmFeatherInBag = new System.Collections.Generic.Dictionary<int, Feathers>();
-	private System.Collections.Generic.Dictionary<int,GemChips> AllmGemChipInBag = new System.Collections.Generic.Dictionary<int, GemChips>();
-	private System.Collections.Generic.Dictionary<int,Gems> AllmGemInBag = new System.Collections.Generic.Dictionary<int, Gems>();
-	private System.Collections.Generic.Dictionary<int,HCRaw> AllShowLucks = new System.Collections.Generic.Dictionary<int, HCRaw>();
-	private System.Collections.Generic.Dictionary<int,HCRaw> AllShowItems = new System.Collections.Generic.Dictionary<int, HCRaw>();
+	private Dictionary<int,Texture> AllItemTex = new Dictionary<int, Texture>();
+	private Dictionary<int,int> LuckNum = new Dictionary<int, int>();
+	private Dictionary<int,int> StoneNum = new Dictionary<int, int>();
+	private Dictionary<int,int> FeatherNum = new Dictionary<int, int>();
+	private Dictionary<int,int> GemNum = new Dictionary<int, int>();
+	private Dictionary<int,int> GemChipNum = new Dictionary<int, int>();
+	private Dictionary<int,LuckyItems> AllmLuckInBag = new Dictionary<int, LuckyItems>();
+	private Dictionary<int,Stones> AllmStoneInBag = new Dictionary<int, Stones>();
+	private Dictionary<int,Feathers> AllmFeatherInBag = new Dictionary<int, Feathers>();
+	private Dictionary<int,GemChips> AllmGemChipInBag = new Dictionary<int, GemChips>();
+	private Dictionary<int,Gems> AllmGemInBag = new Dictionary<int, Gems>();
+	private Dictionary<int,HCRaw> AllShowLucks = new Dictionary<int, HCRaw>();
+	private Dictionary<int,HCRaw> AllShowItems = new Dictionary<int, HCRaw>();
 	
 //---------------------------------------- 初始化 ------------------------------------
 
@@ -265,8 +266,8 @@ public class HeCheng : MonoBehaviour {
 	
 	private void UseBindFirst(int Type, int TypeID)
 	{
-			System.Collections.Generic.List<int> BindPos = new System.Collections.Generic.List<int>();
-			System.Collections.Generic.List<int> UnbindPos = new System.Collections.Generic.List<int>();
+			List<int> BindPos = new List<int>();
+			List<int> UnbindPos = new List<int>();
 			switch(Type)
 			{
 				case 1 : 
@@ -660,7 +661,7 @@ public class HeCheng : MonoBehaviour {
 						}
 						else
 						{
-							System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+							Dictionary<string, object> temp = new Dictionary<string, object>();
 							temp.Add("Key", TypeID);
 							temp.Add("mLuck", hc.ItemTex);
 							StartCoroutine("RefreshLuck", temp);
@@ -684,7 +685,7 @@ public class HeCheng : MonoBehaviour {
 				if(!IsLoad)
 				{
 					Global.mInterClient.GetItemDesp(TypeID, string.Empty);
-					System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+					Dictionary<string, object> temp = new Dictionary<string, object>();
 					temp.Add("typeid", TypeID);
 					temp.Add("mItem", hc);
 					StartCoroutine("UpdataLuckDef", temp);
@@ -782,7 +783,7 @@ public class HeCheng : MonoBehaviour {
 	
 	void RefreshShowStone()
 	{
-		System.Collections.Generic.List<int> Keys = new System.Collections.Generic.List<int>(AllShowItems.Keys);
+		List<int> Keys = new List<int>(AllShowItems.Keys);
 		for(int i = 0; i < Keys.Count; i++)
 		{
 			if(Keys[i]>12001 && Keys[i]< 12001+FusionData[3])
@@ -898,7 +899,7 @@ public class HeCheng : MonoBehaviour {
 				{
 					hc.ItemTex.mainTexture = AllItemTex[i+1];
 				}else{
-					System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+					Dictionary<string, object> temp = new Dictionary<string, object>();
 					temp.Add("Key", i+1);
 					temp.Add("mItem", hc);
 					StartCoroutine("RefreshTex", temp);
@@ -956,7 +957,7 @@ public class HeCheng : MonoBehaviour {
 
 	void RefreshShowFeather()
 	{
-		System.Collections.Generic.List<int> Keys = new System.Collections.Generic.List<int>(AllShowItems.Keys);
+		List<int> Keys = new List<int>(AllShowItems.Keys);
 		for(int i = 0; i < Keys.Count; i++)
 		{
 			if(Keys[i]>10846 && Keys[i]< 10846 +FusionData[4])
@@ -1072,7 +1073,7 @@ public class HeCheng : MonoBehaviour {
 				{
 					hc.ItemTex.mainTexture = AllItemTex[i+1];
 				}else{
-					System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+					Dictionary<string, object> temp = new Dictionary<string, object>();
 					temp.Add("Key", i+1);
 					temp.Add("mItem", hc);
 					StartCoroutine("RefreshTex", temp);
@@ -1264,7 +1265,7 @@ public class HeCheng : MonoBehaviour {
 						{
 							hc.ItemTex.mainTexture = AllItemTex[130000+i*100];
 						}else{
-							System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+							Dictionary<string, object> temp = new Dictionary<string, object>();
 							temp.Add("Key", 130000+i*100);
 							temp.Add("mItem", hc);
 							StartCoroutine("RefreshTex", temp);
@@ -1346,7 +1347,7 @@ public class HeCheng : MonoBehaviour {
 	
 	void RefreshShowGem()
 	{
-		System.Collections.Generic.List<int> Keys = new System.Collections.Generic.List<int>(AllShowItems.Keys);
+		List<int> Keys = new List<int>(AllShowItems.Keys);
 		for(int i = 0; i < Keys.Count; i++)
 		{
 			if(Keys[i]/10000 == 13 && (Keys[i] - 130000)%100 != 0)
@@ -1489,7 +1490,7 @@ public class HeCheng : MonoBehaviour {
 					{
 						hc.ItemTex.mainTexture = AllItemTex[i+1];
 					}else{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", i+1);
 						temp.Add("mItem", hc);
 						StartCoroutine("RefreshTex", temp);
@@ -1647,7 +1648,7 @@ public class HeCheng : MonoBehaviour {
 					{
 						hc.ItemTex.mainTexture = AllItemTex[i+1];
 					}else{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", i+1);
 						temp.Add("mItem", hc);
 						StartCoroutine("RefreshTex", temp);
@@ -1762,7 +1763,7 @@ public class HeCheng : MonoBehaviour {
 					{
 						hc.ItemTex.mainTexture = AllItemTex[i+1];
 					}else{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", i+1);
 						temp.Add("mItem", hc);
 						StartCoroutine("RefreshTex", temp);
@@ -1907,7 +1908,7 @@ public class HeCheng : MonoBehaviour {
 					{
 						hc.ItemTex.mainTexture = AllItemTex[130000+i*100];
 					}else{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", 130000+i*100);
 						temp.Add("mItem", hc);
 						StartCoroutine("RefreshTex", temp);
@@ -2049,7 +2050,7 @@ public class HeCheng : MonoBehaviour {
 					{
 						hc.ItemTex.mainTexture = AllItemTex[i+1];
 					}else{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", i+1);
 						temp.Add("mItem", hc);
 						StartCoroutine("RefreshTex", temp);
@@ -2070,7 +2071,7 @@ public class HeCheng : MonoBehaviour {
 	
 	private void ReSetTex(object obj)
 	{
-		System.Collections.Generic.Dictionary<string, object> tmp = (System.Collections.Generic.Dictionary<string, object>)obj;
+		Dictionary<string, object> tmp = (Dictionary<string, object>)obj;
 		int typeid = (int)tmp["Key"];
 		HCRaw hc = (HCRaw)tmp["mItem"];
 		if(AllItemTex.ContainsKey(typeid) && AllItemTex[typeid]!=null)
@@ -2079,7 +2080,7 @@ public class HeCheng : MonoBehaviour {
 		}
 		else
 		{
-			System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+			Dictionary<string, object> temp = new Dictionary<string, object>();
 			temp.Add("Key", typeid);
 			temp.Add("mItem", hc);
 			StartCoroutine("RefreshTex", temp);
@@ -2094,7 +2095,7 @@ public class HeCheng : MonoBehaviour {
 	
 	private void ReSetLuck(object obj)
 	{
-		System.Collections.Generic.Dictionary<string, object> tmp = (System.Collections.Generic.Dictionary<string, object>)obj;
+		Dictionary<string, object> tmp = (Dictionary<string, object>)obj;
 		int typeid = (int)tmp["Key"];
 		UITexture mLuck = (UITexture)tmp["mLuck"];
 		if(AllItemTex.ContainsKey(typeid) && AllItemTex[typeid]!=null)
@@ -2104,7 +2105,7 @@ public class HeCheng : MonoBehaviour {
 		}
 		else
 		{
-			System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+			Dictionary<string, object> temp = new Dictionary<string, object>();
 			temp.Add("Key", typeid);
 			temp.Add("mLuck", mLuck);
 			StartCoroutine("RefreshLuck", temp);
@@ -2145,7 +2146,7 @@ public class HeCheng : MonoBehaviour {
 			else
 			{
 				Global.mInterClient.GetItemDesp(TypeID, string.Empty);
-				System.Collections.Generic.Dictionary<string, int> temp = new System.Collections.Generic.Dictionary<string, int>();
+				Dictionary<string, int> temp = new Dictionary<string, int>();
 				temp.Add("typeid", TypeID);
 				StartCoroutine("UpdataInterDef", temp);
 			}
@@ -2160,7 +2161,7 @@ public class HeCheng : MonoBehaviour {
 	
 	private void RefreshItemDef(object tmp)
 	{
-		System.Collections.Generic.Dictionary<string, int> tmp_dic = (System.Collections.Generic.Dictionary<string, int>)tmp;
+		Dictionary<string, int> tmp_dic = (Dictionary<string, int>)tmp;
 		int TypeID = tmp_dic["typeid"];
 		lock(Global.mInterClient.mItemDesp2)
 		{
@@ -2194,7 +2195,7 @@ public class HeCheng : MonoBehaviour {
 			else
 			{
 				Global.mInterClient.GetItemDesp(TypeID, string.Empty);
-				tmp_dic = new System.Collections.Generic.Dictionary<string,int>();
+				tmp_dic = new Dictionary<string,int>();
 				tmp_dic.Add("typeid", TypeID);
 				StartCoroutine("UpdataInterDef", tmp_dic);
 			}
@@ -2203,7 +2204,7 @@ public class HeCheng : MonoBehaviour {
 	
 	public void Update_ItemIcon(string url)
 	{
-		System.Collections.Generic.List<int> Keys = new System.Collections.Generic.List<int>(AllItemTex.Keys);
+		List<int> Keys = new List<int>(AllItemTex.Keys);
 		for(int i = 0; i < Keys.Count; i++)
 		{
 			if(Global.mInterClient.mItemDesp2.ContainsKey(Keys[i]))
@@ -2244,7 +2245,7 @@ public class HeCheng : MonoBehaviour {
 	
 	private void RefreshLuckDef(object tmp)
 	{
-		System.Collections.Generic.Dictionary<string, object> tmp_dic = (System.Collections.Generic.Dictionary<string, object>)tmp;
+		Dictionary<string, object> tmp_dic = (Dictionary<string, object>)tmp;
 		int TypeID = (int)tmp_dic["typeid"];
 		HCRaw hc = (HCRaw)tmp_dic["mItem"];
 		bool IsLoad = false;
@@ -2284,7 +2285,7 @@ public class HeCheng : MonoBehaviour {
 					}
 					else
 					{
-						System.Collections.Generic.Dictionary<string, object> temp = new System.Collections.Generic.Dictionary<string, object>();
+						Dictionary<string, object> temp = new Dictionary<string, object>();
 						temp.Add("Key", TypeID);
 						temp.Add("mLuck", hc.ItemTex);
 						StartCoroutine("RefreshLuck", temp);
@@ -2308,7 +2309,7 @@ public class HeCheng : MonoBehaviour {
 			if(!IsLoad)
 			{
 				Global.mInterClient.GetItemDesp(TypeID, string.Empty);
-				tmp_dic = new System.Collections.Generic.Dictionary<string, object>();
+				tmp_dic = new Dictionary<string, object>();
 				tmp_dic.Add("typeid", TypeID);
 				tmp_dic.Add("mItem", hc);
 				StartCoroutine("UpdataLuckDef", tmp_dic);
@@ -2364,7 +2365,7 @@ public class HeCheng : MonoBehaviour {
 	
 	private void AutoLuckCount()
 	{
-		System.Collections.Generic.List<int> LuckValue = new System.Collections.Generic.List<int>();
+		List<int> LuckValue = new List<int>();
 		foreach(int i in AllShowLucks.Keys)
 		{
 			LuckValue.Add(AllShowLucks[i].AddSuccess);
