@@ -2123,8 +2123,8 @@ public class HeCheng : MonoBehaviour {
 					AllItemTex.Add(TypeID, null);
 				}
 				string IconUrl = ToolsID2String.tran(Global.mInterClient.mItemDesp2[TypeID].mIconID);
-				string username = "data/i/" + IconUrl + ".png";
-				byte[] temp = Global.netload.LoadData(username, 1042);
+				string iconPath = "data/i/" + IconUrl + ".png";
+				byte[] temp = Global.netload.LoadData(iconPath, 1042);
 				if(temp != null)
 				{
 					Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2172,8 +2172,8 @@ public class HeCheng : MonoBehaviour {
 					AllItemTex.Add(TypeID, null);
 				}
 				string IconUrl = ToolsID2String.tran(Global.mInterClient.mItemDesp2[TypeID].mIconID);
-				string username = "data/i/" + IconUrl + ".png";
-				byte[] temp = Global.netload.LoadData(username, 1042);
+				string iconPath = "data/i/" + IconUrl + ".png";
+				byte[] temp = Global.netload.LoadData(iconPath, 1042);
 				if(temp != null)
 				{
 					Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2211,10 +2211,10 @@ public class HeCheng : MonoBehaviour {
 			{
 				InterMsg.InterItemDef ii = Global.mInterClient.mItemDesp2[Keys[i]];
 				string IconUrl = ToolsID2String.tran(ii.mIconID);
-				string username = "data/i/" + IconUrl + ".png";
-				if(username == url)
+				string iconPath = "data/i/" + IconUrl + ".png";
+				if(iconPath == url)
 				{
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2343,16 +2343,16 @@ public class HeCheng : MonoBehaviour {
 			}
 			if(config.SongShen)
 			{
-				_UIMsgReceive.confirmWindow.Init("[FFFF00]选中后系统将自动花费金币购买相应幸运符[-]", DigoutResult);
+				_UIMsgReceive.confirmWindow.Init("[FFFF00]选中后系统将自动花费金币购买相应幸运符[-]", AutoBuyLuckResult);
 			}
 			else
 			{
-				_UIMsgReceive.confirmWindow.Init("[FFFF00]选中后系统将自动花费元宝购买相应幸运符[-]", DigoutResult);
+				_UIMsgReceive.confirmWindow.Init("[FFFF00]选中后系统将自动花费元宝购买相应幸运符[-]", AutoBuyLuckResult);
 			}
 		}
 	}
 	
-	public void DigoutResult(bool result) {
+	public void AutoBuyLuckResult(bool result) {
 		PlaySound();
 		if(result)
 		{
@@ -2675,7 +2675,7 @@ public class HeCheng : MonoBehaviour {
 			{
 				if(Global.mInterClient.mMainCharacter.mItems.ContainsKey(i))
 				{
-					InterMsg.InterItem it = (InterMsg.InterItem)Global.mInterClient.mMainCharacter.mItems[i];
+					InterMsg.InterItem it = Global.mInterClient.mMainCharacter.mItems[i];
 					if(it.mSubType == 201)
 					{
 						AddItem(5, it);
@@ -2765,8 +2765,8 @@ public class HeCheng : MonoBehaviour {
 				{
 					InterMsg.InterItemDef iid = Global.mInterClient.mItemDesp2[it.mTypeID];
 					string IconUrl = ToolsID2String.tran(iid.mIconID);
-					string username = "data/i/" + IconUrl + ".png";
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					string iconPath = "data/i/" + IconUrl + ".png";
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2804,8 +2804,8 @@ public class HeCheng : MonoBehaviour {
 				{
 					InterMsg.InterItemDef iid = Global.mInterClient.mItemDesp2[it.mTypeID];
 					string IconUrl = ToolsID2String.tran(iid.mIconID);
-					string username = "data/i/" + IconUrl + ".png";
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					string iconPath = "data/i/" + IconUrl + ".png";
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2844,8 +2844,8 @@ public class HeCheng : MonoBehaviour {
 				{
 					InterMsg.InterItemDef iid = Global.mInterClient.mItemDesp2[it.mTypeID];
 					string IconUrl = ToolsID2String.tran(iid.mIconID);
-					string username = "data/i/" + IconUrl + ".png";
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					string iconPath = "data/i/" + IconUrl + ".png";
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2882,8 +2882,8 @@ public class HeCheng : MonoBehaviour {
 				{
 					InterMsg.InterItemDef iid = Global.mInterClient.mItemDesp2[it.mTypeID];
 					string IconUrl = ToolsID2String.tran(iid.mIconID);
-					string username = "data/i/" + IconUrl + ".png";
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					string iconPath = "data/i/" + IconUrl + ".png";
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
@@ -2921,8 +2921,8 @@ public class HeCheng : MonoBehaviour {
 					InterMsg.InterItemDef iid = Global.mInterClient.mItemDesp2[it.mTypeID];
 					li.AddLuckPoint = iid.mLuck;
 					string IconUrl = ToolsID2String.tran(iid.mIconID);
-					string username = "data/i/" + IconUrl + ".png";
-					byte[] temp = Global.netload.LoadData(username, 1042);
+					string iconPath = "data/i/" + IconUrl + ".png";
+					byte[] temp = Global.netload.LoadData(iconPath, 1042);
 					if(temp != null)
 					{
 						Texture2D tex = new Texture2D(4, 4, Global.TextureFormatMode, false);
