@@ -263,7 +263,7 @@ public class Medal : MonoBehaviour
 
         if (Global.mInterClient.mItemDesp2.ContainsKey(typeID))
         {
-            InterMsg.InterItemDef thisInterItemDef = Global.mInterClient.mItemDesp2[typeID];
+            InterItemDef thisInterItemDef = Global.mInterClient.mItemDesp2[typeID];
             switch (type)
             {
                 case 1:
@@ -447,10 +447,10 @@ public class Medal : MonoBehaviour
         }
         if (mMedalDataList[typeid].mBestTypeID > 0)
         {          
-            InterMsg.InterItemDef thisInterItemDef1 = Global.mInterClient.mItemDesp2[mMedalDataList[typeid].mBestTypeID];
-            if (thisInterItemDef1.mDoAction - 7000 > 0)
+            InterItemDef bestItemDef = Global.mInterClient.mItemDesp2[mMedalDataList[typeid].mBestTypeID];
+            if (bestItemDef.mDoAction - 7000 > 0)
             {
-              mMedalTips2.text = thisInterItemDef1.mDoAction - 7000 + "%";
+              mMedalTips2.text = bestItemDef.mDoAction - 7000 + "%";
               mMedalTipsObj.SetActive(true);
             }
             else
@@ -458,8 +458,8 @@ public class Medal : MonoBehaviour
                 mMedalTips2.text = string.Empty;
                 mMedalTipsObj.SetActive(false);
             }
-            mMedalPower.text = thisInterItemDef1.mComatEffectiveness.ToString();
-            mIconUpdateBestIconID = thisInterItemDef1.mIconID;
+            mMedalPower.text = bestItemDef.mComatEffectiveness.ToString();
+            mIconUpdateBestIconID = bestItemDef.mIconID;
 		     string HttpUrl = @"data/i/" + ToolsID2String.tran(mIconUpdateBestIconID) + ImageFormat;
 		    byte[] iconBytes= Global.netload.LoadData(HttpUrl, 6914);
 		    if(iconBytes != null)
@@ -508,26 +508,26 @@ public class Medal : MonoBehaviour
 	
 	IEnumerator SliderMove(float param)
     {
-        float dic = 0;
+        float step = 0;
         if (param - mMedalListSlider.value > 0)
         {
-            dic = 0.02f;
+            step = 0.02f;
         }
         else
         {
-            dic = -0.02f;
+            step = -0.02f;
         }
         bool moveing = true;
         while (moveing)
         {
-            if (Mathf.Abs(param - mMedalListSlider.value) < Mathf.Abs(dic))
+            if (Mathf.Abs(param - mMedalListSlider.value) < Mathf.Abs(step))
             {
                 mMedalListSlider.value = param;
                 moveing = false;
             }
             else
             {
-                mMedalListSlider.value += dic;
+                mMedalListSlider.value += step;
             }
             yield return false;
         }
@@ -597,12 +597,12 @@ public class Medal : MonoBehaviour
             }
         }
 
-        int mitemID = 0;
+        int iconID = 0;
         List<UITexture> keysList = new List<UITexture>(mMedalUpdateIconList.Keys);
         for (int i = 0; i < keysList.Count; i++)
         {
-            mitemID = mMedalUpdateIconList[keysList[i]];
-            string HttpUrl = @"data/i/" + ToolsID2String.tran(mitemID) + ImageFormat;
+            iconID = mMedalUpdateIconList[keysList[i]];
+            string HttpUrl = @"data/i/" + ToolsID2String.tran(iconID) + ImageFormat;
             if (HttpUrl == url)
             {
                 byte[] iconBytes = Global.netload.LoadData(HttpUrl, 6914);
