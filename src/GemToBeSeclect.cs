@@ -34,11 +34,11 @@ public class GemToBeSeclect : MonoBehaviour
             if (gemTypeID != value)
             {
                 gemTypeID = value;
-                InterMsg.InterItemDef temp = Global.mInterClient.mItemDesp2[value];
+                InterMsg.InterItemDef itemDef = Global.mInterClient.mItemDesp2[value];
 
                 Effect.gameObject.SetActive(true);
 
-                switch(temp.mQuality)
+                switch(itemDef.mQuality)
                 {
                     case 1:
                         if(DisplayMap.mBlueEffectFlag)
@@ -111,7 +111,7 @@ public class GemToBeSeclect : MonoBehaviour
                         break;
                 }
 
-                name.text = temp.mName.Replace("宝石", string.Empty);
+                name.text = itemDef.mName.Replace("宝石", string.Empty);
 
 
                 string icoPath = ToolsID2String.tran(Global.mInterClient.mItemDesp2[value].mIconID);

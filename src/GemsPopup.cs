@@ -5,7 +5,7 @@ public class GemsPopup : MonoBehaviour
 {
     public XiangQian XiangQianPanel;
 	
-	BSXQHole BSXQGem;
+	BSXQHole hole;
 	int type;
 	Dictionary<int, int> GemsTypeAndNum;
 	public GemToBeSeclect origin;
@@ -33,7 +33,7 @@ public class GemsPopup : MonoBehaviour
 	
 	public void Init(BSXQHole targetHole, float x, float y, bool flipX,bool flipY)
 	{
-		BSXQGem = targetHole;
+		hole = targetHole;
 		type = targetHole.type;
 		gameObject.SetActive(true);
 		transform.localPosition = new Vector3(x,y,0.0f);
@@ -126,7 +126,6 @@ public class GemsPopup : MonoBehaviour
 			targetPos.y += BG.height;
 		}
 		
-		targetPos = new Vector3(targetPos.x, targetPos.y, targetPos.z);
 		TweenPosition.Begin(this.gameObject, 0.3f, targetPos);
 		
 		transform.localScale = new Vector3(0.1f,0.1f,0.1f);
@@ -149,7 +148,7 @@ public class GemsPopup : MonoBehaviour
 	{
 		GemsTypeAndNum = new Dictionary<int, int>();
         
-		foreach(KeyValuePair<object, object> kvp in (Dictionary<object, object>)Global.mInterClient.mMainCharacter.mItems)
+		foreach(KeyValuePair<object, object> kvp in Global.mInterClient.mMainCharacter.mItems)
 		{
             InterMsg.InterItem it = kvp.Value as InterMsg.InterItem;
             if (it != null && isFit(it))
@@ -236,7 +235,7 @@ public class GemsPopup : MonoBehaviour
 	
 	public void SelectGem(int GemTypeID)
 	{
-		if(GemTypeID == BSXQGem.gemID)
+		if(GemTypeID == hole.gemID)
 		{
 			ClosePopup();
 			return;
@@ -245,7 +244,7 @@ public class GemsPopup : MonoBehaviour
 		if(GemsTypeAndNum[GemTypeID] > 0)
 		{
 			GemsTypeAndNum[GemTypeID] = GemsTypeAndNum[GemTypeID] - 1;
-			XiangQianPanel.SelectGemToHole(BSXQGem.HoleIndex, GemTypeID);
+			XiangQianPanel.SelectGemToHole(hole.HoleIndex, GemTypeID);
 		}
 		
 		ClosePopup();
@@ -255,11 +254,11 @@ public class GemsPopup : MonoBehaviour
 	{
 		gemParent.verticalScrollBar.value = 0;
 		gameObject.SetActive(false);
-		foreach (Transform T in gemParent.transform)
+		foreach (Transform child in gemParent.transform)
 		{
-			if (T.gameObject.GetInstanceID() != origin.gameObject.GetInstanceID())
+			if (child.gameObject.GetInstanceID() != origin.gameObject.GetInstanceID())
 			{
-				GameObject.Destroy(T.gameObject);
+				GameObject.Destroy(child.gameObject);
 			}
 		}
 		
@@ -269,10 +268,10 @@ public class GemsPopup : MonoBehaviour
 	{
 		int row = i/4;
 		int col = i - row*4;
-		GameObject tmp = NGUITools.AddChild(gemParent.gameObject, origin.gameObject);
-		tmp.GetComponent<GemToBeSeclect>().Init(BSXQGem.HoleIndex, itemPair.typeID, itemPair.num);
-		tmp.transform.localPosition = new Vector3(col*110,-row*110,0.0f);
-		tmp.SetActive(true);
+		GameObject cell = NGUITools.AddChild(gemParent.gameObject, origin.gameObject);
+		cell.GetComponent<GemToBeSeclect>().Init(hole.HoleIndex, itemPair.typeID, itemPair.num);
+		cell.transform.localPosition = new Vector3(col*110,-row*110,0.0f);
+		cell.SetActive(true);
 	}
 	
 	void MinusUsedGems()
@@ -283,7 +282,7 @@ public class GemsPopup : MonoBehaviour
 			if (GemsTypeAndNum.ContainsKey(typeID))
 			{
 				GemsTypeAndNum[typeID] = GemsTypeAndNum[typeID] - 1;
-				if (GemsTypeAndNum[typeID] <= 0 && typeID != BSXQGem.gemID)
+				if (GemsTypeAndNum[typeID] <= 0 && typeID != hole.gemID)
 				{
 					GemsTypeAndNum.Remove(typeID);
 				}
