@@ -88,10 +88,8 @@ public class XiDian : MonoBehaviour
 
     public void ReceiveTalkWindow(object param)
     {
-        Dictionary<object, object> Dict;
-        Dict = (Dictionary<object, object>)param;
-        int windowid;
-        windowid = (int)Dict["windowid"];
+        Dictionary<object, object> Dict = (Dictionary<object, object>)param;
+        int windowid = (int)Dict["windowid"];
         if (windowid != (int)WorldData.Window.WindowWashPoint)
         {
             return;
@@ -117,8 +115,8 @@ public class XiDian : MonoBehaviour
 
     private void ReceiveParam(string msg)
     {
-        string[] data1 = msg.Split(new char[] { ('?') }, StringSplitOptions.RemoveEmptyEntries);
-        string[] data = data1[0].Split(new char[] { (':') }, StringSplitOptions.RemoveEmptyEntries);
+        string[] data1 = msg.Split(new char[] { '?' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] data = data1[0].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
         HandleCheck(data[0]);
         HandleAttributeName(data[1]);
         HandleNowAttribute(data[2], data[3]);
@@ -133,7 +131,7 @@ public class XiDian : MonoBehaviour
 
     private void ReceiveCheck(string msg)
     {
-        string[] data1 = msg.Split(new char[] { ('?') }, StringSplitOptions.RemoveEmptyEntries);
+        string[] data1 = msg.Split(new char[] { '?' }, StringSplitOptions.RemoveEmptyEntries);
         string[] data = Global.SplitString(data1[0], '#');
         HandleCheck(data[0]);
         HandleLockCost(data[1]);
@@ -143,7 +141,7 @@ public class XiDian : MonoBehaviour
 
     private void ReceiveWash(string msg)
     {
-        string[] data1 = msg.Split(new char[] { ('?') }, StringSplitOptions.RemoveEmptyEntries);
+        string[] data1 = msg.Split(new char[] { '?' }, StringSplitOptions.RemoveEmptyEntries);
         HandleAddAttribute(data1[0]);
     }
 
@@ -153,8 +151,7 @@ public class XiDian : MonoBehaviour
         HandleNowAttribute(data[0], maxParam);
         for (int i = 0; i < 5; i++)
         {
-            int nowAttribute = nowAttributeNumberList[i];
-            newAttributeList[i].text = nowAttribute.ToString();
+            newAttributeList[i].text = nowAttributeNumberList[i].ToString();
         }
         if (saveAddPower != 0)
         {
@@ -186,7 +183,7 @@ public class XiDian : MonoBehaviour
 
     private void HandleAttributeName(string param)
     {
-        String[] nameArray = param.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] nameArray = param.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < 5; i++)
         {
             attributeNameList[i].text = nameArray[i];
@@ -197,13 +194,13 @@ public class XiDian : MonoBehaviour
     {
         this.maxParam = maxParam;
         nowAttributeNumberList.Clear();
-        String[] nowArray = param.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] nowArray = param.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < 5; i++)
         {
             nowAttributeList[i].text = nowArray[i];
             nowAttributeNumberList.Add(int.Parse(nowArray[i]));
         }
-        String[] maxArray = maxParam.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] maxArray = maxParam.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < 5; i++)
         {
             float now = float.Parse(nowAttributeList[i].text);
@@ -215,7 +212,7 @@ public class XiDian : MonoBehaviour
 
     private void HandleAddAttribute(string param)
     {
-        String[] addArray = param.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] addArray = param.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < 5; i++)
         {
             int add = int.Parse(addArray[i]);
@@ -272,7 +269,7 @@ public class XiDian : MonoBehaviour
     private void HandleCheckEvent(string param)
     {
         checkEntryList.Clear();
-        String[] checkEventArray = param.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] checkEventArray = param.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < 5; i++)
         {
             CheckEntry entry = new CheckEntry();
@@ -286,7 +283,7 @@ public class XiDian : MonoBehaviour
     private void HandleCostAndButton(string param)
     {
         costAndButtonParam = param;
-        String[] array = param.Split(new char[] { ('_') }, StringSplitOptions.RemoveEmptyEntries);
+        String[] array = param.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
         itemTypeID = int.Parse(array[4]);
         itemNeedNumber = int.Parse(array[5]);
         itemCost1.AutoSetData(int.Parse(array[2]), "0");

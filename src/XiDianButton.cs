@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class XiDianButton : MonoBehaviour
 {
@@ -23,7 +22,6 @@ public class XiDianButton : MonoBehaviour
     private int baseCost;
     private bool isWashButton;
     private XiDian xidianPanel;
-    private static Dictionary<string, int> rk = null;
 
     public void Init(string strEvent, bool isWashButton, XiDian xidianPanel)
     {
