@@ -115,12 +115,12 @@ public class Medal : MonoBehaviour
         int minLevel = 100;
 		foreach (MedalData item in mMedalDataList.Values)
 		{
-			GameObject AddItem = GameObject.Instantiate(Res_MedalItem) as GameObject;   
-			AddItem.name = "MedalItem_" + item.mTypeID;
-			AddItem.transform.parent = mMedalItemPanel.transform;
-            AddItem.transform.localPosition = Vector3.zero;
-            AddItem.transform.localScale = Vector3.one;
-			MedalItem instanceItem = AddItem.GetComponent<MedalItem>();
+			GameObject medalObject = GameObject.Instantiate(Res_MedalItem) as GameObject;   
+			medalObject.name = "MedalItem_" + item.mTypeID;
+			medalObject.transform.parent = mMedalItemPanel.transform;
+            medalObject.transform.localPosition = Vector3.zero;
+            medalObject.transform.localScale = Vector3.one;
+			MedalItem instanceItem = medalObject.GetComponent<MedalItem>();
             instanceItem.Target = this;
             instanceItem.mTypeId = item.mTypeID;
 
