@@ -38,12 +38,12 @@ public class Mall : MonoBehaviour
     public void Update_Icon(string url)
     {
         foreach (MallItem item in mGrid.GetComponentsInChildren<MallItem>())
-            if (item.mTextUrl == url) item.Init(item.Name, item.mSprice, item.mType, url, item.mIsHotSell, item.mGuildItem.activeSelf, item.mLimitNum, item.Ig);
+            if (item.mTextUrl == url) item.Init(item.Name, item.mSprice, item.mType, url, item.mIsHotSell, item.mGuildItem.activeSelf, item.mLimitNum, item.mGoods);
     }
 
     void Buy_Click(GameObject button)
     {
-        InterGoods good = button.GetComponentInParent<MallItem>().Ig;
+        InterGoods good = button.GetComponentInParent<MallItem>().mGoods;
         Global.mInterClient.NpcBuy(mShopID, Global.mInterClient.mVcoinShopNpc.mNpcGoodPage, good.pos, good.good_id, good.type_id, 1);
     }
 }

@@ -35,7 +35,7 @@ public class MallItem : MonoBehaviour
     public GameObject mLoading;
     public float mLoadingTime;
     public float mRotation;
-    public InterGoods Ig;
+    public InterGoods mGoods;
     private Coroutine mUpdateData;
 
     private void Start()
@@ -50,9 +50,9 @@ public class MallItem : MonoBehaviour
             UIButtonMessage[] components = this.mBuyButton.GetComponents<UIButtonMessage>();
             if (components.Length > 0)
             {
-                foreach (UIButtonMessage message2 in components)
+                foreach (UIButtonMessage message in components)
                 {
-                    message2.target = component.target;
+                    message.target = component.target;
                 }
             }
         }
@@ -76,9 +76,9 @@ public class MallItem : MonoBehaviour
         }
     }
 
-    public void Init(string name, int sprice, int sprice_type, string url, bool is_hotsell, bool is_guild, int guild_limitnum = 0, InterGoods ig = null)
+    public void Init(string name, int sprice, int sprice_type, string url, bool is_hotsell, bool is_guild, int guild_limitnum = 0, InterGoods goods = null)
     {
-        this.Ig = ig;
+        this.mGoods = goods;
         this.mEffectSP.gameObject.SetActive(false);
         if (this._uiMsgRec == null)
         {
@@ -104,10 +104,10 @@ public class MallItem : MonoBehaviour
             byte[] buffer = Global.netload.LoadData(url, 1040);
             if (buffer != null)
             {
-                Texture2D textured = Global.byte2texture(buffer);
-                if (textured != null)
+                Texture2D texture = Global.byte2texture(buffer);
+                if (texture != null)
                 {
-                    this.tex.mainTexture = textured;
+                    this.tex.mainTexture = texture;
                     this.mLoading.SetActive(false);
                 }
             }
@@ -168,22 +168,22 @@ public class MallItem : MonoBehaviour
         }
         this.mPriceTypeSP.MakePixelPerfect();
         this.mSpriceLabel.text = sprice.ToString();
-        int num = 0;
-        bool flag = false;
-        bool flag2 = false;
+        int quality = 0;
+        bool showEffect = false;
+        bool found = false;
         lock (Global.mInterClient.mItemDesp2)
         {
             foreach (InterItemDef def in Global.mInterClient.mItemDesp2.Values)
             {
                 if (def.mName == name)
                 {
-                    num = def.mQuality;
-                    flag2 = true;
+                    quality = def.mQuality;
+                    found = true;
                     break;
                 }
             }
         }
-        if (!flag2 && (this.mIndex < 10))
+        if (!found && (this.mIndex < 10))
         {
             this.mIndex++;
             Global.mInterClient.GetItemDesp(0, name);
@@ -195,48 +195,48 @@ public class MallItem : MonoBehaviour
         }
         else
         {
-            switch (num)
+            switch (quality)
             {
                 case 1:
                     if (DisplayMap.mBlueEffectFlag)
                     {
-                        flag = true;
+                        showEffect = true;
                     }
                     break;
 
                 case 2:
                     if (DisplayMap.mPurpleEffectFlag)
                     {
-                        flag = true;
+                        showEffect = true;
                     }
                     break;
 
                 case 3:
                     if (DisplayMap.mGoldenEffectFlag)
                     {
-                        flag = true;
+                        showEffect = true;
                     }
                     break;
 
                 case 4:
                     if (DisplayMap.mOrangeEffectFlag)
                     {
-                        flag = true;
+                        showEffect = true;
                     }
                     break;
 
                 case 5:
                     if (DisplayMap.mRedEffectFlag)
                     {
-                        flag = true;
+                        showEffect = true;
                     }
                     break;
             }
-            if (flag)
+            if (showEffect)
             {
                 this.mEffectSP.gameObject.SetActive(true);
                 this.mEffectSP.atlas = this._uiMsgRec.Res_ItemEffect;
-                switch (num)
+                switch (quality)
                 {
                     case 1:
                         this.mEffectSP.spriteName = "Blue";
@@ -259,7 +259,7 @@ public class MallItem : MonoBehaviour
                         break;
                 }
             }
-            this.mIsShowEffect = flag;
+            this.mIsShowEffect = showEffect;
             if (is_guild && (this.mLimitNum == 0))
             {
                 this.mBuyButton.SetActive(false);
@@ -270,7 +270,7 @@ public class MallItem : MonoBehaviour
     private IEnumerator UpdateData(string name, int sprice, int sprice_type, string url, bool is_hotsell, bool is_guild, int guild_limitnum = 0)
     {
         yield return new WaitForSeconds(0.2f);
-        this.Init(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum, this.Ig);
+        this.Init(name, sprice, sprice_type, url, is_hotsell, is_guild, guild_limitnum, this.mGoods);
     }
 
     public void deleteTexture()
