@@ -15,8 +15,7 @@ public class EquipTips : MonoBehaviour {
 
     public void ShowEquipTips(object msg)
     {
-        string Mes = (string)msg;
-        EquipTipLabel.text = Mes;
+        EquipTipLabel.text = (string)msg;
         Invoke("CloseShowEquipTips", 30);
     }
 

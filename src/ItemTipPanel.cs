@@ -1,3 +1,4 @@
+using InterMsg;
 using UnityEngine;
 
 //物品小贴士
@@ -5,7 +6,7 @@ public class ItemTipPanel : MonoBehaviour
 {
     public GameObject mTargetTip;//被点中格子的选中框
     public UILabel mNameLabel;
-    public InterMsg.InterItem mItem;
+    public InterItem mItem;
     public int mTypeID;
     public int mOwnerID = -1;//他人的物品时为其 ID
     public GameObject UseButton;//使用: 只对自己背包里的物品
@@ -15,10 +16,10 @@ public class ItemTipPanel : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public void Init(InterMsg.InterItem item, int typeID, string name, bool showName, bool showButtons, int ownerID = -1)
+    public void Init(InterItem item, int typeID, string name, bool showName, bool showButtons, int ownerID = -1)
     {
         mItem = item;
-        mTypeID = item != null ? System.Convert.ToInt32(item.mTypeID) : typeID;
+        mTypeID = item != null ? item.mTypeID : typeID;
         mOwnerID = ownerID;
         if (string.IsNullOrEmpty(name) && Global.mInterClient.mItemDesp2.ContainsKey(mTypeID))
             name = Global.mInterClient.mItemDesp2[mTypeID].mName;
