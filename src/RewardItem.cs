@@ -56,16 +56,16 @@ public class RewardItem : MonoBehaviour
 
     public void AutoSetData(int typeID, string numberStr)
     {
-        EquipUtil.GetDesp(typeID, OnGetDespCallBack1, numberStr);
+        EquipUtil.GetDesp(typeID, OnGetDespByTypeID, numberStr);
     }
 
     public void AutoSetData(string url, string name, string numberStr)
     {
-        var param = new param2() { url = url, numberStr = numberStr };
-        EquipUtil.GetDesp(name, OnGetDespCallBack2, param);
+        var param = new UrlAndNumber() { url = url, numberStr = numberStr };
+        EquipUtil.GetDesp(name, OnGetDespByName, param);
     }
 
-    private void OnGetDespCallBack1(InterItemDef itemDef, object param)
+    private void OnGetDespByTypeID(InterItemDef itemDef, object param)
     {
         string numberStr = (string)param;
         string url = "data/i/" + ToolsID2String.tran(itemDef.mIconID) + ".png";
@@ -73,10 +73,10 @@ public class RewardItem : MonoBehaviour
         SetData(url, itemDef.mName, numberStr, itemDef.mTypeID);
     }
 
-    private void OnGetDespCallBack2(InterItemDef itemDef, object param)
+    private void OnGetDespByName(InterItemDef itemDef, object param)
     {
-        var tempParam = (param2)param;
-        SetData(tempParam.url, itemDef.mName, tempParam.numberStr, itemDef.mTypeID);
+        var urlAndNumber = (UrlAndNumber)param;
+        SetData(urlAndNumber.url, itemDef.mName, urlAndNumber.numberStr, itemDef.mTypeID);
     }
 
     /// <summary> 设置数据。 </summary>
@@ -120,7 +120,7 @@ public class RewardItem : MonoBehaviour
 
         SetNumber(num);
 
-        int quanlity = 0;
+        int quality = 0;
         bool isActive = false;
         lock (Global.mInterClient.mItemDesp2)
         {
@@ -128,7 +128,7 @@ public class RewardItem : MonoBehaviour
             {
                 if (v.mName == name)
                 {
-                    quanlity = v.mQuality;
+                    quality = v.mQuality;
                     break;
                 }
             }
@@ -136,7 +136,7 @@ public class RewardItem : MonoBehaviour
 
         if (mEffectSP != null)
         {
-            mEffectSP.spriteName = EquipUtil.GetEffectColor(quanlity);
+            mEffectSP.spriteName = EquipUtil.GetEffectColor(quality);
             if (!mEffectSP.spriteName.Equals(string.Empty))
                 isActive = true;
             if (isActive)
@@ -217,20 +217,20 @@ public class RewardItem : MonoBehaviour
             return;
         }
 
-        int gNum = 0;
-        Int32.TryParse(numberStr, out gNum);
-        if (gNum >= 100000000)
+        int number = 0;
+        Int32.TryParse(numberStr, out number);
+        if (number >= 100000000)
         {
 
-            NumLab.text = (gNum / 100000000.0f).ToString("0.0") + "e";
+            NumLab.text = (number / 100000000.0f).ToString("0.0") + "e";
         }
-        else if (gNum >= 10000)
+        else if (number >= 10000)
         {
-            NumLab.text = (gNum / 10000.0f).ToString("0.0") + "w";
+            NumLab.text = (number / 10000.0f).ToString("0.0") + "w";
         }
         else
         {
-            NumLab.text = gNum.ToString();
+            NumLab.text = number.ToString();
         }
     }
 
@@ -264,7 +264,7 @@ public class RewardItem : MonoBehaviour
         { mLoading.SetActive(false); }
     }
 
-    private struct param2
+    private struct UrlAndNumber
     {
         public string url;
         public string numberStr;
