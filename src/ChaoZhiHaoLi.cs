@@ -67,27 +67,27 @@ public class ChaoZhiHaoLi : MonoBehaviour
 		msg = msg.Replace("_[","#");
 		msg = msg.Replace("]","#");
 		Regex regex = new Regex(@"#(.*?)#");
-		MatchCollection o = regex.Matches(msg);
+		MatchCollection matches = regex.Matches(msg);
 		List<string> mList = new List<string>();
-		if(o.Count > 0)
+		if(matches.Count > 0)
 		{
-			foreach(Match mtcah in o)
+			foreach(Match match in matches)
 			{
-				mList.Add(mtcah.Value);
-				msg = msg.Replace(mtcah.Value,string.Empty);
+				mList.Add(match.Value);
+				msg = msg.Replace(match.Value,string.Empty);
 			}
 		}
 		Need = msg.Split('?')[0].Split('_')[1];
 		JiaZhi.text = msg.Split('?')[0].Split('_')[2];
 		BTMsg = msg.Split('?')[0].Split('_')[3];
-		float Zero = (mList.Count - 1) * (-60f);
+		float startX = (mList.Count - 1) * (-60f);
 		for(int i = 0; i < mList.Count; i++)
 		{
 			mList[i] = mList[i].Replace("#",string.Empty);
 			GameObject mOBJ = (GameObject)Instantiate(ItemPrefab);
 			mOBJ.transform.parent = Item;
 			mOBJ.transform.localScale = Vector3.one;
-			mOBJ.transform.localPosition = new Vector3(Zero + i * 120f,0f,0);
+			mOBJ.transform.localPosition = new Vector3(startX + i * 120f,0f,0);
 			SevenDayItem Sev = mOBJ.GetComponent<SevenDayItem>();
 			Sev.init(gameObject);
 			Sev.name = i + "_" + mList[i].Split('_')[0];
@@ -102,21 +102,21 @@ public class ChaoZhiHaoLi : MonoBehaviour
 			bool HasItem = false;
 			lock(Global.mInterClient.mItemDesp2)
 			{	
-				int temp = -1;
-				int.TryParse(mList[i].Split('_')[1],out temp);
-				if(Global.mInterClient.mItemDesp2.ContainsKey(temp))
+				int typeID = -1;
+				int.TryParse(mList[i].Split('_')[1],out typeID);
+				if(Global.mInterClient.mItemDesp2.ContainsKey(typeID))
 				{
 					HasItem = true;
-					Sev.Pos = temp;
+					Sev.Pos = typeID;
 					Items.Add(Sev);
 					Texture2D mItemTex = null;
-					byte[] mCount;
-					string mIcoID = ToolsID2String.tran(Global.mInterClient.mItemDesp2[temp].mIconID);
+					byte[] bytes;
+					string mIcoID = ToolsID2String.tran(Global.mInterClient.mItemDesp2[typeID].mIconID);
 					Sev.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 					Sev.OpenEffect = true;
 					Sev.StartLoading = true;
 					Sev.mEffectID = Random.Range(0,4);
-					switch(Global.mInterClient.mItemDesp2[temp].mQuality)
+					switch(Global.mInterClient.mItemDesp2[typeID].mQuality)
 					{
 					case 1:
 						if(DisplayMap.mBlueEffectFlag)
@@ -158,10 +158,10 @@ public class ChaoZhiHaoLi : MonoBehaviour
 						break;
 					}
 					string url = "data/i/" + mIcoID + ".png";
-					mCount = Global.netload.LoadData(url,1049);
-					if(mCount != null)
+					bytes = Global.netload.LoadData(url,1049);
+					if(bytes != null)
 					{
-						mItemTex = Global.byte2texture(mCount);
+						mItemTex = Global.byte2texture(bytes);
 						if(mItemTex != null)
 						{
 							if(ItemMat.ContainsKey(mIcoID))
@@ -178,14 +178,14 @@ public class ChaoZhiHaoLi : MonoBehaviour
 							}
 							mItemTex = null;
 						}
-						mCount = null;
+						bytes = null;
 					}
 				}
 				if(!HasItem)
 				{
-					Global.mInterClient.GetItemDesp(temp,string.Empty);
+					Global.mInterClient.GetItemDesp(typeID,string.Empty);
 					Dictionary<string,object> mTile = new Dictionary<string, object>();
-					mTile.Add("typeid",temp);
+					mTile.Add("typeid",typeID);
 					mTile.Add("mItem",Sev);
 					StartCoroutine("UpdataInterDef",mTile);
 				}
@@ -196,7 +196,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 	
 	public void Update_Icon(string url)
 	{
-		byte[] mCount;
+		byte[] bytes;
 		string mIcoID;
 		Texture2D mItemTex = null;
 		for(int i = 0 ; i < Items.Count; i++)
@@ -208,10 +208,10 @@ public class ChaoZhiHaoLi : MonoBehaviour
 				string mURL = "data/i/" + mIcoID + ".png";
 				if(url == mURL)
 				{
-					mCount = Global.netload.LoadData(mURL,1049);
-					if(mCount != null)
+					bytes = Global.netload.LoadData(mURL,1049);
+					if(bytes != null)
 					{
-						mItemTex = Global.byte2texture(mCount);
+						mItemTex = Global.byte2texture(bytes);
 						if(mItemTex != null)
 						{
 							if(ItemMat.ContainsKey(mIcoID))
@@ -228,7 +228,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 							}
 							mItemTex = null;
 						}
-						mCount = null;
+						bytes = null;
 					}
 				}
 			}
@@ -255,7 +255,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 				Sev.Pos = mTypeID;
 				Items.Add(Sev);
 				Texture2D mItemTex = null;
-				byte[] mCount;
+				byte[] bytes;
 				string mIcoID = ToolsID2String.tran(Global.mInterClient.mItemDesp2[mTypeID].mIconID);
 				Sev.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 				Sev.OpenEffect = true;
@@ -303,10 +303,10 @@ public class ChaoZhiHaoLi : MonoBehaviour
 					break;
 				}
 				string url = "data/i/" + mIcoID + ".png";
-				mCount = Global.netload.LoadData(url,1049);
-				if(mCount != null)
+				bytes = Global.netload.LoadData(url,1049);
+				if(bytes != null)
 				{
-					mItemTex = Global.byte2texture(mCount);
+					mItemTex = Global.byte2texture(bytes);
 					if(mItemTex != null)
 					{
 						if(ItemMat.ContainsKey(mIcoID))
@@ -323,7 +323,7 @@ public class ChaoZhiHaoLi : MonoBehaviour
 						}
 						mItemTex = null;
 					}
-					mCount = null;
+					bytes = null;
 				}
 			}
 			if(!HasItem)
