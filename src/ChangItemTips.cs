@@ -26,7 +26,7 @@ public class ChangItemTips : MonoBehaviour
 	
 	private bool StartCountTime = false;
 	
-	private SevenDayItem Items;
+	private SevenDayItem ShownItem;
 	
 	private float cTime,mTime;
 	private int TimeCount;
@@ -95,7 +95,7 @@ public class ChangItemTips : MonoBehaviour
 	
 	public void AddChangItemTip(object msg)
 	{
-		GameObject item= (GameObject)UnityEngine.GameObject.Instantiate(ItemPrefab);
+		GameObject item= GameObject.Instantiate(ItemPrefab);
 		item.transform.parent=gameObject.transform;
 		item.transform.localScale=Vector3.one;
 		item.transform.localPosition=new Vector3(-185,0,-1);
@@ -104,9 +104,9 @@ public class ChangItemTips : MonoBehaviour
 		position = (int)((InterSource.Msgparam)msg).param;
 		typeID = ((InterSource.Msgparam)msg).msgDirection;
 		lock(Global.mInterClient.mMainCharacter.mItems) {
-			foreach(object itemid in Global.mInterClient.mMainCharacter.mItems.Values)
+			foreach(object entry in Global.mInterClient.mMainCharacter.mItems.Values)
 			{
-				InterMsg.InterItem itemInfo = itemid as InterMsg.InterItem;
+				InterMsg.InterItem itemInfo = entry as InterMsg.InterItem;
 				if(itemInfo.mTypeID == typeID && itemInfo.mPosition == position)
 				{
 					It = itemInfo;
@@ -121,7 +121,7 @@ public class ChangItemTips : MonoBehaviour
 			{
 				isItemDesp = true;
 				Item.Pos = typeID;
-				Items=Item;
+				ShownItem=Item;
 				//加载物品图片
 				Texture2D mark = null;
 				NAME.text = Global.mInterClient.mItemDesp2[typeID].mName;
@@ -131,7 +131,7 @@ public class ChangItemTips : MonoBehaviour
 				Item.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 				Item.OpenEffect = true;
 				Item.StartLoading=true;
-				Item.mEffectID=UnityEngine.Random.Range(0,4);
+				Item.mEffectID=Random.Range(0,4);
 				switch(Global.mInterClient.mItemDesp2[typeID].mQuality)
 				{
 				case 1:
@@ -222,7 +222,7 @@ public class ChangItemTips : MonoBehaviour
 		Texture2D mark = null;
 		string itemId;
 		lock (Global.mInterClient.mItemDesp2) {
-			InterMsg.InterItemDef Itemdefs=Global.mInterClient.mItemDesp2[Items.Pos];
+			InterMsg.InterItemDef Itemdefs=Global.mInterClient.mItemDesp2[ShownItem.Pos];
 			itemId = ToolsID2String.tran(Itemdefs.mIconID);
 			string itemurl = "data/i/"+itemId+".png";
 			if(url==itemurl)
@@ -235,14 +235,14 @@ public class ChangItemTips : MonoBehaviour
 					{
 						if(ItemMat.ContainsKey(itemId))
 						{
-							Items.ItemTex.material =ItemMat[itemId];
+							ShownItem.ItemTex.material =ItemMat[itemId];
 							Destroy(mark);
 						}
 						else
 						{
 							Material mItemtexturemat=new Material(Item_Shader);
 							mItemtexturemat.mainTexture=mark;
-							Items.ItemTex.material=mItemtexturemat;
+							ShownItem.ItemTex.material=mItemtexturemat;
 							ItemMat[itemId]=mItemtexturemat;
 						}
 						mark=null;
@@ -271,7 +271,7 @@ public class ChangItemTips : MonoBehaviour
 			{
 				isItemDesp = true;
 				item.Pos = typeid;
-				Items=item;
+				ShownItem=item;
 				//加载物品图片
 				Texture2D mark = null;
 				NAME.text = Global.mInterClient.mItemDesp2[typeid].mName;
@@ -281,7 +281,7 @@ public class ChangItemTips : MonoBehaviour
 				item.ItemEffect.atlas = _UIMsgReceive.Res_ItemEffect;
 				item.OpenEffect = true;
 				item.StartLoading=true;
-				item.mEffectID=UnityEngine.Random.Range(0,4);
+				item.mEffectID=Random.Range(0,4);
 				switch(Global.mInterClient.mItemDesp2[typeid].mQuality)
 				{
 				case 1:
