@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using InterMsg;
 using UnityEngine;
 
 /// <summary>
@@ -13,9 +15,9 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public string TargetName = string.Empty;
 
-	private System.Collections.Generic.List<AttributeButton> EquipItem = new System.Collections.Generic.List<AttributeButton>();
+	private List<AttributeButton> EquipItem = new List<AttributeButton>();
 
-	public System.Collections.Generic.List<UISprite> mItemSprite = new System.Collections.Generic.List<UISprite>();
+	public List<UISprite> mItemSprite = new List<UISprite>();
 
 	public bool IsRolePanel = true;
 
@@ -27,7 +29,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UILabel Label_Power;
 
-	public UnityEngine.GameObject Power_Title;
+	public GameObject Power_Title;
 
 	public UILabel Label_GuildName;
 
@@ -41,7 +43,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite mJob;
 
-	public UnityEngine.Transform mItemTip;
+	public Transform mItemTip;
 
 	public AttributeButton LeftEarring;
 
@@ -107,25 +109,25 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UILabel Label_Wing;
 
-	public UnityEngine.GameObject obj_LeftEarring;
+	public GameObject obj_LeftEarring;
 
-	public UnityEngine.GameObject obj_RightEarring;
+	public GameObject obj_RightEarring;
 
-	public UnityEngine.GameObject obj_LeftGloves;
+	public GameObject obj_LeftGloves;
 
-	public UnityEngine.GameObject obj_RightGloves;
+	public GameObject obj_RightGloves;
 
-	public UnityEngine.GameObject obj_Shoes;
+	public GameObject obj_Shoes;
 
-	public UnityEngine.GameObject obj_Necklace;
+	public GameObject obj_Necklace;
 
-	public UnityEngine.GameObject obj_Waistband;
+	public GameObject obj_Waistband;
 
-	public UnityEngine.Texture2D Clothing_Man;
+	public Texture2D Clothing_Man;
 
-	public UnityEngine.Texture2D Clothing_Woman;
+	public Texture2D Clothing_Woman;
 
-	public UnityEngine.GameObject YuanShenBG;
+	public GameObject YuanShenBG;
 
 	public UISprite RoleButton;
 
@@ -133,35 +135,35 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite MountButton;
 
-	public UnityEngine.GameObject mMountButton;
+	public GameObject mMountButton;
 
-	public UnityEngine.GameObject StatPanel;
+	public GameObject StatPanel;
 
-	public UnityEngine.GameObject StatExPanel;
+	public GameObject StatExPanel;
 
 	public ExplanationBG StatExBG;
 
 	public UILabel StatLabel;
 
-	public UnityEngine.Shader Item_Shader;
+	public Shader Item_Shader;
 
 	private bool ShowPanelOver2;
 
-	private UnityEngine.Transform myTransform;
+	private Transform myTransform;
 
 	private bool isClickPanel;
 
-	private System.Collections.Generic.List<AttributeStatItem> statArr = new System.Collections.Generic.List<AttributeStatItem>();
+	private List<AttributeStatItem> statArr = new List<AttributeStatItem>();
 
-	private System.Collections.Generic.Dictionary<int, UITexture> ItemArr = new System.Collections.Generic.Dictionary<int, UITexture>();
+	private Dictionary<int, UITexture> ItemArr = new Dictionary<int, UITexture>();
 
-	private System.Collections.Generic.List<InterMsg.InterItem> ItemItArr = new System.Collections.Generic.List<InterMsg.InterItem>();
+	private List<InterItem> ItemItArr = new List<InterItem>();
 
-	private System.Collections.Generic.Dictionary<int, int> IntensifyData = new System.Collections.Generic.Dictionary<int, int>();
+	private Dictionary<int, int> IntensifyData = new Dictionary<int, int>();
 
-	public UnityEngine.GameObject RoleItemBg;
+	public GameObject RoleItemBg;
 
-	public UnityEngine.GameObject SoulItemBg;
+	public GameObject SoulItemBg;
 
 	public InterSource.NetLoaderAnimation mLoader;
 
@@ -185,15 +187,15 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private bool AddButton;
 
-	private InterMsg.InterGhost interGhost;
+	private InterGhost interGhost;
 
-	private System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow> interEquipWindow;
+	private Dictionary<int, InterEquipWindow> interEquipWindow;
 
 	private int mUpgradeCount;
 
-	public UnityEngine.GameObject mRolePanel;
+	public GameObject mRolePanel;
 
-	public UnityEngine.GameObject mMountPanel;
+	public GameObject mMountPanel;
 
 	public UISprite mMountTitle;
 
@@ -201,7 +203,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite mMountPhase2;
 
-	public System.Collections.Generic.List<UISprite> mMountStar = new System.Collections.Generic.List<UISprite>();
+	public List<UISprite> mMountStar = new List<UISprite>();
 
 	public UILabel mNowLife;
 
@@ -225,7 +227,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private float mMountTick;
 
-	public UnityEngine.Transform mTargetMountLoading;
+	public Transform mTargetMountLoading;
 
 	private float mLoadingTime;
 
@@ -244,9 +246,9 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.myTransform = base.transform;
 		this.AddEquipButton();
 		this.mLoader = DisplayMap.mAnimLoader;
-		UnityEngine.BoxCollider boxCollider = this.Wing.gameObject.AddComponent<UnityEngine.BoxCollider>();
-		boxCollider.center = UnityEngine.Vector3.zero;
-		boxCollider.size = new UnityEngine.Vector3(2.2f, 1f, 0f);
+		BoxCollider boxCollider = this.Wing.gameObject.AddComponent<BoxCollider>();
+		boxCollider.center = Vector3.zero;
+		boxCollider.size = new Vector3(2.2f, 1f, 0f);
 		this.mReLoadMount = true;
 		foreach (UISprite current in this.mItemSprite)
 		{
@@ -276,7 +278,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.drawMount();
 		if (this.mMountLoading)
 		{
-			this.mLoadingTime += UnityEngine.Time.deltaTime;
+			this.mLoadingTime += Time.deltaTime;
 			if (this.mLoadingTime >= 0.01f)
 			{
 				if (!this.mTargetMountLoading.gameObject.activeSelf)
@@ -284,7 +286,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.mTargetMountLoading.gameObject.SetActive(true);
 				}
 				this.mLoadingTime = 0f;
-				this.mTargetMountLoading.Rotate(new UnityEngine.Vector3(0f, 0f, -8f));
+				this.mTargetMountLoading.Rotate(new Vector3(0f, 0f, -8f));
 			}
 			
 		}
@@ -323,7 +325,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		this.Sp_time += UnityEngine.Time.deltaTime;
+		this.Sp_time += Time.deltaTime;
 		while (this.mTick < this.Sp_time)
 		{
 			if (this.mRolePanel.activeSelf)
@@ -337,16 +339,16 @@ public class OtherPlayerProperty : MonoBehaviour
 					{
 					case 310001:
 					case 310002:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(140f, 140f, 1f);
+						this.Wing.transform.localScale = new Vector3(140f, 140f, 1f);
 						break;
 					case 310003:
 					case 310004:
 					case 310005:
 					case 310006:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(130f, 130f, 1f);
+						this.Wing.transform.localScale = new Vector3(130f, 130f, 1f);
 						break;
 					default:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(120f, 120f, 1f);
+						this.Wing.transform.localScale = new Vector3(120f, 120f, 1f);
 						break;
 					}
 				}
@@ -375,7 +377,7 @@ public class OtherPlayerProperty : MonoBehaviour
 	public void Update_PropertyIcon(string url)
 	{
 		this.CheckSpecialEquip();
-		UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(4, 4, Global.TextureFormatMode, false);
+		Texture2D texture2D = new Texture2D(4, 4, Global.TextureFormatMode, false);
 		bool isModelItem = false;
 		for (int i = 0; i < this.ItemItArr.Count; i++)
 		{
@@ -403,11 +405,11 @@ public class OtherPlayerProperty : MonoBehaviour
 					texture2D = Global.byte2texture(array);
 					if (texture2D != null)
 					{
-						uITexture.material = new UnityEngine.Material(this.Item_Shader)
+						uITexture.material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
-						uITexture.gameObject.transform.localScale = UnityEngine.Vector3.one;
+						uITexture.gameObject.transform.localScale = Vector3.one;
 						texture2D = null;
 					}
 				}
@@ -424,13 +426,13 @@ public class OtherPlayerProperty : MonoBehaviour
 					{
 						if (isModelItem)
 						{
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].transform.localScale = UnityEngine.Vector3.one;
+							this.ItemArr[(int)this.ItemItArr[i].mPosition].transform.localScale = Vector3.one;
 							this.ItemArr[(int)this.ItemItArr[i].mPosition].width = texture2D.width;
 							this.ItemArr[(int)this.ItemItArr[i].mPosition].height = texture2D.height;
 							this.RoleCWHPos();
 							this.ItemArr[(int)this.ItemItArr[i].mPosition].mainTexture = null;
 						}
-						this.ItemArr[(int)this.ItemItArr[i].mPosition].material = new UnityEngine.Material(this.Item_Shader)
+						this.ItemArr[(int)this.ItemItArr[i].mPosition].material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
@@ -453,7 +455,7 @@ public class OtherPlayerProperty : MonoBehaviour
             if (!Global.mInterClient.mMap.mMiniGhosts.ContainsKey(this.TargetID))
 			{
 				this.Clothing.BuiTexture.mainTexture = this.Clothing_Man;
-				this.Clothing.transform.localScale = UnityEngine.Vector3.one;
+				this.Clothing.transform.localScale = Vector3.one;
 				if (this.IsRolePanel)
 				{
 					this.Clothing.gameObject.SetActive(true);
@@ -464,7 +466,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			}
 			if (this.interGhost == null)
 			{
-				this.interGhost = new InterMsg.InterGhost();
+				this.interGhost = new InterGhost();
 			}
 			this.interGhost.mInfoItems.Clear();
             this.interGhost.mLevel = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mLevel;
@@ -479,13 +481,13 @@ public class OtherPlayerProperty : MonoBehaviour
             this.interGhost.mUpgradeCount = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mUpgradeCount;
             foreach (object interGhostV in Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mInfoItems.Values)
 			{
-				InterMsg.InterItem interItem = (InterMsg.InterItem)interGhostV;
+				InterItem interItem = (InterItem)interGhostV;
 				this.interGhost.mInfoItems[interItem.mPosition] = interItem;
 			}
 		}
-		UnityEngine.Texture2D texture2D;
+		Texture2D texture2D;
 		byte[] array;
-		UnityEngine.Material material;
+		Material material;
 		bool hasItem = false;
 		bool isModelItem = false;
 		UITexture uITexture = null;
@@ -510,7 +512,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.Wing.gameObject.SetActive(false);
 		this.Weapon.gameObject.SetActive(false);
 		this.Hat.gameObject.SetActive(false);
-		this.Clothing.transform.localScale = UnityEngine.Vector3.one;
+		this.Clothing.transform.localScale = Vector3.one;
         int mLevel = this.interGhost.mLevel;
 		if (mLevel > 0)
 		{
@@ -568,7 +570,7 @@ public class OtherPlayerProperty : MonoBehaviour
         foreach (object interGhostV in this.interGhost.mInfoItems.Values)
 		{
 			string url;
-            InterMsg.InterItem tempItem = (InterMsg.InterItem)interGhostV;
+            InterItem tempItem = (InterItem)interGhostV;
             hasItem = false;
             isModelItem = false;
 			if (this.IsRolePanel)
@@ -773,7 +775,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					url = "data/i/" + iconName + this.ImageFormat;
 					attributeButton.OpenEffect = true;
 					attributeButton.StartLoading = true;
-					attributeButton.mEffectID = UnityEngine.Random.Range(0, 4);
+					attributeButton.mEffectID = Random.Range(0, 4);
                     switch (Global.mInterClient.mItemDesp2[tempItem.mTypeID].mQuality)
 					{
 					case 1:
@@ -853,12 +855,12 @@ public class OtherPlayerProperty : MonoBehaviour
 						texture2D = Global.byte2texture(array2);
 						if (texture2D != null)
 						{
-							material = new UnityEngine.Material(this.Item_Shader)
+							material = new Material(this.Item_Shader)
 							{
 								mainTexture = texture2D
 							};
 							tempUITe.material = material;
-							tempUITe.gameObject.transform.localScale = UnityEngine.Vector3.one;
+							tempUITe.gameObject.transform.localScale = Vector3.one;
 							texture2D = null;
 						}
 					}
@@ -874,15 +876,15 @@ public class OtherPlayerProperty : MonoBehaviour
 						if (isModelItem)
 						{
 							uITexture.mainTexture = null;
-							uITexture.transform.localScale = UnityEngine.Vector3.one;
+							uITexture.transform.localScale = Vector3.one;
 							uITexture.width = texture2D.width;
 							uITexture.height = texture2D.height;
 						}
 						else
 						{
-							uITexture.transform.localScale = UnityEngine.Vector3.one;
+							uITexture.transform.localScale = Vector3.one;
 						}
-						material = new UnityEngine.Material(this.Item_Shader)
+						material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
@@ -929,8 +931,8 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void SetectMount()
 	{
-        InterMsg.InterMount mount = this.interGhost.mInfoMounts;
-        InterMsg.InterMountDef mountDef;
+        InterMount mount = this.interGhost.mInfoMounts;
+        InterMountDef mountDef;
 		lock (Global.mInterClient.mMountDesp)
 		{
 			if (!Global.mInterClient.mMountDesp.ContainsKey(mount.mTypeId))
@@ -963,10 +965,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.SelectMountTitle(mountDef);
 	}
 
-	private void SelectMountPhase(InterMsg.InterMountDef interMountDef)
+	private void SelectMountPhase(InterMountDef interMountDef)
 	{
 		this.mMountPhase2.gameObject.SetActive(false);
-		int phase = InterMsg.InterMountDef.GetPhase(interMountDef.mType_id);
+		int phase = InterMountDef.GetPhase(interMountDef.mType_id);
 		switch (phase)
 		{
 		case 1:
@@ -1009,24 +1011,24 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.mMountPhase.MakePixelPerfect();
 	}
 
-	private void SelectStarLevel(InterMsg.InterMountDef interMountDef)
+	private void SelectStarLevel(InterMountDef interMountDef)
 	{
 		int num = interMountDef.mGrade;
 		for (int i = 0; i < this.mMountStar.Count; i++)
 		{
 			if (num > 0)
 			{
-				this.mMountStar[i].color = UnityEngine.Color.white;
+				this.mMountStar[i].color = Color.white;
 			}
 			else
 			{
-				this.mMountStar[i].color = new UnityEngine.Color(0.1764706f, 0.1764706f, 0.1764706f);
+				this.mMountStar[i].color = new Color(0.1764706f, 0.1764706f, 0.1764706f);
 			}
 			num--;
 		}
 	}
 
-	private void SelectMountTitle(InterMsg.InterMountDef interMountDef)
+	private void SelectMountTitle(InterMountDef interMountDef)
 	{
 		int num = interMountDef.mType_id / 10000000;
 		switch (num)
@@ -1068,7 +1070,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.mMountTitle.MakePixelPerfect();
 		if (num < 7)
 		{
-			this.mMountTitle.transform.localScale = new UnityEngine.Vector3(1.1f, 1.1f, 1f);
+			this.mMountTitle.transform.localScale = new Vector3(1.1f, 1.1f, 1f);
 		}
 	}
 
@@ -1078,7 +1080,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		this.mMountSp_time += UnityEngine.Time.deltaTime;
+		this.mMountSp_time += Time.deltaTime;
 		while (this.mMountTick < this.mMountSp_time)
 		{
 			if (this.mReLoadMount)
@@ -1095,20 +1097,20 @@ public class OtherPlayerProperty : MonoBehaviour
 				case 3:
 				case 6:
 				case 7:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(100f, 100f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(100f, 100f, 1f);
 					break;
 				case 2:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(80f, 80f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(80f, 80f, 1f);
 					break;
 				case 4:
 				case 8:
 				case 9:
 				case 10:
 				case 11:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(90f, 90f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(90f, 90f, 1f);
 					break;
 				case 5:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(95f, 95f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(95f, 95f, 1f);
 					break;
 				}
 			}
@@ -1127,7 +1129,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					int py = this.mMountAnim.mVDD.getPy(this.mMountFrame);
 					int num = 24 - (24 - px);
 					int num2 = 16 - (16 - py);
-					this.mMountTK2DSprite.gameObject.transform.localPosition = new UnityEngine.Vector3(100f + (float)num, 2f - 132f + (float)num2, -0.002f);
+					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + (float)num, 2f - 132f + (float)num2, -0.002f);
 					this.mMountFrame++;
 					if (this.mMountFrame > 3)
 					{
@@ -1149,21 +1151,21 @@ public class OtherPlayerProperty : MonoBehaviour
 			}
 			if (this.interEquipWindow == null)
 			{
-				this.interEquipWindow = new System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow>();
+				this.interEquipWindow = new Dictionary<int, InterEquipWindow>();
 				foreach (object obj3 in Global.mInterClient.mTargetEquipWindow[(int)this.TargetID].Values)
 				{
-					InterMsg.InterEquipWindow interEquipWindow = (InterMsg.InterEquipWindow)obj3;
+					InterEquipWindow interEquipWindow = (InterEquipWindow)obj3;
 					this.interEquipWindow.Add(interEquipWindow.mPosition, interEquipWindow);
 				}
 			}
 			this.IntensifyData.Clear();
 			this.IntensifyData = null;
-			this.IntensifyData = new System.Collections.Generic.Dictionary<int, int>();
-			using (System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow>.ValueCollection.Enumerator enumerator2 = this.interEquipWindow.Values.GetEnumerator())
+			this.IntensifyData = new Dictionary<int, int>();
+			using (Dictionary<int, InterEquipWindow>.ValueCollection.Enumerator enumerator2 = this.interEquipWindow.Values.GetEnumerator())
 			{
 				while (enumerator2.MoveNext())
 				{
-					InterMsg.InterEquipWindow current = enumerator2.Current;
+					InterEquipWindow current = enumerator2.Current;
 					switch (current.mPosition)
 					{
 					case 100:
@@ -1289,7 +1291,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			if (this.ItemItArr[i].mPosition == key)
 			{
 				this.itemTipPanel.Init(this.ItemItArr[i], 0, string.Empty, true, true, (int)this.TargetID);
-				this.itemTipPanel.transform.position = new UnityEngine.Vector3(this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
+				this.itemTipPanel.transform.position = new Vector3(this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
 				this.mItemTip.parent = this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.parent;
 				switch ((int)this.ItemItArr[i].mPosition)
 				{
@@ -1324,10 +1326,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
 		for (int i = this.statArr.Count - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(this.statArr[i].gameObject);
+			Object.Destroy(this.statArr[i].gameObject);
 		}
 		this.statArr.Clear();
-		InterMsg.InterGhost interGhost;
+		InterGhost interGhost;
 		lock (Global.mInterClient.mMap.mMiniGhosts)
 		{
 			interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
@@ -1368,10 +1370,10 @@ public class OtherPlayerProperty : MonoBehaviour
 			this.CreateStat("7", 9);
 			break;
 		}
-		InterMsg.InterItem interItem = null;
+		InterItem interItem = null;
         if (interGhost.mInfoItems.ContainsKey(-10))
 		{
-            interItem = (InterMsg.InterItem)interGhost.mInfoItems[-10];
+            interItem = (InterItem)interGhost.mInfoItems[-10];
 			switch (interItem.mTypeID)
 			{
 			case 50103:
@@ -1386,9 +1388,9 @@ public class OtherPlayerProperty : MonoBehaviour
 				break;
 			}
 		}
-        if (interGhost.mInfoItems.ContainsKey(-11) && (interItem == null || interItem.mTypeID != ((InterMsg.InterItem)interGhost.mInfoItems[-11]).mTypeID))
+        if (interGhost.mInfoItems.ContainsKey(-11) && (interItem == null || interItem.mTypeID != ((InterItem)interGhost.mInfoItems[-11]).mTypeID))
 		{
-            interItem = (InterMsg.InterItem)interGhost.mInfoItems[-11];
+            interItem = (InterItem)interGhost.mInfoItems[-11];
 			switch (interItem.mTypeID)
 			{
 			case 50103:
@@ -1412,7 +1414,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		float num2 = 70.75f;
 		for (int i = 0; i < this.statArr.Count; i++)
 		{
-			this.statArr[i].transform.localPosition = new UnityEngine.Vector3(num + (float)i * num2, -182.5f, -2f);
+			this.statArr[i].transform.localPosition = new Vector3(num + (float)i * num2, -182.5f, -2f);
 			if (i == 6)
 			{
 				break;
@@ -1420,10 +1422,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
 		if (this.statArr.Count > 7)
 		{
-			this.statArr[7].transform.localPosition = new UnityEngine.Vector3(-219f, -116f, 0f);
+			this.statArr[7].transform.localPosition = new Vector3(-219f, -116f, 0f);
 			if (this.statArr.Count > 8)
 			{
-				this.statArr[8].transform.localPosition = new UnityEngine.Vector3(205f, -116f, 0f);
+				this.statArr[8].transform.localPosition = new Vector3(205f, -116f, 0f);
 			}
 		}
 	}
@@ -1437,7 +1439,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		return Global.mInterClient.mMainCharacter.mGemStone;
 	}
 
-	public int CheckGemInEquip(InterMsg.InterItem it, out bool isStarLevel)
+	public int CheckGemInEquip(InterItem it, out bool isStarLevel)
 	{
 		int mStone = (int)it.mStone1;
 		int mStone2 = (int)it.mStone2;
@@ -1472,9 +1474,9 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void CreateStat(string str, int id)
 	{
-		UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
+		GameObject gameObject = (GameObject)Object.Instantiate(Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
 		gameObject.transform.parent = this.StatPanel.transform;
-		gameObject.transform.localScale = new UnityEngine.Vector3(43.2f, 43.2f, 1f);
+		gameObject.transform.localScale = new Vector3(43.2f, 43.2f, 1f);
 		AttributeStatItem component = gameObject.GetComponent<AttributeStatItem>();
 		component._Target = base.gameObject;
 		component.ItemBg.spriteName = str;
@@ -1491,7 +1493,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			{
 				if (Global.mInterClient.mMap.mMiniGhosts.ContainsKey(this.TargetID))
 				{
-					InterMsg.InterGhost interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
+					InterGhost interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
 					this.StatLabel.text = "[f29e0c]元神" + interGhost.yuanshenlevel + "级[-]";
 				}
 			}
@@ -1552,7 +1554,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			if (this.statArr[i].ButtonId == id)
 			{
-				this.StatExPanel.transform.localPosition = new UnityEngine.Vector3(this.statArr[i].transform.localPosition.x + 90f, -200f, -1f);
+				this.StatExPanel.transform.localPosition = new Vector3(this.statArr[i].transform.localPosition.x + 90f, -200f, -1f);
 			}
 		}
 		this.ShowPanelOver2 = false;
@@ -1577,13 +1579,13 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.Power_Title.SetActive(true);
 		this.SoulItemBg.SetActive(false);
 		this.RoleItemBg.SetActive(true);
-		this.obj_LeftEarring.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_RightEarring.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_LeftGloves.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_RightGloves.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Shoes.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Necklace.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Waistband.transform.localPosition = UnityEngine.Vector3.zero;
+		this.obj_LeftEarring.transform.localPosition = Vector3.zero;
+		this.obj_RightEarring.transform.localPosition = Vector3.zero;
+		this.obj_LeftGloves.transform.localPosition = Vector3.zero;
+		this.obj_RightGloves.transform.localPosition = Vector3.zero;
+		this.obj_Shoes.transform.localPosition = Vector3.zero;
+		this.obj_Necklace.transform.localPosition = Vector3.zero;
+		this.obj_Waistband.transform.localPosition = Vector3.zero;
 		this.SetDate();
 		this.mRolePanel.SetActive(true);
 		this.mMountPanel.SetActive(false);
@@ -1612,13 +1614,13 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.RoleItemBg.SetActive(false);
 		this.SoulItemBg.SetActive(true);
 		this.YuanShenBG.SetActive(true);
-		this.obj_LeftEarring.transform.localPosition = new UnityEngine.Vector3(0f, 43f, 0f);
-		this.obj_RightEarring.transform.localPosition = new UnityEngine.Vector3(0f, 43f, 0f);
-		this.obj_LeftGloves.transform.localPosition = new UnityEngine.Vector3(0f, 94f, 0f);
-		this.obj_RightGloves.transform.localPosition = new UnityEngine.Vector3(0f, 94f, 0f);
-		this.obj_Shoes.transform.localPosition = new UnityEngine.Vector3(-84.7f, 0f, 0f);
-		this.obj_Necklace.transform.localPosition = new UnityEngine.Vector3(0f, -430f, 0f);
-		this.obj_Waistband.transform.localPosition = new UnityEngine.Vector3(-42.2f, 0f, 0f);
+		this.obj_LeftEarring.transform.localPosition = new Vector3(0f, 43f, 0f);
+		this.obj_RightEarring.transform.localPosition = new Vector3(0f, 43f, 0f);
+		this.obj_LeftGloves.transform.localPosition = new Vector3(0f, 94f, 0f);
+		this.obj_RightGloves.transform.localPosition = new Vector3(0f, 94f, 0f);
+		this.obj_Shoes.transform.localPosition = new Vector3(-84.7f, 0f, 0f);
+		this.obj_Necklace.transform.localPosition = new Vector3(0f, -430f, 0f);
+		this.obj_Waistband.transform.localPosition = new Vector3(-42.2f, 0f, 0f);
 		this.Label_Weapon.text = string.Empty;
 		this.Label_Necklace.text = string.Empty;
 		this.Label_Clothing.text = string.Empty;
@@ -1650,16 +1652,16 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void RoleCWHPos()
 	{
-		this.Clothing.transform.localPosition = new UnityEngine.Vector3(-9f, -36f, -2f);
+		this.Clothing.transform.localPosition = new Vector3(-9f, -36f, -2f);
 		if (this.interGhost.mGhostGender == 201)
 		{
-			this.Hat.transform.localPosition = new UnityEngine.Vector3(-9f, 34f, -3f);
-			this.Weapon.transform.localPosition = new UnityEngine.Vector3(-92f, 7f, -4f);
+			this.Hat.transform.localPosition = new Vector3(-9f, 34f, -3f);
+			this.Weapon.transform.localPosition = new Vector3(-92f, 7f, -4f);
 		}
 		else
 		{
-			this.Hat.transform.localPosition = new UnityEngine.Vector3(-9f, 35f, -3f);
-            this.Weapon.transform.localPosition = new UnityEngine.Vector3(-102f, -5f, -4f);
+			this.Hat.transform.localPosition = new Vector3(-9f, 35f, -3f);
+            this.Weapon.transform.localPosition = new Vector3(-102f, -5f, -4f);
 		}
 	}
 
@@ -1669,10 +1671,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(4, 4, Global.TextureFormatMode, false);
+		Texture2D texture2D = new Texture2D(4, 4, Global.TextureFormatMode, false);
         if (this.CheckSpecialPos(-100004))
 		{
-            InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100004];
+            InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100004];
             string url = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 			byte[] array = Global.netload.LoadData(url, 3842);
 			if (array != null)
@@ -1691,7 +1693,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
         if (this.CheckSpecialPos(-100002))
 		{
-            InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100002];
+            InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100002];
 			string url2 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
 			byte[] array2 = Global.netload.LoadData(url2, 3842);
 			if (array2 != null)
@@ -1712,7 +1714,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
             if (this.CheckSpecialPos(-100000))
 			{
-                InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100000];
+                InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100000];
 				string url3 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
 				byte[] array3 = Global.netload.LoadData(url3, 3842);
 				if (array3 != null)
