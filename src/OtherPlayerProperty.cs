@@ -382,7 +382,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		for (int i = 0; i < this.ItemItArr.Count; i++)
 		{
 			isModelItem = false;
-			string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[(int)this.ItemItArr[i].mTypeID].mIconID);
+			string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mIconID);
 			string text = "data/i/" + iconName + this.ImageFormat;
 			if (this.ItemItArr[i].mPosition == -4 || this.ItemItArr[i].mPosition == -6 || this.ItemItArr[i].mPosition == -8)
 			{
@@ -413,10 +413,10 @@ public class OtherPlayerProperty : MonoBehaviour
 						texture2D = null;
 					}
 				}
-				text = "data/in/" + Global.mInterClient.mItemDesp2[(int)this.ItemItArr[i].mTypeID].mInnerID + ".png";
+				text = "data/in/" + Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mInnerID + ".png";
 				isModelItem = true;
 			}
-			if (text == url && this.ItemArr.ContainsKey((int)this.ItemItArr[i].mPosition))
+			if (text == url && this.ItemArr.ContainsKey(this.ItemItArr[i].mPosition))
 			{
 				byte[] array2 = Global.netload.LoadData(text, 3842);
 				if (array2 != null)
@@ -426,13 +426,13 @@ public class OtherPlayerProperty : MonoBehaviour
 					{
 						if (isModelItem)
 						{
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].transform.localScale = Vector3.one;
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].width = texture2D.width;
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].height = texture2D.height;
+							this.ItemArr[this.ItemItArr[i].mPosition].transform.localScale = Vector3.one;
+							this.ItemArr[this.ItemItArr[i].mPosition].width = texture2D.width;
+							this.ItemArr[this.ItemItArr[i].mPosition].height = texture2D.height;
 							this.RoleCWHPos();
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].mainTexture = null;
+							this.ItemArr[this.ItemItArr[i].mPosition].mainTexture = null;
 						}
-						this.ItemArr[(int)this.ItemItArr[i].mPosition].material = new Material(this.Item_Shader)
+						this.ItemArr[this.ItemItArr[i].mPosition].material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
@@ -580,7 +580,7 @@ public class OtherPlayerProperty : MonoBehaviour
 				case -62:
 					hasItem = true;
                     uITexture = this.WingIcon.BuiTexture;
-                    this.WingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.WingIcon.buttonPos = tempItem.mPosition;
 					this.LoadWing = true;
                     if (this.WingIconID != Global.mInterClient.mItemDesp2[tempItem.mTypeID].mIconID)
 					{
@@ -590,91 +590,91 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.Wing.gameObject.SetActive(true);
 					this.WingIcon.gameObject.SetActive(true);
                     ItemItArr.Add(tempItem);
-                    ItemArr[(int)tempItem.mPosition] = uITexture;
-                    WingButton.buttonPos = (int)tempItem.mPosition;
+                    ItemArr[tempItem.mPosition] = uITexture;
+                    WingButton.buttonPos = tempItem.mPosition;
                     attributeButton = WingIcon;
 					break;
 				case -4:
 					isModelItem = true;
 					hasItem = true;
                     uITexture = this.Weapon.gameObject.GetComponent<UITexture>();
-                    this.Weapon.buttonPos = (int)tempItem.mPosition;
-                    this.WeaponIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Weapon.buttonPos = tempItem.mPosition;
+                    this.WeaponIcon.buttonPos = tempItem.mPosition;
                     attributeButton = WeaponIcon;
 					break;
 				case -6:
 					hasClothing = (isModelItem = (hasItem = true));
                     uITexture = this.Clothing.gameObject.GetComponent<UITexture>();
-                    this.Clothing.buttonPos = (int)tempItem.mPosition;
-                    this.ClothingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Clothing.buttonPos = tempItem.mPosition;
+                    this.ClothingIcon.buttonPos = tempItem.mPosition;
                     attributeButton = ClothingIcon;
 					break;
 				case -8:
 					isModelItem = true;
 					hasItem = true;
                     uITexture = this.Hat.gameObject.GetComponent<UITexture>();
-                    this.Hat.buttonPos = (int)tempItem.mPosition;
-                    this.HatIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Hat.buttonPos = tempItem.mPosition;
+                    this.HatIcon.buttonPos = tempItem.mPosition;
                     attributeButton = HatIcon;
 					break;
 				case -10:
 					hasItem = true;
                     uITexture = this.LeftEarring.BuiTexture;
-                    this.LeftEarring.buttonPos = (int)tempItem.mPosition;
+                    this.LeftEarring.buttonPos = tempItem.mPosition;
                     attributeButton = LeftEarring;
 					break;
 				case -11:
 					hasItem = true;
                     uITexture = this.RightEarring.BuiTexture;
-                    this.RightEarring.buttonPos = (int)tempItem.mPosition;
+                    this.RightEarring.buttonPos = tempItem.mPosition;
                     attributeButton = RightEarring;
 					break;
 				case -12:
 					hasItem = true;
                     uITexture = this.LeftGloves.BuiTexture;
-                    this.LeftGloves.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGloves.buttonPos = tempItem.mPosition;
                     attributeButton = LeftGloves;
 					break;
 				case -13:
 					hasItem = true;
                     uITexture = this.RightGloves.BuiTexture;
-                    this.RightGloves.buttonPos = (int)tempItem.mPosition;
+                    this.RightGloves.buttonPos = tempItem.mPosition;
                     attributeButton = RightGloves;
 					break;
 				case -14:
 					hasItem = true;
                     uITexture = this.Necklace.BuiTexture;
-                    this.Necklace.buttonPos = (int)tempItem.mPosition;
+                    this.Necklace.buttonPos = tempItem.mPosition;
                     attributeButton = Necklace;
 					break;
 				case -16:
 					hasItem = true;
                     uITexture = this.Medal.BuiTexture;
-                    this.Medal.buttonPos = (int)tempItem.mPosition;
+                    this.Medal.buttonPos = tempItem.mPosition;
                     attributeButton = Medal;
 					break;
 				case -18:
 					hasItem = true;
                     uITexture = this.Waistband.BuiTexture;
-                    this.Waistband.buttonPos = (int)tempItem.mPosition;
+                    this.Waistband.buttonPos = tempItem.mPosition;
                     attributeButton = Waistband;
 					break;
 				case -20:
 					hasItem = true;
                     uITexture = this.Shoes.BuiTexture;
-                    this.Shoes.buttonPos = (int)tempItem.mPosition;
+                    this.Shoes.buttonPos = tempItem.mPosition;
                     attributeButton = Shoes;
 					break;
 				case -24:
 					hasItem = true;
                     uITexture = this.LeftGem.BuiTexture;
-                    this.LeftGem.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGem.buttonPos = tempItem.mPosition;
                     attributeButton = LeftGem;
 					break;
 				case -22:
 					hasItem = true;
                     uITexture = this.RightGem.BuiTexture;
-                    this.RightGem.buttonPos = (int)tempItem.mPosition;
+                    this.RightGem.buttonPos = tempItem.mPosition;
                     attributeButton = RightGem;
 					break;
 				}
@@ -694,75 +694,75 @@ public class OtherPlayerProperty : MonoBehaviour
                 this.Label_Waistband.text = string.Empty;
                 this.Label_Shoes.text = string.Empty;
                 this.Label_RightGem.text = string.Empty;
-                switch ((int)tempItem.mPosition)
+                switch (tempItem.mPosition)
 				{
 				case -30:
 					hasItem = true;
                     uITexture = this.Weapon.gameObject.GetComponent<UITexture>();
-                    this.Weapon.buttonPos = (int)tempItem.mPosition;
-                    this.WeaponIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Weapon.buttonPos = tempItem.mPosition;
+                    this.WeaponIcon.buttonPos = tempItem.mPosition;
 					attributeButton = WeaponIcon;
 					break;
 				case -32:
 					hasItem = true;
                     uITexture = this.Clothing.gameObject.GetComponent<UITexture>();
-                    this.Clothing.buttonPos = (int)tempItem.mPosition;
-                    this.ClothingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Clothing.buttonPos = tempItem.mPosition;
+                    this.ClothingIcon.buttonPos = tempItem.mPosition;
 					attributeButton = ClothingIcon;
 					break;
 				case -36:
 					hasItem = true;
                     uITexture = this.Hat.gameObject.GetComponent<UITexture>();
-                    this.Hat.buttonPos = (int)tempItem.mPosition;
-                    this.HatIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Hat.buttonPos = tempItem.mPosition;
+                    this.HatIcon.buttonPos = tempItem.mPosition;
 					attributeButton = HatIcon;
 					break;
 				case -40:
 					hasItem = true;
                     uITexture = this.LeftEarring.BuiTexture;
-                    this.LeftEarring.buttonPos = (int)tempItem.mPosition;
+                    this.LeftEarring.buttonPos = tempItem.mPosition;
 					attributeButton = LeftEarring;
 					break;
 				case -41:
 					hasItem = true;
                     uITexture = this.RightEarring.BuiTexture;
-                    this.RightEarring.buttonPos = (int)tempItem.mPosition;
+                    this.RightEarring.buttonPos = tempItem.mPosition;
 					attributeButton = RightEarring;
 					break;
 				case -38:
 					hasItem = true;
                     uITexture = this.LeftGloves.BuiTexture;
-                    this.LeftGloves.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGloves.buttonPos = tempItem.mPosition;
 					attributeButton = LeftGloves;
 					break;
 				case -39:
 					hasItem = true;
                     uITexture = this.RightGloves.BuiTexture;
-                    this.RightGloves.buttonPos = (int)tempItem.mPosition;
+                    this.RightGloves.buttonPos = tempItem.mPosition;
 					attributeButton = RightGloves;
 					break;
 				case -48:
 					hasItem = true;
                     uITexture = this.Necklace.BuiTexture;
-                    this.Necklace.buttonPos = (int)tempItem.mPosition;
+                    this.Necklace.buttonPos = tempItem.mPosition;
 					attributeButton = Necklace;
 					break;
 				case -42:
 					hasItem = true;
                     uITexture = this.Waistband.BuiTexture;
-                    this.Waistband.buttonPos = (int)tempItem.mPosition;
+                    this.Waistband.buttonPos = tempItem.mPosition;
 					attributeButton = Waistband;
 					break;
 				case -44:
 					hasItem = true;
                     uITexture = this.Shoes.BuiTexture;
-                    this.Shoes.buttonPos = (int)tempItem.mPosition;
+                    this.Shoes.buttonPos = tempItem.mPosition;
 					attributeButton = Shoes;
 					break;
 				case -46:
 					hasItem = true;
                     uITexture = this.LeftGem.BuiTexture;
-                    this.LeftGem.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGem.buttonPos = tempItem.mPosition;
 					attributeButton = LeftGem;
 					break;
 				}
@@ -833,11 +833,11 @@ public class OtherPlayerProperty : MonoBehaviour
 						break;
 					}
 				}
-				attributeButton.SetUpgradeCount((int)tempItem.mUpgradeCount);
+				attributeButton.SetUpgradeCount(tempItem.mUpgradeCount);
 				if (isModelItem)
 				{
 					UITexture tempUITe = new UITexture();
-					switch ((int)tempItem.mPosition)
+					switch (tempItem.mPosition)
 					{
 					case -4:
 						tempUITe = this.WeaponIcon.BuiTexture;
@@ -894,7 +894,7 @@ public class OtherPlayerProperty : MonoBehaviour
 				}
 				uITexture.gameObject.SetActive(true);
                 ItemItArr.Add(tempItem);
-                ItemArr[(int)tempItem.mPosition] = uITexture;
+                ItemArr[tempItem.mPosition] = uITexture;
 			}
 		}
 		if (!hasClothing)
@@ -1129,7 +1129,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					int py = this.mMountAnim.mVDD.getPy(this.mMountFrame);
 					int num = 24 - (24 - px);
 					int num2 = 16 - (16 - py);
-					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + (float)num, 2f - 132f + (float)num2, -0.002f);
+					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + num, 2f - 132f + num2, -0.002f);
 					this.mMountFrame++;
 					if (this.mMountFrame > 3)
 					{
@@ -1291,9 +1291,9 @@ public class OtherPlayerProperty : MonoBehaviour
 			if (this.ItemItArr[i].mPosition == key)
 			{
 				this.itemTipPanel.Init(this.ItemItArr[i], 0, string.Empty, true, true, (int)this.TargetID);
-				this.itemTipPanel.transform.position = new Vector3(this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
-				this.mItemTip.parent = this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.parent;
-				switch ((int)this.ItemItArr[i].mPosition)
+				this.itemTipPanel.transform.position = new Vector3(this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
+				this.mItemTip.parent = this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.parent;
+				switch (this.ItemItArr[i].mPosition)
 				{
 				case -4:
 					this.mItemTip.localPosition = this.WeaponIcon.BuiTexture.gameObject.transform.localPosition;
@@ -1305,7 +1305,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.mItemTip.localPosition = this.HatIcon.BuiTexture.gameObject.transform.localPosition;
 					break;
 				default:
-					this.mItemTip.localPosition = this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.localPosition;
+					this.mItemTip.localPosition = this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.localPosition;
 					break;
 				}
 				this.itemTipPanel.mTargetTip = this.mItemTip.gameObject;
@@ -1384,7 +1384,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			case 50109:
 			case 50110:
 			case 50111:
-				this.CreateStat(interItem.mTypeID.ToString(), (int)interItem.mTypeID);
+				this.CreateStat(interItem.mTypeID.ToString(), interItem.mTypeID);
 				break;
 			}
 		}
@@ -1401,7 +1401,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			case 50109:
 			case 50110:
 			case 50111:
-				this.CreateStat(interItem.mTypeID.ToString(), (int)interItem.mTypeID);
+				this.CreateStat(interItem.mTypeID.ToString(), interItem.mTypeID);
 				break;
 			}
 		}
@@ -1414,7 +1414,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		float num2 = 70.75f;
 		for (int i = 0; i < this.statArr.Count; i++)
 		{
-			this.statArr[i].transform.localPosition = new Vector3(num + (float)i * num2, -182.5f, -2f);
+			this.statArr[i].transform.localPosition = new Vector3(num + i * num2, -182.5f, -2f);
 			if (i == 6)
 			{
 				break;
@@ -1441,10 +1441,10 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public int CheckGemInEquip(InterItem it, out bool isStarLevel)
 	{
-		int mStone = (int)it.mStone1;
-		int mStone2 = (int)it.mStone2;
-		int mStone3 = (int)it.mStone3;
-		int mStone4 = (int)it.mStone4;
+		int mStone = it.mStone1;
+		int mStone2 = it.mStone2;
+		int mStone3 = it.mStone3;
+		int mStone4 = it.mStone4;
 		int result = 0;
 		isStarLevel = false;
 		if (mStone >= 130000 && mStone2 >= 130000 && mStone3 >= 130000 && mStone4 >= 130000 && this.GetLastInt(mStone) >= 4 && this.GetLastInt(mStone2) >= 4 && this.GetLastInt(mStone3) >= 4 && this.GetLastInt(mStone4) >= 4)
@@ -1694,7 +1694,7 @@ public class OtherPlayerProperty : MonoBehaviour
         if (this.CheckSpecialPos(-100002))
 		{
             InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100002];
-			string url2 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
+			string url2 = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 			byte[] array2 = Global.netload.LoadData(url2, 3842);
 			if (array2 != null)
 			{
@@ -1715,7 +1715,7 @@ public class OtherPlayerProperty : MonoBehaviour
             if (this.CheckSpecialPos(-100000))
 			{
                 InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100000];
-				string url3 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
+				string url3 = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 				byte[] array3 = Global.netload.LoadData(url3, 3842);
 				if (array3 != null)
 				{
