@@ -354,14 +354,14 @@ public class OtherPlayerProperty : MonoBehaviour
 				}
 				if (this.WingAnim != null)
 				{
-					tk2dSpriteCollectionData gameObject = this.WingAnim.GetGameObject();
-					if (gameObject != null)
+					tk2dSpriteCollectionData collection = this.WingAnim.GetGameObject();
+					if (collection != null)
 					{
-						if (this.Wing.Collection != gameObject)
+						if (this.Wing.Collection != collection)
 						{
 							this.Wing.GetComponent<Renderer>().sortingLayerName = "Layer 1";
 						}
-						this.Wing.SetSprite(gameObject, this.WingmFrame.ToString());
+						this.Wing.SetSprite(collection, this.WingmFrame.ToString());
 						this.WingmFrame++;
 						if (this.WingmFrame > 3)
 						{
@@ -383,7 +383,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			isModelItem = false;
 			string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mIconID);
-			string text = "data/i/" + iconName + this.ImageFormat;
+			string iconUrl = "data/i/" + iconName + this.ImageFormat;
 			if (this.ItemItArr[i].mPosition == -4 || this.ItemItArr[i].mPosition == -6 || this.ItemItArr[i].mPosition == -8)
 			{
 				UITexture uITexture = new UITexture();
@@ -399,7 +399,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					uITexture = this.HatIcon.gameObject.GetComponent<UITexture>();
 					break;
 				}
-				byte[] array = Global.netload.LoadData(text, 3842);
+				byte[] array = Global.netload.LoadData(iconUrl, 3842);
 				if (array != null)
 				{
 					texture2D = Global.byte2texture(array);
@@ -413,12 +413,12 @@ public class OtherPlayerProperty : MonoBehaviour
 						texture2D = null;
 					}
 				}
-				text = "data/in/" + Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mInnerID + ".png";
+				iconUrl = "data/in/" + Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mInnerID + ".png";
 				isModelItem = true;
 			}
-			if (text == url && this.ItemArr.ContainsKey(this.ItemItArr[i].mPosition))
+			if (iconUrl == url && this.ItemArr.ContainsKey(this.ItemItArr[i].mPosition))
 			{
-				byte[] array2 = Global.netload.LoadData(text, 3842);
+				byte[] array2 = Global.netload.LoadData(iconUrl, 3842);
 				if (array2 != null)
 				{
 					texture2D = Global.byte2texture(array2);
@@ -513,16 +513,14 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.Weapon.gameObject.SetActive(false);
 		this.Hat.gameObject.SetActive(false);
 		this.Clothing.transform.localScale = Vector3.one;
-        int mLevel = this.interGhost.mLevel;
-		if (mLevel > 0)
+		if (this.interGhost.mLevel > 0)
 		{
             this.Label_Level.text = this.interGhost.mLevel.ToString();
 		}
         int mRebornLevel = this.interGhost.mRebornLevel;
 		if (mRebornLevel > 0)
 		{
-			int num = mRebornLevel;
-			if (num > 3)
+			if (mRebornLevel > 3)
 			{
                 this.Label_Rebornlevel.text = string.Concat(new object[]
 				{
@@ -543,8 +541,7 @@ public class OtherPlayerProperty : MonoBehaviour
         this.Label_Name.text = this.interGhost.mName;
         this.Label_Power.text = this.interGhost.mAllce.ToString();
         this.Label_GuildName.text = string.Empty;
-        int yuanshenlevel = this.interGhost.yuanshenlevel;
-		if (yuanshenlevel > 0)
+		if (this.interGhost.yuanshenlevel > 0)
 		{
             this.Label_RoleYuanShen.text = this.interGhost.yuanshenlevel.ToString();
 		}
@@ -553,8 +550,7 @@ public class OtherPlayerProperty : MonoBehaviour
             this.Sprite_YuanShenLevel.spriteName = "default";
             this.Label_RoleYuanShen.text = "0";
 		}
-        int mGhostJob = this.interGhost.mGhostJob;
-        switch (mGhostJob)
+        switch (this.interGhost.mGhostJob)
 		{
         case 100:
             this.mJob.spriteName = "zhanshi";
@@ -917,8 +913,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			this.Intensify();
 		}
-        int mLevel2 = this.interGhost.mLevel;
-        if (mLevel2 >= 39 && this.interGhost.mInfoMounts != null)
+        if (this.interGhost.mLevel >= 39 && this.interGhost.mInfoMounts != null)
 		{
 			this.mMountButton.SetActive(true);
 			this.SetectMount();
@@ -1013,10 +1008,10 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void SelectStarLevel(InterMountDef interMountDef)
 	{
-		int num = interMountDef.mGrade;
+		int stars = interMountDef.mGrade;
 		for (int i = 0; i < this.mMountStar.Count; i++)
 		{
-			if (num > 0)
+			if (stars > 0)
 			{
 				this.mMountStar[i].color = Color.white;
 			}
@@ -1024,14 +1019,14 @@ public class OtherPlayerProperty : MonoBehaviour
 			{
 				this.mMountStar[i].color = new Color(0.1764706f, 0.1764706f, 0.1764706f);
 			}
-			num--;
+			stars--;
 		}
 	}
 
 	private void SelectMountTitle(InterMountDef interMountDef)
 	{
-		int num = interMountDef.mType_id / 10000000;
-		switch (num)
+		int titleKind = interMountDef.mType_id / 10000000;
+		switch (titleKind)
 		{
 		case 1:
 			this.mMountTitle.spriteName = "yingju";
@@ -1068,7 +1063,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			break;
 		}
 		this.mMountTitle.MakePixelPerfect();
-		if (num < 7)
+		if (titleKind < 7)
 		{
 			this.mMountTitle.transform.localScale = new Vector3(1.1f, 1.1f, 1f);
 		}
@@ -1116,20 +1111,20 @@ public class OtherPlayerProperty : MonoBehaviour
 			}
 			if (this.mMountAnim != null)
 			{
-				tk2dSpriteCollectionData gameObject = this.mMountAnim.GetGameObject();
-				if (gameObject != null)
+				tk2dSpriteCollectionData collection = this.mMountAnim.GetGameObject();
+				if (collection != null)
 				{
 					this.mMountLoading = false;
-					if (this.mMountTK2DSprite.Collection != gameObject)
+					if (this.mMountTK2DSprite.Collection != collection)
 					{
-						this.mMountTK2DSprite.Collection = gameObject;
+						this.mMountTK2DSprite.Collection = collection;
 					}
 					this.mMountTK2DSprite.SetSprite(this.mMountFrame.ToString());
 					int px = this.mMountAnim.mVDD.getPX(this.mMountFrame);
 					int py = this.mMountAnim.mVDD.getPy(this.mMountFrame);
-					int num = 24 - (24 - px);
-					int num2 = 16 - (16 - py);
-					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + num, 2f - 132f + num2, -0.002f);
+					int offsetX = 24 - (24 - px);
+					int offsetY = 16 - (16 - py);
+					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + offsetX, 2f - 132f + offsetY, -0.002f);
 					this.mMountFrame++;
 					if (this.mMountFrame > 3)
 					{
@@ -1152,20 +1147,20 @@ public class OtherPlayerProperty : MonoBehaviour
 			if (this.interEquipWindow == null)
 			{
 				this.interEquipWindow = new Dictionary<int, InterEquipWindow>();
-				foreach (object obj3 in Global.mInterClient.mTargetEquipWindow[(int)this.TargetID].Values)
+				foreach (object entry in Global.mInterClient.mTargetEquipWindow[(int)this.TargetID].Values)
 				{
-					InterEquipWindow interEquipWindow = (InterEquipWindow)obj3;
-					this.interEquipWindow.Add(interEquipWindow.mPosition, interEquipWindow);
+					InterEquipWindow window = (InterEquipWindow)entry;
+					this.interEquipWindow.Add(window.mPosition, window);
 				}
 			}
 			this.IntensifyData.Clear();
 			this.IntensifyData = null;
 			this.IntensifyData = new Dictionary<int, int>();
-			using (Dictionary<int, InterEquipWindow>.ValueCollection.Enumerator enumerator2 = this.interEquipWindow.Values.GetEnumerator())
+			using (Dictionary<int, InterEquipWindow>.ValueCollection.Enumerator enumerator = this.interEquipWindow.Values.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					InterEquipWindow current = enumerator2.Current;
+					InterEquipWindow current = enumerator.Current;
 					switch (current.mPosition)
 					{
 					case 100:
@@ -1410,11 +1405,11 @@ public class OtherPlayerProperty : MonoBehaviour
 			this.mUpgradeCount = interGhost.mUpgradeCount;
 			this.CreateStat("8", 10);
 		}
-		float num = -218.86f;
-		float num2 = 70.75f;
+		float startX = -218.86f;
+		float spacing = 70.75f;
 		for (int i = 0; i < this.statArr.Count; i++)
 		{
-			this.statArr[i].transform.localPosition = new Vector3(num + i * num2, -182.5f, -2f);
+			this.statArr[i].transform.localPosition = new Vector3(startX + i * spacing, -182.5f, -2f);
 			if (i == 6)
 			{
 				break;
@@ -1441,20 +1436,20 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public int CheckGemInEquip(InterItem it, out bool isStarLevel)
 	{
-		int mStone = it.mStone1;
-		int mStone2 = it.mStone2;
-		int mStone3 = it.mStone3;
-		int mStone4 = it.mStone4;
+		int stone1 = it.mStone1;
+		int stone2 = it.mStone2;
+		int stone3 = it.mStone3;
+		int stone4 = it.mStone4;
 		int result = 0;
 		isStarLevel = false;
-		if (mStone >= 130000 && mStone2 >= 130000 && mStone3 >= 130000 && mStone4 >= 130000 && this.GetLastInt(mStone) >= 4 && this.GetLastInt(mStone2) >= 4 && this.GetLastInt(mStone3) >= 4 && this.GetLastInt(mStone4) >= 4)
+		if (stone1 >= 130000 && stone2 >= 130000 && stone3 >= 130000 && stone4 >= 130000 && this.GetLastInt(stone1) >= 4 && this.GetLastInt(stone2) >= 4 && this.GetLastInt(stone3) >= 4 && this.GetLastInt(stone4) >= 4)
 		{
 			result = 5;
 			isStarLevel = true;
-			if (this.GetLastInt(mStone) >= 5 && this.GetLastInt(mStone2) >= 5 && this.GetLastInt(mStone3) >= 5 && this.GetLastInt(mStone4) >= 5)
+			if (this.GetLastInt(stone1) >= 5 && this.GetLastInt(stone2) >= 5 && this.GetLastInt(stone3) >= 5 && this.GetLastInt(stone4) >= 5)
 			{
 				result = 6;
-				if (this.GetLastInt(mStone) >= 6 && this.GetLastInt(mStone2) >= 6 && this.GetLastInt(mStone3) >= 6 && this.GetLastInt(mStone4) >= 6)
+				if (this.GetLastInt(stone1) >= 6 && this.GetLastInt(stone2) >= 6 && this.GetLastInt(stone3) >= 6 && this.GetLastInt(stone4) >= 6)
 				{
 					result = 7;
 				}
@@ -1474,10 +1469,10 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void CreateStat(string str, int id)
 	{
-		GameObject gameObject = (GameObject)Object.Instantiate(Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
-		gameObject.transform.parent = this.StatPanel.transform;
-		gameObject.transform.localScale = new Vector3(43.2f, 43.2f, 1f);
-		AttributeStatItem component = gameObject.GetComponent<AttributeStatItem>();
+		GameObject statItem = (GameObject)Object.Instantiate(Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
+		statItem.transform.parent = this.StatPanel.transform;
+		statItem.transform.localScale = new Vector3(43.2f, 43.2f, 1f);
+		AttributeStatItem component = statItem.GetComponent<AttributeStatItem>();
 		component._Target = base.gameObject;
 		component.ItemBg.spriteName = str;
 		component.ButtonId = id;
