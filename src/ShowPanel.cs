@@ -50,41 +50,41 @@ public class ShowPanel : MonoBehaviour
         TopAnchor = _uiMsgRec.TopAnchor.transform;
         RightAnchor = _uiMsgRec.rightAnchor.transform;
         height = Mathf.Abs((int)(TopAnchor.localPosition.y - DownAnchor.localPosition.y));
-        Transform transform = bgSprite.transform;
+        Transform bgTransform = bgSprite.transform;
         bgSprite.transform.localScale = new Vector3(width, height, 1);  //设置对应的大小
         cube.transform.localScale = new Vector3(width, height , 1);
         //左右上下调整位置
-        LSprite.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - height / 2, -2);
+        LSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x, bgTransform.localPosition.y - height / 2, -2);
         LSprite.transform.localScale = new Vector3(50, height - 50, 1);
 
 
-        LDSprite.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - height, -2);
+        LDSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x, bgTransform.localPosition.y - height, -2);
 
 
-        LTSprite.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -2);
+        LTSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x, bgTransform.localPosition.y, -2);
 
         RSprite.transform.localScale = new Vector3(50, height - 50, 1);
-        RSprite.transform.localPosition = new Vector3(transform.localPosition.x + width, transform.localPosition.y - height / 2, -1);
+        RSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x + width, bgTransform.localPosition.y - height / 2, -1);
 
 
-        RDSprite.transform.localPosition = new Vector3(transform.localPosition.x + width, transform.localPosition.y - height, -2);
+        RDSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x + width, bgTransform.localPosition.y - height, -2);
 
 
-        RTSprite.transform.localPosition = new Vector3(transform.localPosition.x + width, transform.localPosition.y, -2);
+        RTSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x + width, bgTransform.localPosition.y, -2);
 
         bdTexture.transform.position = RDSprite.transform.position;
         bdTexture.transform.localPosition += new Vector3(-60, 65, 0);
 
-        TSprite.transform.localPosition = new Vector3(transform.localPosition.x + width / 2, transform.localPosition.y, -1);
+        TSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x + width / 2, bgTransform.localPosition.y, -1);
         TSprite.transform.localScale = new Vector3(width - 50, 50, 0);
 
 
-        DSprite.transform.localPosition = new Vector3(transform.localPosition.x + width / 2, transform.localPosition.y - height, -1);
+        DSprite.transform.localPosition = new Vector3(bgTransform.localPosition.x + width / 2, bgTransform.localPosition.y - height, -1);
         DSprite.transform.localScale = new Vector3(width - 50, 50, 0);
         //根据边框获取中间内容区域
-        panel.clipRange = new Vector4(width / 2f + transform.localPosition.x, -(height / 2f - transform.localPosition.y), width, height - 11);
+        panel.clipRange = new Vector4(width / 2f + bgTransform.localPosition.x, -(height / 2f - bgTransform.localPosition.y), width, height - 11);
         //根据内容调整按钮和发送奖牌的位置
-        Close.transform.localPosition = new Vector3(Close.transform.localPosition.x - 5, transform.localPosition.y - 5, -5);
+        Close.transform.localPosition = new Vector3(Close.transform.localPosition.x - 5, bgTransform.localPosition.y - 5, -5);
 
         MoveVec = Close.transform.localPosition;
         texture.transform.localPosition = new Vector3(Close.transform.localPosition.x - Close.transform.localScale.x - 235, Close.transform.localPosition.y, -5);
