@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using InterMsg;
 using UnityEngine;
 
 /// <summary>
@@ -13,9 +15,9 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public string TargetName = string.Empty;
 
-	private System.Collections.Generic.List<AttributeButton> EquipItem = new System.Collections.Generic.List<AttributeButton>();
+	private List<AttributeButton> EquipItem = new List<AttributeButton>();
 
-	public System.Collections.Generic.List<UISprite> mItemSprite = new System.Collections.Generic.List<UISprite>();
+	public List<UISprite> mItemSprite = new List<UISprite>();
 
 	public bool IsRolePanel = true;
 
@@ -27,7 +29,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UILabel Label_Power;
 
-	public UnityEngine.GameObject Power_Title;
+	public GameObject Power_Title;
 
 	public UILabel Label_GuildName;
 
@@ -41,7 +43,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite mJob;
 
-	public UnityEngine.Transform mItemTip;
+	public Transform mItemTip;
 
 	public AttributeButton LeftEarring;
 
@@ -107,25 +109,25 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UILabel Label_Wing;
 
-	public UnityEngine.GameObject obj_LeftEarring;
+	public GameObject obj_LeftEarring;
 
-	public UnityEngine.GameObject obj_RightEarring;
+	public GameObject obj_RightEarring;
 
-	public UnityEngine.GameObject obj_LeftGloves;
+	public GameObject obj_LeftGloves;
 
-	public UnityEngine.GameObject obj_RightGloves;
+	public GameObject obj_RightGloves;
 
-	public UnityEngine.GameObject obj_Shoes;
+	public GameObject obj_Shoes;
 
-	public UnityEngine.GameObject obj_Necklace;
+	public GameObject obj_Necklace;
 
-	public UnityEngine.GameObject obj_Waistband;
+	public GameObject obj_Waistband;
 
-	public UnityEngine.Texture2D Clothing_Man;
+	public Texture2D Clothing_Man;
 
-	public UnityEngine.Texture2D Clothing_Woman;
+	public Texture2D Clothing_Woman;
 
-	public UnityEngine.GameObject YuanShenBG;
+	public GameObject YuanShenBG;
 
 	public UISprite RoleButton;
 
@@ -133,35 +135,35 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite MountButton;
 
-	public UnityEngine.GameObject mMountButton;
+	public GameObject mMountButton;
 
-	public UnityEngine.GameObject StatPanel;
+	public GameObject StatPanel;
 
-	public UnityEngine.GameObject StatExPanel;
+	public GameObject StatExPanel;
 
 	public ExplanationBG StatExBG;
 
 	public UILabel StatLabel;
 
-	public UnityEngine.Shader Item_Shader;
+	public Shader Item_Shader;
 
 	private bool ShowPanelOver2;
 
-	private UnityEngine.Transform myTransform;
+	private Transform myTransform;
 
 	private bool isClickPanel;
 
-	private System.Collections.Generic.List<AttributeStatItem> statArr = new System.Collections.Generic.List<AttributeStatItem>();
+	private List<AttributeStatItem> statArr = new List<AttributeStatItem>();
 
-	private System.Collections.Generic.Dictionary<int, UITexture> ItemArr = new System.Collections.Generic.Dictionary<int, UITexture>();
+	private Dictionary<int, UITexture> ItemArr = new Dictionary<int, UITexture>();
 
-	private System.Collections.Generic.List<InterMsg.InterItem> ItemItArr = new System.Collections.Generic.List<InterMsg.InterItem>();
+	private List<InterItem> ItemItArr = new List<InterItem>();
 
-	private System.Collections.Generic.Dictionary<int, int> IntensifyData = new System.Collections.Generic.Dictionary<int, int>();
+	private Dictionary<int, int> IntensifyData = new Dictionary<int, int>();
 
-	public UnityEngine.GameObject RoleItemBg;
+	public GameObject RoleItemBg;
 
-	public UnityEngine.GameObject SoulItemBg;
+	public GameObject SoulItemBg;
 
 	public InterSource.NetLoaderAnimation mLoader;
 
@@ -185,15 +187,15 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private bool AddButton;
 
-	private InterMsg.InterGhost interGhost;
+	private InterGhost interGhost;
 
-	private System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow> interEquipWindow;
+	private Dictionary<int, InterEquipWindow> interEquipWindow;
 
 	private int mUpgradeCount;
 
-	public UnityEngine.GameObject mRolePanel;
+	public GameObject mRolePanel;
 
-	public UnityEngine.GameObject mMountPanel;
+	public GameObject mMountPanel;
 
 	public UISprite mMountTitle;
 
@@ -201,7 +203,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	public UISprite mMountPhase2;
 
-	public System.Collections.Generic.List<UISprite> mMountStar = new System.Collections.Generic.List<UISprite>();
+	public List<UISprite> mMountStar = new List<UISprite>();
 
 	public UILabel mNowLife;
 
@@ -225,7 +227,7 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private float mMountTick;
 
-	public UnityEngine.Transform mTargetMountLoading;
+	public Transform mTargetMountLoading;
 
 	private float mLoadingTime;
 
@@ -244,9 +246,9 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.myTransform = base.transform;
 		this.AddEquipButton();
 		this.mLoader = DisplayMap.mAnimLoader;
-		UnityEngine.BoxCollider boxCollider = this.Wing.gameObject.AddComponent<UnityEngine.BoxCollider>();
-		boxCollider.center = UnityEngine.Vector3.zero;
-		boxCollider.size = new UnityEngine.Vector3(2.2f, 1f, 0f);
+		BoxCollider boxCollider = this.Wing.gameObject.AddComponent<BoxCollider>();
+		boxCollider.center = Vector3.zero;
+		boxCollider.size = new Vector3(2.2f, 1f, 0f);
 		this.mReLoadMount = true;
 		foreach (UISprite current in this.mItemSprite)
 		{
@@ -276,7 +278,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.drawMount();
 		if (this.mMountLoading)
 		{
-			this.mLoadingTime += UnityEngine.Time.deltaTime;
+			this.mLoadingTime += Time.deltaTime;
 			if (this.mLoadingTime >= 0.01f)
 			{
 				if (!this.mTargetMountLoading.gameObject.activeSelf)
@@ -284,7 +286,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.mTargetMountLoading.gameObject.SetActive(true);
 				}
 				this.mLoadingTime = 0f;
-				this.mTargetMountLoading.Rotate(new UnityEngine.Vector3(0f, 0f, -8f));
+				this.mTargetMountLoading.Rotate(new Vector3(0f, 0f, -8f));
 			}
 			
 		}
@@ -323,7 +325,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		this.Sp_time += UnityEngine.Time.deltaTime;
+		this.Sp_time += Time.deltaTime;
 		while (this.mTick < this.Sp_time)
 		{
 			if (this.mRolePanel.activeSelf)
@@ -337,29 +339,29 @@ public class OtherPlayerProperty : MonoBehaviour
 					{
 					case 310001:
 					case 310002:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(140f, 140f, 1f);
+						this.Wing.transform.localScale = new Vector3(140f, 140f, 1f);
 						break;
 					case 310003:
 					case 310004:
 					case 310005:
 					case 310006:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(130f, 130f, 1f);
+						this.Wing.transform.localScale = new Vector3(130f, 130f, 1f);
 						break;
 					default:
-						this.Wing.transform.localScale = new UnityEngine.Vector3(120f, 120f, 1f);
+						this.Wing.transform.localScale = new Vector3(120f, 120f, 1f);
 						break;
 					}
 				}
 				if (this.WingAnim != null)
 				{
-					tk2dSpriteCollectionData gameObject = this.WingAnim.GetGameObject();
-					if (gameObject != null)
+					tk2dSpriteCollectionData collection = this.WingAnim.GetGameObject();
+					if (collection != null)
 					{
-						if (this.Wing.Collection != gameObject)
+						if (this.Wing.Collection != collection)
 						{
 							this.Wing.GetComponent<Renderer>().sortingLayerName = "Layer 1";
 						}
-						this.Wing.SetSprite(gameObject, this.WingmFrame.ToString());
+						this.Wing.SetSprite(collection, this.WingmFrame.ToString());
 						this.WingmFrame++;
 						if (this.WingmFrame > 3)
 						{
@@ -375,13 +377,13 @@ public class OtherPlayerProperty : MonoBehaviour
 	public void Update_PropertyIcon(string url)
 	{
 		this.CheckSpecialEquip();
-		UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(4, 4, Global.TextureFormatMode, false);
+		Texture2D texture2D = new Texture2D(4, 4, Global.TextureFormatMode, false);
 		bool isModelItem = false;
 		for (int i = 0; i < this.ItemItArr.Count; i++)
 		{
 			isModelItem = false;
-			string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[(int)this.ItemItArr[i].mTypeID].mIconID);
-			string text = "data/i/" + iconName + this.ImageFormat;
+			string iconName = ToolsID2String.tran(Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mIconID);
+			string iconUrl = "data/i/" + iconName + this.ImageFormat;
 			if (this.ItemItArr[i].mPosition == -4 || this.ItemItArr[i].mPosition == -6 || this.ItemItArr[i].mPosition == -8)
 			{
 				UITexture uITexture = new UITexture();
@@ -397,26 +399,26 @@ public class OtherPlayerProperty : MonoBehaviour
 					uITexture = this.HatIcon.gameObject.GetComponent<UITexture>();
 					break;
 				}
-				byte[] array = Global.netload.LoadData(text, 3842);
+				byte[] array = Global.netload.LoadData(iconUrl, 3842);
 				if (array != null)
 				{
 					texture2D = Global.byte2texture(array);
 					if (texture2D != null)
 					{
-						uITexture.material = new UnityEngine.Material(this.Item_Shader)
+						uITexture.material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
-						uITexture.gameObject.transform.localScale = UnityEngine.Vector3.one;
+						uITexture.gameObject.transform.localScale = Vector3.one;
 						texture2D = null;
 					}
 				}
-				text = "data/in/" + Global.mInterClient.mItemDesp2[(int)this.ItemItArr[i].mTypeID].mInnerID + ".png";
+				iconUrl = "data/in/" + Global.mInterClient.mItemDesp2[this.ItemItArr[i].mTypeID].mInnerID + ".png";
 				isModelItem = true;
 			}
-			if (text == url && this.ItemArr.ContainsKey((int)this.ItemItArr[i].mPosition))
+			if (iconUrl == url && this.ItemArr.ContainsKey(this.ItemItArr[i].mPosition))
 			{
-				byte[] array2 = Global.netload.LoadData(text, 3842);
+				byte[] array2 = Global.netload.LoadData(iconUrl, 3842);
 				if (array2 != null)
 				{
 					texture2D = Global.byte2texture(array2);
@@ -424,13 +426,13 @@ public class OtherPlayerProperty : MonoBehaviour
 					{
 						if (isModelItem)
 						{
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].transform.localScale = UnityEngine.Vector3.one;
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].width = texture2D.width;
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].height = texture2D.height;
+							this.ItemArr[this.ItemItArr[i].mPosition].transform.localScale = Vector3.one;
+							this.ItemArr[this.ItemItArr[i].mPosition].width = texture2D.width;
+							this.ItemArr[this.ItemItArr[i].mPosition].height = texture2D.height;
 							this.RoleCWHPos();
-							this.ItemArr[(int)this.ItemItArr[i].mPosition].mainTexture = null;
+							this.ItemArr[this.ItemItArr[i].mPosition].mainTexture = null;
 						}
-						this.ItemArr[(int)this.ItemItArr[i].mPosition].material = new UnityEngine.Material(this.Item_Shader)
+						this.ItemArr[this.ItemItArr[i].mPosition].material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
@@ -453,7 +455,7 @@ public class OtherPlayerProperty : MonoBehaviour
             if (!Global.mInterClient.mMap.mMiniGhosts.ContainsKey(this.TargetID))
 			{
 				this.Clothing.BuiTexture.mainTexture = this.Clothing_Man;
-				this.Clothing.transform.localScale = UnityEngine.Vector3.one;
+				this.Clothing.transform.localScale = Vector3.one;
 				if (this.IsRolePanel)
 				{
 					this.Clothing.gameObject.SetActive(true);
@@ -464,7 +466,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			}
 			if (this.interGhost == null)
 			{
-				this.interGhost = new InterMsg.InterGhost();
+				this.interGhost = new InterGhost();
 			}
 			this.interGhost.mInfoItems.Clear();
             this.interGhost.mLevel = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mLevel;
@@ -479,13 +481,13 @@ public class OtherPlayerProperty : MonoBehaviour
             this.interGhost.mUpgradeCount = Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mUpgradeCount;
             foreach (object interGhostV in Global.mInterClient.mMap.mMiniGhosts[this.TargetID].mInfoItems.Values)
 			{
-				InterMsg.InterItem interItem = (InterMsg.InterItem)interGhostV;
+				InterItem interItem = (InterItem)interGhostV;
 				this.interGhost.mInfoItems[interItem.mPosition] = interItem;
 			}
 		}
-		UnityEngine.Texture2D texture2D;
+		Texture2D texture2D;
 		byte[] array;
-		UnityEngine.Material material;
+		Material material;
 		bool hasItem = false;
 		bool isModelItem = false;
 		UITexture uITexture = null;
@@ -510,17 +512,15 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.Wing.gameObject.SetActive(false);
 		this.Weapon.gameObject.SetActive(false);
 		this.Hat.gameObject.SetActive(false);
-		this.Clothing.transform.localScale = UnityEngine.Vector3.one;
-        int mLevel = this.interGhost.mLevel;
-		if (mLevel > 0)
+		this.Clothing.transform.localScale = Vector3.one;
+		if (this.interGhost.mLevel > 0)
 		{
             this.Label_Level.text = this.interGhost.mLevel.ToString();
 		}
         int mRebornLevel = this.interGhost.mRebornLevel;
 		if (mRebornLevel > 0)
 		{
-			int num = mRebornLevel;
-			if (num > 3)
+			if (mRebornLevel > 3)
 			{
                 this.Label_Rebornlevel.text = string.Concat(new object[]
 				{
@@ -541,8 +541,7 @@ public class OtherPlayerProperty : MonoBehaviour
         this.Label_Name.text = this.interGhost.mName;
         this.Label_Power.text = this.interGhost.mAllce.ToString();
         this.Label_GuildName.text = string.Empty;
-        int yuanshenlevel = this.interGhost.yuanshenlevel;
-		if (yuanshenlevel > 0)
+		if (this.interGhost.yuanshenlevel > 0)
 		{
             this.Label_RoleYuanShen.text = this.interGhost.yuanshenlevel.ToString();
 		}
@@ -551,8 +550,7 @@ public class OtherPlayerProperty : MonoBehaviour
             this.Sprite_YuanShenLevel.spriteName = "default";
             this.Label_RoleYuanShen.text = "0";
 		}
-        int mGhostJob = this.interGhost.mGhostJob;
-        switch (mGhostJob)
+        switch (this.interGhost.mGhostJob)
 		{
         case 100:
             this.mJob.spriteName = "zhanshi";
@@ -568,7 +566,7 @@ public class OtherPlayerProperty : MonoBehaviour
         foreach (object interGhostV in this.interGhost.mInfoItems.Values)
 		{
 			string url;
-            InterMsg.InterItem tempItem = (InterMsg.InterItem)interGhostV;
+            InterItem tempItem = (InterItem)interGhostV;
             hasItem = false;
             isModelItem = false;
 			if (this.IsRolePanel)
@@ -578,7 +576,7 @@ public class OtherPlayerProperty : MonoBehaviour
 				case -62:
 					hasItem = true;
                     uITexture = this.WingIcon.BuiTexture;
-                    this.WingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.WingIcon.buttonPos = tempItem.mPosition;
 					this.LoadWing = true;
                     if (this.WingIconID != Global.mInterClient.mItemDesp2[tempItem.mTypeID].mIconID)
 					{
@@ -588,91 +586,91 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.Wing.gameObject.SetActive(true);
 					this.WingIcon.gameObject.SetActive(true);
                     ItemItArr.Add(tempItem);
-                    ItemArr[(int)tempItem.mPosition] = uITexture;
-                    WingButton.buttonPos = (int)tempItem.mPosition;
+                    ItemArr[tempItem.mPosition] = uITexture;
+                    WingButton.buttonPos = tempItem.mPosition;
                     attributeButton = WingIcon;
 					break;
 				case -4:
 					isModelItem = true;
 					hasItem = true;
                     uITexture = this.Weapon.gameObject.GetComponent<UITexture>();
-                    this.Weapon.buttonPos = (int)tempItem.mPosition;
-                    this.WeaponIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Weapon.buttonPos = tempItem.mPosition;
+                    this.WeaponIcon.buttonPos = tempItem.mPosition;
                     attributeButton = WeaponIcon;
 					break;
 				case -6:
 					hasClothing = (isModelItem = (hasItem = true));
                     uITexture = this.Clothing.gameObject.GetComponent<UITexture>();
-                    this.Clothing.buttonPos = (int)tempItem.mPosition;
-                    this.ClothingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Clothing.buttonPos = tempItem.mPosition;
+                    this.ClothingIcon.buttonPos = tempItem.mPosition;
                     attributeButton = ClothingIcon;
 					break;
 				case -8:
 					isModelItem = true;
 					hasItem = true;
                     uITexture = this.Hat.gameObject.GetComponent<UITexture>();
-                    this.Hat.buttonPos = (int)tempItem.mPosition;
-                    this.HatIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Hat.buttonPos = tempItem.mPosition;
+                    this.HatIcon.buttonPos = tempItem.mPosition;
                     attributeButton = HatIcon;
 					break;
 				case -10:
 					hasItem = true;
                     uITexture = this.LeftEarring.BuiTexture;
-                    this.LeftEarring.buttonPos = (int)tempItem.mPosition;
+                    this.LeftEarring.buttonPos = tempItem.mPosition;
                     attributeButton = LeftEarring;
 					break;
 				case -11:
 					hasItem = true;
                     uITexture = this.RightEarring.BuiTexture;
-                    this.RightEarring.buttonPos = (int)tempItem.mPosition;
+                    this.RightEarring.buttonPos = tempItem.mPosition;
                     attributeButton = RightEarring;
 					break;
 				case -12:
 					hasItem = true;
                     uITexture = this.LeftGloves.BuiTexture;
-                    this.LeftGloves.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGloves.buttonPos = tempItem.mPosition;
                     attributeButton = LeftGloves;
 					break;
 				case -13:
 					hasItem = true;
                     uITexture = this.RightGloves.BuiTexture;
-                    this.RightGloves.buttonPos = (int)tempItem.mPosition;
+                    this.RightGloves.buttonPos = tempItem.mPosition;
                     attributeButton = RightGloves;
 					break;
 				case -14:
 					hasItem = true;
                     uITexture = this.Necklace.BuiTexture;
-                    this.Necklace.buttonPos = (int)tempItem.mPosition;
+                    this.Necklace.buttonPos = tempItem.mPosition;
                     attributeButton = Necklace;
 					break;
 				case -16:
 					hasItem = true;
                     uITexture = this.Medal.BuiTexture;
-                    this.Medal.buttonPos = (int)tempItem.mPosition;
+                    this.Medal.buttonPos = tempItem.mPosition;
                     attributeButton = Medal;
 					break;
 				case -18:
 					hasItem = true;
                     uITexture = this.Waistband.BuiTexture;
-                    this.Waistband.buttonPos = (int)tempItem.mPosition;
+                    this.Waistband.buttonPos = tempItem.mPosition;
                     attributeButton = Waistband;
 					break;
 				case -20:
 					hasItem = true;
                     uITexture = this.Shoes.BuiTexture;
-                    this.Shoes.buttonPos = (int)tempItem.mPosition;
+                    this.Shoes.buttonPos = tempItem.mPosition;
                     attributeButton = Shoes;
 					break;
 				case -24:
 					hasItem = true;
                     uITexture = this.LeftGem.BuiTexture;
-                    this.LeftGem.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGem.buttonPos = tempItem.mPosition;
                     attributeButton = LeftGem;
 					break;
 				case -22:
 					hasItem = true;
                     uITexture = this.RightGem.BuiTexture;
-                    this.RightGem.buttonPos = (int)tempItem.mPosition;
+                    this.RightGem.buttonPos = tempItem.mPosition;
                     attributeButton = RightGem;
 					break;
 				}
@@ -692,75 +690,75 @@ public class OtherPlayerProperty : MonoBehaviour
                 this.Label_Waistband.text = string.Empty;
                 this.Label_Shoes.text = string.Empty;
                 this.Label_RightGem.text = string.Empty;
-                switch ((int)tempItem.mPosition)
+                switch (tempItem.mPosition)
 				{
 				case -30:
 					hasItem = true;
                     uITexture = this.Weapon.gameObject.GetComponent<UITexture>();
-                    this.Weapon.buttonPos = (int)tempItem.mPosition;
-                    this.WeaponIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Weapon.buttonPos = tempItem.mPosition;
+                    this.WeaponIcon.buttonPos = tempItem.mPosition;
 					attributeButton = WeaponIcon;
 					break;
 				case -32:
 					hasItem = true;
                     uITexture = this.Clothing.gameObject.GetComponent<UITexture>();
-                    this.Clothing.buttonPos = (int)tempItem.mPosition;
-                    this.ClothingIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Clothing.buttonPos = tempItem.mPosition;
+                    this.ClothingIcon.buttonPos = tempItem.mPosition;
 					attributeButton = ClothingIcon;
 					break;
 				case -36:
 					hasItem = true;
                     uITexture = this.Hat.gameObject.GetComponent<UITexture>();
-                    this.Hat.buttonPos = (int)tempItem.mPosition;
-                    this.HatIcon.buttonPos = (int)tempItem.mPosition;
+                    this.Hat.buttonPos = tempItem.mPosition;
+                    this.HatIcon.buttonPos = tempItem.mPosition;
 					attributeButton = HatIcon;
 					break;
 				case -40:
 					hasItem = true;
                     uITexture = this.LeftEarring.BuiTexture;
-                    this.LeftEarring.buttonPos = (int)tempItem.mPosition;
+                    this.LeftEarring.buttonPos = tempItem.mPosition;
 					attributeButton = LeftEarring;
 					break;
 				case -41:
 					hasItem = true;
                     uITexture = this.RightEarring.BuiTexture;
-                    this.RightEarring.buttonPos = (int)tempItem.mPosition;
+                    this.RightEarring.buttonPos = tempItem.mPosition;
 					attributeButton = RightEarring;
 					break;
 				case -38:
 					hasItem = true;
                     uITexture = this.LeftGloves.BuiTexture;
-                    this.LeftGloves.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGloves.buttonPos = tempItem.mPosition;
 					attributeButton = LeftGloves;
 					break;
 				case -39:
 					hasItem = true;
                     uITexture = this.RightGloves.BuiTexture;
-                    this.RightGloves.buttonPos = (int)tempItem.mPosition;
+                    this.RightGloves.buttonPos = tempItem.mPosition;
 					attributeButton = RightGloves;
 					break;
 				case -48:
 					hasItem = true;
                     uITexture = this.Necklace.BuiTexture;
-                    this.Necklace.buttonPos = (int)tempItem.mPosition;
+                    this.Necklace.buttonPos = tempItem.mPosition;
 					attributeButton = Necklace;
 					break;
 				case -42:
 					hasItem = true;
                     uITexture = this.Waistband.BuiTexture;
-                    this.Waistband.buttonPos = (int)tempItem.mPosition;
+                    this.Waistband.buttonPos = tempItem.mPosition;
 					attributeButton = Waistband;
 					break;
 				case -44:
 					hasItem = true;
                     uITexture = this.Shoes.BuiTexture;
-                    this.Shoes.buttonPos = (int)tempItem.mPosition;
+                    this.Shoes.buttonPos = tempItem.mPosition;
 					attributeButton = Shoes;
 					break;
 				case -46:
 					hasItem = true;
                     uITexture = this.LeftGem.BuiTexture;
-                    this.LeftGem.buttonPos = (int)tempItem.mPosition;
+                    this.LeftGem.buttonPos = tempItem.mPosition;
 					attributeButton = LeftGem;
 					break;
 				}
@@ -773,7 +771,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					url = "data/i/" + iconName + this.ImageFormat;
 					attributeButton.OpenEffect = true;
 					attributeButton.StartLoading = true;
-					attributeButton.mEffectID = UnityEngine.Random.Range(0, 4);
+					attributeButton.mEffectID = Random.Range(0, 4);
                     switch (Global.mInterClient.mItemDesp2[tempItem.mTypeID].mQuality)
 					{
 					case 1:
@@ -831,11 +829,11 @@ public class OtherPlayerProperty : MonoBehaviour
 						break;
 					}
 				}
-				attributeButton.SetUpgradeCount((int)tempItem.mUpgradeCount);
+				attributeButton.SetUpgradeCount(tempItem.mUpgradeCount);
 				if (isModelItem)
 				{
 					UITexture tempUITe = new UITexture();
-					switch ((int)tempItem.mPosition)
+					switch (tempItem.mPosition)
 					{
 					case -4:
 						tempUITe = this.WeaponIcon.BuiTexture;
@@ -853,12 +851,12 @@ public class OtherPlayerProperty : MonoBehaviour
 						texture2D = Global.byte2texture(array2);
 						if (texture2D != null)
 						{
-							material = new UnityEngine.Material(this.Item_Shader)
+							material = new Material(this.Item_Shader)
 							{
 								mainTexture = texture2D
 							};
 							tempUITe.material = material;
-							tempUITe.gameObject.transform.localScale = UnityEngine.Vector3.one;
+							tempUITe.gameObject.transform.localScale = Vector3.one;
 							texture2D = null;
 						}
 					}
@@ -874,15 +872,15 @@ public class OtherPlayerProperty : MonoBehaviour
 						if (isModelItem)
 						{
 							uITexture.mainTexture = null;
-							uITexture.transform.localScale = UnityEngine.Vector3.one;
+							uITexture.transform.localScale = Vector3.one;
 							uITexture.width = texture2D.width;
 							uITexture.height = texture2D.height;
 						}
 						else
 						{
-							uITexture.transform.localScale = UnityEngine.Vector3.one;
+							uITexture.transform.localScale = Vector3.one;
 						}
-						material = new UnityEngine.Material(this.Item_Shader)
+						material = new Material(this.Item_Shader)
 						{
 							mainTexture = texture2D
 						};
@@ -892,7 +890,7 @@ public class OtherPlayerProperty : MonoBehaviour
 				}
 				uITexture.gameObject.SetActive(true);
                 ItemItArr.Add(tempItem);
-                ItemArr[(int)tempItem.mPosition] = uITexture;
+                ItemArr[tempItem.mPosition] = uITexture;
 			}
 		}
 		if (!hasClothing)
@@ -915,8 +913,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			this.Intensify();
 		}
-        int mLevel2 = this.interGhost.mLevel;
-        if (mLevel2 >= 39 && this.interGhost.mInfoMounts != null)
+        if (this.interGhost.mLevel >= 39 && this.interGhost.mInfoMounts != null)
 		{
 			this.mMountButton.SetActive(true);
 			this.SetectMount();
@@ -929,8 +926,8 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void SetectMount()
 	{
-        InterMsg.InterMount mount = this.interGhost.mInfoMounts;
-        InterMsg.InterMountDef mountDef;
+        InterMount mount = this.interGhost.mInfoMounts;
+        InterMountDef mountDef;
 		lock (Global.mInterClient.mMountDesp)
 		{
 			if (!Global.mInterClient.mMountDesp.ContainsKey(mount.mTypeId))
@@ -963,10 +960,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.SelectMountTitle(mountDef);
 	}
 
-	private void SelectMountPhase(InterMsg.InterMountDef interMountDef)
+	private void SelectMountPhase(InterMountDef interMountDef)
 	{
 		this.mMountPhase2.gameObject.SetActive(false);
-		int phase = InterMsg.InterMountDef.GetPhase(interMountDef.mType_id);
+		int phase = InterMountDef.GetPhase(interMountDef.mType_id);
 		switch (phase)
 		{
 		case 1:
@@ -1009,27 +1006,27 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.mMountPhase.MakePixelPerfect();
 	}
 
-	private void SelectStarLevel(InterMsg.InterMountDef interMountDef)
+	private void SelectStarLevel(InterMountDef interMountDef)
 	{
-		int num = interMountDef.mGrade;
+		int stars = interMountDef.mGrade;
 		for (int i = 0; i < this.mMountStar.Count; i++)
 		{
-			if (num > 0)
+			if (stars > 0)
 			{
-				this.mMountStar[i].color = UnityEngine.Color.white;
+				this.mMountStar[i].color = Color.white;
 			}
 			else
 			{
-				this.mMountStar[i].color = new UnityEngine.Color(0.1764706f, 0.1764706f, 0.1764706f);
+				this.mMountStar[i].color = new Color(0.1764706f, 0.1764706f, 0.1764706f);
 			}
-			num--;
+			stars--;
 		}
 	}
 
-	private void SelectMountTitle(InterMsg.InterMountDef interMountDef)
+	private void SelectMountTitle(InterMountDef interMountDef)
 	{
-		int num = interMountDef.mType_id / 10000000;
-		switch (num)
+		int titleKind = interMountDef.mType_id / 10000000;
+		switch (titleKind)
 		{
 		case 1:
 			this.mMountTitle.spriteName = "yingju";
@@ -1066,9 +1063,9 @@ public class OtherPlayerProperty : MonoBehaviour
 			break;
 		}
 		this.mMountTitle.MakePixelPerfect();
-		if (num < 7)
+		if (titleKind < 7)
 		{
-			this.mMountTitle.transform.localScale = new UnityEngine.Vector3(1.1f, 1.1f, 1f);
+			this.mMountTitle.transform.localScale = new Vector3(1.1f, 1.1f, 1f);
 		}
 	}
 
@@ -1078,7 +1075,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		this.mMountSp_time += UnityEngine.Time.deltaTime;
+		this.mMountSp_time += Time.deltaTime;
 		while (this.mMountTick < this.mMountSp_time)
 		{
 			if (this.mReLoadMount)
@@ -1095,39 +1092,39 @@ public class OtherPlayerProperty : MonoBehaviour
 				case 3:
 				case 6:
 				case 7:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(100f, 100f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(100f, 100f, 1f);
 					break;
 				case 2:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(80f, 80f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(80f, 80f, 1f);
 					break;
 				case 4:
 				case 8:
 				case 9:
 				case 10:
 				case 11:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(90f, 90f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(90f, 90f, 1f);
 					break;
 				case 5:
-					this.mMountTK2DSprite.transform.localScale = new UnityEngine.Vector3(95f, 95f, 1f);
+					this.mMountTK2DSprite.transform.localScale = new Vector3(95f, 95f, 1f);
 					break;
 				}
 			}
 			if (this.mMountAnim != null)
 			{
-				tk2dSpriteCollectionData gameObject = this.mMountAnim.GetGameObject();
-				if (gameObject != null)
+				tk2dSpriteCollectionData collection = this.mMountAnim.GetGameObject();
+				if (collection != null)
 				{
 					this.mMountLoading = false;
-					if (this.mMountTK2DSprite.Collection != gameObject)
+					if (this.mMountTK2DSprite.Collection != collection)
 					{
-						this.mMountTK2DSprite.Collection = gameObject;
+						this.mMountTK2DSprite.Collection = collection;
 					}
 					this.mMountTK2DSprite.SetSprite(this.mMountFrame.ToString());
 					int px = this.mMountAnim.mVDD.getPX(this.mMountFrame);
 					int py = this.mMountAnim.mVDD.getPy(this.mMountFrame);
-					int num = 24 - (24 - px);
-					int num2 = 16 - (16 - py);
-					this.mMountTK2DSprite.gameObject.transform.localPosition = new UnityEngine.Vector3(100f + (float)num, 2f - 132f + (float)num2, -0.002f);
+					int offsetX = 24 - (24 - px);
+					int offsetY = 16 - (16 - py);
+					this.mMountTK2DSprite.gameObject.transform.localPosition = new Vector3(100f + offsetX, 2f - 132f + offsetY, -0.002f);
 					this.mMountFrame++;
 					if (this.mMountFrame > 3)
 					{
@@ -1149,21 +1146,21 @@ public class OtherPlayerProperty : MonoBehaviour
 			}
 			if (this.interEquipWindow == null)
 			{
-				this.interEquipWindow = new System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow>();
-				foreach (object obj3 in Global.mInterClient.mTargetEquipWindow[(int)this.TargetID].Values)
+				this.interEquipWindow = new Dictionary<int, InterEquipWindow>();
+				foreach (object entry in Global.mInterClient.mTargetEquipWindow[(int)this.TargetID].Values)
 				{
-					InterMsg.InterEquipWindow interEquipWindow = (InterMsg.InterEquipWindow)obj3;
-					this.interEquipWindow.Add(interEquipWindow.mPosition, interEquipWindow);
+					InterEquipWindow window = (InterEquipWindow)entry;
+					this.interEquipWindow.Add(window.mPosition, window);
 				}
 			}
 			this.IntensifyData.Clear();
 			this.IntensifyData = null;
-			this.IntensifyData = new System.Collections.Generic.Dictionary<int, int>();
-			using (System.Collections.Generic.Dictionary<int, InterMsg.InterEquipWindow>.ValueCollection.Enumerator enumerator2 = this.interEquipWindow.Values.GetEnumerator())
+			this.IntensifyData = new Dictionary<int, int>();
+			using (Dictionary<int, InterEquipWindow>.ValueCollection.Enumerator enumerator = this.interEquipWindow.Values.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					InterMsg.InterEquipWindow current = enumerator2.Current;
+					InterEquipWindow current = enumerator.Current;
 					switch (current.mPosition)
 					{
 					case 100:
@@ -1289,9 +1286,9 @@ public class OtherPlayerProperty : MonoBehaviour
 			if (this.ItemItArr[i].mPosition == key)
 			{
 				this.itemTipPanel.Init(this.ItemItArr[i], 0, string.Empty, true, true, (int)this.TargetID);
-				this.itemTipPanel.transform.position = new UnityEngine.Vector3(this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
-				this.mItemTip.parent = this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.parent;
-				switch ((int)this.ItemItArr[i].mPosition)
+				this.itemTipPanel.transform.position = new Vector3(this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.position.x, this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.position.y, -0.6f);
+				this.mItemTip.parent = this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.parent;
+				switch (this.ItemItArr[i].mPosition)
 				{
 				case -4:
 					this.mItemTip.localPosition = this.WeaponIcon.BuiTexture.gameObject.transform.localPosition;
@@ -1303,7 +1300,7 @@ public class OtherPlayerProperty : MonoBehaviour
 					this.mItemTip.localPosition = this.HatIcon.BuiTexture.gameObject.transform.localPosition;
 					break;
 				default:
-					this.mItemTip.localPosition = this.ItemArr[(int)this.ItemItArr[i].mPosition].gameObject.transform.localPosition;
+					this.mItemTip.localPosition = this.ItemArr[this.ItemItArr[i].mPosition].gameObject.transform.localPosition;
 					break;
 				}
 				this.itemTipPanel.mTargetTip = this.mItemTip.gameObject;
@@ -1324,10 +1321,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
 		for (int i = this.statArr.Count - 1; i >= 0; i--)
 		{
-			UnityEngine.Object.Destroy(this.statArr[i].gameObject);
+			Object.Destroy(this.statArr[i].gameObject);
 		}
 		this.statArr.Clear();
-		InterMsg.InterGhost interGhost;
+		InterGhost interGhost;
 		lock (Global.mInterClient.mMap.mMiniGhosts)
 		{
 			interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
@@ -1368,10 +1365,10 @@ public class OtherPlayerProperty : MonoBehaviour
 			this.CreateStat("7", 9);
 			break;
 		}
-		InterMsg.InterItem interItem = null;
+		InterItem interItem = null;
         if (interGhost.mInfoItems.ContainsKey(-10))
 		{
-            interItem = (InterMsg.InterItem)interGhost.mInfoItems[-10];
+            interItem = (InterItem)interGhost.mInfoItems[-10];
 			switch (interItem.mTypeID)
 			{
 			case 50103:
@@ -1382,13 +1379,13 @@ public class OtherPlayerProperty : MonoBehaviour
 			case 50109:
 			case 50110:
 			case 50111:
-				this.CreateStat(interItem.mTypeID.ToString(), (int)interItem.mTypeID);
+				this.CreateStat(interItem.mTypeID.ToString(), interItem.mTypeID);
 				break;
 			}
 		}
-        if (interGhost.mInfoItems.ContainsKey(-11) && (interItem == null || interItem.mTypeID != ((InterMsg.InterItem)interGhost.mInfoItems[-11]).mTypeID))
+        if (interGhost.mInfoItems.ContainsKey(-11) && (interItem == null || interItem.mTypeID != ((InterItem)interGhost.mInfoItems[-11]).mTypeID))
 		{
-            interItem = (InterMsg.InterItem)interGhost.mInfoItems[-11];
+            interItem = (InterItem)interGhost.mInfoItems[-11];
 			switch (interItem.mTypeID)
 			{
 			case 50103:
@@ -1399,7 +1396,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			case 50109:
 			case 50110:
 			case 50111:
-				this.CreateStat(interItem.mTypeID.ToString(), (int)interItem.mTypeID);
+				this.CreateStat(interItem.mTypeID.ToString(), interItem.mTypeID);
 				break;
 			}
 		}
@@ -1408,11 +1405,11 @@ public class OtherPlayerProperty : MonoBehaviour
 			this.mUpgradeCount = interGhost.mUpgradeCount;
 			this.CreateStat("8", 10);
 		}
-		float num = -218.86f;
-		float num2 = 70.75f;
+		float startX = -218.86f;
+		float spacing = 70.75f;
 		for (int i = 0; i < this.statArr.Count; i++)
 		{
-			this.statArr[i].transform.localPosition = new UnityEngine.Vector3(num + (float)i * num2, -182.5f, -2f);
+			this.statArr[i].transform.localPosition = new Vector3(startX + i * spacing, -182.5f, -2f);
 			if (i == 6)
 			{
 				break;
@@ -1420,10 +1417,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
 		if (this.statArr.Count > 7)
 		{
-			this.statArr[7].transform.localPosition = new UnityEngine.Vector3(-219f, -116f, 0f);
+			this.statArr[7].transform.localPosition = new Vector3(-219f, -116f, 0f);
 			if (this.statArr.Count > 8)
 			{
-				this.statArr[8].transform.localPosition = new UnityEngine.Vector3(205f, -116f, 0f);
+				this.statArr[8].transform.localPosition = new Vector3(205f, -116f, 0f);
 			}
 		}
 	}
@@ -1437,22 +1434,22 @@ public class OtherPlayerProperty : MonoBehaviour
 		return Global.mInterClient.mMainCharacter.mGemStone;
 	}
 
-	public int CheckGemInEquip(InterMsg.InterItem it, out bool isStarLevel)
+	public int CheckGemInEquip(InterItem it, out bool isStarLevel)
 	{
-		int mStone = (int)it.mStone1;
-		int mStone2 = (int)it.mStone2;
-		int mStone3 = (int)it.mStone3;
-		int mStone4 = (int)it.mStone4;
+		int stone1 = it.mStone1;
+		int stone2 = it.mStone2;
+		int stone3 = it.mStone3;
+		int stone4 = it.mStone4;
 		int result = 0;
 		isStarLevel = false;
-		if (mStone >= 130000 && mStone2 >= 130000 && mStone3 >= 130000 && mStone4 >= 130000 && this.GetLastInt(mStone) >= 4 && this.GetLastInt(mStone2) >= 4 && this.GetLastInt(mStone3) >= 4 && this.GetLastInt(mStone4) >= 4)
+		if (stone1 >= 130000 && stone2 >= 130000 && stone3 >= 130000 && stone4 >= 130000 && this.GetLastInt(stone1) >= 4 && this.GetLastInt(stone2) >= 4 && this.GetLastInt(stone3) >= 4 && this.GetLastInt(stone4) >= 4)
 		{
 			result = 5;
 			isStarLevel = true;
-			if (this.GetLastInt(mStone) >= 5 && this.GetLastInt(mStone2) >= 5 && this.GetLastInt(mStone3) >= 5 && this.GetLastInt(mStone4) >= 5)
+			if (this.GetLastInt(stone1) >= 5 && this.GetLastInt(stone2) >= 5 && this.GetLastInt(stone3) >= 5 && this.GetLastInt(stone4) >= 5)
 			{
 				result = 6;
-				if (this.GetLastInt(mStone) >= 6 && this.GetLastInt(mStone2) >= 6 && this.GetLastInt(mStone3) >= 6 && this.GetLastInt(mStone4) >= 6)
+				if (this.GetLastInt(stone1) >= 6 && this.GetLastInt(stone2) >= 6 && this.GetLastInt(stone3) >= 6 && this.GetLastInt(stone4) >= 6)
 				{
 					result = 7;
 				}
@@ -1472,10 +1469,10 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void CreateStat(string str, int id)
 	{
-		UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
-		gameObject.transform.parent = this.StatPanel.transform;
-		gameObject.transform.localScale = new UnityEngine.Vector3(43.2f, 43.2f, 1f);
-		AttributeStatItem component = gameObject.GetComponent<AttributeStatItem>();
+		GameObject statItem = (GameObject)Object.Instantiate(Resources.Load("OtherPlayerStatus/Prefab/PropertyStatItem"));
+		statItem.transform.parent = this.StatPanel.transform;
+		statItem.transform.localScale = new Vector3(43.2f, 43.2f, 1f);
+		AttributeStatItem component = statItem.GetComponent<AttributeStatItem>();
 		component._Target = base.gameObject;
 		component.ItemBg.spriteName = str;
 		component.ButtonId = id;
@@ -1491,7 +1488,7 @@ public class OtherPlayerProperty : MonoBehaviour
 			{
 				if (Global.mInterClient.mMap.mMiniGhosts.ContainsKey(this.TargetID))
 				{
-					InterMsg.InterGhost interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
+					InterGhost interGhost = Global.mInterClient.mMap.mMiniGhosts[this.TargetID];
 					this.StatLabel.text = "[f29e0c]元神" + interGhost.yuanshenlevel + "级[-]";
 				}
 			}
@@ -1552,7 +1549,7 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			if (this.statArr[i].ButtonId == id)
 			{
-				this.StatExPanel.transform.localPosition = new UnityEngine.Vector3(this.statArr[i].transform.localPosition.x + 90f, -200f, -1f);
+				this.StatExPanel.transform.localPosition = new Vector3(this.statArr[i].transform.localPosition.x + 90f, -200f, -1f);
 			}
 		}
 		this.ShowPanelOver2 = false;
@@ -1577,13 +1574,13 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.Power_Title.SetActive(true);
 		this.SoulItemBg.SetActive(false);
 		this.RoleItemBg.SetActive(true);
-		this.obj_LeftEarring.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_RightEarring.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_LeftGloves.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_RightGloves.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Shoes.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Necklace.transform.localPosition = UnityEngine.Vector3.zero;
-		this.obj_Waistband.transform.localPosition = UnityEngine.Vector3.zero;
+		this.obj_LeftEarring.transform.localPosition = Vector3.zero;
+		this.obj_RightEarring.transform.localPosition = Vector3.zero;
+		this.obj_LeftGloves.transform.localPosition = Vector3.zero;
+		this.obj_RightGloves.transform.localPosition = Vector3.zero;
+		this.obj_Shoes.transform.localPosition = Vector3.zero;
+		this.obj_Necklace.transform.localPosition = Vector3.zero;
+		this.obj_Waistband.transform.localPosition = Vector3.zero;
 		this.SetDate();
 		this.mRolePanel.SetActive(true);
 		this.mMountPanel.SetActive(false);
@@ -1612,13 +1609,13 @@ public class OtherPlayerProperty : MonoBehaviour
 		this.RoleItemBg.SetActive(false);
 		this.SoulItemBg.SetActive(true);
 		this.YuanShenBG.SetActive(true);
-		this.obj_LeftEarring.transform.localPosition = new UnityEngine.Vector3(0f, 43f, 0f);
-		this.obj_RightEarring.transform.localPosition = new UnityEngine.Vector3(0f, 43f, 0f);
-		this.obj_LeftGloves.transform.localPosition = new UnityEngine.Vector3(0f, 94f, 0f);
-		this.obj_RightGloves.transform.localPosition = new UnityEngine.Vector3(0f, 94f, 0f);
-		this.obj_Shoes.transform.localPosition = new UnityEngine.Vector3(-84.7f, 0f, 0f);
-		this.obj_Necklace.transform.localPosition = new UnityEngine.Vector3(0f, -430f, 0f);
-		this.obj_Waistband.transform.localPosition = new UnityEngine.Vector3(-42.2f, 0f, 0f);
+		this.obj_LeftEarring.transform.localPosition = new Vector3(0f, 43f, 0f);
+		this.obj_RightEarring.transform.localPosition = new Vector3(0f, 43f, 0f);
+		this.obj_LeftGloves.transform.localPosition = new Vector3(0f, 94f, 0f);
+		this.obj_RightGloves.transform.localPosition = new Vector3(0f, 94f, 0f);
+		this.obj_Shoes.transform.localPosition = new Vector3(-84.7f, 0f, 0f);
+		this.obj_Necklace.transform.localPosition = new Vector3(0f, -430f, 0f);
+		this.obj_Waistband.transform.localPosition = new Vector3(-42.2f, 0f, 0f);
 		this.Label_Weapon.text = string.Empty;
 		this.Label_Necklace.text = string.Empty;
 		this.Label_Clothing.text = string.Empty;
@@ -1650,16 +1647,16 @@ public class OtherPlayerProperty : MonoBehaviour
 
 	private void RoleCWHPos()
 	{
-		this.Clothing.transform.localPosition = new UnityEngine.Vector3(-9f, -36f, -2f);
+		this.Clothing.transform.localPosition = new Vector3(-9f, -36f, -2f);
 		if (this.interGhost.mGhostGender == 201)
 		{
-			this.Hat.transform.localPosition = new UnityEngine.Vector3(-9f, 34f, -3f);
-			this.Weapon.transform.localPosition = new UnityEngine.Vector3(-92f, 7f, -4f);
+			this.Hat.transform.localPosition = new Vector3(-9f, 34f, -3f);
+			this.Weapon.transform.localPosition = new Vector3(-92f, 7f, -4f);
 		}
 		else
 		{
-			this.Hat.transform.localPosition = new UnityEngine.Vector3(-9f, 35f, -3f);
-            this.Weapon.transform.localPosition = new UnityEngine.Vector3(-102f, -5f, -4f);
+			this.Hat.transform.localPosition = new Vector3(-9f, 35f, -3f);
+            this.Weapon.transform.localPosition = new Vector3(-102f, -5f, -4f);
 		}
 	}
 
@@ -1669,10 +1666,10 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
 			return;
 		}
-		UnityEngine.Texture2D texture2D = new UnityEngine.Texture2D(4, 4, Global.TextureFormatMode, false);
+		Texture2D texture2D = new Texture2D(4, 4, Global.TextureFormatMode, false);
         if (this.CheckSpecialPos(-100004))
 		{
-            InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100004];
+            InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100004];
             string url = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 			byte[] array = Global.netload.LoadData(url, 3842);
 			if (array != null)
@@ -1691,8 +1688,8 @@ public class OtherPlayerProperty : MonoBehaviour
 		}
         if (this.CheckSpecialPos(-100002))
 		{
-            InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100002];
-			string url2 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
+            InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100002];
+			string url2 = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 			byte[] array2 = Global.netload.LoadData(url2, 3842);
 			if (array2 != null)
 			{
@@ -1712,8 +1709,8 @@ public class OtherPlayerProperty : MonoBehaviour
 		{
             if (this.CheckSpecialPos(-100000))
 			{
-                InterMsg.InterItem interItem = (InterMsg.InterItem)this.interGhost.mInfoItems[-100000];
-				string url3 = "data/in/" + Global.mInterClient.mItemDesp2[(int)interItem.mTypeID].mInnerID + ".png";
+                InterItem interItem = (InterItem)this.interGhost.mInfoItems[-100000];
+				string url3 = "data/in/" + Global.mInterClient.mItemDesp2[interItem.mTypeID].mInnerID + ".png";
 				byte[] array3 = Global.netload.LoadData(url3, 3842);
 				if (array3 != null)
 				{
