@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Services the game starts (B31-B33): map tiles, the texture format, feature versions and the resource server.</summary>
+/// <summary>Services the game starts: map tiles, the texture format, feature versions and the resource server.</summary>
 public class ServicesTests
 {
     static string Url(string path) { return "http://" + config.serveripaddr + "/" + path; }
@@ -12,8 +12,8 @@ public class ServicesTests
     // UIMsgReceive.Awake binds _addJob/_clearJob to AF_Recieve's AfAssetLoader; nothing in the code calls them yet.
     static void Job(string field, object arg)
     {
-        var d = typeof(UIMsgReceive).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Global.uiMsgReceive);
-        ((Delegate)d).DynamicInvoke(arg);
+        var job = typeof(UIMsgReceive).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Global.uiMsgReceive);
+        ((Delegate)job).DynamicInvoke(arg);
     }
 
     static MapCube Tile(string name)
@@ -73,17 +73,17 @@ public class ServicesTests
         ClearLoads();
         Play.Start(true);
         byte[] portal = null, tile = null;
-        MapCube a = Tile("tc_1_0");
+        MapCube cube = Tile("tc_1_0");
         Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
         try
         {
-            Job("_addJob", MapJob("carrier.html", "tc_1_0", a, x => portal = x));
-            Job("_addJob", MapJob("asset/map/tc/0_0.unity3d", "tc_1_0", a, x => tile = x));
+            Job("_addJob", MapJob("carrier.html", "tc_1_0", cube, x => portal = x));
+            Job("_addJob", MapJob("asset/map/tc/0_0.unity3d", "tc_1_0", cube, x => tile = x));
             Play.Until(() => tile != null);
         }
         finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
         Assert.Null(portal);
-        Assert.Equal(48, Shown(a).width);
+        Assert.Equal(48, Shown(cube).width);
     }
 
     static bool Loading(string key)
@@ -100,16 +100,16 @@ public class ServicesTests
         var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         silent.Start();//takes the connection and answers nothing until it stops
         byte[] tile = null;
-        MapCube a = Tile("tc_1_0");
-        var stuck = MapJob("x", "tc_1_0", a, x => { });
+        MapCube cube = Tile("tc_1_0");
+        var stuck = MapJob("x", "tc_1_0", cube, x => { });
         stuck.path = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/x";
         Job("_addJob", stuck);
         Play.Until(() => Loading("tc_1_0"));
-        new GameObject("loader2").AddComponent<AfAssetLoader>().AddAssetJobs(MapJob("asset/map/tc/0_0.unity3d", "tc_1_0", a, x => tile = x));
+        new GameObject("loader2").AddComponent<AfAssetLoader>().AddAssetJobs(MapJob("asset/map/tc/0_0.unity3d", "tc_1_0", cube, x => tile = x));
         Play.Do("wait 0.2");
         silent.Stop();
         Play.Until(() => tile != null);
-        Assert.Equal(48, Shown(a).width);
+        Assert.Equal(48, Shown(cube).width);
     }
 
     //the game's start, with the GL extensions an earlier run kept (none: the SDK's)
