@@ -913,7 +913,7 @@ public class LoginController : MonoBehaviour
             }
         }
     }
-    void SetAboutGameOrFAQContent(string date)
+    void SetAboutGameOrFAQContent(string content)
     {
         _uiMsgRec.SetDepth(_uiMsgRec.JiaZai, 5, 0);
         _uiMsgRec.JiaZai.SetActive(false);
@@ -941,31 +941,31 @@ public class LoginController : MonoBehaviour
         AboutFAQDesp.Clear();
         int PageMaxNum = 3900;
         TotalPage = 0;
-        if (date.Length <= PageMaxNum)
+        if (content.Length <= PageMaxNum)
         {
             TotalPage = 1;
-            AboutFAQDesp.Add(1, date);
+            AboutFAQDesp.Add(1, content);
         }
         else
         {
-            if (date.Length % PageMaxNum == 0)
+            if (content.Length % PageMaxNum == 0)
             {
-                TotalPage = date.Length / PageMaxNum;
+                TotalPage = content.Length / PageMaxNum;
             }
             else
             {
-                TotalPage = date.Length / PageMaxNum + 1;
+                TotalPage = content.Length / PageMaxNum + 1;
             }
 
             for (int i = 1; i < TotalPage + 1; i++)
             {
                 if (i == TotalPage)
                 {
-                    AboutFAQDesp.Add(i, date.Substring(PageMaxNum * (i - 1)));
+                    AboutFAQDesp.Add(i, content.Substring(PageMaxNum * (i - 1)));
                 }
                 else
                 {
-                    AboutFAQDesp.Add(i, date.Substring(PageMaxNum * (i - 1), PageMaxNum));
+                    AboutFAQDesp.Add(i, content.Substring(PageMaxNum * (i - 1), PageMaxNum));
                 }
             }
         }
@@ -1023,13 +1023,13 @@ public class LoginController : MonoBehaviour
         StopCoroutine("GetBullebtinContent");
         StartCoroutine("GetBullebtinContent", data);
     }
-    IEnumerator GetBullebtinContent(BullentinData mData)
+    IEnumerator GetBullebtinContent(BullentinData bullentin)
     {
         string channel = m_Recieve.getChannel();
         string operating = string.Empty;
         string platform = string.Empty;
         string extra = Recieve.GetSDKValue("SDK_LOGIN_EXTRA");
-        string ggid = mData.ggID.ToString();
+        string ggid = bullentin.ggID.ToString();
         string uid = m_Recieve.uid;
 
         if (!string.IsNullOrEmpty(channel))
@@ -1099,7 +1099,7 @@ public class LoginController : MonoBehaviour
             else
             {
                 DetailContent = getData.text;
-                iTween.MoveTo(BullentinListAndDetail, iTween.Hash("position", new Vector3(-812, 0, 0), "time", ShowDetailTime, "EaseType", iTween.EaseType.linear, "islocal", true, "oncomplete", "DetailMoveOut", "oncompleteparams", mData, "oncompletetarget", gameObject));
+                iTween.MoveTo(BullentinListAndDetail, iTween.Hash("position", new Vector3(-812, 0, 0), "time", ShowDetailTime, "EaseType", iTween.EaseType.linear, "islocal", true, "oncomplete", "DetailMoveOut", "oncompleteparams", bullentin, "oncompletetarget", gameObject));
             }                        
         }
     }
@@ -1244,9 +1244,9 @@ public class LoginController : MonoBehaviour
         {
             tipsText.text = "网络异常！";
             mAuthenTips.SetActive(true);
-            InterSource.Msgparam msg1 = new InterSource.Msgparam();
-            msg1.msgType = 8192;
-            Global.mUIReceive.SendMessage("uiToui", msg1);            
+            InterSource.Msgparam msg = new InterSource.Msgparam();
+            msg.msgType = 8192;
+            Global.mUIReceive.SendMessage("uiToui", msg);            
 
             return;
         }
@@ -1515,9 +1515,9 @@ public class LoginController : MonoBehaviour
     }
     void EightDiagramNotification()
     {
-        InterSource.Msgparam mgp = new InterSource.Msgparam();
-        mgp.msgType = 16644;
-        Global.mUIReceive.SendMessage("uiToui", mgp);
+        InterSource.Msgparam msg = new InterSource.Msgparam();
+        msg.msgType = 16644;
+        Global.mUIReceive.SendMessage("uiToui", msg);
     }
     public void InGame()
     {
