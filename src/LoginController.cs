@@ -6,6 +6,8 @@ using System;
 using System.Security.Cryptography;
 using LitJson;
 using System.Text;
+using System.IO;
+using InterSource;
 
 public class LoginController : MonoBehaviour 
 {
@@ -135,7 +137,7 @@ public class LoginController : MonoBehaviour
                 
                 mCheckNet = false;
 
-                InterSource.Msgparam msg = new InterSource.Msgparam();
+                Msgparam msg = new Msgparam();
                 msg.msgType = 8192;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
@@ -262,7 +264,7 @@ public class LoginController : MonoBehaviour
                     }
                 }
 
-                InterSource.Msgparam msg = new InterSource.Msgparam();
+                Msgparam msg = new Msgparam();
                 msg.msgType = 8192;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
@@ -319,8 +321,7 @@ public class LoginController : MonoBehaviour
                         
                         AboutGameDrag.verticalScrollBar = null;
 
-                        bool check = false;
-                        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = check;
+                        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = false;
                         StopCoroutine("SetFAQDragable");
                         StartCoroutine("SetFAQDragable", 1);
                     }
@@ -346,8 +347,7 @@ public class LoginController : MonoBehaviour
                         
                         AboutGameDrag.verticalScrollBar = null;
 
-                        bool check = false;
-                        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = check;
+                        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = false;
                         StopCoroutine("SetFAQDragable");
                         StartCoroutine("SetFAQDragable", 0);
                     }
@@ -392,8 +392,7 @@ public class LoginController : MonoBehaviour
         AboutandFAQDesp.ResizeCollider();
 
         AboutGameDrag.verticalScrollBar = GGScrollBar;
-        bool check = true;
-        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = check;
+        AboutGameDrag.restrictWithinPanel = GGScrollBar.enabled = AboutGameDrag.enabled = true;
     }
     void CheckIsNoNetwork()
     {
@@ -574,11 +573,11 @@ public class LoginController : MonoBehaviour
                                 data.textureUrl = url;
                             }
 
-                            System.DateTime start = System.Convert.ToDateTime(data.startTime);
-                            System.DateTime end = System.Convert.ToDateTime(data.endTime);
-                            System.DateTime now = System.DateTime.Now;
+                            DateTime start = Convert.ToDateTime(data.startTime);
+                            DateTime end = Convert.ToDateTime(data.endTime);
+                            DateTime now = DateTime.Now;
 
-                            if (System.DateTime.Compare(start, now) <= 0 && System.DateTime.Compare(end, now) >= 0)
+                            if (DateTime.Compare(start, now) <= 0 && DateTime.Compare(end, now) >= 0)
                             {
                                 if (auto_show)
                                 {
@@ -823,7 +822,7 @@ public class LoginController : MonoBehaviour
                 localpath = Global.APP_Path + "/cache/data/notice/faq/" + FAQVersion.ToString() + ".txt";
                 break;
         }
-        if (System.IO.File.Exists(localpath))
+        if (File.Exists(localpath))
         {
             SetAboutGameOrFAQContent(Encoding.UTF8.GetString(Global.ReadBytes(localpath), 0, Global.ReadBytes(localpath).Length));
         }
@@ -904,9 +903,9 @@ public class LoginController : MonoBehaviour
                 {
                     SetAboutGameOrFAQContent(getData.text);
                     string dirPath = localpath.Substring(0, localpath.LastIndexOf('/'));
-                    if (System.IO.Directory.Exists(dirPath))
+                    if (Directory.Exists(dirPath))
                     {
-                        System.IO.Directory.Delete(dirPath, true);
+                        Directory.Delete(dirPath, true);
                     }
                     Global.WriteBytes(localpath, getData.bytes);
                 }
@@ -1209,7 +1208,7 @@ public class LoginController : MonoBehaviour
                 mAuthenTips.SetActive(true);
                 mCheckNet = false;
                 mCheckNetTime = 0f;
-                InterSource.Msgparam msg = new InterSource.Msgparam();
+                Msgparam msg = new Msgparam();
                 msg.msgType = 5120;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
@@ -1244,7 +1243,7 @@ public class LoginController : MonoBehaviour
         {
             tipsText.text = "网络异常！";
             mAuthenTips.SetActive(true);
-            InterSource.Msgparam msg = new InterSource.Msgparam();
+            Msgparam msg = new Msgparam();
             msg.msgType = 8192;
             Global.mUIReceive.SendMessage("uiToui", msg);            
 
@@ -1253,7 +1252,7 @@ public class LoginController : MonoBehaviour
 
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            InterSource.Msgparam msg = new InterSource.Msgparam();
+            Msgparam msg = new Msgparam();
             msg.msgType = 8195;
             Global.mUIReceive.SendMessage("uiToui", msg);
             msg.msgType = 8192;
@@ -1278,7 +1277,7 @@ public class LoginController : MonoBehaviour
     IEnumerator GETVesion()
     {
         string oldVesion = string.Empty;
-        if (System.IO.File.Exists(Global.APP_Path + "/version.txt"))
+        if (File.Exists(Global.APP_Path + "/version.txt"))
         {
             byte[] bt = Global.ReadBytes(Global.APP_Path + "/version.txt");
             oldVesion = Encoding.UTF8.GetString(bt, 0, bt.Length);
@@ -1420,7 +1419,7 @@ public class LoginController : MonoBehaviour
                         foreach (string dir in folderList)
                         {
                             url = Global.APP_Path + "/" + dir;
-                            if (System.IO.Path.GetFullPath(url).StartsWith(System.IO.Path.GetFullPath(Global.APP_Path + "/")))//只删数据目录里的
+                            if (Path.GetFullPath(url).StartsWith(Path.GetFullPath(Global.APP_Path + "/")))//只删数据目录里的
                             {
                                 DeleteFolder(url);
                             }
@@ -1452,38 +1451,38 @@ public class LoginController : MonoBehaviour
     }
     void DeleteFolder(string dir)
     {
-        if (System.IO.File.Exists(dir)) //如果是文件  
+        if (File.Exists(dir)) //如果是文件  
         {
             //把只读属性变成正常属性，否则不能删除  
-            System.IO.FileInfo tfileinfo = new System.IO.FileInfo(dir);
+            FileInfo tfileinfo = new FileInfo(dir);
             if (tfileinfo.Attributes.ToString().IndexOf("ReadOnly") != -1)
             {
-                tfileinfo.Attributes = System.IO.FileAttributes.Normal;
+                tfileinfo.Attributes = FileAttributes.Normal;
             }
-            System.IO.File.Delete(dir);//直接删除其中的文件  
+            File.Delete(dir);//直接删除其中的文件  
         }
-        else if (System.IO.Directory.Exists(dir))//如果是文件夹  
+        else if (Directory.Exists(dir))//如果是文件夹  
         {
             string curDir = string.Empty;
-            foreach (string d in System.IO.Directory.GetFileSystemEntries(dir))
+            foreach (string d in Directory.GetFileSystemEntries(dir))
             {
                 curDir = d.Replace("\\", "/");
-                if (System.IO.File.Exists(curDir))
+                if (File.Exists(curDir))
                 {
                     //把只读属性变成正常属性，否则不能删除  
-                    System.IO.FileInfo tfileinfo = new System.IO.FileInfo(curDir);
+                    FileInfo tfileinfo = new FileInfo(curDir);
                     if (tfileinfo.Attributes.ToString().IndexOf("ReadOnly") != -1)
                     {
-                        tfileinfo.Attributes = System.IO.FileAttributes.Normal;
+                        tfileinfo.Attributes = FileAttributes.Normal;
                     }
-                    System.IO.File.Delete(curDir);//直接删除其中的文件    
+                    File.Delete(curDir);//直接删除其中的文件    
                 }
                 else
                 {
                     DeleteFolder(curDir);//递归删除子文件夹
                 }
             }
-            System.IO.Directory.Delete(dir, true);//删除已空文件夹
+            Directory.Delete(dir, true);//删除已空文件夹
         }
     }
     public void Connect()
@@ -1505,7 +1504,7 @@ public class LoginController : MonoBehaviour
     }
     public void StartGame()
     {
-        InterSource.Msgparam msg = new InterSource.Msgparam();
+        Msgparam msg = new Msgparam();
         msg.msgType = 0;
         msg.param = mCharacterName;
         Global.mGameReceive.SendMessage("uiTogame", msg);
@@ -1515,7 +1514,7 @@ public class LoginController : MonoBehaviour
     }
     void EightDiagramNotification()
     {
-        InterSource.Msgparam msg = new InterSource.Msgparam();
+        Msgparam msg = new Msgparam();
         msg.msgType = 16644;
         Global.mUIReceive.SendMessage("uiToui", msg);
     }
@@ -1615,7 +1614,7 @@ public class LoginController : MonoBehaviour
             mIPAddr = config.serveripaddr;
         }
         WWWForm wwwForm = new WWWForm();
-        long time = (System.DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+        long time = (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
         wwwForm.AddField("a", "add");
         wwwForm.AddField("account", DisplayMap.mLoginName);
         wwwForm.AddField("zoneid", mServerID);
@@ -1629,7 +1628,7 @@ public class LoginController : MonoBehaviour
     {
         yield return new WaitForSeconds(120);
         WWWForm wwwForm = new WWWForm();
-        long time = (System.DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+        long time = (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
         wwwForm.AddField("account", DisplayMap.mLoginName);
         wwwForm.AddField("chrname", mCharacterName);
         wwwForm.AddField("zoneid", mServerID);
@@ -1660,7 +1659,7 @@ public class LoginController : MonoBehaviour
             mIPAddr = config.serveripaddr;
         }
         WWWForm wwwForm = new WWWForm();
-        long time = (System.DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+        long time = (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
         wwwForm.AddField("a", "del");
         wwwForm.AddField("account", DisplayMap.mLoginName);
         wwwForm.AddField("zoneid", mServerID);
@@ -1691,7 +1690,7 @@ public class LoginController : MonoBehaviour
     public void ShowSelectServer()
     {
         mServerFullTips.SetActive(false);
-        InterSource.Msgparam msg = new InterSource.Msgparam();
+        Msgparam msg = new Msgparam();
         msg.msgType = 5136;
         msg.param = null;
         Global.mUIReceive.SendMessage("uiToui", msg);
@@ -1715,7 +1714,7 @@ public class LoginController : MonoBehaviour
         mBg.SetActive(false);
         StaticBG.mainTexture = null;
         Resources.UnloadUnusedAssets();
-        System.GC.Collect();
+        GC.Collect();
     }
     public void QQ_Click()
     {
