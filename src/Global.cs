@@ -441,7 +441,7 @@ public class Global
 		if(!string.IsNullOrEmpty(msg))
 		{
 			Msgparam glodMsg = new Msgparam();
-			glodMsg.msgType = 3074;
+			glodMsg.msgType = InterClient.UI_ALERT;
 			glodMsg.param = msg;        
 			mUIReceive.SendMessage("uiToui",glodMsg);
 		}

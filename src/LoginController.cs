@@ -138,7 +138,7 @@ public class LoginController : MonoBehaviour
                 mCheckNet = false;
 
                 Msgparam msg = new Msgparam();
-                msg.msgType = 8192;
+                msg.msgType = InterMsg.InterClient.UI_CONNECT_FAILED;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
         }
@@ -265,7 +265,7 @@ public class LoginController : MonoBehaviour
                 }
 
                 Msgparam msg = new Msgparam();
-                msg.msgType = 8192;
+                msg.msgType = InterMsg.InterClient.UI_CONNECT_FAILED;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
         }
@@ -1209,7 +1209,7 @@ public class LoginController : MonoBehaviour
                 mCheckNet = false;
                 mCheckNetTime = 0f;
                 Msgparam msg = new Msgparam();
-                msg.msgType = 5120;
+                msg.msgType = (int)EMSG_UI.MSG_LOGIN_CONNECT;
                 Global.mUIReceive.SendMessage("uiToui", msg);
             }
             else
@@ -1244,7 +1244,7 @@ public class LoginController : MonoBehaviour
             tipsText.text = "网络异常！";
             mAuthenTips.SetActive(true);
             Msgparam msg = new Msgparam();
-            msg.msgType = 8192;
+            msg.msgType = InterMsg.InterClient.UI_CONNECT_FAILED;
             Global.mUIReceive.SendMessage("uiToui", msg);            
 
             return;
@@ -1255,9 +1255,9 @@ public class LoginController : MonoBehaviour
             Msgparam msg = new Msgparam();
             msg.msgType = 8195;
             Global.mUIReceive.SendMessage("uiToui", msg);
-            msg.msgType = 8192;
+            msg.msgType = InterMsg.InterClient.UI_CONNECT_FAILED;
             Global.mUIReceive.SendMessage("uiToui", msg);
-            DisplayMap.mConnectState = 0;
+            DisplayMap.mConnectState = AutoConnectState.NONE;
             return;
         }
 

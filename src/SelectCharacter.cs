@@ -169,7 +169,7 @@ public class SelectCharacter : MonoBehaviour {
 
         switch (chars[0].mJob) // 当前职业
         {
-            case 100://战士
+            case Job.ZHANSHI_INDEX://战士
                 WuQiTeXiao[0].SetActive(true);
                 WuQiTeXiao[1].SetActive(false);
                 WuQiTeXiao[2].SetActive(false);
@@ -177,7 +177,7 @@ public class SelectCharacter : MonoBehaviour {
                 mWuQiTexture.mainTexture = AllWuQi[0];
                 CharLevelJob.color = new Color(255/255f, 108/255f, 0/255f);
                 CharLevelJob.text = "Lv." + CharLevelJob.text + "   战士";
-                if (chars[0].mGender == 200)  //男
+                if (chars[0].mGender == Sex.NAN)  //男
                 {
                     mCharacterTexture.mainTexture = AllCharTexture[0];
                     mWuQiTexture.gameObject.transform.localPosition = new Vector3(-140.3f, 138.1f, -1);
@@ -198,7 +198,7 @@ public class SelectCharacter : MonoBehaviour {
                 CharWuQiTeXiao[1].SetActive(false);
                 CharWuQiTeXiao[2].SetActive(false);
                 break;
-            case 101://法师
+            case Job.FASHI_INDEX://法师
                 WuQiTeXiao[0].SetActive(false);
                 WuQiTeXiao[1].SetActive(true);
                 WuQiTeXiao[2].SetActive(false);
@@ -206,7 +206,7 @@ public class SelectCharacter : MonoBehaviour {
                 mWuQiTexture.mainTexture = AllWuQi[1];
                 CharLevelJob.color = new Color(0, 204/255f, 255/255f);
                 CharLevelJob.text = "Lv." + CharLevelJob.text + "   法师";
-                if (chars[0].mGender == 200)  //男
+                if (chars[0].mGender == Sex.NAN)  //男
                 {
                     mCharacterTexture.mainTexture = AllCharTexture[1];
                     mWuQiTexture.gameObject.transform.localPosition = new Vector3(-151.5f, 83.78f, -1);
@@ -226,7 +226,7 @@ public class SelectCharacter : MonoBehaviour {
                 CharWuQiTeXiao[1].SetActive(true);
                 CharWuQiTeXiao[2].SetActive(false);
                 break;
-            case 102://道士
+            case Job.DAOSHI_INDEX://道士
                 WuQiTeXiao[0].SetActive(false);
                 WuQiTeXiao[1].SetActive(false);
                 WuQiTeXiao[2].SetActive(true);
@@ -234,7 +234,7 @@ public class SelectCharacter : MonoBehaviour {
                 mWuQiTexture.mainTexture = AllWuQi[2];
                 CharLevelJob.color = new Color(38/255f, 204/255f, 0/255f);
                 CharLevelJob.text = "Lv." + CharLevelJob.text + "   道士";
-                if (chars[0].mGender == 200)  //男
+                if (chars[0].mGender == Sex.NAN)  //男
                 {
                     mCharacterTexture.mainTexture = AllCharTexture[2];
                     mWuQiTexture.gameObject.transform.localPosition = new Vector3(-171.7f, 149.4f, -1);
@@ -380,7 +380,7 @@ public class SelectCharacter : MonoBehaviour {
     {
         HuoTeXiao[0].SetActive(false);
         HuoTeXiao[1].SetActive(false);
-        DisplayMap.mConnectState = 5;
+        DisplayMap.mConnectState = AutoConnectState.ENTERGAME;
         InterSource.Msgparam _Uimsg = new InterSource.Msgparam();
         _Uimsg.msgType = 5123;
         Global.mUIReceive.SendMessage("uiToui", _Uimsg);
@@ -400,7 +400,7 @@ public class SelectCharacter : MonoBehaviour {
         Global.OpenCloseSound();
 
         InterSource.Msgparam _Uimsg = new InterSource.Msgparam();
-        _Uimsg.msgType = 5120;
+        _Uimsg.msgType = (int)EMSG_UI.MSG_LOGIN_CONNECT;
         _Uimsg.param = null;
         Global.mUIReceive.SendMessage("uiToui", _Uimsg);
     }
