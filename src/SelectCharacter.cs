@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using InterMsg;
 using Cross;
 using InterMsg.TLV;
+using InterSource;
 
 
 public class SelectCharacter : MonoBehaviour {
@@ -132,11 +133,11 @@ public class SelectCharacter : MonoBehaviour {
 
         mCharacterName = chars[0].mName;
 
-        Match SinName = reg.Match(mCharacterName);
+        Match zoneTag = reg.Match(mCharacterName);
 
-        if (SinName != null && !string.IsNullOrEmpty(SinName.Value))
+        if (zoneTag != null && !string.IsNullOrEmpty(zoneTag.Value))
         {
-            CharName.text = mCharacterName.Replace(SinName.Value, string.Empty);
+            CharName.text = mCharacterName.Replace(zoneTag.Value, string.Empty);
         }
         else
         {
@@ -381,9 +382,9 @@ public class SelectCharacter : MonoBehaviour {
         HuoTeXiao[0].SetActive(false);
         HuoTeXiao[1].SetActive(false);
         DisplayMap.mConnectState = AutoConnectState.ENTERGAME;
-        InterSource.Msgparam _Uimsg = new InterSource.Msgparam();
-        _Uimsg.msgType = 5123;
-        Global.mUIReceive.SendMessage("uiToui", _Uimsg);
+        Msgparam msg = new Msgparam();
+        msg.msgType = 5123;
+        Global.mUIReceive.SendMessage("uiToui", msg);
 
         mTarget.SendMessage("SetCharacterName", mCharacterName);
         mTarget.SendMessage("StartGame");
@@ -399,20 +400,20 @@ public class SelectCharacter : MonoBehaviour {
     {
         Global.OpenCloseSound();
 
-        InterSource.Msgparam _Uimsg = new InterSource.Msgparam();
-        _Uimsg.msgType = (int)EMSG_UI.MSG_LOGIN_CONNECT;
-        _Uimsg.param = null;
-        Global.mUIReceive.SendMessage("uiToui", _Uimsg);
+        Msgparam msg = new Msgparam();
+        msg.msgType = (int)EMSG_UI.MSG_LOGIN_CONNECT;
+        msg.param = null;
+        Global.mUIReceive.SendMessage("uiToui", msg);
     }
     /// <summary>
     /// 创建角色按钮
     /// </summary>
     public void AddCharater()
     {
-        InterSource.Msgparam _Uimsg = new InterSource.Msgparam();
-        _Uimsg.msgType = 5124;
-        _Uimsg.param = null;
-        Global.mUIReceive.SendMessage("uiToui", _Uimsg);
+        Msgparam msg = new Msgparam();
+        msg.msgType = 5124;
+        msg.param = null;
+        Global.mUIReceive.SendMessage("uiToui", msg);
     }
     public void ShowNotice()
     {
