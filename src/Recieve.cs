@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using LitJson;
+using InterSource;
 
 using UnityEngine;
 
@@ -77,8 +78,7 @@ public class Recieve : MonoBehaviour
             bool isOk = false;
             try
             {
-                bool the_result = paramCoroutine.Value;
-                isOk = the_result;
+                isOk = paramCoroutine.Value;
             }
             catch { }
             if (!isOk)
@@ -108,21 +108,20 @@ public class Recieve : MonoBehaviour
             catch (Exception) { }
             if (info != null)
             {
-                foreach (var ip in info.Elements("ip"))
+                foreach (var ipNode in info.Elements("ip"))
                 {
-                    string _ip = ip.Value;
-                    string _port = (string)ip.Attribute("port");
+                    string ip = ipNode.Value;
+                    string port = (string)ipNode.Attribute("port");
 
-                    string url = "http://" + _ip + ":" + _port + "/check.html";
+                    string url = "http://" + ip + ":" + port + "/check.html";
                     var paramCoroutine = this.StartCoroutine<bool>(CheckUrlValid(url));
                     yield return paramCoroutine.coroutine;
 
-                    bool the_result = paramCoroutine.Value;
-                    if (the_result)
+                    if (paramCoroutine.Value)
                     {
-                        PlayerPrefs.SetString("the_best_ip", _ip);
-                        PlayerPrefs.SetString("the_best_port", _port);
-                        SetupClientURL(_ip, _port);
+                        PlayerPrefs.SetString("the_best_ip", ip);
+                        PlayerPrefs.SetString("the_best_port", port);
+                        SetupClientURL(ip, port);
                         break;
                     }
                 }
@@ -138,14 +137,14 @@ public class Recieve : MonoBehaviour
 
     void SetupClientURL(string ip, string port)
     {
-        string cti_url = GetSDKValue("Client_Url");
-        int index = cti_url.IndexOf('/', ("http://").Length);
-        string ext = cti_url.Substring(index);
+        string clientUrl = GetSDKValue("Client_Url");
+        int index = clientUrl.IndexOf('/', ("http://").Length);
+        string ext = clientUrl.Substring(index);
         string nsUrl = "http://" + ip + ":" + port + ext;
         SetSDKValue("Client_Url", nsUrl);
         //资源服务器: 最佳服务器
         Global.serverRes = "http://" + Global.GetBestIP() + "/";
-        InterSource.StaticData.MAINURL = Global.serverRes;
+        StaticData.MAINURL = Global.serverRes;
         FunctionVersion.RequestNetVersion();
     }
 
@@ -225,7 +224,7 @@ public class Recieve : MonoBehaviour
         param["sessionId"] = string.Empty;
         param["pid"] = string.Empty;
 
-        InterSource.Msgparam msg = new InterSource.Msgparam();
+        Msgparam msg = new Msgparam();
         msg.msgType = (int)EMSG_UI.MSG_LOGIN_CONTINUE;
         msg.param = param;
         Global.mUIReceive.SendMessage("uiToui", msg);
@@ -257,7 +256,7 @@ public class Recieve : MonoBehaviour
 
     private void backtologin()
     {
-        InterSource.Msgparam msg = new InterSource.Msgparam();
+        Msgparam msg = new Msgparam();
         msg.msgType = (int)EMSG_UI.MSG_LOGIN_CONNECT;
         msg.param = false;
         Global.mUIReceive.SendMessage("uiToui", msg);
@@ -273,10 +272,10 @@ public class Recieve : MonoBehaviour
         }
         else
         {
-            UIMsgReceive mUIMsgReceive = Global.mUIReceive.GetComponent<UIMsgReceive>();
-            if (mUIMsgReceive != null)
+            UIMsgReceive uiMsgReceive = Global.mUIReceive.GetComponent<UIMsgReceive>();
+            if (uiMsgReceive != null)
             {
-                mUIMsgReceive.CloseAllLoginPanel();
+                uiMsgReceive.CloseAllLoginPanel();
             }
         }
     }
