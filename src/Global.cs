@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Net.Sockets;
 using System;
 using System.Xml;
+using System.IO;
 using InterSource;
 
 
@@ -109,10 +110,9 @@ public class Global
             Debug.Log(ipports);
             string ip = ipports.Contains(":") ? ipports.Substring(0, ipports.IndexOf(":")) : ipports; 
             int port = ipports.Contains(":") ? Convert.ToInt32(ipports.Substring(ipports.IndexOf(":") + 1)) : 80; 
-            System.Net.IPAddress addr;
-            if (!System.Net.IPAddress.TryParse(ip, out addr)) return url;//主机是域名，ip只在路径里
-            string ipaddress = string.Format("http://[{0}]:{1}{2}", DNS64MapToIPv6(addr),port, ips);
-            return ipaddress;
+            IPAddress addr;
+            if (!IPAddress.TryParse(ip, out addr)) return url;//主机是域名，ip只在路径里
+            return string.Format("http://[{0}]:{1}{2}", DNS64MapToIPv6(addr),port, ips);
         }
         return url;
     }
@@ -129,7 +129,7 @@ public class Global
     {
         try
         {
-            return DNS64MapToIPv6(System.Net.IPAddress.Parse(ip)).ToString();
+            return DNS64MapToIPv6(IPAddress.Parse(ip)).ToString();
         }
         catch
         {
@@ -137,14 +137,13 @@ public class Global
         }
     }
 
-    private static System.Net.IPAddress DNS64MapToIPv6(System.Net.IPAddress addr)
+    private static IPAddress DNS64MapToIPv6(IPAddress addr)
     {
-        if (addr.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
+        if (addr.AddressFamily != AddressFamily.InterNetwork)
         {
             throw new ArgumentException("Must pass an IPv4 address to DNS64MapToIPv6");
         }
-        string addrstr = addr.ToString();
-        return System.Net.IPAddress.Parse("64:ff9b::" + addrstr);
+        return IPAddress.Parse("64:ff9b::" + addr.ToString());
     }
     #endregion
 
@@ -385,7 +384,7 @@ public class Global
 	{
 		Vector2 pos;
 		float pixinhale = 1f/GameMsgReceive.GameScale;
-		Vector3 scenePos = UnityEngine.Camera.main.ScreenToWorldPoint(new Vector3(x,y,0));
+		Vector3 scenePos = Camera.main.ScreenToWorldPoint(new Vector3(x,y,0));
 		pos = new Vector2(scenePos.x*pixinhale,scenePos.y*pixinhale);
 		return pos; 
 	}
@@ -394,7 +393,7 @@ public class Global
 	{
 		Vector2 pos;
 		float pixinhale = 1f/GameMsgReceive.GameScale;
-		Vector3 scenePos = UnityEngine.Camera.main.ScreenToWorldPoint(new Vector3 (x,y,0));
+		Vector3 scenePos = Camera.main.ScreenToWorldPoint(new Vector3 (x,y,0));
 		Vector2 pos1 = new Vector2(scenePos.x*pixinhale,scenePos.y*pixinhale);
 		pos = new Vector2(pos1.x/48,pos1.y/32);
 		return pos;
@@ -440,10 +439,10 @@ public class Global
 	{
 		if(!string.IsNullOrEmpty(msg))
 		{
-			Msgparam glodMsg = new Msgparam();
-			glodMsg.msgType = InterClient.UI_ALERT;
-			glodMsg.param = msg;        
-			mUIReceive.SendMessage("uiToui",glodMsg);
+			Msgparam alert = new Msgparam();
+			alert.msgType = InterClient.UI_ALERT;
+			alert.param = msg;        
+			mUIReceive.SendMessage("uiToui",alert);
 		}
 	}
 	
@@ -457,7 +456,7 @@ public class Global
 
 	public static string[] SplitString(string src,char c)
 	{
-		return src.Split(new[] { c }, System.StringSplitOptions.RemoveEmptyEntries);
+		return src.Split(new[] { c }, StringSplitOptions.RemoveEmptyEntries);
 	}
 	
 	public static bool IsBagFull()
@@ -488,7 +487,7 @@ public class Global
 
     public static byte[] ReadBytes(string filePath)
     {
-        return System.IO.File.ReadAllBytes(filePath);
+        return File.ReadAllBytes(filePath);
     }
 
 	/// <summary>
@@ -500,12 +499,12 @@ public class Global
     public static void  WriteBytes(string filePath, byte[] bytes)
     {
 		string filePath_dir = filePath.Substring(0,filePath.LastIndexOf('/'));
-		if(!System.IO.Directory.Exists(filePath_dir))
+		if(!Directory.Exists(filePath_dir))
 		{
-			System.IO.Directory.CreateDirectory(filePath_dir);
+			Directory.CreateDirectory(filePath_dir);
 		}
 
-		System.IO.File.WriteAllBytes(filePath, bytes);
+		File.WriteAllBytes(filePath, bytes);
     }
 }
 class Job
