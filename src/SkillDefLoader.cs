@@ -96,7 +96,7 @@ public class SkillDefLoader
                 }
             }
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             Debug.LogError(ex.Message+ "\n" + retVal as string);
         }
@@ -167,20 +167,19 @@ public class SkillDefLoader
     void GetVerUrl(string msg)
     {
         msg = msg.Trim();
-        int netMapVer = 0;
-        if (int.TryParse(msg, out netMapVer))
+        int netVer = 0;
+        if (int.TryParse(msg, out netVer))
         {
-            int localMapVer = GetLocalVer();
-            if (netMapVer > localMapVer)  //服务器版本较新
+            int localVer = GetLocalVer();
+            if (netVer > localVer)  //服务器版本较新
             {
                 //保存本地
-                byte[] netverbytes = System.Text.Encoding.UTF8.GetBytes(msg);
+                byte[] netverbytes = Encoding.UTF8.GetBytes(msg);
                 skillPanel.StartCoroutine(GetNetJson(netverbytes));
             }
             else  //本地版本较新
             {
-                string text = GetLocalJson();
-                SetSkillJson(text);
+                SetSkillJson(GetLocalJson());
             }
         }
         else
@@ -191,38 +190,38 @@ public class SkillDefLoader
 
     int GetLocalVer()
     {
-        int localMapVer = 0;
+        int localVer = 0;
         if (File.Exists(LocalSavePath + VerFileName) && File.Exists(LocalSavePath + JsonFileName))
         {
             try
             {
                 byte[] localverbytes = Global.ReadBytes(LocalSavePath + VerFileName);
-                string localstr = System.Text.Encoding.UTF8.GetString(localverbytes);
-                int.TryParse(localstr, out localMapVer);
+                string localstr = Encoding.UTF8.GetString(localverbytes);
+                int.TryParse(localstr, out localVer);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Debug.Log(ex.Message);
             }
         }
-        return localMapVer;
+        return localVer;
     }
     string GetLocalJson()
     {
-        string mapJson = string.Empty;
+        string json = string.Empty;
         if (File.Exists(LocalSavePath + JsonFileName))
         {
             try
             {
                 byte[] localjsonbytes = Global.ReadBytes(LocalSavePath + JsonFileName);
-                mapJson = System.Text.Encoding.UTF8.GetString(localjsonbytes);
+                json = Encoding.UTF8.GetString(localjsonbytes);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Debug.Log(ex.Message);
             }
         }
-        return mapJson;
+        return json;
     }
 
     IEnumerator GetNetJson(byte[] netverbytes)
@@ -240,7 +239,7 @@ public class SkillDefLoader
         {
             //保存文件
             SaveNetParam(netverbytes, jsonData.bytes);
-            string text = System.Text.Encoding.UTF8.GetString(jsonData.bytes);
+            string text = Encoding.UTF8.GetString(jsonData.bytes);
             if (!string.IsNullOrEmpty(text))
             {
                 SetSkillJson(text);
@@ -259,7 +258,7 @@ public class SkillDefLoader
             Global.WriteBytes(LocalSavePath + VerFileName, netverbytes);
             Global.WriteBytes(LocalSavePath + JsonFileName, netjsonbytes);
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
             Debug.Log(ex.Message);
         }
