@@ -11,15 +11,13 @@ public class TimeInterval
 
     public void StartTime()
     {
-        DateTime dt = System.DateTime.Now.ToUniversalTime();
-        mStartTime = dt.Ticks;
+        mStartTime = DateTime.Now.ToUniversalTime().Ticks;
         mOrgTime = mStartTime;
     }
 
     public bool IsUpdateTime(int interval_time)
     {
-        DateTime dt = System.DateTime.Now.ToUniversalTime();
-        long currenttime = dt.Ticks;
+        long currenttime = DateTime.Now.ToUniversalTime().Ticks;
         if ((((currenttime - mStartTime) / 10000) >= interval_time))
         {
             mStartTime = currenttime;
@@ -30,14 +28,12 @@ public class TimeInterval
 
     public void ResetTime()
     {
-        DateTime dt = System.DateTime.Now.ToUniversalTime();
-        mStartTime = dt.Ticks;
+        mStartTime = DateTime.Now.ToUniversalTime().Ticks;
     }
 
     public int GetTime()
     {
-        DateTime dt = System.DateTime.Now.ToUniversalTime();
-        long currenttime = dt.Ticks;
+        long currenttime = DateTime.Now.ToUniversalTime().Ticks;
         long timesm = currenttime - mOrgTime;
         return (int)(timesm / 10000);
     }
