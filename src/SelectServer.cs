@@ -54,7 +54,7 @@ public class SelectServer : MonoBehaviour
         GameObject.Find("AF_Recieve").GetComponent<Recieve>().OnChoosedServer();
         Global.server = "http://" + config.serveripaddr + "/server/auth.php";
         Global.serverkey = server["key"].ToString();
-        System.Collections.IDictionary entry = server;//服务器可带自己的地址, 否则是本机设置的游戏服
+        IDictionary entry = server;//服务器可带自己的地址, 否则是本机设置的游戏服
         Global.serverIP = entry.Contains("ip") ? server["ip"].ToString() : Application.Settings["serverIp"];
         Global.serverPort = int.Parse(entry.Contains("port") ? server["port"].ToString() : Application.Settings["gamePort"]);
         gameObject.SetActive(false);
