@@ -39,14 +39,12 @@ public class AfAssetLoader : MonoBehaviour {
 	}
 	public void ClearJob(TaskType taskType)
 	{
-		Queue<AssetInfo> queueAssetInfo = _taskMap[taskType];
-		queueAssetInfo.Clear ();
+		_taskMap[taskType].Clear ();
 	}
 
 	public void AddAssetJobs(AssetInfo info)
 	{
-		Queue<AssetInfo> queueAssetInfo = _taskMap[info.tasktype];
-		queueAssetInfo.Enqueue(info);
+		_taskMap[info.tasktype].Enqueue(info);
 	}
 	
 	IEnumerator Work(Queue<AssetInfo> queue)
@@ -97,14 +95,14 @@ public class AfAssetLoader : MonoBehaviour {
 					if(!is3GLoadFail(www))
 					{
 						byte[] buf = AfDecode.decryptData(www.bytes);
-						var request = AssetBundle.CreateFromMemoryImmediate(buf);
+						var bundle = AssetBundle.CreateFromMemoryImmediate(buf);
 						yield return null;
-						SetAfAssetBundle(info, afAssetBundle, request);
+						SetAfAssetBundle(info, afAssetBundle, bundle);
 
-						info.doDelegate(request, www.bytes);
+						info.doDelegate(bundle, www.bytes);
 
-						UnloadAssetBunlde(managerKey, request);
-						request = null;
+						UnloadAssetBunlde(managerKey, bundle);
+						bundle = null;
 					}	
 						
 				}else if(!is3GLoadFail(www))
@@ -127,10 +125,10 @@ public class AfAssetLoader : MonoBehaviour {
 		StartCoroutine (Work (queue));
 	}
 
-	private static void SetAfAssetBundle(AssetInfo info, AFAssetBundle afAssetBundle, AssetBundle request)
+	private static void SetAfAssetBundle(AssetInfo info, AFAssetBundle afAssetBundle, AssetBundle bundle)
 	{
 		afAssetBundle.isLoadDone = true;
-		afAssetBundle.assetBundle = request;
+		afAssetBundle.assetBundle = bundle;
 		afAssetBundle.taskType = info.tasktype;
 	}
 
