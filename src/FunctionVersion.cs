@@ -62,7 +62,7 @@ public class FunctionVersion : MonoBehaviour {
 		}
 	}
 	private Dictionary<string,int> loadVersionXml(string xml){
-		Dictionary<string,int> array = new Dictionary<string,int>(50);
+		Dictionary<string,int> versions = new Dictionary<string,int>(50);
 
 		string functionName ;
 		int version ;
@@ -79,8 +79,8 @@ public class FunctionVersion : MonoBehaviour {
 			if(!int.TryParse(attrCollection.Item(0).Value,out version)){
 				version = 0;
 			}
-			array.Add(functionName,version);
+			versions.Add(functionName,version);
 		}
-		return array;
+		return versions;
 	}
 }
