@@ -11,7 +11,7 @@ public class AfDecode {
         int j = 0;
         for (int i = (data.Length - 1); i >= 0; i--) {
             j = (i >> CHUNK_SIZE) + 1;
-            data[i] = (byte)((int)data[i] - j);
+            data[i] = (byte)(data[i] - j);
         }
         return data;
     }
