@@ -214,26 +214,26 @@ namespace InterMsg
                     Move(n);
                     break;
                 case Tlv.A_HP:
-                    InterGhost hg = Ghost(n);
-                    hg.mHp = (int)n["hp"];
-                    if (n["max"] != null) hg.mMaxHp = (int)n["max"];
-                    hg.mDead = hg.mHp > 0 ? 0 : 1;
-                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", hg.mID, "hp", hg.mHp, "hp_change", (int)n["change"]));
+                    InterGhost hpGhost = Ghost(n);
+                    hpGhost.mHp = (int)n["hp"];
+                    if (n["max"] != null) hpGhost.mMaxHp = (int)n["max"];
+                    hpGhost.mDead = hpGhost.mHp > 0 ? 0 : 1;
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", hpGhost.mID, "hp", hpGhost.mHp, "hp_change", (int)n["change"]));
                     break;
                 case Tlv.A_SET:
-                    InterGhost sg = Ghost(n);
-                    Patch(sg, n["set"]);
-                    if (n["set"]["mLevel"] == null) ToGame((int)_NET_UI_CMD.CMD_MOTION_PLAYER_CHANGE, sg.mID);
+                    InterGhost setGhost = Ghost(n);
+                    Patch(setGhost, n["set"]);
+                    if (n["set"]["mLevel"] == null) ToGame((int)_NET_UI_CMD.CMD_MOTION_PLAYER_CHANGE, setGhost.mID);
                     else ToGame((int)_NET_UI_CMD.CMD_MOTION_PLAY_EFFECT, Dict("skill_name", "levelup",
-                        "skill_type", (int)SkillTypeConstant.LEVEL_UP_EFFECT, "paramID", sg.mID, "resID", 0,
-                        "ownerID", sg.mID, "paramX", sg.mX, "paramY", sg.mY));
+                        "skill_type", (int)SkillTypeConstant.LEVEL_UP_EFFECT, "paramID", setGhost.mID, "resID", 0,
+                        "ownerID", setGhost.mID, "paramX", setGhost.mX, "paramY", setGhost.mY));
                     break;
                 case Tlv.A_BUFF:
-                    InterGhost bg = Ghost(n);
+                    InterGhost buffGhost = Ghost(n);
                     InterStatus st = n["status"].Deserialize<InterStatus>(Json);
-                    lock (bg.mStatus) bg.mStatus[st.id] = st;
+                    lock (buffGhost.mStatus) buffGhost.mStatus[st.id] = st;
                     Dictionary<string, object> buff = new Dictionary<string, object>();
-                    buff["ID"] = bg.mID;
+                    buff["ID"] = buffGhost.mID;
                     buff["status"] = st;
                     ToGame((int)_NET_UI_CMD.CMD_PROCESS_PLAYER_BUFF_CHANGE, buff);
                     break;
@@ -290,23 +290,23 @@ namespace InterMsg
                     ToUI(UI_PLAYER_INFO, other.mID);
                     break;
                 case Tlv.A_HIT:
-                    InterGhost tg = Ghost(n);
-                    tg.mHp = (int)n["hp"];
-                    tg.mDead = tg.mHp > 0 ? 0 : 1;
-                    ToGame((int)_NET_UI_CMD.CMD_PROCESS_ATTACK_RES, Dict("srcid", tg.mID, "newhp", tg.mHp, "change", (int)n["change"], "flags", (int)n["flags"], "attacker", (int)n["by"]));
+                    InterGhost hitGhost = Ghost(n);
+                    hitGhost.mHp = (int)n["hp"];
+                    hitGhost.mDead = hitGhost.mHp > 0 ? 0 : 1;
+                    ToGame((int)_NET_UI_CMD.CMD_PROCESS_ATTACK_RES, Dict("srcid", hitGhost.mID, "newhp", hitGhost.mHp, "change", (int)n["change"], "flags", (int)n["flags"], "attacker", (int)n["by"]));
                     break;
                 case Tlv.A_DIE:
-                    InterGhost dg = Ghost(n);
-                    ToGame((int)_NET_UI_CMD.CMD_MOTION_DIE_RES, Dict("srcid", dg.mID, "attacker", (int)n["by"], "change", dg.mHp));
-                    dg.mHp = 0;
-                    dg.mDead = 1;
+                    InterGhost deadGhost = Ghost(n);
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_DIE_RES, Dict("srcid", deadGhost.mID, "attacker", (int)n["by"], "change", deadGhost.mHp));
+                    deadGhost.mHp = 0;
+                    deadGhost.mDead = 1;
                     break;
                 case Tlv.A_RELIVE:
-                    InterGhost rg = Ghost(n);
-                    rg.mHp = rg.mMaxHp;
-                    rg.mDead = 0;
-                    ToGame((int)_NET_UI_CMD.CMD_MOTION_RELIVE_RES, Dict("srcid", rg.mID));
-                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", rg.mID, "hp", rg.mHp));
+                    InterGhost relivedGhost = Ghost(n);
+                    relivedGhost.mHp = relivedGhost.mMaxHp;
+                    relivedGhost.mDead = 0;
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_RELIVE_RES, Dict("srcid", relivedGhost.mID));
+                    ToGame((int)_NET_UI_CMD.CMD_MOTION_HP_CHANGED, Dict("id", relivedGhost.mID, "hp", relivedGhost.mHp));
                     break;
                 case Tlv.A_MODE:
                     mMainCharacter.mAttackMode = (int)n["mode"];
@@ -324,9 +324,9 @@ namespace InterMsg
                     ToGame((int)_NET_UI_CMD.CMD_MOTION_TITLE, Dict("name", (string)n["name"]));
                     break;
                 case Tlv.A_NPC:
-                    InterGhost ng = Ghost(n);
-                    ng.mNpcShowFlags = (int)n["flags"];
-                    ToGame((int)_NET_UI_CMD.CMD_MAP_NPC_STATUS, ng);
+                    InterGhost npcGhost = Ghost(n);
+                    npcGhost.mNpcShowFlags = (int)n["flags"];
+                    ToGame((int)_NET_UI_CMD.CMD_MAP_NPC_STATUS, npcGhost);
                     break;
                 case Tlv.A_PATH:
                     ToGame((int)_NET_UI_CMD.CMD_MOTION_FIND_PATH, Dict("map", (string)n["map"], "x", (int)n["x"], "y", (int)n["y"], "target", (string)n["target"], "walk", (int)n["walk"]));
