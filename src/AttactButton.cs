@@ -55,8 +55,8 @@ public class AttactButton : MonoBehaviour {
             DownMode = true;
             if (Input.touchCount == 0)
                 return;
-			Vector3 kkkk=  ( Vector3 ) Input.GetTouch(0).position ;
-            mStartVector2 = new Vector2(kkkk.x, kkkk.y);
+			Vector3 touchPos=  Input.GetTouch(0).position ;
+            mStartVector2 = new Vector2(touchPos.x, touchPos.y);
         }
         else
         {
@@ -73,25 +73,25 @@ public class AttactButton : MonoBehaviour {
             }
             else if (Input.touchCount>0)
             {
-				Vector3 EndVector2temp= (Vector3) Input.GetTouch(0).position;
+				Vector3 endPos= Input.GetTouch(0).position;
 				
 				if(RotaryContrillers.JoyDir == RotaryContrillers.Dir.Left)
 				{
-					if (EndVector2temp.y > mStartVector2.y + 30)   
+					if (endPos.y > mStartVector2.y + 30)   
 					{
 						Tab_Click (501);  //501 传送
 					}
-					else if (EndVector2temp.y < mStartVector2.y - 30)  
+					else if (endPos.y < mStartVector2.y - 30)  
 					{
 						Tab_Click (502);
 					}
 				}
 				else{
-					if (EndVector2temp.y > mStartVector2.y + 30)   
+					if (endPos.y > mStartVector2.y + 30)   
 					{
 						Tab_Click (501);  //501 传送
 					}
-					else if (EndVector2temp.y < mStartVector2.y - 30)  
+					else if (endPos.y < mStartVector2.y - 30)  
 					{
 						Tab_Click (502);
 					}
@@ -115,8 +115,8 @@ public class AttactButton : MonoBehaviour {
 	}
     void Drag()
     {
-        Ray temp = UICamera.currentCamera.ScreenPointToRay(UICamera.lastTouchPosition);
-        Vector3 PosTemp = temp.origin;
+        Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.lastTouchPosition);
+        Vector3 PosTemp = ray.origin;
         PosTemp.z = -1;
         _rotaryButton.Maskbg.gameObject.transform.position = PosTemp;
     }
