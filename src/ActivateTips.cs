@@ -5,7 +5,7 @@ public class ActivateTips : MonoBehaviour {
 	public UILabel NameLabel;
 	
 	public UITexture SkillTex;
-	private int skillPosition;
+	private int skillIconID;
 	
 	private float time;
 	private bool isopen;
@@ -34,7 +34,7 @@ public class ActivateTips : MonoBehaviour {
 				if(skill.mTypeID == skilltype)
 				{
 					byte[] mArray = null;
-					skillPosition = skill.mTypeID;
+					skillIconID = skill.mTypeID;
 					string skillUrl = "data/s/skill"+skill.mTypeID.ToString()+".jpg";
 					mArray=Global.netload.LoadData(skillUrl,1033);
 					NameLabel.text=SkillParam.SkillName[skill.mTypeID.ToString()];
@@ -69,7 +69,7 @@ public class ActivateTips : MonoBehaviour {
 	
 	public void Update_SkillIcon(string url)
 	{
-		string skillUrl = "data/s/skill"+skillPosition.ToString()+".jpg";
+		string skillUrl = "data/s/skill"+skillIconID.ToString()+".jpg";
 		if(url == skillUrl)
 		{
 			byte[] mArray=Global.netload.LoadData(url,1033);
