@@ -13,7 +13,7 @@ public class FunPreNotice : MonoBehaviour {
     public Texture mask;
     public UIPanel parentPanel;
 
-    public UnityEngine.GameObject medal;
+    public GameObject medal;
 
     private int wingIconId = 310001;
     private int xunzhangId = 800001;
@@ -87,19 +87,19 @@ public class FunPreNotice : MonoBehaviour {
     {
         int level = SkillHaveLevel();
         string tip = null;
-        if (currentType== 0)
+        if (currentType== Skill)
         {
             tip = level.ToString() + "级可获得该技能";
         }
-        else if (currentType == 1)
+        else if (currentType == Mount)
         {
             tip = "28级可获得坐骑雪豹";
         }
-        else if (currentType == 2)
+        else if (currentType == Wing)
         {
             tip = "42级可获得恶魔之翼翅膀";
         }
-        else if (currentType == 3)
+        else if (currentType == Medal)
         {
             tip = "44级可获得一级勋章";
         }
@@ -192,7 +192,7 @@ public class FunPreNotice : MonoBehaviour {
     public bool IsWingLevel()
     {
         int type = CheckLevel();
-        if (type ==2)
+        if (type ==Wing)
         {
            return true;
         }
