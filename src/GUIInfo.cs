@@ -7,7 +7,7 @@ public class GUIInfo
 	string[] DXT5_STRING = new string[] { "s3tc" };
 	string[] PVRTC4_STRING = new string[] { "pvrtc" };
 	string[] ATC8_STRING = new string[] { "ATC", "atitc" };
-	string[] ETC28_string = new string[] { "ETC2" };
+	string[] ETC28_STRING = new string[] { "ETC2" };
 	string[] ASTC8X8_STRING = new string[] { "astc" };
 	#endregion
 
@@ -66,7 +66,7 @@ public class GUIInfo
 			return Support.DXT;
 		if (IsSupport( gpu, ASTC8X8_STRING ))
 			return Support.ASTC;
-		if (IsSupport(gpu,ETC28_string))
+		if (IsSupport(gpu,ETC28_STRING))
 			return Support.ETC2;
 
 		return Support.RGB16;
