@@ -201,8 +201,8 @@ public class LittleMap : MonoBehaviour
             {
                 if (Global.mInterClient.mEnable_Window.ContainsKey("windownid"))
                 {
-                    List<int> mArray = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
-                    if (mArray.Contains(153))
+                    List<int> windowIDs = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
+                    if (windowIDs.Contains(153))
                     {
                         ChouJiangButton.SetActive(true);
                     }
@@ -211,7 +211,7 @@ public class LittleMap : MonoBehaviour
                         ChouJiangButton.SetActive(false);
                     }
 
-                    if (mArray.Contains(157))
+                    if (windowIDs.Contains(157))
                     {
                         RMBRankingButton.SetActive(true);
                     }
@@ -220,7 +220,7 @@ public class LittleMap : MonoBehaviour
                         RMBRankingButton.SetActive(false);
                     }
 
-                    if (mArray.Contains(201))
+                    if (windowIDs.Contains(201))
                     {
                         KFHDButton.SetActive(true);
                         int num = 0;
@@ -245,7 +245,7 @@ public class LittleMap : MonoBehaviour
                     {
                         KFHDButton.SetActive(false);
                     }
-                    if (mArray.Contains(139))
+                    if (windowIDs.Contains(139))
                     {
                         XSHDButton.SetActive(true);
                         int num = 0;
@@ -270,13 +270,13 @@ public class LittleMap : MonoBehaviour
                     {
                         XSHDButton.SetActive(false);
                     }
-                    if (mArray.Contains(135) || mArray.Contains(119) || mArray.Contains(120))
+                    if (windowIDs.Contains(135) || windowIDs.Contains(119) || windowIDs.Contains(120))
                     {
                         SpecialButton.SetActive(true);
                         SpecialButtonLabel.text = string.Empty;
                         SpecialButtonEffect.SetActive(false);
                         SpecialButtonNumBG.SetActive(false);
-                        if (mArray.Contains(135))
+                        if (windowIDs.Contains(135))
                         {
                             SpecialButtonID = 135; //天天特惠活动ID
                             SpecialButtonSprite.spriteName = "sc";
@@ -287,7 +287,7 @@ public class LittleMap : MonoBehaviour
                                 SpecialButtonNumBG.SetActive(true);
                             }
                         }
-                        else if (mArray.Contains(119) && UIMsgReceive.VIPTIME <= 0)
+                        else if (windowIDs.Contains(119) && UIMsgReceive.VIPTIME <= 0)
                         {
                             SpecialButtonID = 119; //首充超值豪言活动ID
                             SpecialButtonSprite.spriteName = "zzhy";
@@ -298,7 +298,7 @@ public class LittleMap : MonoBehaviour
                                 SpecialButtonNumBG.SetActive(true);
                             }
                         }
-                        else if (mArray.Contains(120))
+                        else if (windowIDs.Contains(120))
                         {
                             SpecialButtonID = 120; //神器神甲活动ID
                             SpecialButtonSprite.spriteName = "sqsj";
@@ -339,10 +339,10 @@ public class LittleMap : MonoBehaviour
                             {
                                 if (Global.mInterClient.mEnable_Window.ContainsKey("windownid"))
                                 {
-                                    List<int> mArray = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
-                                    for (int iActivityID = 0; iActivityID < mArray.Count; iActivityID++)
+                                    List<int> windowIDs = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
+                                    for (int iActivityID = 0; iActivityID < windowIDs.Count; iActivityID++)
                                     {
-                                        int ActivityID = mArray[iActivityID];
+                                        int ActivityID = windowIDs[iActivityID];
                                         if (ActivityID == KeyID)
                                         {
                                             if (_UiMsgReceive.mActivityNum.ContainsKey(ActivityID))
@@ -362,10 +362,10 @@ public class LittleMap : MonoBehaviour
                             {
                                 if (Global.mInterClient.mEnable_Window.ContainsKey("windownid"))
                                 {
-                                    List<int> mArray = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
-                                    for (int iActivityID = 0; iActivityID < mArray.Count; iActivityID++)
+                                    List<int> windowIDs = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
+                                    for (int iActivityID = 0; iActivityID < windowIDs.Count; iActivityID++)
                                     {
-                                        int ActivityID = mArray[iActivityID];
+                                        int ActivityID = windowIDs[iActivityID];
                                         if (ActivityID == KeyID)
                                         {
                                             if (_UiMsgReceive.mActivityNum.ContainsKey(ActivityID))
@@ -391,10 +391,10 @@ public class LittleMap : MonoBehaviour
                             {
                                 if (Global.mInterClient.mEnable_Window.ContainsKey("windownid"))
                                 {
-                                    List<int> mArray = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
-                                    for (int iActivityID = 0; iActivityID < mArray.Count; iActivityID++)
+                                    List<int> windowIDs = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
+                                    for (int iActivityID = 0; iActivityID < windowIDs.Count; iActivityID++)
                                     {
-                                        int ActivityID = mArray[iActivityID];
+                                        int ActivityID = windowIDs[iActivityID];
                                         if (ActivityID == KeyID)
                                         {
                                             if (_UiMsgReceive.mActivityNum.ContainsKey(ActivityID))
@@ -414,10 +414,10 @@ public class LittleMap : MonoBehaviour
             {
                 if (Global.mInterClient.mEnable_Window.ContainsKey("windownid"))
                 {
-                    List<int> mArray = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
-                    for (int iActivityID = 0; iActivityID < mArray.Count; iActivityID++)
+                    List<int> windowIDs = Global.mInterClient.mEnable_Window["windownid"] as List<int>;
+                    for (int iActivityID = 0; iActivityID < windowIDs.Count; iActivityID++)
                     {
-                        int ActivityID = mArray[iActivityID];
+                        int ActivityID = windowIDs[iActivityID];
                         if (ActivityID == 112)
                         {
                             mShowNpcLeft = true;
@@ -430,9 +430,9 @@ public class LittleMap : MonoBehaviour
                 mNowTime = DateTime.Now.ToUniversalTime().Ticks / 10000000;
                 lock (Global.mInterClient.mCountDownTime)
                 {
-                    foreach (object Onlinetime in Global.mInterClient.mCountDownTime.Values)
+                    foreach (object countDown in Global.mInterClient.mCountDownTime.Values)
                     {
-                        var item = Onlinetime as Dictionary<object, object>;
+                        var item = countDown as Dictionary<object, object>;
                         if (item != null)
                         {
                             long localdelay = mNowTime - ((long)item["NowTime"] + (int)item["delay"]);
@@ -515,9 +515,9 @@ public class LittleMap : MonoBehaviour
                 mNowTime = DateTime.Now.ToUniversalTime().Ticks / 10000000;
                 lock (Global.mInterClient.mCountDownTime)
                 {
-                    foreach (object Onlinetime in Global.mInterClient.mCountDownTime.Values)
+                    foreach (object countDown in Global.mInterClient.mCountDownTime.Values)
                     {
-                        var item = Onlinetime as Dictionary<object, object>;
+                        var item = countDown as Dictionary<object, object>;
                         if (item != null)
                         {
                             long localdelay = mNowTime - ((long)item["NowTime"] + (int)item["delay"]);
@@ -735,8 +735,8 @@ public class LittleMap : MonoBehaviour
             mTimeUpdateFlag++;
             if (mTimeUpdateFlag >= 5)
             {
-                string mHour = System.DateTime.Now.Hour > 9 ? System.DateTime.Now.Hour.ToString() : "0" + System.DateTime.Now.Hour.ToString();
-                string mMin = System.DateTime.Now.Minute > 9 ? System.DateTime.Now.Minute.ToString() : "0" + System.DateTime.Now.Minute.ToString();
+                string mHour = DateTime.Now.Hour > 9 ? DateTime.Now.Hour.ToString() : "0" + DateTime.Now.Hour.ToString();
+                string mMin = DateTime.Now.Minute > 9 ? DateTime.Now.Minute.ToString() : "0" + DateTime.Now.Minute.ToString();
                 LocalTime.text = mHour + ":" + mMin;
                 mTimeUpdateFlag = 0;
             }
@@ -757,9 +757,9 @@ public class LittleMap : MonoBehaviour
                     bool haveMirage = false;
                     lock (Global.mInterClient.mMap.mGhosts)
                     {
-                        foreach (InterMsg.InterGhost _target in Global.mInterClient.mMap.mGhosts.Values)
+                        foreach (InterMsg.InterGhost ghost in Global.mInterClient.mMap.mGhosts.Values)
                         {
-                            if (_target.mType == 502)
+                            if (ghost.mType == 502)
                             {
                                 haveMirage = true;
                                 break;
