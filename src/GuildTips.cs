@@ -183,10 +183,10 @@ public class GuildTips : MonoBehaviour {
                 }
             }
         }
-        if (StartSetPos && Temp != null)
+        if (StartSetPos && mTarget != null)
         {
-            Kuang.gameObject.transform.position = new Vector3(Temp.position.x, Temp.position.y, Kuang.gameObject.transform.position.z);
-            if (Temp.name == "10-Close")
+            Kuang.gameObject.transform.position = new Vector3(mTarget.position.x, mTarget.position.y, Kuang.gameObject.transform.position.z);
+            if (mTarget.name == "10-Close")
             {
                 UISprite temp = _UIMsgReceive._GamePanelOut.GetComponent<UISprite>();
                 Kuang.gameObject.transform.localPosition = new Vector3(Kuang.gameObject.transform.localPosition.x - temp.width / 2, Kuang.gameObject.transform.localPosition.y - temp.height / 2, 0);
@@ -251,10 +251,10 @@ public class GuildTips : MonoBehaviour {
                                         break;
                                     case 2:
                                         qianghua.ShowStoneClick(1);
-                                        int mTemp = 0;
+                                        int stoneIndex = 0;
                                         if (qianghua.GuildTipsPos > 0)
-                                            mTemp = (qianghua.GuildTipsPos - 1);
-                                        StartCoroutine(ShowAnim(qianghua.EightStoneTex[mTemp].transform, "Top", 0.3f, "选择强化石", "Round"));
+                                            stoneIndex = (qianghua.GuildTipsPos - 1);
+                                        StartCoroutine(ShowAnim(qianghua.EightStoneTex[stoneIndex].transform, "Top", 0.3f, "选择强化石", "Round"));
                                         break;
                                     case 3:
                                         qianghua.ShowStoneClick(0);
@@ -408,14 +408,14 @@ public class GuildTips : MonoBehaviour {
                                         if (sk.ItemArr[i].mSkillDetail.mIsActive)//找到一个激活的
                                         {
                                             mSkill = sk.ItemArr[i];
-                                            int m = 1;
-                                            int.TryParse(mSkill.name.Split('_')[0], out m);
-                                            if (m == 1 || sk.ItemArr.Count < 6)
+                                            int position = 1;
+                                            int.TryParse(mSkill.name.Split('_')[0], out position);
+                                            if (position == 1 || sk.ItemArr.Count < 6)
                                                 sk.mScroll.value = 0;
-                                            else if (m > (sk.ItemArr.Count - 5))
+                                            else if (position > (sk.ItemArr.Count - 5))
                                                 sk.mScroll.value = 1;
                                             else
-                                                sk.mScroll.value = (1.0f / (sk.ItemArr.Count - 5)) * (m - 1);
+                                                sk.mScroll.value = (1.0f / (sk.ItemArr.Count - 5)) * (position - 1);
                                             StartCoroutine(ShowAnim(sk.ItemArr[i].transform, "Top", 0.25f, "选择主动技能"));
                                             break;
                                         }
@@ -454,13 +454,13 @@ public class GuildTips : MonoBehaviour {
             }
     }
     bool StartSetPos = false;
-    Transform Temp;
+    Transform mTarget;
     skillItem mSkill = null;
     void StartAnim(Transform mTran, string ArrowDirect, string Desp = "", string KuangType = "Kuang")
     {
         MovedArrow.transform.localPosition = Vector3.zero;
         MovedArrow.alpha = 1;
-        Temp = mTran;
+        mTarget = mTran;
         StartSetPos = true;
         mKuangType = KuangType;
         switch (KuangType)
