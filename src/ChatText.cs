@@ -56,18 +56,18 @@ public class ChatText : MonoBehaviour
 	
     protected string DecodeVIP(string text)
     {
-        int emoOfftset = text.IndexOf(":");
+        int colonIndex = text.IndexOf(":");
 
-        if (emoOfftset < 0)
+        if (colonIndex < 0)
         {
             return text;
         }
         
-        string NicknameTextSubstring = text.Substring(emoOfftset);
+        string afterNickname = text.Substring(colonIndex);
 
-        int nicknamestart = NicknameTextSubstring.IndexOf("[ff9900] [VIP][-]");
+        int vipMarkIndex = afterNickname.IndexOf("[ff9900] [VIP][-]");
 
-        if (nicknamestart < 0)
+        if (vipMarkIndex < 0)
         {
             return text;
         }
@@ -112,9 +112,9 @@ public class ChatText : MonoBehaviour
 	public void AttachPanel(UIPanel target)
 	{
 		panel = target;
-		Vector4 aPos = target.baseClipRegion;
-		Vector2 bPos = target.transform.localPosition;
-		Vector3 newPos = new Vector3(bPos.x + (aPos.x) - (aPos.z * 0.5f), bPos.y + (aPos.y) - (aPos.w * 0.5f), 0);
+		Vector4 clipRegion = target.baseClipRegion;
+		Vector2 panelPos = target.transform.localPosition;
+		Vector3 newPos = new Vector3(panelPos.x + (clipRegion.x) - (clipRegion.z * 0.5f), panelPos.y + (clipRegion.y) - (clipRegion.w * 0.5f), 0);
 		label.transform.localPosition = newPos;
 
 		BoxCollider bc = label.GetComponent<BoxCollider>();
