@@ -6,7 +6,7 @@ public class FaceParent : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-        int temp;
+        int faceID;
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
@@ -15,7 +15,7 @@ public class FaceParent : MonoBehaviour
             
            
 
-            if (int.TryParse(child.gameObject.name, out temp))
+            if (int.TryParse(child.gameObject.name, out faceID))
             {
                 child.gameObject.GetComponent<UISprite>().spriteName = child.gameObject.name;
                 BoxCollider boxCollider = child.gameObject.GetComponent<Collider>() as BoxCollider;
