@@ -665,11 +665,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_IDLE_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param5 = (param.param as Dictionary<object, object>);
-                    if (param5 != null)
+                    Dictionary<object, object> idleMsg = (param.param as Dictionary<object, object>);
+                    if (idleMsg != null)
                     {
-                        int newx = (int)param5["newx"], newy = (int)param5["newy"], dir = (int)param5["dir"];
-                        uint srcid = (uint)param5["srcid"];
+                        int newx = (int)idleMsg["newx"], newy = (int)idleMsg["newy"], dir = (int)idleMsg["dir"];
+                        uint srcid = (uint)idleMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null && Global.mInterClient != null && Global.mInterClient.mMap != null)
                         {
@@ -683,11 +683,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_RUN_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param6 = (param.param as Dictionary<object, object>);
-                    if (param6 != null)
+                    Dictionary<object, object> runMsg = (param.param as Dictionary<object, object>);
+                    if (runMsg != null)
                     {
-                        int newx = (int)param6["newx"], newy = (int)param6["newy"], dir = (int)param6["dir"];
-                        uint srcid = (uint)param6["srcid"];
+                        int newx = (int)runMsg["newx"], newy = (int)runMsg["newy"], dir = (int)runMsg["dir"];
+                        uint srcid = (uint)runMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null && Global.mInterClient != null && Global.mInterClient.mMap != null)
                         {
@@ -726,11 +726,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_WALK_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param16 = (param.param as Dictionary<object, object>);
-                    if (param16 != null)
+                    Dictionary<object, object> walkMsg = (param.param as Dictionary<object, object>);
+                    if (walkMsg != null)
                     {
-                        int newx = (int)param16["newx"], newy = (int)param16["newy"], dir = (int)param16["dir"];
-                        uint srcid = (uint)param16["srcid"];
+                        int newx = (int)walkMsg["newx"], newy = (int)walkMsg["newy"], dir = (int)walkMsg["dir"];
+                        uint srcid = (uint)walkMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null)
                         {
@@ -759,12 +759,12 @@ public class GameMsgReceive : MonoBehaviour
                     processHpMpChange(param.param);
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_GOTO_OK:
-                    Dictionary<object, object> param10 = (param.param as Dictionary<object, object>);
-                    if (param10 != null)
+                    Dictionary<object, object> gotoMsg = (param.param as Dictionary<object, object>);
+                    if (gotoMsg != null)
                     {
-                        uint srcid = (uint)param10["srcid"];
-                        int newx = (int)param10["newx"];
-                        int newy = (int)param10["newy"];
+                        uint srcid = (uint)gotoMsg["srcid"];
+                        int newx = (int)gotoMsg["newx"];
+                        int newy = (int)gotoMsg["newy"];
                         DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(srcid);
                         if (dpo != null)
                         {
@@ -1179,16 +1179,16 @@ public class GameMsgReceive : MonoBehaviour
                     {
                         DisplayMap.mTarget.AttackTarget = mTalkNpc;
                         ShowSelectedRing(mTalkNpc.transform.position);
-                        CameraEffect r = GameCamera.GetComponent<CameraEffect>();
-                        if (!r.showLoading)
+                        CameraEffect cameraEffect = GameCamera.GetComponent<CameraEffect>();
+                        if (!cameraEffect.showLoading)
                         {
                             _xmlDataParse.PlayNpcSound(LastFindNpcName, mTalkNpc.transform.position);
                         }
                         else
                         {
-                            r.NpcName = LastFindNpcName;
-                            r.NpcPos = mTalkNpc.transform.position;
-                            r.DelyPlayNpcSound = true;
+                            cameraEffect.NpcName = LastFindNpcName;
+                            cameraEffect.NpcPos = mTalkNpc.transform.position;
+                            cameraEffect.DelyPlayNpcSound = true;
                         }
                     }
                 }
@@ -1272,16 +1272,16 @@ public class GameMsgReceive : MonoBehaviour
         }
         else if (ig.mType == (int)PlayerType.OBJ_TYPE_ITEM)
         {
-            int isFenjie = 1;
-            float value = 0.5f;
+            int iconID = 1;
+            float scale = 0.5f;
             int itemcolor = 0xFFFFFF;
             lock (Global.mInterClient.mItemDesp2)
             {
                 if (Global.mInterClient.mItemDesp2.ContainsKey(ig.mCloth))
                 {
-                    isFenjie = Global.mInterClient.mItemDesp2[ig.mCloth].mIconID;
+                    iconID = Global.mInterClient.mItemDesp2[ig.mCloth].mIconID;
                     if (InterItemDef.IsCloth(ig.mCloth) || InterItemDef.IsWeapon(ig.mCloth) || ig.mCloth == 19000 || ig.mCloth == 19007 || ig.mCloth == 120009)
-                        value = 1;
+                        scale = 1;
                     InterItemDef ii = Global.mInterClient.mItemDesp2[ig.mCloth];
                     if (ii.mColor > 0)
                         itemcolor = ii.mColor;
@@ -1301,18 +1301,18 @@ public class GameMsgReceive : MonoBehaviour
             obj.transform.parent = otherPlayerParent.transform;
             obj.transform.localScale = Vector3.one;
 
-            DisplayObjectItem obji = obj.GetComponent<DisplayObjectItem>();
-            obji.set_position(ig.mX, ig.mY);
-            obj.transform.localPosition = new Vector3(obji.mPixelPositionX, -obji.mPixelPositionY, obji.transform.localPosition.z);
-            obji.mObjectType = (int)PlayerType.OBJ_TYPE_ITEM;
-            obji.Display_ObjectItem(ig.mX, ig.mY, isFenjie, value);
-            obji.TheInit(DisplayMap.mVDDLoader);
-            obji.mParam = ig.mID;
-            obji.mHitTestPrior = 2;
-            obji.SetName(ig.mName, itemcolor, 0, 0, false);
-            obji.set_owner(DisplayMap.mLayerMid);
-            obji.mTextNameShow = true;
-            DisplayMap.mLayerMid.add_object(obji);
+            DisplayObjectItem mapItem = obj.GetComponent<DisplayObjectItem>();
+            mapItem.set_position(ig.mX, ig.mY);
+            obj.transform.localPosition = new Vector3(mapItem.mPixelPositionX, -mapItem.mPixelPositionY, mapItem.transform.localPosition.z);
+            mapItem.mObjectType = (int)PlayerType.OBJ_TYPE_ITEM;
+            mapItem.Display_ObjectItem(ig.mX, ig.mY, iconID, scale);
+            mapItem.TheInit(DisplayMap.mVDDLoader);
+            mapItem.mParam = ig.mID;
+            mapItem.mHitTestPrior = 2;
+            mapItem.SetName(ig.mName, itemcolor, 0, 0, false);
+            mapItem.set_owner(DisplayMap.mLayerMid);
+            mapItem.mTextNameShow = true;
+            DisplayMap.mLayerMid.add_object(mapItem);
         }
     }
     private void processMapBye(object param)
@@ -1582,8 +1582,8 @@ public class GameMsgReceive : MonoBehaviour
         }
         else if (eff.skill_type != (int)SkillTypeConstant.SKILL_TYPE_105)
             player.attack(eff);
-        DisplayObjectPlayer _player = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
-        if (_player != null && _player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
+        DisplayObjectPlayer target = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
+        if (target != null && target.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
         {
             mUIMsgRec.OplayerS.OpenOtherPlayer(true, true);
         }
@@ -1605,31 +1605,31 @@ public class GameMsgReceive : MonoBehaviour
     }
     private void processPlay_Effect(object param)
     {
-        Dictionary<object, object> param19 = param as Dictionary<object, object>;
-        if (param19 == null)
+        Dictionary<object, object> effectMsg = param as Dictionary<object, object>;
+        if (effectMsg == null)
             return;
         Eff eff = new Eff();
-        eff.skill_name = (string)param19["skill_name"];
-        eff.skill_type = (int)param19["skill_type"];
-        eff.paramID = (uint)param19["paramID"];
-        eff.resID = (int)param19["resID"];
-        eff.ownerID = (uint)param19["ownerID"];
-        eff.paramX = (int)param19["paramX"];
-        eff.paramY = (int)param19["paramY"];
-        if (param19.ContainsKey("local"))
-            eff.local = (bool)param19["local"];
+        eff.skill_name = (string)effectMsg["skill_name"];
+        eff.skill_type = (int)effectMsg["skill_type"];
+        eff.paramID = (uint)effectMsg["paramID"];
+        eff.resID = (int)effectMsg["resID"];
+        eff.ownerID = (uint)effectMsg["ownerID"];
+        eff.paramX = (int)effectMsg["paramX"];
+        eff.paramY = (int)effectMsg["paramY"];
+        if (effectMsg.ContainsKey("local"))
+            eff.local = (bool)effectMsg["local"];
         DisplayObjectPlayer body = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.ownerID);
         if (body != null && eff.skill_type == (int)SkillTypeConstant.SKILL_TYPE_MAGIC && !body.mMofadunbegin)
         {
-            Dictionary<object, object> para = new Dictionary<object, object>();
-            para[(object)"skill_type"] = eff.skill_type;
-            para[(object)"skill_name"] = eff.skill_name;
-            para[(object)"paramX"] = eff.paramX;
-            para[(object)"paramY"] = eff.paramY;
-            para[(object)"paramID"] = eff.paramID;
-            para[(object)"srcid"] = eff.ownerID;
-            para[(object)"resID"] = eff.resID;
-            processUseSkill(para);
+            Dictionary<object, object> skillMsg = new Dictionary<object, object>();
+            skillMsg[(object)"skill_type"] = eff.skill_type;
+            skillMsg[(object)"skill_name"] = eff.skill_name;
+            skillMsg[(object)"paramX"] = eff.paramX;
+            skillMsg[(object)"paramY"] = eff.paramY;
+            skillMsg[(object)"paramID"] = eff.paramID;
+            skillMsg[(object)"srcid"] = eff.ownerID;
+            skillMsg[(object)"resID"] = eff.resID;
+            processUseSkill(skillMsg);
             body.mMofadunbegin = true;
             return;
         }
@@ -1752,8 +1752,8 @@ public class GameMsgReceive : MonoBehaviour
             {
                 de.start();
             }
-            DisplayObjectPlayer _player = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
-            if (_player != null && _player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
+            DisplayObjectPlayer target = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
+            if (target != null && target.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
             {
                 mUIMsgRec.OplayerS.OpenOtherPlayer(true, true);
             }
@@ -2151,8 +2151,8 @@ public class GameMsgReceive : MonoBehaviour
                             {
                                 isMain = true;
                             }
-                            DisplayPixesObject obj1 = DisplayMap.mLayerMid.find_object(id);
-                            if (obj1 != null)
+                            DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(id);
+                            if (dpo != null)
                             {
                                 bool mofadunbegin = false;
                                 int type = ns.id;
@@ -2162,24 +2162,24 @@ public class GameMsgReceive : MonoBehaviour
                                     ns = (InterStatus)ig.mStatus[(int)ns.id];
                                     if (ns != null && ns.dura > 0)
                                     {
-                                        mofadunbegin = Buff_Hander(isMain, type, ns, obj1, mofadunbegin, true);
+                                        mofadunbegin = Buff_Hander(isMain, type, ns, dpo, mofadunbegin, true);
                                     }
                                     else if (ns != null)
                                     {
                                         switch (type)
                                         {
                                             case InterStatusDef.STATUS_MOFADUN:
-                                                obj1.mMofadun = false;
+                                                dpo.mMofadun = false;
                                                 break;
                                             case InterStatusDef.STATUS_ALPHA_COLOR:
-                                                obj1.mAlphaColor = false;
+                                                dpo.mAlphaColor = false;
                                                 break;
                                             case InterStatusDef.STATUS_GREEN_COLOR:
-                                                obj1.mGreenColor = false;
+                                                dpo.mGreenColor = false;
                                                 break;
                                             case InterStatusDef.STATUS_MABIYE:
-                                                obj1.mGrayColor = false;
-                                                obj1.mPetrifaction = false;
+                                                dpo.mGrayColor = false;
+                                                dpo.mPetrifaction = false;
                                                 break;
                                         }
                                         if (isMain)
@@ -2188,15 +2188,15 @@ public class GameMsgReceive : MonoBehaviour
                                 }
                                 if (mofadunbegin)
                                 {
-                                    Dictionary<object, object> pt = new Dictionary<object, object>();
-                                    pt[(object)"skill_name"] = "skill412";
-                                    pt[(object)"skill_type"] = 412;
-                                    pt[(object)"paramID"] = obj1.mParam;
-                                    pt[(object)"resID"] = 0;
-                                    pt[(object)"ownerID"] = obj1.mParam;
-                                    pt[(object)"paramX"] = (int)obj1.mPixelPositionX;
-                                    pt[(object)"paramY"] = (int)obj1.mPixelPositionY;
-                                    processPlay_Effect(pt);
+                                    Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
+                                    shieldEffect[(object)"skill_name"] = "skill412";
+                                    shieldEffect[(object)"skill_type"] = 412;
+                                    shieldEffect[(object)"paramID"] = dpo.mParam;
+                                    shieldEffect[(object)"resID"] = 0;
+                                    shieldEffect[(object)"ownerID"] = dpo.mParam;
+                                    shieldEffect[(object)"paramX"] = (int)dpo.mPixelPositionX;
+                                    shieldEffect[(object)"paramY"] = (int)dpo.mPixelPositionY;
+                                    processPlay_Effect(shieldEffect);
                                 }
                             }
                             if (isMain)
@@ -2207,18 +2207,18 @@ public class GameMsgReceive : MonoBehaviour
             }
         }
     }
-    private bool Buff_Hander(bool isMain, int i, InterStatus ns, DisplayPixesObject obj, bool mMofadun, bool ChangeBuff)
+    private bool Buff_Hander(bool isMain, int i, InterStatus ns, DisplayPixesObject obj, bool mofadunbegin, bool ChangeBuff)
     {
         switch (i)
         {
             case InterStatusDef.STATUS_MOFADUN:
                 if (obj.mMofadun == true)
                 {
-                    mMofadun = false;
+                    mofadunbegin = false;
                 }
                 else
                 {
-                    mMofadun = true;
+                    mofadunbegin = true;
                     obj.mMofadun = true;
                 }
                 break;
@@ -2632,7 +2632,7 @@ public class GameMsgReceive : MonoBehaviour
                 }
                 break;
         }
-        return mMofadun;
+        return mofadunbegin;
     }
     //buff图标处理
     private void processPlayer_Buff(object param)
@@ -2699,15 +2699,15 @@ public class GameMsgReceive : MonoBehaviour
                             }
                             if (mofadunbegin)
                             {
-                                Dictionary<object, object> pt = new Dictionary<object, object>();
-                                pt[(object)"skill_name"] = "skill412";
-                                pt[(object)"skill_type"] = 412;
-                                pt[(object)"paramID"] = obj.mParam;
-                                pt[(object)"resID"] = 0;
-                                pt[(object)"ownerID"] = obj.mParam;
-                                pt[(object)"paramX"] = (int)obj.mPixelPositionX;
-                                pt[(object)"paramY"] = (int)obj.mPixelPositionY;
-                                processPlay_Effect(pt);
+                                Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
+                                shieldEffect[(object)"skill_name"] = "skill412";
+                                shieldEffect[(object)"skill_type"] = 412;
+                                shieldEffect[(object)"paramID"] = obj.mParam;
+                                shieldEffect[(object)"resID"] = 0;
+                                shieldEffect[(object)"ownerID"] = obj.mParam;
+                                shieldEffect[(object)"paramX"] = (int)obj.mPixelPositionX;
+                                shieldEffect[(object)"paramY"] = (int)obj.mPixelPositionY;
+                                processPlay_Effect(shieldEffect);
                             }
                         }
                         if (isMain)
@@ -2723,18 +2723,18 @@ public class GameMsgReceive : MonoBehaviour
     }
     public void CheckParalysis(DisplayPixesObject obj)
     {
-        string tmp = Convert.ToString(obj.mEquipEffect, 2);
-        if (tmp[tmp.Length - 1] == '1' && obj.ParalysisStat == null)
+        string bits = Convert.ToString(obj.mEquipEffect, 2);
+        if (bits[bits.Length - 1] == '1' && obj.ParalysisStat == null)
         {
 
-            GameObject Res = GameObject.Instantiate(Res_Paralysis) as GameObject;
-            Res.transform.parent = obj.transform;
-            Res.transform.localPosition = new Vector3(-76f, 40f, 0);
-            Res.transform.localScale = new Vector3(120, 120, 120);
-            obj.ParalysisStat = Res.GetComponent<tk2dSprite>();
+            GameObject mark = GameObject.Instantiate(Res_Paralysis) as GameObject;
+            mark.transform.parent = obj.transform;
+            mark.transform.localPosition = new Vector3(-76f, 40f, 0);
+            mark.transform.localScale = new Vector3(120, 120, 120);
+            obj.ParalysisStat = mark.GetComponent<tk2dSprite>();
 
         }
-        else if (tmp[tmp.Length - 1] == '0' && obj.ParalysisStat != null)
+        else if (bits[bits.Length - 1] == '0' && obj.ParalysisStat != null)
         {
             GameObject.Destroy(obj.ParalysisStat.gameObject);
         }
@@ -2758,13 +2758,13 @@ public class GameMsgReceive : MonoBehaviour
             RingID.Add(50111);
 
             List<int> newBuff = new List<int>();
-            string tmp = Convert.ToString(Global.mInterClient.mMainCharacter.mEquipEffect, 2);
+            string bits = Convert.ToString(Global.mInterClient.mMainCharacter.mEquipEffect, 2);
             int type = 0;
-            for (int i = tmp.Length - 1; i >= 0; i--)
+            for (int i = bits.Length - 1; i >= 0; i--)
             {
-                if (tmp[i] == '1' && RingID.Count > tmp.Length - (i + 1))
+                if (bits[i] == '1' && RingID.Count > bits.Length - (i + 1))
                 {
-                    type = RingID[tmp.Length - (i + 1)];
+                    type = RingID[bits.Length - (i + 1)];
                     switch (type)
                     {
                         case 50103:
@@ -2972,8 +2972,8 @@ public class GameMsgReceive : MonoBehaviour
                         if (ig.mID == DisplayMap.mLastFindTargetID)
                         {
                             DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(DisplayMap.mLastFindTargetID);
-                            DisplayObjectPlayer _ho = dpo as DisplayObjectPlayer;
-                            if (_ho != null && _ho.mState == DisplayObjectPlayer.STATE_DIE)
+                            DisplayObjectPlayer monster = dpo as DisplayObjectPlayer;
+                            if (monster != null && monster.mState == DisplayObjectPlayer.STATE_DIE)
                             {
                                 DisplayMap.mMonTarget = 0;
                                 DisplayMap.mIsCrossAuto = false;
@@ -3048,10 +3048,10 @@ public class GameMsgReceive : MonoBehaviour
                 {
                     if (dict.ContainsKey("spos_x") && dict.ContainsKey("spos_y") && dict.ContainsKey("sdir"))
                     {
-                        int a = dict["spos_x"];
-                        int b = dict["spos_y"];
-                        int c = dict["sdir"];
-                        DisplayMap.mTarget.Goto(a, b, 0);
+                        int x = dict["spos_x"];
+                        int y = dict["spos_y"];
+                        int dir = dict["sdir"];
+                        DisplayMap.mTarget.Goto(x, y, 0);
                     }
                 }
             }
