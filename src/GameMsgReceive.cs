@@ -129,7 +129,7 @@ public class GameMsgReceive : MonoBehaviour
             {
                 obj = GameObject.Instantiate(otherPlayerPrefab) as GameObject;
                 obj.transform.parent = PoorTransform;
-                (obj as GameObject).SetActive(false);
+                obj.SetActive(false);
                 mObjectPoor.Add(obj);
                 yield return false;
             }
@@ -140,7 +140,7 @@ public class GameMsgReceive : MonoBehaviour
             {
                 obj = GameObject.Instantiate(Res_AttackEffect) as GameObject;
                 obj.transform.parent = PoorTransform;
-                (obj as GameObject).SetActive(false);
+                obj.SetActive(false);
                 mAttackEffectPoor.Add(obj);
                 yield return false;
             }
@@ -182,7 +182,7 @@ public class GameMsgReceive : MonoBehaviour
                 heroname = param.param.ToString();
                 DestroyedTheEnd();
                 Resources.UnloadUnusedAssets();
-                System.GC.Collect();
+                GC.Collect();
                 netloaderM = new NetLoaderMaster();
                 netloaderM.TheInit(string.Empty, "1.0", "192.168.1.1");
                 enterflag = true;
@@ -396,7 +396,7 @@ public class GameMsgReceive : MonoBehaviour
                     else
                     {
                         DisplayMap.mIsDoingTask = false;
-                        UIMsgReceive.LoginTime = System.DateTime.Now.ToUniversalTime().Ticks;
+                        UIMsgReceive.LoginTime = DateTime.Now.ToUniversalTime().Ticks;
                         StartCoroutine(SkillSlave());
                         Global.mInterClient.OpenMail();
                     }
@@ -665,7 +665,7 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_IDLE_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> idleMsg = (param.param as Dictionary<object, object>);
+                    Dictionary<object, object> idleMsg = param.param as Dictionary<object, object>;
                     if (idleMsg != null)
                     {
                         int newx = (int)idleMsg["newx"], newy = (int)idleMsg["newy"], dir = (int)idleMsg["dir"];
@@ -683,7 +683,7 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_RUN_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> runMsg = (param.param as Dictionary<object, object>);
+                    Dictionary<object, object> runMsg = param.param as Dictionary<object, object>;
                     if (runMsg != null)
                     {
                         int newx = (int)runMsg["newx"], newy = (int)runMsg["newy"], dir = (int)runMsg["dir"];
@@ -726,7 +726,7 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_WALK_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> walkMsg = (param.param as Dictionary<object, object>);
+                    Dictionary<object, object> walkMsg = param.param as Dictionary<object, object>;
                     if (walkMsg != null)
                     {
                         int newx = (int)walkMsg["newx"], newy = (int)walkMsg["newy"], dir = (int)walkMsg["dir"];
@@ -759,7 +759,7 @@ public class GameMsgReceive : MonoBehaviour
                     processHpMpChange(param.param);
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_GOTO_OK:
-                    Dictionary<object, object> gotoMsg = (param.param as Dictionary<object, object>);
+                    Dictionary<object, object> gotoMsg = param.param as Dictionary<object, object>;
                     if (gotoMsg != null)
                     {
                         uint srcid = (uint)gotoMsg["srcid"];
@@ -773,13 +773,13 @@ public class GameMsgReceive : MonoBehaviour
                                 DisplayObjectPlayer _player = (DisplayObjectPlayer)dpo;
                                 _player.MoveTarget(newx, newy);
                             }
-                            dpo.set_position((int)newx, (int)newy);
+                            dpo.set_position(newx, newy);
                         }
 
                         if (srcid == DisplayMap.mTarget.mParam)
                         {
                             DisplayMap.mIsDelayTalk = false;
-                            InterMsg.InterClientEvent.Call_PLAYER_GOTO_END(null);
+                            InterClientEvent.Call_PLAYER_GOTO_END(null);
                         }
                     }
                     break;
@@ -820,9 +820,9 @@ public class GameMsgReceive : MonoBehaviour
         int index = 49;
         lock (Global.mInterClient.mMainCharacter.mItems)
         {
-            foreach (InterMsg.InterItem ii in Global.mInterClient.mMainCharacter.mItems.Values)
+            foreach (InterItem ii in Global.mInterClient.mMainCharacter.mItems.Values)
             {
-                if (InterMsg.InterItemDef.IsPosInBag(ii.mPosition))
+                if (InterItemDef.IsPosInBag(ii.mPosition))
                 {
                     --index;
                 }
@@ -936,7 +936,7 @@ public class GameMsgReceive : MonoBehaviour
     }
     IEnumerator MapMeet()
     {
-        InterMsg.InterGhost ig = null;
+        InterGhost ig = null;
         while (true)
         {
             MapMeetPing++;
@@ -998,7 +998,7 @@ public class GameMsgReceive : MonoBehaviour
             obj.transform.parent = otherPlayerParent.transform;
             obj.transform.localScale = Vector3.one;
             if (ig.mNameHeight > 0)
-                player.mPlayerTitlePos = new Vector3(player.mPlayerTitlePos.x, (float)ig.mNameHeight, player.mPlayerTitlePos.z);
+                player.mPlayerTitlePos = new Vector3(player.mPlayerTitlePos.x, ig.mNameHeight, player.mPlayerTitlePos.z);
             player._gameMsgReceive = this;
             player.mParam = ig.mID;
             obj.name = ig.mID.ToString();//点地图上的物体时按 ID 找到它
@@ -1210,7 +1210,7 @@ public class GameMsgReceive : MonoBehaviour
             player._mHeroSound = _mHeroSound;
             player._AttackSound = _AttackSound;
 
-            obj.transform.localPosition = new Vector3((float)player.mPixelPositionX, (float)-player.mPixelPositionY, -(float)player.mPixelPositionY / 100);
+            obj.transform.localPosition = new Vector3(player.mPixelPositionX, -player.mPixelPositionY, -(float)player.mPixelPositionY / 100);
             player.mPlayer.Direction = ig.mDir;
             player.set_owner(DisplayMap.mLayerMid);
             if (isNew)
@@ -1390,23 +1390,23 @@ public class GameMsgReceive : MonoBehaviour
         mUIMsgRec._DisplayGround._LeftTopController.PeaceModeBg.spriteName = "hongan";
         switch (Global.mInterClient.mMainCharacter.mAttackMode)
         {
-            case InterMsg.InterActionDef.PKMODE_PKALL:
+            case InterActionDef.PKMODE_PKALL:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "quanti";
                 break;
-            case InterMsg.InterActionDef.PKMODE_PEACE:
+            case InterActionDef.PKMODE_PEACE:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "heping";
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceModeBg.spriteName = "lvan";
                 break;
-            case InterMsg.InterActionDef.PKMODE_TEAM:
+            case InterActionDef.PKMODE_TEAM:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "zudui";
                 break;
-            case InterMsg.InterActionDef.PKMODE_GUILD:
+            case InterActionDef.PKMODE_GUILD:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "gonghui";
                 break;
-            case InterMsg.InterActionDef.PKMODE_KING:
+            case InterActionDef.PKMODE_KING:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "shane";
                 break;
-            case InterMsg.InterActionDef.PKMODE_WARSTATE:
+            case InterActionDef.PKMODE_WARSTATE:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "zhenying";
                 break;
         }
@@ -1622,13 +1622,13 @@ public class GameMsgReceive : MonoBehaviour
         if (body != null && eff.skill_type == (int)SkillTypeConstant.SKILL_TYPE_MAGIC && !body.mMofadunbegin)
         {
             Dictionary<object, object> skillMsg = new Dictionary<object, object>();
-            skillMsg[(object)"skill_type"] = eff.skill_type;
-            skillMsg[(object)"skill_name"] = eff.skill_name;
-            skillMsg[(object)"paramX"] = eff.paramX;
-            skillMsg[(object)"paramY"] = eff.paramY;
-            skillMsg[(object)"paramID"] = eff.paramID;
-            skillMsg[(object)"srcid"] = eff.ownerID;
-            skillMsg[(object)"resID"] = eff.resID;
+            skillMsg["skill_type"] = eff.skill_type;
+            skillMsg["skill_name"] = eff.skill_name;
+            skillMsg["paramX"] = eff.paramX;
+            skillMsg["paramY"] = eff.paramY;
+            skillMsg["paramID"] = eff.paramID;
+            skillMsg["srcid"] = eff.ownerID;
+            skillMsg["resID"] = eff.resID;
             processUseSkill(skillMsg);
             body.mMofadunbegin = true;
             return;
@@ -1770,9 +1770,9 @@ public class GameMsgReceive : MonoBehaviour
                 return;
             ig = Global.mInterClient.mMap.mGhosts[((uint)param).ToString()];
         }
-        if (ig == null || ig.mMount < 3 || (uint)(param as object) != Global.mInterClient.mMainCharacter.mID)
+        if (ig == null || ig.mMount < 3 || (uint)param != Global.mInterClient.mMainCharacter.mID)
             return;
-        DisplayEffect de = DisplayEffectFactory.BuildEffect(new Eff() { skill_name = "LaunchedMount", skill_type = (int)SkillTypeConstant.DEFAULT, ownerID = (uint)(param as object), paramID = (uint)(param as object) });
+        DisplayEffect de = DisplayEffectFactory.BuildEffect(new Eff() { skill_name = "LaunchedMount", skill_type = (int)SkillTypeConstant.DEFAULT, ownerID = (uint)param, paramID = (uint)param });
         if (de != null)
         {
             de.start();
@@ -2037,8 +2037,7 @@ public class GameMsgReceive : MonoBehaviour
                             {
                                 if (attack_player.HideObj)
                                 {
-                                    int Num = DisplayMap.mShowPlayerNum;
-                                    switch (Num)
+                                    switch (DisplayMap.mShowPlayerNum)
                                     {
                                         case 0:
                                             attack_player.HideObj = false;
@@ -2157,9 +2156,9 @@ public class GameMsgReceive : MonoBehaviour
                                 bool mofadunbegin = false;
                                 int type = ns.id;
                                 uint time = Global.getTime() / 1000;
-                                if (ig.mStatus.ContainsKey((int)ns.id))
+                                if (ig.mStatus.ContainsKey(ns.id))
                                 {
-                                    ns = (InterStatus)ig.mStatus[(int)ns.id];
+                                    ns = ig.mStatus[ns.id];
                                     if (ns != null && ns.dura > 0)
                                     {
                                         mofadunbegin = Buff_Hander(isMain, type, ns, dpo, mofadunbegin, true);
@@ -2189,13 +2188,13 @@ public class GameMsgReceive : MonoBehaviour
                                 if (mofadunbegin)
                                 {
                                     Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
-                                    shieldEffect[(object)"skill_name"] = "skill412";
-                                    shieldEffect[(object)"skill_type"] = 412;
-                                    shieldEffect[(object)"paramID"] = dpo.mParam;
-                                    shieldEffect[(object)"resID"] = 0;
-                                    shieldEffect[(object)"ownerID"] = dpo.mParam;
-                                    shieldEffect[(object)"paramX"] = (int)dpo.mPixelPositionX;
-                                    shieldEffect[(object)"paramY"] = (int)dpo.mPixelPositionY;
+                                    shieldEffect["skill_name"] = "skill412";
+                                    shieldEffect["skill_type"] = (int)SkillTypeConstant.SKILL_TYPE_MAGIC;
+                                    shieldEffect["paramID"] = dpo.mParam;
+                                    shieldEffect["resID"] = 0;
+                                    shieldEffect["ownerID"] = dpo.mParam;
+                                    shieldEffect["paramX"] = dpo.mPixelPositionX;
+                                    shieldEffect["paramY"] = dpo.mPixelPositionY;
                                     processPlay_Effect(shieldEffect);
                                 }
                             }
@@ -2670,7 +2669,7 @@ public class GameMsgReceive : MonoBehaviour
                             foreach (object key in ig.mStatus.Keys)
                             {
                                 type = (int)key;
-                                InterStatus ns = ig.mStatus[type] as InterStatus;
+                                InterStatus ns = ig.mStatus[type];
                                 if (ns != null && ns.dura > 0)
                                 {
                                     mofadunbegin = Buff_Hander(isMain, type, ns, obj, mofadunbegin, false);
@@ -2700,13 +2699,13 @@ public class GameMsgReceive : MonoBehaviour
                             if (mofadunbegin)
                             {
                                 Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
-                                shieldEffect[(object)"skill_name"] = "skill412";
-                                shieldEffect[(object)"skill_type"] = 412;
-                                shieldEffect[(object)"paramID"] = obj.mParam;
-                                shieldEffect[(object)"resID"] = 0;
-                                shieldEffect[(object)"ownerID"] = obj.mParam;
-                                shieldEffect[(object)"paramX"] = (int)obj.mPixelPositionX;
-                                shieldEffect[(object)"paramY"] = (int)obj.mPixelPositionY;
+                                shieldEffect["skill_name"] = "skill412";
+                                shieldEffect["skill_type"] = (int)SkillTypeConstant.SKILL_TYPE_MAGIC;
+                                shieldEffect["paramID"] = obj.mParam;
+                                shieldEffect["resID"] = 0;
+                                shieldEffect["ownerID"] = obj.mParam;
+                                shieldEffect["paramX"] = obj.mPixelPositionX;
+                                shieldEffect["paramY"] = obj.mPixelPositionY;
                                 processPlay_Effect(shieldEffect);
                             }
                         }
