@@ -131,7 +131,7 @@ public class DisplayPixesObject : MonoBehaviour
 	public virtual void SetName (string _name, int color, int iconadd, int groupleader, bool Vip)
 	{
 		mTextName.text = _name;
-		if (mObjectType == 501 || mObjectType == 999) {
+		if (mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN || mObjectType == 999) {
 			int rebornLevel = 0;
 			lock (Global.mInterClient.mMap.mGhosts) {
 				if (Global.mInterClient.mMap.mGhosts.ContainsKey(mParam.ToString())) {
@@ -177,7 +177,7 @@ public class DisplayPixesObject : MonoBehaviour
 		float g = (color >> 8) & 0xff;
 		float b = (color >> 0) & 0xff;
 		mTextName.color = new Color (r / 255.0f, g / 255.0f, b / 255.0f);
-		if (mObjectType == 502) {
+		if (mObjectType == (int)PlayerType.OBJ_TYPE_MONSTER) {
 			if (color != 0xff9922) {
 				mTextName.gameObject.SetActive (true);
 			}

@@ -339,7 +339,7 @@ public class GameMsgReceive : MonoBehaviour
                     DisplayMap.mIsOutHookPoint = false;
                     InterMap entermap = (InterMap)param.param;
                     DisplayMap.mOneAttack = false;
-                    if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != 100)
+                    if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != Job.ZHANSHI_INDEX)
                         DisplayMap.mOneSkill = 0;
 
                     XmlDataParse.mIsGetTask = false;
@@ -768,7 +768,7 @@ public class GameMsgReceive : MonoBehaviour
                         DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(srcid);
                         if (dpo != null)
                         {
-                            if (dpo.mObjectType != 503)
+                            if (dpo.mObjectType != (int)PlayerType.OBJ_TYPE_ITEM)
                             {
                                 DisplayObjectPlayer _player = (DisplayObjectPlayer)dpo;
                                 _player.MoveTarget(newx, newy);
@@ -861,7 +861,7 @@ public class GameMsgReceive : MonoBehaviour
     IEnumerator SkillSlave()
     {
         yield return new WaitForSeconds(1.5f);
-        if (DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter.mJob == 102)
+        if (DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter.mJob == Job.DAOSHI_INDEX)
         {
             _hookController.CheckToUesZhaoHuan();
         }
@@ -1332,7 +1332,7 @@ public class GameMsgReceive : MonoBehaviour
         }
         if (dpo != null)
         {
-            if (dpo.mObjectType == 503)
+            if (dpo.mObjectType == (int)PlayerType.OBJ_TYPE_ITEM)
             {
                 DisplayObjectItem _dpo = (DisplayObjectItem)dpo;
                 _dpo.DestroyTheEnd(false);
@@ -1678,7 +1678,7 @@ public class GameMsgReceive : MonoBehaviour
                                 {
                                     if (InterItemDef.IsCloth(itemobj.mTypeID))
                                     {
-                                        if (Global.mInterClient.mMainCharacter.mGender == 200)
+                                        if (Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                                         {
                                             if (Global.mInterClient.mItemDesp2[itemobj.mTypeID].mResourceID != 0 && Global.mInterClient.mItemDesp2[itemobj.mTypeID].mResourceID < 1000)
                                             {
@@ -1832,7 +1832,7 @@ public class GameMsgReceive : MonoBehaviour
                 {
                     if (player.mState != DisplayObjectPlayer.STATE_DIE && _mHeroSound != null)
                     {
-                        if (Global.mInterClient.mMainCharacter.mGender == 200)
+                        if (Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                         {
                             _mHeroSound.GetComponent<AudioSource>().volume = 0.5f;
                             _mHeroSound.PlaySound(152);
@@ -1893,7 +1893,7 @@ public class GameMsgReceive : MonoBehaviour
                     }
                     if (DisplayMap.mOneAttack == true)
                     {
-                        if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != 100)
+                        if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != Job.ZHANSHI_INDEX)
                             DisplayMap.mOneSkill = 0;
                         DisplayMap.mOneAttack = false;
                     }
@@ -2108,7 +2108,7 @@ public class GameMsgReceive : MonoBehaviour
                     {
                         if(_mHeroSound != null)
                         {
-                            if(Global.mInterClient.mMainCharacter.mGender == 200)
+                            if(Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                             {
                                 _mHeroSound.GetComponent<AudioSource>().volume = 1;
                                 player._mHeroSound.PlaySound(150);

@@ -12,9 +12,9 @@ public class SkillUtil
             return true;
         switch (Global.mInterClient.mMainCharacter.mJob)
         {
-            case 100: return skillID > 100 && skillID < 200;
-            case 101: return skillID > 400 && skillID < 500;
-            case 102: return skillID > 500 && skillID < 600;
+            case Job.ZHANSHI_INDEX: return skillID > 100 && skillID < 200;
+            case Job.FASHI_INDEX: return skillID > 400 && skillID < 500;
+            case Job.DAOSHI_INDEX: return skillID > 500 && skillID < 600;
         }
         return false;
     }

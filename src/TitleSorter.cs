@@ -15,7 +15,7 @@ public class TitleSorter{
 			titlepos.y += 29.0f;
 		}
 
-		if (player.mObjectType == 501 || player.mObjectType == 999 || player.mObjectType == 505||player.mObjectType == 502||player.mObjectType == 504) {
+		if (player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN || player.mObjectType == 999 || player.mObjectType == (int)PlayerType.OBJ_TYPE_SLAVE2||player.mObjectType == (int)PlayerType.OBJ_TYPE_MONSTER||player.mObjectType == (int)PlayerType.OBJ_TYPE_SLAVE) {
 			if (player.mTextName != null) {
 				player.mTextName.transform.localPosition = new Vector3 (player.mTextName.transform.localPosition.x, titlepos.y-23.0f, titlepos.z);
 			}
