@@ -43,7 +43,7 @@ public class DisplayObjectSafeArea : MonoBehaviour
 			return;
 		}
 		if (DisplayMap.mSafeareaVDD != null && DisplayMap.mSafeareaVDD.getAF () != null) {
-			VDD mSafeareaVDD = DisplayMap.mSafeareaVDD;
+			VDD vdd = DisplayMap.mSafeareaVDD;
 			mUpdateTime = 0;
 			mCurID++;
 			if(mCurID>=10)
@@ -51,38 +51,38 @@ public class DisplayObjectSafeArea : MonoBehaviour
 				mCurID=0; 
 			}
 			int sz =mSafeareaSize -1;
-			MapUni2D mSafeareaunit2d = null;
-			for (int _xx = -sz; _xx <= sz; _xx++) {
-				int _yy = sz - Math.Abs (_xx); 
-				pt.x = (mSafeareaX + _xx) * GameMap.TileWidth + 24 -35+ mSafeareaVDD.getPX (mCurID);
-				pt.y = (mSafeareaY + _yy) * GameMap.TileHeight + 64-140 + mSafeareaVDD.getPy (mCurID);
-				key = ((mSafeareaX + _xx)<<16)+(mSafeareaY + _yy);
+			MapUni2D unit = null;
+			for (int dx = -sz; dx <= sz; dx++) {
+				int dy = sz - Math.Abs (dx); 
+				pt.x = (mSafeareaX + dx) * GameMap.TileWidth + 24 -35+ vdd.getPX (mCurID);
+				pt.y = (mSafeareaY + dy) * GameMap.TileHeight + 64-140 + vdd.getPy (mCurID);
+				key = ((mSafeareaX + dx)<<16)+(mSafeareaY + dy);
 				if (!mSafeareaMap.ContainsKey(key)) {
-					mSafeareaunit2d = (MapUni2D)MonoBehaviour.Instantiate(mUni2dMap);
-					mSafeareaunit2d.transform.parent = this.transform;
-					mSafeareaMap.Add(key, mSafeareaunit2d);
+					unit = MonoBehaviour.Instantiate(mUni2dMap);
+					unit.transform.parent = this.transform;
+					mSafeareaMap.Add(key, unit);
 				} else {
-					mSafeareaunit2d = mSafeareaMap[key];
+					unit = mSafeareaMap[key];
 				}
 				if (mCurID >= 0) {
-					mSafeareaunit2d.SetTexture (mSafeareaVDD.getAF (), mCurID);
-					mSafeareaunit2d.transform.localPosition = new Vector3 (pt.x, -pt.y, -pt.y / 100.0f);
-					mSafeareaunit2d.transform.localScale = new Vector3(100.0f, 100.0f, 1.0f);
-					if(_yy != 0)
+					unit.SetTexture (vdd.getAF (), mCurID);
+					unit.transform.localPosition = new Vector3 (pt.x, -pt.y, -pt.y / 100.0f);
+					unit.transform.localScale = new Vector3(100.0f, 100.0f, 1.0f);
+					if(dy != 0)
 					{
-						pt.x = (mSafeareaX + _xx) * GameMap.TileWidth + 24-35 + mSafeareaVDD.getPX (mCurID);
-						pt.y = (mSafeareaY - _yy) * GameMap.TileHeight + 64-140 + mSafeareaVDD.getPy (mCurID);
-						key = ((mSafeareaX + _xx)<<16)+(mSafeareaY - _yy);
+						pt.x = (mSafeareaX + dx) * GameMap.TileWidth + 24-35 + vdd.getPX (mCurID);
+						pt.y = (mSafeareaY - dy) * GameMap.TileHeight + 64-140 + vdd.getPy (mCurID);
+						key = ((mSafeareaX + dx)<<16)+(mSafeareaY - dy);
 						if (!mSafeareaMap.ContainsKey(key)) {
-							mSafeareaunit2d = (MapUni2D)MonoBehaviour.Instantiate(mUni2dMap);
-							mSafeareaunit2d.transform.parent = this.transform;
-							mSafeareaMap.Add(key, mSafeareaunit2d);
+							unit = MonoBehaviour.Instantiate(mUni2dMap);
+							unit.transform.parent = this.transform;
+							mSafeareaMap.Add(key, unit);
 						} else {
-							mSafeareaunit2d = mSafeareaMap[key];
+							unit = mSafeareaMap[key];
 						}
-						mSafeareaunit2d.SetTexture (mSafeareaVDD.getAF (), mCurID);
-						mSafeareaunit2d.transform.localPosition = new Vector3 (pt.x, -pt.y, -pt.y / 100.0f);
-						mSafeareaunit2d.transform.localScale = new Vector3(100.0f, 100.0f, 1.0f);
+						unit.SetTexture (vdd.getAF (), mCurID);
+						unit.transform.localPosition = new Vector3 (pt.x, -pt.y, -pt.y / 100.0f);
+						unit.transform.localScale = new Vector3(100.0f, 100.0f, 1.0f);
 					}
 				}
 			} 
