@@ -26,14 +26,12 @@ public class DisplayParalysis : MonoBehaviour
 	private void Init ()
 	{
 		ParalysisAnim = null;
-		string name = "m/0/0";
-		ParalysisAnim = mLoader.LoadAnim (name, false);
+		ParalysisAnim = mLoader.LoadAnim ("m/0/0", false);
 	} 
 	
 	private void Update ()
 	{
-		float interval = Time.unscaledDeltaTime;
-		Sp_time += interval;
+		Sp_time += Time.unscaledDeltaTime;
 		
 		while (mTick < Sp_time) {
 		

@@ -45,8 +45,7 @@ public class RisingText : MonoBehaviour {
 			MyTransform.localScale = new Vector3(0.1f,0.1f,1);
 		switch(RisingTextType){
 		case LabelType.AddExp:
-			int rand = Random.Range(0,2);
-			if(rand == 0)
+			if(Random.Range(0,2) == 0)
 				reviseX = Random.Range(-95f,-45f);
 			else
 				reviseX = Random.Range(80f,130f);
@@ -190,8 +189,7 @@ public class RisingText : MonoBehaviour {
 	}
 	
 	private IEnumerator HighestCutHpNextWaitTime(){
-		float r = Random.Range(0.2f,0.5f);
-		yield return new WaitForSeconds(r);
+		yield return new WaitForSeconds(Random.Range(0.2f,0.5f));
 		HighestCutHpNext2();
 	}
 

@@ -45,8 +45,8 @@ public class TitleSorter{
 			titlepos.y += 10.0f;
 		}
 
-		string na = GetTitleTag (player);
-		if (na.Equals ("0") || na.Equals ("1")) {
+		string titleTag = GetTitleTag (player);
+		if (titleTag.Equals ("0") || titleTag.Equals ("1")) {
 			GameObject title = GetTitleObj (player);
 			titlepos.y += 21.0f;
 			title.transform.localPosition = titlepos;
@@ -80,7 +80,7 @@ public class TitleSorter{
 			titlepos.y += 10.0f;
 		}
 
-		if (na.Equals ("2")) {
+		if (titleTag.Equals ("2")) {
 			GameObject title = GetTitleObj (player);
 			titlepos.y += 21.0f;
 			title.transform.localPosition = titlepos;
