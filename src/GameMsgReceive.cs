@@ -1865,9 +1865,9 @@ public class GameMsgReceive : MonoBehaviour
                     }
                     else
                     {
-                        Msgparam param2 = new Msgparam();
-                        param2.msgType = (int)UIMsgDef.UI_MSG_ME_NEEDRELIVE;
-                        Global.mUIReceive.SendMessage("uiToui", param2);
+                        Msgparam msgParam = new Msgparam();
+                        msgParam.msgType = (int)UIMsgDef.UI_MSG_ME_NEEDRELIVE;
+                        Global.mUIReceive.SendMessage("uiToui", msgParam);
                     }
                 }
                 else
@@ -1919,9 +1919,9 @@ public class GameMsgReceive : MonoBehaviour
                         mUIMsgRec.mHotKey.OpenHotkey = true;
                     }//死亡时收起快捷按钮,复活状态下自动打开.
                     DisplayMap.mTarget.StopMove();
-                    Msgparam param2 = new Msgparam();
-                    param2.msgType = (int)UIMsgDef.UI_MSG_ME_RELIVE_SUCCESS;
-                    Global.mUIReceive.SendMessage("uiToui", param2);
+                    Msgparam msgParam = new Msgparam();
+                    msgParam.msgType = (int)UIMsgDef.UI_MSG_ME_RELIVE_SUCCESS;
+                    Global.mUIReceive.SendMessage("uiToui", msgParam);
                     if (DisplayMap.mWorldExp > 0)
                     {
                         string val = "世界等级经验加成 " + DisplayMap.mWorldExp + " %";
