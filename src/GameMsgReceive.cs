@@ -129,7 +129,7 @@ public class GameMsgReceive : MonoBehaviour
             {
                 obj = GameObject.Instantiate(otherPlayerPrefab) as GameObject;
                 obj.transform.parent = PoorTransform;
-                (obj as GameObject).SetActive(false);
+                obj.SetActive(false);
                 mObjectPoor.Add(obj);
                 yield return false;
             }
@@ -140,7 +140,7 @@ public class GameMsgReceive : MonoBehaviour
             {
                 obj = GameObject.Instantiate(Res_AttackEffect) as GameObject;
                 obj.transform.parent = PoorTransform;
-                (obj as GameObject).SetActive(false);
+                obj.SetActive(false);
                 mAttackEffectPoor.Add(obj);
                 yield return false;
             }
@@ -182,7 +182,7 @@ public class GameMsgReceive : MonoBehaviour
                 heroname = param.param.ToString();
                 DestroyedTheEnd();
                 Resources.UnloadUnusedAssets();
-                System.GC.Collect();
+                GC.Collect();
                 netloaderM = new NetLoaderMaster();
                 netloaderM.TheInit(string.Empty, "1.0", "192.168.1.1");
                 enterflag = true;
@@ -339,7 +339,7 @@ public class GameMsgReceive : MonoBehaviour
                     DisplayMap.mIsOutHookPoint = false;
                     InterMap entermap = (InterMap)param.param;
                     DisplayMap.mOneAttack = false;
-                    if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != 100)
+                    if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != Job.ZHANSHI_INDEX)
                         DisplayMap.mOneSkill = 0;
 
                     XmlDataParse.mIsGetTask = false;
@@ -396,7 +396,7 @@ public class GameMsgReceive : MonoBehaviour
                     else
                     {
                         DisplayMap.mIsDoingTask = false;
-                        UIMsgReceive.LoginTime = System.DateTime.Now.ToUniversalTime().Ticks;
+                        UIMsgReceive.LoginTime = DateTime.Now.ToUniversalTime().Ticks;
                         StartCoroutine(SkillSlave());
                         Global.mInterClient.OpenMail();
                     }
@@ -665,11 +665,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_IDLE_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param5 = (param.param as Dictionary<object, object>);
-                    if (param5 != null)
+                    Dictionary<object, object> idleMsg = param.param as Dictionary<object, object>;
+                    if (idleMsg != null)
                     {
-                        int newx = (int)param5["newx"], newy = (int)param5["newy"], dir = (int)param5["dir"];
-                        uint srcid = (uint)param5["srcid"];
+                        int newx = (int)idleMsg["newx"], newy = (int)idleMsg["newy"], dir = (int)idleMsg["dir"];
+                        uint srcid = (uint)idleMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null && Global.mInterClient != null && Global.mInterClient.mMap != null)
                         {
@@ -683,11 +683,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_RUN_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param6 = (param.param as Dictionary<object, object>);
-                    if (param6 != null)
+                    Dictionary<object, object> runMsg = param.param as Dictionary<object, object>;
+                    if (runMsg != null)
                     {
-                        int newx = (int)param6["newx"], newy = (int)param6["newy"], dir = (int)param6["dir"];
-                        uint srcid = (uint)param6["srcid"];
+                        int newx = (int)runMsg["newx"], newy = (int)runMsg["newy"], dir = (int)runMsg["dir"];
+                        uint srcid = (uint)runMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null && Global.mInterClient != null && Global.mInterClient.mMap != null)
                         {
@@ -726,11 +726,11 @@ public class GameMsgReceive : MonoBehaviour
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_WALK_RES:
                     if (DisplayMap.mLayerMid == null) break;
-                    Dictionary<object, object> param16 = (param.param as Dictionary<object, object>);
-                    if (param16 != null)
+                    Dictionary<object, object> walkMsg = param.param as Dictionary<object, object>;
+                    if (walkMsg != null)
                     {
-                        int newx = (int)param16["newx"], newy = (int)param16["newy"], dir = (int)param16["dir"];
-                        uint srcid = (uint)param16["srcid"];
+                        int newx = (int)walkMsg["newx"], newy = (int)walkMsg["newy"], dir = (int)walkMsg["dir"];
+                        uint srcid = (uint)walkMsg["srcid"];
                         DisplayObjectPlayer player = DisplayMap.mLayerMid.find_object(srcid) as DisplayObjectPlayer;
                         if (player != null)
                         {
@@ -759,27 +759,27 @@ public class GameMsgReceive : MonoBehaviour
                     processHpMpChange(param.param);
                     break;
                 case (int)_NET_UI_CMD.CMD_MOTION_GOTO_OK:
-                    Dictionary<object, object> param10 = (param.param as Dictionary<object, object>);
-                    if (param10 != null)
+                    Dictionary<object, object> gotoMsg = param.param as Dictionary<object, object>;
+                    if (gotoMsg != null)
                     {
-                        uint srcid = (uint)param10["srcid"];
-                        int newx = (int)param10["newx"];
-                        int newy = (int)param10["newy"];
+                        uint srcid = (uint)gotoMsg["srcid"];
+                        int newx = (int)gotoMsg["newx"];
+                        int newy = (int)gotoMsg["newy"];
                         DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(srcid);
                         if (dpo != null)
                         {
-                            if (dpo.mObjectType != 503)
+                            if (dpo.mObjectType != (int)PlayerType.OBJ_TYPE_ITEM)
                             {
                                 DisplayObjectPlayer _player = (DisplayObjectPlayer)dpo;
                                 _player.MoveTarget(newx, newy);
                             }
-                            dpo.set_position((int)newx, (int)newy);
+                            dpo.set_position(newx, newy);
                         }
 
                         if (srcid == DisplayMap.mTarget.mParam)
                         {
                             DisplayMap.mIsDelayTalk = false;
-                            InterMsg.InterClientEvent.Call_PLAYER_GOTO_END(null);
+                            InterClientEvent.Call_PLAYER_GOTO_END(null);
                         }
                     }
                     break;
@@ -820,9 +820,9 @@ public class GameMsgReceive : MonoBehaviour
         int index = 49;
         lock (Global.mInterClient.mMainCharacter.mItems)
         {
-            foreach (InterMsg.InterItem ii in Global.mInterClient.mMainCharacter.mItems.Values)
+            foreach (InterItem ii in Global.mInterClient.mMainCharacter.mItems.Values)
             {
-                if (InterMsg.InterItemDef.IsPosInBag(ii.mPosition))
+                if (InterItemDef.IsPosInBag(ii.mPosition))
                 {
                     --index;
                 }
@@ -861,7 +861,7 @@ public class GameMsgReceive : MonoBehaviour
     IEnumerator SkillSlave()
     {
         yield return new WaitForSeconds(1.5f);
-        if (DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter.mJob == 102)
+        if (DisplayMap.mTarget != null && Global.mInterClient.mMainCharacter.mJob == Job.DAOSHI_INDEX)
         {
             _hookController.CheckToUesZhaoHuan();
         }
@@ -936,7 +936,7 @@ public class GameMsgReceive : MonoBehaviour
     }
     IEnumerator MapMeet()
     {
-        InterMsg.InterGhost ig = null;
+        InterGhost ig = null;
         while (true)
         {
             MapMeetPing++;
@@ -998,7 +998,7 @@ public class GameMsgReceive : MonoBehaviour
             obj.transform.parent = otherPlayerParent.transform;
             obj.transform.localScale = Vector3.one;
             if (ig.mNameHeight > 0)
-                player.mPlayerTitlePos = new Vector3(player.mPlayerTitlePos.x, (float)ig.mNameHeight, player.mPlayerTitlePos.z);
+                player.mPlayerTitlePos = new Vector3(player.mPlayerTitlePos.x, ig.mNameHeight, player.mPlayerTitlePos.z);
             player._gameMsgReceive = this;
             player.mParam = ig.mID;
             obj.name = ig.mID.ToString();//点地图上的物体时按 ID 找到它
@@ -1179,16 +1179,16 @@ public class GameMsgReceive : MonoBehaviour
                     {
                         DisplayMap.mTarget.AttackTarget = mTalkNpc;
                         ShowSelectedRing(mTalkNpc.transform.position);
-                        CameraEffect r = GameCamera.GetComponent<CameraEffect>();
-                        if (!r.showLoading)
+                        CameraEffect cameraEffect = GameCamera.GetComponent<CameraEffect>();
+                        if (!cameraEffect.showLoading)
                         {
                             _xmlDataParse.PlayNpcSound(LastFindNpcName, mTalkNpc.transform.position);
                         }
                         else
                         {
-                            r.NpcName = LastFindNpcName;
-                            r.NpcPos = mTalkNpc.transform.position;
-                            r.DelyPlayNpcSound = true;
+                            cameraEffect.NpcName = LastFindNpcName;
+                            cameraEffect.NpcPos = mTalkNpc.transform.position;
+                            cameraEffect.DelyPlayNpcSound = true;
                         }
                     }
                 }
@@ -1210,7 +1210,7 @@ public class GameMsgReceive : MonoBehaviour
             player._mHeroSound = _mHeroSound;
             player._AttackSound = _AttackSound;
 
-            obj.transform.localPosition = new Vector3((float)player.mPixelPositionX, (float)-player.mPixelPositionY, -(float)player.mPixelPositionY / 100);
+            obj.transform.localPosition = new Vector3(player.mPixelPositionX, -player.mPixelPositionY, -(float)player.mPixelPositionY / 100);
             player.mPlayer.Direction = ig.mDir;
             player.set_owner(DisplayMap.mLayerMid);
             if (isNew)
@@ -1272,16 +1272,16 @@ public class GameMsgReceive : MonoBehaviour
         }
         else if (ig.mType == (int)PlayerType.OBJ_TYPE_ITEM)
         {
-            int isFenjie = 1;
-            float value = 0.5f;
+            int iconID = 1;
+            float scale = 0.5f;
             int itemcolor = 0xFFFFFF;
             lock (Global.mInterClient.mItemDesp2)
             {
                 if (Global.mInterClient.mItemDesp2.ContainsKey(ig.mCloth))
                 {
-                    isFenjie = Global.mInterClient.mItemDesp2[ig.mCloth].mIconID;
+                    iconID = Global.mInterClient.mItemDesp2[ig.mCloth].mIconID;
                     if (InterItemDef.IsCloth(ig.mCloth) || InterItemDef.IsWeapon(ig.mCloth) || ig.mCloth == 19000 || ig.mCloth == 19007 || ig.mCloth == 120009)
-                        value = 1;
+                        scale = 1;
                     InterItemDef ii = Global.mInterClient.mItemDesp2[ig.mCloth];
                     if (ii.mColor > 0)
                         itemcolor = ii.mColor;
@@ -1301,18 +1301,18 @@ public class GameMsgReceive : MonoBehaviour
             obj.transform.parent = otherPlayerParent.transform;
             obj.transform.localScale = Vector3.one;
 
-            DisplayObjectItem obji = obj.GetComponent<DisplayObjectItem>();
-            obji.set_position(ig.mX, ig.mY);
-            obj.transform.localPosition = new Vector3(obji.mPixelPositionX, -obji.mPixelPositionY, obji.transform.localPosition.z);
-            obji.mObjectType = (int)PlayerType.OBJ_TYPE_ITEM;
-            obji.Display_ObjectItem(ig.mX, ig.mY, isFenjie, value);
-            obji.TheInit(DisplayMap.mVDDLoader);
-            obji.mParam = ig.mID;
-            obji.mHitTestPrior = 2;
-            obji.SetName(ig.mName, itemcolor, 0, 0, false);
-            obji.set_owner(DisplayMap.mLayerMid);
-            obji.mTextNameShow = true;
-            DisplayMap.mLayerMid.add_object(obji);
+            DisplayObjectItem mapItem = obj.GetComponent<DisplayObjectItem>();
+            mapItem.set_position(ig.mX, ig.mY);
+            obj.transform.localPosition = new Vector3(mapItem.mPixelPositionX, -mapItem.mPixelPositionY, mapItem.transform.localPosition.z);
+            mapItem.mObjectType = (int)PlayerType.OBJ_TYPE_ITEM;
+            mapItem.Display_ObjectItem(ig.mX, ig.mY, iconID, scale);
+            mapItem.TheInit(DisplayMap.mVDDLoader);
+            mapItem.mParam = ig.mID;
+            mapItem.mHitTestPrior = 2;
+            mapItem.SetName(ig.mName, itemcolor, 0, 0, false);
+            mapItem.set_owner(DisplayMap.mLayerMid);
+            mapItem.mTextNameShow = true;
+            DisplayMap.mLayerMid.add_object(mapItem);
         }
     }
     private void processMapBye(object param)
@@ -1332,7 +1332,7 @@ public class GameMsgReceive : MonoBehaviour
         }
         if (dpo != null)
         {
-            if (dpo.mObjectType == 503)
+            if (dpo.mObjectType == (int)PlayerType.OBJ_TYPE_ITEM)
             {
                 DisplayObjectItem _dpo = (DisplayObjectItem)dpo;
                 _dpo.DestroyTheEnd(false);
@@ -1390,23 +1390,23 @@ public class GameMsgReceive : MonoBehaviour
         mUIMsgRec._DisplayGround._LeftTopController.PeaceModeBg.spriteName = "hongan";
         switch (Global.mInterClient.mMainCharacter.mAttackMode)
         {
-            case InterMsg.InterActionDef.PKMODE_PKALL:
+            case InterActionDef.PKMODE_PKALL:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "quanti";
                 break;
-            case InterMsg.InterActionDef.PKMODE_PEACE:
+            case InterActionDef.PKMODE_PEACE:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "heping";
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceModeBg.spriteName = "lvan";
                 break;
-            case InterMsg.InterActionDef.PKMODE_TEAM:
+            case InterActionDef.PKMODE_TEAM:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "zudui";
                 break;
-            case InterMsg.InterActionDef.PKMODE_GUILD:
+            case InterActionDef.PKMODE_GUILD:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "gonghui";
                 break;
-            case InterMsg.InterActionDef.PKMODE_KING:
+            case InterActionDef.PKMODE_KING:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "shane";
                 break;
-            case InterMsg.InterActionDef.PKMODE_WARSTATE:
+            case InterActionDef.PKMODE_WARSTATE:
                 mUIMsgRec._DisplayGround._LeftTopController.PeaceMode.spriteName = "zhenying";
                 break;
         }
@@ -1582,8 +1582,8 @@ public class GameMsgReceive : MonoBehaviour
         }
         else if (eff.skill_type != (int)SkillTypeConstant.SKILL_TYPE_105)
             player.attack(eff);
-        DisplayObjectPlayer _player = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
-        if (_player != null && _player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
+        DisplayObjectPlayer target = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
+        if (target != null && target.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
         {
             mUIMsgRec.OplayerS.OpenOtherPlayer(true, true);
         }
@@ -1605,31 +1605,31 @@ public class GameMsgReceive : MonoBehaviour
     }
     private void processPlay_Effect(object param)
     {
-        Dictionary<object, object> param19 = param as Dictionary<object, object>;
-        if (param19 == null)
+        Dictionary<object, object> effectMsg = param as Dictionary<object, object>;
+        if (effectMsg == null)
             return;
         Eff eff = new Eff();
-        eff.skill_name = (string)param19["skill_name"];
-        eff.skill_type = (int)param19["skill_type"];
-        eff.paramID = (uint)param19["paramID"];
-        eff.resID = (int)param19["resID"];
-        eff.ownerID = (uint)param19["ownerID"];
-        eff.paramX = (int)param19["paramX"];
-        eff.paramY = (int)param19["paramY"];
-        if (param19.ContainsKey("local"))
-            eff.local = (bool)param19["local"];
+        eff.skill_name = (string)effectMsg["skill_name"];
+        eff.skill_type = (int)effectMsg["skill_type"];
+        eff.paramID = (uint)effectMsg["paramID"];
+        eff.resID = (int)effectMsg["resID"];
+        eff.ownerID = (uint)effectMsg["ownerID"];
+        eff.paramX = (int)effectMsg["paramX"];
+        eff.paramY = (int)effectMsg["paramY"];
+        if (effectMsg.ContainsKey("local"))
+            eff.local = (bool)effectMsg["local"];
         DisplayObjectPlayer body = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.ownerID);
         if (body != null && eff.skill_type == (int)SkillTypeConstant.SKILL_TYPE_MAGIC && !body.mMofadunbegin)
         {
-            Dictionary<object, object> para = new Dictionary<object, object>();
-            para[(object)"skill_type"] = eff.skill_type;
-            para[(object)"skill_name"] = eff.skill_name;
-            para[(object)"paramX"] = eff.paramX;
-            para[(object)"paramY"] = eff.paramY;
-            para[(object)"paramID"] = eff.paramID;
-            para[(object)"srcid"] = eff.ownerID;
-            para[(object)"resID"] = eff.resID;
-            processUseSkill(para);
+            Dictionary<object, object> skillMsg = new Dictionary<object, object>();
+            skillMsg["skill_type"] = eff.skill_type;
+            skillMsg["skill_name"] = eff.skill_name;
+            skillMsg["paramX"] = eff.paramX;
+            skillMsg["paramY"] = eff.paramY;
+            skillMsg["paramID"] = eff.paramID;
+            skillMsg["srcid"] = eff.ownerID;
+            skillMsg["resID"] = eff.resID;
+            processUseSkill(skillMsg);
             body.mMofadunbegin = true;
             return;
         }
@@ -1678,7 +1678,7 @@ public class GameMsgReceive : MonoBehaviour
                                 {
                                     if (InterItemDef.IsCloth(itemobj.mTypeID))
                                     {
-                                        if (Global.mInterClient.mMainCharacter.mGender == 200)
+                                        if (Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                                         {
                                             if (Global.mInterClient.mItemDesp2[itemobj.mTypeID].mResourceID != 0 && Global.mInterClient.mItemDesp2[itemobj.mTypeID].mResourceID < 1000)
                                             {
@@ -1752,8 +1752,8 @@ public class GameMsgReceive : MonoBehaviour
             {
                 de.start();
             }
-            DisplayObjectPlayer _player = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
-            if (_player != null && _player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
+            DisplayObjectPlayer target = (DisplayObjectPlayer)DisplayMap.mLayerMid.find_object(eff.paramID);
+            if (target != null && target.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN && DisplayMap.mTarget != null && eff.ownerID == DisplayMap.mTarget.mParam)
             {
                 mUIMsgRec.OplayerS.OpenOtherPlayer(true, true);
             }
@@ -1770,9 +1770,9 @@ public class GameMsgReceive : MonoBehaviour
                 return;
             ig = Global.mInterClient.mMap.mGhosts[((uint)param).ToString()];
         }
-        if (ig == null || ig.mMount < 3 || (uint)(param as object) != Global.mInterClient.mMainCharacter.mID)
+        if (ig == null || ig.mMount < 3 || (uint)param != Global.mInterClient.mMainCharacter.mID)
             return;
-        DisplayEffect de = DisplayEffectFactory.BuildEffect(new Eff() { skill_name = "LaunchedMount", skill_type = (int)SkillTypeConstant.DEFAULT, ownerID = (uint)(param as object), paramID = (uint)(param as object) });
+        DisplayEffect de = DisplayEffectFactory.BuildEffect(new Eff() { skill_name = "LaunchedMount", skill_type = (int)SkillTypeConstant.DEFAULT, ownerID = (uint)param, paramID = (uint)param });
         if (de != null)
         {
             de.start();
@@ -1832,7 +1832,7 @@ public class GameMsgReceive : MonoBehaviour
                 {
                     if (player.mState != DisplayObjectPlayer.STATE_DIE && _mHeroSound != null)
                     {
-                        if (Global.mInterClient.mMainCharacter.mGender == 200)
+                        if (Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                         {
                             _mHeroSound.GetComponent<AudioSource>().volume = 0.5f;
                             _mHeroSound.PlaySound(152);
@@ -1865,9 +1865,9 @@ public class GameMsgReceive : MonoBehaviour
                     }
                     else
                     {
-                        Msgparam param2 = new Msgparam();
-                        param2.msgType = (int)UIMsgDef.UI_MSG_ME_NEEDRELIVE;
-                        Global.mUIReceive.SendMessage("uiToui", param2);
+                        Msgparam msgParam = new Msgparam();
+                        msgParam.msgType = (int)UIMsgDef.UI_MSG_ME_NEEDRELIVE;
+                        Global.mUIReceive.SendMessage("uiToui", msgParam);
                     }
                 }
                 else
@@ -1893,7 +1893,7 @@ public class GameMsgReceive : MonoBehaviour
                     }
                     if (DisplayMap.mOneAttack == true)
                     {
-                        if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != 100)
+                        if (DisplayMap.mOneSkill == 100 && Global.mInterClient.mMainCharacter.mJob != Job.ZHANSHI_INDEX)
                             DisplayMap.mOneSkill = 0;
                         DisplayMap.mOneAttack = false;
                     }
@@ -1919,9 +1919,9 @@ public class GameMsgReceive : MonoBehaviour
                         mUIMsgRec.mHotKey.OpenHotkey = true;
                     }//死亡时收起快捷按钮,复活状态下自动打开.
                     DisplayMap.mTarget.StopMove();
-                    Msgparam param2 = new Msgparam();
-                    param2.msgType = (int)UIMsgDef.UI_MSG_ME_RELIVE_SUCCESS;
-                    Global.mUIReceive.SendMessage("uiToui", param2);
+                    Msgparam msgParam = new Msgparam();
+                    msgParam.msgType = (int)UIMsgDef.UI_MSG_ME_RELIVE_SUCCESS;
+                    Global.mUIReceive.SendMessage("uiToui", msgParam);
                     if (DisplayMap.mWorldExp > 0)
                     {
                         string val = "世界等级经验加成 " + DisplayMap.mWorldExp + " %";
@@ -2037,8 +2037,7 @@ public class GameMsgReceive : MonoBehaviour
                             {
                                 if (attack_player.HideObj)
                                 {
-                                    int Num = DisplayMap.mShowPlayerNum;
-                                    switch (Num)
+                                    switch (DisplayMap.mShowPlayerNum)
                                     {
                                         case 0:
                                             attack_player.HideObj = false;
@@ -2109,7 +2108,7 @@ public class GameMsgReceive : MonoBehaviour
                     {
                         if(_mHeroSound != null)
                         {
-                            if(Global.mInterClient.mMainCharacter.mGender == 200)
+                            if(Global.mInterClient.mMainCharacter.mGender == Sex.NAN)
                             {
                                 _mHeroSound.GetComponent<AudioSource>().volume = 1;
                                 player._mHeroSound.PlaySound(150);
@@ -2151,35 +2150,35 @@ public class GameMsgReceive : MonoBehaviour
                             {
                                 isMain = true;
                             }
-                            DisplayPixesObject obj1 = DisplayMap.mLayerMid.find_object(id);
-                            if (obj1 != null)
+                            DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(id);
+                            if (dpo != null)
                             {
                                 bool mofadunbegin = false;
                                 int type = ns.id;
                                 uint time = Global.getTime() / 1000;
-                                if (ig.mStatus.ContainsKey((int)ns.id))
+                                if (ig.mStatus.ContainsKey(ns.id))
                                 {
-                                    ns = (InterStatus)ig.mStatus[(int)ns.id];
+                                    ns = ig.mStatus[ns.id];
                                     if (ns != null && ns.dura > 0)
                                     {
-                                        mofadunbegin = Buff_Hander(isMain, type, ns, obj1, mofadunbegin, true);
+                                        mofadunbegin = Buff_Hander(isMain, type, ns, dpo, mofadunbegin, true);
                                     }
                                     else if (ns != null)
                                     {
                                         switch (type)
                                         {
                                             case InterStatusDef.STATUS_MOFADUN:
-                                                obj1.mMofadun = false;
+                                                dpo.mMofadun = false;
                                                 break;
                                             case InterStatusDef.STATUS_ALPHA_COLOR:
-                                                obj1.mAlphaColor = false;
+                                                dpo.mAlphaColor = false;
                                                 break;
                                             case InterStatusDef.STATUS_GREEN_COLOR:
-                                                obj1.mGreenColor = false;
+                                                dpo.mGreenColor = false;
                                                 break;
                                             case InterStatusDef.STATUS_MABIYE:
-                                                obj1.mGrayColor = false;
-                                                obj1.mPetrifaction = false;
+                                                dpo.mGrayColor = false;
+                                                dpo.mPetrifaction = false;
                                                 break;
                                         }
                                         if (isMain)
@@ -2188,15 +2187,15 @@ public class GameMsgReceive : MonoBehaviour
                                 }
                                 if (mofadunbegin)
                                 {
-                                    Dictionary<object, object> pt = new Dictionary<object, object>();
-                                    pt[(object)"skill_name"] = "skill412";
-                                    pt[(object)"skill_type"] = 412;
-                                    pt[(object)"paramID"] = obj1.mParam;
-                                    pt[(object)"resID"] = 0;
-                                    pt[(object)"ownerID"] = obj1.mParam;
-                                    pt[(object)"paramX"] = (int)obj1.mPixelPositionX;
-                                    pt[(object)"paramY"] = (int)obj1.mPixelPositionY;
-                                    processPlay_Effect(pt);
+                                    Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
+                                    shieldEffect["skill_name"] = "skill412";
+                                    shieldEffect["skill_type"] = (int)SkillTypeConstant.SKILL_TYPE_MAGIC;
+                                    shieldEffect["paramID"] = dpo.mParam;
+                                    shieldEffect["resID"] = 0;
+                                    shieldEffect["ownerID"] = dpo.mParam;
+                                    shieldEffect["paramX"] = dpo.mPixelPositionX;
+                                    shieldEffect["paramY"] = dpo.mPixelPositionY;
+                                    processPlay_Effect(shieldEffect);
                                 }
                             }
                             if (isMain)
@@ -2207,18 +2206,18 @@ public class GameMsgReceive : MonoBehaviour
             }
         }
     }
-    private bool Buff_Hander(bool isMain, int i, InterStatus ns, DisplayPixesObject obj, bool mMofadun, bool ChangeBuff)
+    private bool Buff_Hander(bool isMain, int i, InterStatus ns, DisplayPixesObject obj, bool mofadunbegin, bool ChangeBuff)
     {
         switch (i)
         {
             case InterStatusDef.STATUS_MOFADUN:
                 if (obj.mMofadun == true)
                 {
-                    mMofadun = false;
+                    mofadunbegin = false;
                 }
                 else
                 {
-                    mMofadun = true;
+                    mofadunbegin = true;
                     obj.mMofadun = true;
                 }
                 break;
@@ -2632,7 +2631,7 @@ public class GameMsgReceive : MonoBehaviour
                 }
                 break;
         }
-        return mMofadun;
+        return mofadunbegin;
     }
     //buff图标处理
     private void processPlayer_Buff(object param)
@@ -2670,7 +2669,7 @@ public class GameMsgReceive : MonoBehaviour
                             foreach (object key in ig.mStatus.Keys)
                             {
                                 type = (int)key;
-                                InterStatus ns = ig.mStatus[type] as InterStatus;
+                                InterStatus ns = ig.mStatus[type];
                                 if (ns != null && ns.dura > 0)
                                 {
                                     mofadunbegin = Buff_Hander(isMain, type, ns, obj, mofadunbegin, false);
@@ -2699,15 +2698,15 @@ public class GameMsgReceive : MonoBehaviour
                             }
                             if (mofadunbegin)
                             {
-                                Dictionary<object, object> pt = new Dictionary<object, object>();
-                                pt[(object)"skill_name"] = "skill412";
-                                pt[(object)"skill_type"] = 412;
-                                pt[(object)"paramID"] = obj.mParam;
-                                pt[(object)"resID"] = 0;
-                                pt[(object)"ownerID"] = obj.mParam;
-                                pt[(object)"paramX"] = (int)obj.mPixelPositionX;
-                                pt[(object)"paramY"] = (int)obj.mPixelPositionY;
-                                processPlay_Effect(pt);
+                                Dictionary<object, object> shieldEffect = new Dictionary<object, object>();
+                                shieldEffect["skill_name"] = "skill412";
+                                shieldEffect["skill_type"] = (int)SkillTypeConstant.SKILL_TYPE_MAGIC;
+                                shieldEffect["paramID"] = obj.mParam;
+                                shieldEffect["resID"] = 0;
+                                shieldEffect["ownerID"] = obj.mParam;
+                                shieldEffect["paramX"] = obj.mPixelPositionX;
+                                shieldEffect["paramY"] = obj.mPixelPositionY;
+                                processPlay_Effect(shieldEffect);
                             }
                         }
                         if (isMain)
@@ -2723,18 +2722,18 @@ public class GameMsgReceive : MonoBehaviour
     }
     public void CheckParalysis(DisplayPixesObject obj)
     {
-        string tmp = Convert.ToString(obj.mEquipEffect, 2);
-        if (tmp[tmp.Length - 1] == '1' && obj.ParalysisStat == null)
+        string bits = Convert.ToString(obj.mEquipEffect, 2);
+        if (bits[bits.Length - 1] == '1' && obj.ParalysisStat == null)
         {
 
-            GameObject Res = GameObject.Instantiate(Res_Paralysis) as GameObject;
-            Res.transform.parent = obj.transform;
-            Res.transform.localPosition = new Vector3(-76f, 40f, 0);
-            Res.transform.localScale = new Vector3(120, 120, 120);
-            obj.ParalysisStat = Res.GetComponent<tk2dSprite>();
+            GameObject mark = GameObject.Instantiate(Res_Paralysis) as GameObject;
+            mark.transform.parent = obj.transform;
+            mark.transform.localPosition = new Vector3(-76f, 40f, 0);
+            mark.transform.localScale = new Vector3(120, 120, 120);
+            obj.ParalysisStat = mark.GetComponent<tk2dSprite>();
 
         }
-        else if (tmp[tmp.Length - 1] == '0' && obj.ParalysisStat != null)
+        else if (bits[bits.Length - 1] == '0' && obj.ParalysisStat != null)
         {
             GameObject.Destroy(obj.ParalysisStat.gameObject);
         }
@@ -2758,13 +2757,13 @@ public class GameMsgReceive : MonoBehaviour
             RingID.Add(50111);
 
             List<int> newBuff = new List<int>();
-            string tmp = Convert.ToString(Global.mInterClient.mMainCharacter.mEquipEffect, 2);
+            string bits = Convert.ToString(Global.mInterClient.mMainCharacter.mEquipEffect, 2);
             int type = 0;
-            for (int i = tmp.Length - 1; i >= 0; i--)
+            for (int i = bits.Length - 1; i >= 0; i--)
             {
-                if (tmp[i] == '1' && RingID.Count > tmp.Length - (i + 1))
+                if (bits[i] == '1' && RingID.Count > bits.Length - (i + 1))
                 {
-                    type = RingID[tmp.Length - (i + 1)];
+                    type = RingID[bits.Length - (i + 1)];
                     switch (type)
                     {
                         case 50103:
@@ -2972,8 +2971,8 @@ public class GameMsgReceive : MonoBehaviour
                         if (ig.mID == DisplayMap.mLastFindTargetID)
                         {
                             DisplayPixesObject dpo = DisplayMap.mLayerMid.find_object(DisplayMap.mLastFindTargetID);
-                            DisplayObjectPlayer _ho = dpo as DisplayObjectPlayer;
-                            if (_ho != null && _ho.mState == DisplayObjectPlayer.STATE_DIE)
+                            DisplayObjectPlayer monster = dpo as DisplayObjectPlayer;
+                            if (monster != null && monster.mState == DisplayObjectPlayer.STATE_DIE)
                             {
                                 DisplayMap.mMonTarget = 0;
                                 DisplayMap.mIsCrossAuto = false;
@@ -3048,10 +3047,10 @@ public class GameMsgReceive : MonoBehaviour
                 {
                     if (dict.ContainsKey("spos_x") && dict.ContainsKey("spos_y") && dict.ContainsKey("sdir"))
                     {
-                        int a = dict["spos_x"];
-                        int b = dict["spos_y"];
-                        int c = dict["sdir"];
-                        DisplayMap.mTarget.Goto(a, b, 0);
+                        int x = dict["spos_x"];
+                        int y = dict["spos_y"];
+                        int dir = dict["sdir"];
+                        DisplayMap.mTarget.Goto(x, y, 0);
                     }
                 }
             }

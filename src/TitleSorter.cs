@@ -15,7 +15,7 @@ public class TitleSorter{
 			titlepos.y += 29.0f;
 		}
 
-		if (player.mObjectType == 501 || player.mObjectType == 999 || player.mObjectType == 505||player.mObjectType == 502||player.mObjectType == 504) {
+		if (player.mObjectType == (int)PlayerType.OBJ_TYPE_HUMAN || player.mObjectType == 999 || player.mObjectType == (int)PlayerType.OBJ_TYPE_SLAVE2||player.mObjectType == (int)PlayerType.OBJ_TYPE_MONSTER||player.mObjectType == (int)PlayerType.OBJ_TYPE_SLAVE) {
 			if (player.mTextName != null) {
 				player.mTextName.transform.localPosition = new Vector3 (player.mTextName.transform.localPosition.x, titlepos.y-23.0f, titlepos.z);
 			}
@@ -45,8 +45,8 @@ public class TitleSorter{
 			titlepos.y += 10.0f;
 		}
 
-		string na = GetTitleTag (player);
-		if (na.Equals ("0") || na.Equals ("1")) {
+		string titleTag = GetTitleTag (player);
+		if (titleTag.Equals ("0") || titleTag.Equals ("1")) {
 			GameObject title = GetTitleObj (player);
 			titlepos.y += 21.0f;
 			title.transform.localPosition = titlepos;
@@ -80,7 +80,7 @@ public class TitleSorter{
 			titlepos.y += 10.0f;
 		}
 
-		if (na.Equals ("2")) {
+		if (titleTag.Equals ("2")) {
 			GameObject title = GetTitleObj (player);
 			titlepos.y += 21.0f;
 			title.transform.localPosition = titlepos;
